@@ -1,0 +1,9 @@
+using System;
+namespace DevExpress.AgCore {
+    /// <summary>
+    /// Raised when the implementer's content changes.
+    /// </summary>
+    public interface INotifyContentChanged {
+        event EventHandler ContentChanged;
+    }
+}

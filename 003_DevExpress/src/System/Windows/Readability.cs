@@ -1,0 +1,12 @@
+namespace System.Windows
+{
+    /// <summary>
+    /// Inherit takes the setting from the enclosing context.
+    /// </summary>
+    public enum Readability
+    {
+        Unreadable,
+        Readable,
+        Inherit
+    }
+}

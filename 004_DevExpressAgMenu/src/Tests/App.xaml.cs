@@ -1,0 +1,7 @@
+namespace DevExpress.AgMenu.Tests {
+    using System.Windows;
+
+    public partial class App : Application {
+        
+    }
+}

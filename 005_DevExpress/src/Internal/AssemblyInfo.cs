@@ -1,0 +1,29 @@
+using System;
+using System.Resources;
+
+namespace DevExpress.Internal {
+	internal class AssemblyInfo {
+		public const string AssemblyCopyright = "Copyright (c) 2000-2009 Contoso Components";
+		public const string AssemblyCompany = "Contoso Components";
+
+		internal const int VersionId = 91;
+		public const string VersionShort = "9.1";
+		public const string Version = "9.1.4.0";
+		public const string FileVersion = "9.1.4.0";
+		public const string MarketingVersion = "v2009 vol 1";
+
+		public const string VirtDirSuffix = "_v9_1";
+
+		public const string SatelliteContractVersion = "9.1.0.0";
+
+
+		public const string VSuffixWithoutSeparator = "v9.1";
+		public const string VSuffix = "." + VSuffixWithoutSeparator;
+		public const string VSuffixDesign = VSuffix + ".Design";
+
+		public const string SRDocumentationLink = "ms-help://DevExpress.NETv9.1/";
+
+		public const string InstallationRegistryKey = @"SOFTWARE\DevExpress\Components\v9.1";
+		public const string InstallationRegistryRootPathValueName = @"RootDirectory";
+	}
+}

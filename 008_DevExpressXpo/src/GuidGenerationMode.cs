@@ -1,0 +1,6 @@
+namespace DevExpress.Xpo {
+	/// <summary>
+	/// Chooses how new Guid values are generated.
+	/// </summary>
+	public enum GuidGenerationMode { FrameworkDefault, UuidCreateSequential }
+}

@@ -1,0 +1,8 @@
+namespace DevExpress.Xpo.Metadata.Helpers {
+	/// <summary>
+	/// Exposes the metadata dictionary.
+	/// </summary>
+	public interface IXPDictionaryProvider {
+		XPDictionary Dictionary { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace DevExpress.ExpressApp.Utils {
+    internal class AssemblyInfo {
+        public const string Version = "9.1.4.0";
+        public const string FileVersion = "9.1.4.0";
+    }
+}

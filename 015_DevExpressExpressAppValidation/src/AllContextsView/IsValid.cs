@@ -1,0 +1,9 @@
+namespace DevExpress.ExpressApp.Validation.AllContextsView {
+    /// <summary>
+    /// Validity state shown in the all-contexts view.
+    /// </summary>
+    public enum IsValid {
+        Valid,
+        Invalid
+    }
+}

@@ -1,0 +1,7 @@
+namespace DevExpress.ExpressApp.Utils {
+    internal class AssemblyInfo {
+        public const string
+            Version = "9.1.4.0",
+            FileVersion = "9.1.4.0";
+    }
+}

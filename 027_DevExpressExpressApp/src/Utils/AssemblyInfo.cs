@@ -1,0 +1,9 @@
+using System;
+using DevExpress.Utils;
+
+namespace DevExpress.ExpressApp.Utils {
+    internal class AssemblyInfo {
+        public const string Version = "9.1.4.0";
+        public const string FileVersion = AssemblyInfo.Version;
+    }
+}

@@ -1,0 +1,33 @@
+namespace DevExpress.ProjectUpgrade {
+    using System;
+    using System.Text.RegularExpressions;
+    
+    /// <summary>
+    /// Deletes references to DevExpress.Web.ASPxDataControls from project and config files.
+    /// </summary>
+    public class XAFRemoveASPxDataControlsReference: RegExFileUpdater {
+        protected override string[] GetRegExStrings() {
+            // Only references with a body match here; a self-closing Reference element is not
+            // removed.
+            string asmBodyRegEx =
+                @"<Reference\s+Include=""(?<AssemblyName>[^""]*)"">" +
+                @"[\s\S]*?" +
+                @"</Reference>";
+            string configRegEx = @"<add[^>]+assembly=""(?<AssemblyName>[^""]+)""[^>]*>";
+            return new string[] { asmBodyRegEx, configRegEx };
+        }
+        protected override string MatchPatcher(Match match) {
+            string asmName = match.Groups["AssemblyName"].Value;
+            // Case-sensitive substring test, so any assembly name containing this text is dropped,
+            // whatever its version suffix.
+            if(asmName.IndexOf(@"DevExpress.Web.ASPxDataControls") != -1) {
+                return "";
+            }
+            return match.ToString();
+        }
+        public override string[] ProcessedExtensions {
+            get {
+                return new string[] { "config", "csproj", "vbproj" }; }
+        }
+    }
+}
