@@ -21,6 +21,7 @@ namespace DevExpress.Wpf.Grid.Design {
 				typeof(DateEditSettings)));
 			// Hooks GridControlInitializer so defaults apply when a grid is dropped.
 			builder.AddCustomAttributes(typeof(GridControl), new FeatureAttribute(typeof(GridControlInitializer)));
+			builder.AddCustomAttributes(typeof(GridControl), GridControl.ThemeNameProperty, new System.ComponentModel.EditorAttribute(typeof(ThemeInlineEditor), typeof(ThemeInlineEditor)));
 		}
 		#endregion
 	}

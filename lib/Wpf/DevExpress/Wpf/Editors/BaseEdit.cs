@@ -1,0 +1,6 @@
+using System.Windows.Controls;
+
+namespace DevExpress.Wpf.Editors {
+	public abstract class BaseEdit : Control {
+	}
+}
