@@ -9,7 +9,7 @@ namespace Microsoft.Windows.Design.Model {
 	public class ModelItem {
 		readonly object instance;
 		readonly ModelPropertyCollection properties;
-		public ModelItem(object instance) {
+		internal ModelItem(object instance) {
 			if(instance == null)
 				throw new ArgumentNullException("instance");
 			this.instance = instance;
