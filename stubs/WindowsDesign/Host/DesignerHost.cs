@@ -42,10 +42,11 @@ namespace WindowsDesignStandIn {
 			}
 			return item;
 		}
-		// The property grid's editor for a property: the PropertyValueEditor named by its EditorAttribute, if any.
+		// The property grid's editor for a property: the PropertyValueEditor named by its EditorAttribute, if any
+		// (its assembly may have come in through LoadFrom, so loaded assemblies are asked first).
 		public static PropertyValueEditor CreatePropertyValueEditor(Type ownerType, string propertyName) {
 			foreach(EditorAttribute editor in MetadataStore.GetAttributes(ownerType, propertyName).OfType<EditorAttribute>()) {
-				Type editorType = Type.GetType(editor.EditorTypeName);
+				Type editorType = Type.GetType(editor.EditorTypeName, name => AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName == name.FullName) ?? Assembly.Load(name), null);
 				if(editorType != null && typeof(PropertyValueEditor).IsAssignableFrom(editorType))
 					return (PropertyValueEditor)Activator.CreateInstance(editorType, true);
 			}
