@@ -68,15 +68,16 @@ namespace DevExpress.XtraScheduler {
 		int IAppointmentLoaderProvider.TotalObjectCount { get { return dataSource != null ? dataSource.Rows.Count : 0; } }
 		/// <summary>
 		/// Builds the appointment of a row: its type, times and texts, its recurrence rule (a
-		/// pattern) or recurrence index (an exception), and its reminder.
+		/// pattern; without one it repeats daily from its start) or recurrence index (an
+		/// exception), and its reminder.
 		/// </summary>
 		Appointment IAppointmentLoaderProvider.LoadAppointment(AppointmentStorageBase storage, int index) {
 			DataRow row = dataSource.Rows[index];
 			AppointmentType type = (AppointmentType)Convert.ToInt32(GetRowValue(row, AppointmentDataColumns.Type, 0));
-			Appointment apt = new Appointment(type);
+			DateTime start = Convert.ToDateTime(GetRowValue(row, AppointmentDataColumns.Start, DateTime.MinValue));
+			DateTime end = Convert.ToDateTime(GetRowValue(row, AppointmentDataColumns.End, start));
+			Appointment apt = new Appointment(type, start, end);
 			apt.RowHandle = row;
-			apt.Interval.Start = Convert.ToDateTime(GetRowValue(row, AppointmentDataColumns.Start, DateTime.MinValue));
-			apt.Interval.End = Convert.ToDateTime(GetRowValue(row, AppointmentDataColumns.End, apt.Start));
 			apt.Interval.AllDay = Convert.ToBoolean(GetRowValue(row, AppointmentDataColumns.AllDay, false));
 			apt.Subject = Convert.ToString(GetRowValue(row, AppointmentDataColumns.Subject, String.Empty));
 			apt.Location = Convert.ToString(GetRowValue(row, AppointmentDataColumns.Location, String.Empty));
