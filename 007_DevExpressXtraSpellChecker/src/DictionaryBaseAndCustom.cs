@@ -156,6 +156,8 @@ namespace DevExpress.XtraSpellChecker {
 		}
 		protected virtual void OnCultureChanged() {
 			this.wordComparer = null;
+			if(fLoaded)
+				SortDictionary();
 			RaiseDictionaryChanged();
 		}
 		/// <summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using System.IO.IsolatedStorage;
 using System.Text;
 using DevExpress.Data.Utils;
 
@@ -29,7 +30,8 @@ namespace DevExpress.XtraSpellChecker {
 		}
 		protected virtual void LoadFromFile() {
 			if(CanOpenFile(DictionaryPath)) {
-				using(StreamReader reader = new StreamReader(DictionaryPath, Encoding)) {
+				using(IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication())
+				using(StreamReader reader = new StreamReader(new IsolatedStorageFileStream(DictionaryPath, FileMode.Open, isoStore), Encoding)) {
 					// Existing words are dropped only once the file opens; an unopenable path
 					// leaves the old content in place.
 					this.Clear();
@@ -52,6 +54,8 @@ namespace DevExpress.XtraSpellChecker {
 				}
 				reader.Close();
 			}
+			InitAfterLoad();
+			this.fLoaded = true;
 		}
 		/// <summary>
 		/// The stream argument is never read; the alphabet comes from AlphabetPath, and null is

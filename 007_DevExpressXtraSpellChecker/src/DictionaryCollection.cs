@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+namespace DevExpress.XtraSpellChecker {
+	public class DictionaryCollection : List<SpellCheckerDictionaryBase> {
+	}
+}
