@@ -9,17 +9,6 @@ using System.Xml.Schema;
 
 namespace DevExpress.Xpo {
 	/// <summary>
-	/// Internal enum in this namespace with the member names of
-	/// System.ComponentModel.DesignerSerializationVisibility.
-	/// </summary>
-	internal enum DesignerSerializationVisibility {
-		Content,
-		Hidden,
-		Visible,
-	}
-}
-namespace DevExpress.Xpo {
-	/// <summary>
 	/// Callbacks a session calls on a persistent object around loading, saving and deleting.
 	/// </summary>
 	public interface IXPObject : IXPSimpleObject, IXPClassInfoAndSessionProvider, IXPClassInfoProvider, ISessionProvider, IDataLayerProvider, IXPDictionaryProvider {
