@@ -480,6 +480,30 @@ namespace DevExpress.Xpo {
 				return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
 			return value;
 		}
+		/// <summary>
+		/// Loads the named delayed members of all the objects in one query per member (references:
+		/// one query for all the referenced objects).
+		/// </summary>
+		public void PreFetch(IEnumerable objects, params string[] propertyNames) {
+			Dictionary<XPClassInfo, List<object>> byClass = new Dictionary<XPClassInfo, List<object>>();
+			foreach(object theObject in objects) {
+				XPClassInfo ci = GetClassInfo(theObject);
+				List<object> list;
+				if(!byClass.TryGetValue(ci, out list))
+					byClass.Add(ci, list = new List<object>());
+				list.Add(theObject);
+			}
+			foreach(KeyValuePair<XPClassInfo, List<object>> pair in byClass)
+				foreach(string name in propertyNames) {
+					XPMemberInfo mi = pair.Key.GetMember(name);
+					if(mi == null || !mi.IsDelayed)
+						continue;
+					if(mi.ReferenceType != null)
+						XPDelayedProperty.PreFetchRefProps(this, pair.Value, mi);
+					else
+						XPDelayedProperty.PreFetchGenericProps(this, pair.Value, mi);
+				}
+		}
 		public ObjectDictionary<object> LoadDelayedProperties(IList objects, XPMemberInfo property) {
 			XPClassInfo ci = property.Owner;
 			ObjectDictionary<object> result = new ObjectDictionary<object>();
