@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Exceptions;
@@ -219,7 +221,14 @@ namespace Xpo.Tests {
 				Assert.Equal(typeof(int), CriteriaTypeResolver.ResolveType(ci, CriteriaOperator.Parse("[Customer.Partner]")));
 				Assert.Equal(typeof(decimal), CriteriaTypeResolver.ResolveType(ci, CriteriaOperator.Parse("[Customer.Orders].Sum([Amount])")));
 			}
-			XPQueryData data = new XPQueryData { Criteria = CriteriaOperator.Parse("[Amount] > 5 And [Customer.Name] In ('a', 'b')"), Top = 3,
+			Customer ann = AddCustomer("Ann");
+			List<Customer> captured = new List<Customer> { ann };
+			decimal limit = 5;
+			CriteriaOperator criteria = CriteriaOperator.And(
+				new BinaryOperator(new OperandProperty("Amount"), new ConstantCompiler(layer.Dictionary, Expression.Field(Expression.Constant(new StrongBox<decimal>(limit)), "Value")), BinaryOperatorType.Greater),
+				new InOperatorCompiler(layer.Dictionary, new OperandProperty("Customer"), Expression.Constant(captured)));
+			Assert.Equal("[Amount] > 5m And [Customer] In (" + ann.Oid + ")", criteria.ToString());
+			XPQueryData data = new XPQueryData { Criteria = criteria, Top = 3,
 				Sorting = new SortingCollection(new SortProperty("[Amount]", SortingDirection.Descending)) };
 			XmlSerializer serializer = new XmlSerializer(typeof(XPQueryData));
 			StringWriter writer = new StringWriter();
