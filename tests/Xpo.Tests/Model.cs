@@ -26,6 +26,11 @@ namespace Xpo.Tests {
 			get { return GetDelayedPropertyValue<string>("Notes"); }
 			set { SetDelayedPropertyValue("Notes", value); }
 		}
+		[Delayed]
+		public Customer Referrer {
+			get { return GetDelayedPropertyValue<Customer>("Referrer"); }
+			set { SetDelayedPropertyValue("Referrer", value); }
+		}
 		[Association("Customer-Orders"), Aggregated]
 		public XPCollection<Order> Orders { get { return GetCollection<Order>("Orders"); } }
 	}

@@ -120,7 +120,7 @@ namespace Xpo.Tests {
 			Customer saved;
 			using(UnitOfWork uow = new UnitOfWork(layer)) {
 				saved = new Customer(uow) { Name = "Dee", Notes = "long text" };
-				new Customer(uow) { Name = "Eve", Notes = "other" };
+				new Customer(uow) { Name = "Eve", Notes = "other", Referrer = new Customer(uow) { Name = "Ref" } };
 				uow.CommitChanges();
 			}
 			using(Session session = new Session(layer)) {
@@ -133,8 +133,10 @@ namespace Xpo.Tests {
 				Assert.Equal(selects + 1, counting.Selects);
 				List<Customer> all = new XPCollection<Customer>(session).ToList();
 				selects = counting.Selects;
-				session.PreFetch(all, "Notes");
+				session.PreFetch(all, "Notes", "Referrer");
 				Assert.Equal("other", all.Single(x => x.Name == "Eve").Notes);
+				Assert.Equal("Ref", all.Single(x => x.Name == "Eve").Referrer.Name);
+				Assert.Null(c.Referrer);
 				Assert.Equal(selects + 1, counting.Selects);
 				XPObjectType type = session.TypesManager.GetObjectType(ci);
 				Assert.Same(type, session.TypesManager.GetObjectType(type.Oid));
