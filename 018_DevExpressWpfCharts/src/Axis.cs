@@ -263,7 +263,7 @@ namespace DevExpress.Wpf.Charts {
 
 
         bool IAxis.IsValueAxis { get { return IsValuesAxis; } }
-        Scale IAxis.Scale { get { return scaleType; } }
+        ScaleType IAxis.Scale { get { return scaleType; } }
         ScaleTypeMap IAxis.ScaleTypeMap { get { return scaleTypeMap; } }
         bool IAxis.GridSpacingAuto { get { return double.IsNaN(GridSpacing); } }
         /// <summary>
@@ -271,13 +271,13 @@ namespace DevExpress.Wpf.Charts {
         /// </summary>
         double IAxis.GridSpacing { get { return GridSpacing; } set { } }
         double IAxis.GridSpacingFactor { get { return GridSpacingFactor; } }
-        DevExpress.Charts.Native.DateTimeMeasureUnit IAxis.DateTimeMeasureUnit { get { return DateTimeMeasureUnit; } }
+        DateTimeMeasurementUnit IAxis.DateTimeMeasureUnit { get { return DateTimeMeasureUnit; } }
         /// <summary>
         /// The effective alignment is never finer than the measure unit. This depends on the enum
         /// order, where a larger value is a coarser unit. Example: measure Month, alignment Day
         /// gives Month.
         /// </summary>
-        DevExpress.Charts.Native.DateTimeMeasureUnit IAxis.DateTimeGridAlignment {
+        DateTimeMeasurementUnit IAxis.DateTimeGridAlignment {
             get { return (DateTimeMeasureUnit <= DateTimeGridAlignment) ? DateTimeGridAlignment : DateTimeMeasureUnit; }
         }
         /// <summary>

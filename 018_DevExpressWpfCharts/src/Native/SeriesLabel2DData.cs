@@ -46,7 +46,7 @@ namespace DevExpress.Wpf.Charts.Native {
 					byte[] pixels = new byte[(int)(bitmap.Height * stride)];
 					bitmap.CopyPixels(pixels, stride, 0);
 					Point intersectionPoint;
-					if (ImageProcessingUtils.FindLineWithShapeIntersection(anchorPoint, labelCenter, rect, pixels, stride, out intersectionPoint) == IntersectionResult.Success)
+					if (ImageProcessingUtils.FindLineWithShapeIntersection(anchorPoint, labelCenter, rect, pixels, stride, out intersectionPoint) == Intersection.Yes)
 						return intersectionPoint;
 				} catch {
 					// Any failure while rendering or copying turns off the pixel path, and the
@@ -61,7 +61,7 @@ namespace DevExpress.Wpf.Charts.Native {
 			System.Collections.Generic.List<Point> intersectionPoints;
 			// Only the first intersection is used. If there is none, the connector runs to the
 			// label center.
-			if (MathUtils.CalcLineWithRoundedRectIntersection(anchorPoint, labelCenter, rect, cornerRadius, out intersectionPoints) == IntersectionResult.Success)
+			if (MathUtils.CalcLineWithRoundedRectIntersection(anchorPoint, labelCenter, rect, cornerRadius, out intersectionPoints) == Intersection.Yes)
 				return intersectionPoints[0];
 			return labelCenter;
 		}
