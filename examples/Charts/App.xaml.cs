@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace ChartsExample {
+	public partial class App : Application {
+	}
+}
