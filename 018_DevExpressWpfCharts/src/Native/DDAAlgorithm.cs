@@ -46,8 +46,9 @@ namespace DevExpress.Wpf.Charts.Native {
 				horizontalStep();
 			else
 				verticalStep();
-			// False only when the step lands on the finish point; a step that overshoots it still
-			// returns true.
+			// False when the step lands on the finish point or passes it.
+			if ((isHorizontalStep ? (finishPoint.X - currentPoint.X) * dx : (finishPoint.Y - currentPoint.Y) * dy) < 0)
+				return false;
 			if (CompareUtils.CompareDoubles(currentPoint.X, finishPoint.X) == 0)
 				return !(CompareUtils.CompareDoubles(currentPoint.Y, finishPoint.Y) == 0);
 			return true;
