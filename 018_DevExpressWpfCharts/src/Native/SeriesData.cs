@@ -53,7 +53,7 @@ namespace DevExpress.Wpf.Charts.Native {
 		public void DrawLabels(XYDiagram2DDomain domain, SeriesInfo seriesInfo, SeriesInteractionData interactionData, Rect clippingBounds, DrawingContext context) {
 			SeriesLabel label = Series.ActualLabel;
 			SeriesLabel2DData labelData = Series.CreateSeriesLabelData() as SeriesLabel2DData;
-			if (!label.Visible || labelData == null || domain.FakeDrawing)
+			if (!label.Visible || labelData == null)
 				return;
 			foreach (SeriesPointInfo pointInfo in seriesInfo.Points)
 				labelData.DrawLabel(domain, clippingBounds, context, pointInfo, CreateLabelPresenter(label, GetLabelText(interactionData, pointInfo.SeriesPoint)));

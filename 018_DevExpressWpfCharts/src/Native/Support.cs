@@ -84,6 +84,17 @@ namespace DevExpress.Wpf.Charts.Native {
 					context.DrawRectangle(brush, null, CalcTickmarkRect(domain, GetAxisValue(domain, value), tickmarks.MinorLength));
 		}
 		protected abstract Rect CalcTickmarkRect(IXYDiagramDomain domain, double position, double length);
+		protected abstract Dictionary<string, ContentPresenter> GetLabelCache(XYDiagramCache cache);
+		// Label presenters are kept in the diagram cache until it is cleared.
+		protected override ContentPresenter GetLabelPresenter(string text) {
+			XYDiagramCache cache = Axis.Diagram != null ? Axis.Diagram.Cache as XYDiagramCache : null;
+			if (cache == null)
+				return base.GetLabelPresenter(text);
+			ContentPresenter presenter;
+			if (!GetLabelCache(cache).TryGetValue(text, out presenter))
+				GetLabelCache(cache)[text] = presenter = base.GetLabelPresenter(text);
+			return presenter;
+		}
 		public void DrawGridLines(XYDiagram2DDomain domain, DrawingContext context) {
 			GridLinesInfo.DrawMinorGridLines(domain, context);
 			GridLinesInfo.DrawGridLines(domain, context);
@@ -100,6 +111,7 @@ namespace DevExpress.Wpf.Charts.Native {
 	public class AxisX2DInfo : Axis2DInfo {
 		public AxisX2DInfo(AxisX2D axis, double axisLength) : base(axis, axisLength) {
 		}
+		protected override Dictionary<string, ContentPresenter> GetLabelCache(XYDiagramCache cache) { return cache.AxisXLabels; }
 		public override double GetAxisSize(IXYDiagramDomain domain) { return domain.MappingBounds.Width; }
 		public override double GetOrthAxisSize(IXYDiagramDomain domain) { return domain.MappingBounds.Height; }
 		public override Transform CalcGeometryTransform(IXYDiagramDomain domain) {
@@ -123,6 +135,7 @@ namespace DevExpress.Wpf.Charts.Native {
 	public class AxisY2DInfo : Axis2DInfo {
 		public AxisY2DInfo(AxisY2D axis, double axisLength) : base(axis, axisLength) {
 		}
+		protected override Dictionary<string, ContentPresenter> GetLabelCache(XYDiagramCache cache) { return cache.AxisYLabels; }
 		public override double GetAxisSize(IXYDiagramDomain domain) { return domain.MappingBounds.Height; }
 		public override double GetOrthAxisSize(IXYDiagramDomain domain) { return domain.MappingBounds.Width; }
 		public override Transform CalcGeometryTransform(IXYDiagramDomain domain) {

@@ -92,9 +92,8 @@ namespace DevExpress.Charts.Native {
 		public override double NativeToInternal(object value) {
 			string argument = Convert.ToString(value, CultureInfo.CurrentCulture);
 			int index;
-			if (indices.TryGetValue(argument, out index))
-				return index;
-			throw new ArgumentException(string.Format("The \"{0}\" value isn't among the axis arguments.", argument));
+			// An argument no series has (yet) has no place on the axis.
+			return indices.TryGetValue(argument, out index) ? index : double.NaN;
 		}
 		public override object InternalToNative(double value) {
 			int index = (int)Math.Round(value);
