@@ -24,6 +24,10 @@ namespace DevExpress.Wpf.Charts.Native {
 		}
 		public DrawingVisual Visual2D { get { return visual2D; } }
 		protected override int VisualChildrenCount { get { return visuals.Count; } }
+		// Takes all the room it is offered, so the diagram fills its place in the chart.
+		protected override Size MeasureOverride(Size availableSize) {
+			return new Size(double.IsInfinity(availableSize.Width) ? 0 : availableSize.Width, double.IsInfinity(availableSize.Height) ? 0 : availableSize.Height);
+		}
 		protected override Visual GetVisualChild(int index) {
 			return visuals[index];
 		}
