@@ -135,8 +135,7 @@ namespace DevExpress.Wpf.Charts.Native {
 		double Transparency {
 			get {
 				AreaStackedSeries2D stacked = Series as AreaStackedSeries2D;
-				double transparency = stacked != null ? stacked.Transparency : ((AreaSeries2D)Series).Transparency;
-				return double.IsNaN(transparency) ? 0.4 : transparency;
+				return stacked != null ? stacked.Transparency : ((AreaSeries2D)Series).Transparency;
 			}
 		}
 		public override void DrawSeries(XYDiagram2DDomain domain, SeriesInfo seriesInfo, DrawingVisual firstVisual, DrawingVisual lastVisual, bool isMirror) {
