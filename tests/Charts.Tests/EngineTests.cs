@@ -43,6 +43,7 @@ namespace Charts.Tests {
 			Assert.Throws<ArgumentException>(() => AxisRangeHelper.CheckRange(null, 3.0, 3.0, 0, 5));
 			Assert.Throws<ArgumentNullException>(() => AxisRangeHelper.CheckMinValue(null));
 			Assert.Throws<ArgumentOutOfRangeException>(() => AxisRangeHelper.CheckMaxValueInternal(double.NaN));
+			AxisRangeHelper.CheckRange(new TestAxis(false, ScaleType.Qualitative), "Z", "A", 0, 1);
 			Assert.False(ScaleTypeMap.CheckArgumentScaleType(new TestPoint("abc", 1), ScaleType.Numerical));
 			Assert.True(ScaleTypeMap.CheckArgumentScaleType(new TestPoint("2009-01-05", 1), ScaleType.DateTime));
 		}
