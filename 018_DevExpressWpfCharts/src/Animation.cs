@@ -12,7 +12,7 @@ namespace DevExpress.Wpf.Charts {
 		AnimationRotation InitialRotation { get; }
 		AnimationRotation Rotation { get; }
 	}
-	// A set of animations played together; Begin starts them on the dispatcher's clock.
+	// A set of animations played together on the dispatcher's clock.
 	[ContentProperty("Animations")]
 	public class ChartAnimationRecord : ChartElement {
 		static readonly DependencyPropertyKey AnimationsPropertyKey = DependencyProperty.RegisterReadOnly("Animations", typeof(ChartAnimationCollection), typeof(ChartAnimationRecord),
@@ -29,6 +29,19 @@ namespace DevExpress.Wpf.Charts {
 				IChartElement collection = ((IChartElement)this).Owner;
 				return collection != null ? collection.Owner as ChartControl : null;
 			}
+		}
+		// A record plays when its chart is shown, and again through Begin.
+		protected internal override void ChangeOwner(IChartElement oldOwner, IChartElement newOwner) {
+			ChartControl oldChart = Chart;
+			if (oldChart != null)
+				oldChart.Loaded -= OnChartLoaded;
+			base.ChangeOwner(oldOwner, newOwner);
+			ChartControl chart = Chart;
+			if (chart != null)
+				chart.Loaded += OnChartLoaded;
+		}
+		void OnChartLoaded(object sender, RoutedEventArgs e) {
+			Begin();
 		}
 		public void Begin() {
 			Stop();
