@@ -530,7 +530,7 @@ namespace ToolBoxCreator {
         }
         private bool IsNotExistVS(int version)
         {
-            Type type = System.Type.GetTypeFromProgID(VisualStudioID(version), false);
+            Type type = VisualStudioStandIn.ComActivation.GetTypeFromProgID(VisualStudioID(version), false);
             return (type == null);
         }
         protected bool IsSilent(string[] args)
@@ -731,7 +731,7 @@ namespace ToolBoxCreator {
         {
             try
             {
-                System.Type type = System.Type.GetTypeFromProgID(VisualStudioID(vsVersion), false);
+                System.Type type = VisualStudioStandIn.ComActivation.GetTypeFromProgID(VisualStudioID(vsVersion), false);
                 if (type == null)
                 {
                     Log("Cannot find DTE");
