@@ -343,7 +343,7 @@ namespace VersionChecker {
             // Any load failure is stored in Error instead of thrown, so one bad file does not stop
             // the scan. ToString then shows the error.
             try {
-                AssemblyName assemblyName = AssemblyName.GetAssemblyName(info.FullPath + @"\" + info.Name);
+                AssemblyName assemblyName = AssemblyName.GetAssemblyName(info.FullPath);
                 info.Version = assemblyName.Version.ToString();
                 info.PublicKey = GetPublicKey(assemblyName.GetPublicKeyToken());
                 string fastName = info.GetGACAssemblyFullName();
