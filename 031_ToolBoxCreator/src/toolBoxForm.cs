@@ -488,12 +488,8 @@ namespace ToolBoxCreator {
         }
         private bool IsOpenVS()
         {
-            System.Diagnostics.Process[] ps = System.Diagnostics.Process.GetProcesses();
-            foreach (System.Diagnostics.Process p in ps)
-            {
-                if (p.ProcessName == "devenv") return true;
-            }
-            return false;
+            // Looked up by name: under Mono, reading the name of a process that has just exited throws.
+            return System.Diagnostics.Process.GetProcessesByName("devenv").Length > 0;
         }
         private string VisualStudioID(int version)
         {
