@@ -217,6 +217,8 @@ namespace ToolBoxCreator {
             if (s1 != "") label1.Text = s1;
             if (s2 != "") label2.Text = s2;
             this.Refresh();
+            // No message loop runs; under Mono the window paints only when its messages are handled.
+            Application.DoEvents();
         }
         private string ShortName(string s)
         {
