@@ -15,11 +15,10 @@ namespace VisualStudioStandIn {
 	public class VisualStudio2008 : ContextBoundObject {
 	}
 	public class DevelopmentEnvironment {
-		readonly string version;
 		readonly Toolbox toolbox;
 		readonly List<string> commandPackages = new List<string>();
 		public DevelopmentEnvironment(string progID) {
-			version = progID.Substring("VisualStudio.DTE.".Length);
+			string version = progID.Substring("VisualStudio.DTE.".Length);
 			toolbox = new Toolbox(this, version);
 			string root = @"Software\Microsoft\VisualStudio\" + version;
 			using(RegistryKey autoLoad = Registry.LocalMachine.OpenSubKey(root + @"\AutoLoadPackages"))
@@ -35,7 +34,6 @@ namespace VisualStudioStandIn {
 									commandPackages.Add(package);
 			}
 		}
-		public string Version { get { return version; } }
 		public Windows Windows { get { return new Windows(toolbox); } }
 		public Commands Commands { get { return new Commands(this, toolbox); } }
 		internal bool HasPackageCommands { get { return commandPackages.Count > 0; } }
