@@ -145,13 +145,16 @@ namespace DevExpress.Wpf.Layout.Core {
 		BottomCenter,
 		BottomLeft,
 		BottomRight,
+		Stretch = Fill,
 	}
 	public enum LayoutType {
 		Row,
 		/// <summary>
 		/// Column stacks children vertically, as ColumnGroupInfo does.
 		/// </summary>
-		Column
+		Column,
+		Horizontal = Row,
+		Vertical = Column
 	}
 	public interface ISupportGroupProperties<T> where T : class {
 		LayoutType LayoutType { get; set; }

@@ -9,6 +9,7 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
         protected BaseGroupElement() : this(DevExpress.Wpf.Layout.Core.LayoutType.Row) { }
         protected BaseGroupElement(LayoutType type) {
             this.layoutTypeCore = type;
+            ResetViewInfo();
         }
 
         public override LayoutItemType ItemType { get { return LayoutItemType.Group; } }

@@ -6,9 +6,11 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
 	public enum VisualState {
 		Normal,
 		Hot,
-		Pressed
+		Pressed,
+		Selected,
+		Active
 	}
-	public enum LayoutItemType { Panel, Group, TabPanel, FloatGroup, Document, DocumentPanel }
+	public enum LayoutItemType { Panel, Group, TabPanel, FloatGroup, Document, DocumentPanel, DocumentContainer, TabbedGroup = TabPanel, DocumentGroup = Document }
 	/// <summary>
 	/// The visual state dispatcher raises a click only when the hit-test value at mouse up equals
 	/// the one recorded at mouse down.
@@ -19,6 +21,9 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
 		Content,
 		Header,
 		Border,
-		CloseButton
+		CloseButton,
+		Caption = Header,
+		CaptionButton = CloseButton,
+		Client = Content
 	}
 }

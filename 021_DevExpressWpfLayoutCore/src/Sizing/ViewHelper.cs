@@ -87,7 +87,7 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
 					element.Resize(new Size(resultSize.Width, newHeights[i]));
 				}
 			}
-			double distributeSize = resultSize.Height - minColumnHeight;
+			double distributeSize = Math.Max(0.0, resultSize.Height - minColumnHeight);
 			// If no fluid item has a surplus, the ratio is zero and fluid items get exactly their
 			// clamped minimum.
 			double ratio = !MathHelper.IsZero(totalFluidDesiredHeight) ? distributeSize / totalFluidDesiredHeight : 0.0;
@@ -165,7 +165,7 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
 					element.Resize(new Size(newWidth[i], resultSize.Height));
 				}
 			}
-			double distributeSize = resultSize.Width - minRowWidth;
+			double distributeSize = Math.Max(0.0, resultSize.Width - minRowWidth);
 			double ratio = !MathHelper.IsZero(totalFluidDesiredWidth) ? distributeSize / totalFluidDesiredWidth : 0.0;
 			for (int i = 0; i < fluidElements.Length; i++) {
 				IBaseSizeable element = fluidElements[i];
