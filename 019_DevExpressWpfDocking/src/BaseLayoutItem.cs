@@ -21,14 +21,14 @@ namespace DevExpress.Wpf.Docking
 
 		public static readonly DependencyProperty HeightProperty = DependencyProperty.Register("Height", typeof(GridLength), typeof(BaseLayoutItem), new UIPropertyMetadata(new GridLength(1.0, GridUnitType.Star)));
 
-		public static readonly DependencyProperty FloatSizeProperty = DependencyProperty.Register("FloatSize", typeof(Size), typeof(LayoutFloatGroup), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty FloatSizeProperty = DependencyProperty.Register("FloatSize", typeof(Size), typeof(LayoutFloatGroup), new UIPropertyMetadata(Size.Empty));
 
 		/// <summary>
 		/// Defaults to 20 by 20. GetSize clamps the measured size between this and MaxSize.
 		/// </summary>
 		public static readonly DependencyProperty MinSizeProperty = DependencyProperty.Register("MinSize", typeof(Size), typeof(BaseLayoutItem), new UIPropertyMetadata(new Size(20.0, 20.0)));
 
-		public static readonly DependencyProperty MaxSizeProperty = DependencyProperty.Register("MaxSize", typeof(Size), typeof(BaseLayoutItem), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty MaxSizeProperty = DependencyProperty.Register("MaxSize", typeof(Size), typeof(BaseLayoutItem), new UIPropertyMetadata(new Size(double.NaN, double.NaN)));
 
 		public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register("Caption", typeof(string), typeof(BaseLayoutItem), new UIPropertyMetadata(null));
 

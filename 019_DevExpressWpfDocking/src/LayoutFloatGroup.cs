@@ -10,7 +10,7 @@ namespace DevExpress.Wpf.Docking
 	{
 		public static readonly DependencyProperty IsOpenedProperty = DependencyProperty.Register("IsOpened", typeof(bool), typeof(LayoutFloatGroup), new UIPropertyMetadata(true));
 
-		public static readonly DependencyProperty FloatLocationProperty = DependencyProperty.Register("FloatLocation", typeof(Point), typeof(LayoutFloatGroup), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty FloatLocationProperty = DependencyProperty.Register("FloatLocation", typeof(Point), typeof(LayoutFloatGroup), new UIPropertyMetadata(default(Point)));
 
 		public bool IsOpened
 		{

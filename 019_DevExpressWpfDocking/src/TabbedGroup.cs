@@ -9,7 +9,7 @@ namespace DevExpress.Wpf.Docking
 	/// </summary>
 	public class TabbedGroup : LayoutGroup
 	{
-		public static readonly DependencyProperty SelectedTabIndexProperty = DependencyProperty.Register("SelectedTabIndex", typeof(int), typeof(TabbedGroup), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty SelectedTabIndexProperty = DependencyProperty.Register("SelectedTabIndex", typeof(int), typeof(TabbedGroup), new UIPropertyMetadata(0));
 
 		protected override DevExpress.Wpf.Layout.Core.Sizing.LayoutItemType GetLayoutItemTypeCore()
 		{

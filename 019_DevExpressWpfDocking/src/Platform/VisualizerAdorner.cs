@@ -153,6 +153,7 @@ namespace DevExpress.Wpf.Docking.Platform {
 				}
 			}
 			private Button lastCenterHotButton;
+			Dictionary<UIElement, ElementInfo> elementsCore;
 			public DockVisualizerElement HitTest(Point p) {
 				HitTestResult result = VisualTreeHelper.HitTest(this, p);
 				if(result != null) {

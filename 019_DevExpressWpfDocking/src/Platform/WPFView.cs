@@ -328,13 +328,13 @@ namespace DevExpress.Wpf.Docking.Platform {
 			visualizer.UpdateHotTrack(clientPoint);
 			// Holding left Ctrl suppresses all dock and drop hints; only the hot-track state is
 			// refreshed, and nothing below runs.
-			if(Keyboard.IsKeyDown(Key.LeftCtrl)) {// disable customization
+			if(Keyboard.IsKeyDown(System.Windows.Input.Key.LeftCtrl)) {// disable customization
 				visualizer.Update(false);
 				return;
 			}
 			// Holding left Shift switches the adorner to drop mode, where only the drop rectangle
 			// is shown and the item and dock hints stay empty.
-			visualizer.IsDropMode = Keyboard.IsKeyDown(Key.LeftShift);
+			visualizer.IsDropMode = Keyboard.IsKeyDown(System.Windows.Input.Key.LeftShift);
 			BaseDropInfo dropHint = null, dockHint = null;
 			BaseSizeableElement<T> hit = Adapter.CalcHitInfo(this, clientPoint).Element;
 			if(hit != null) {
