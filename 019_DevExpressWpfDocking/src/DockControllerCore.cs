@@ -32,7 +32,7 @@ namespace DevExpress.Wpf.Docking {
 			if(item == activeItemCore) Activate(null);
 			LayoutFloatGroup floatGroup = item as LayoutFloatGroup;
 			if(floatGroup != null) return Container.FloatGroups.Remove(floatGroup);
-			return RemoveFromParent(item);
+			return RemoveFromParent(item, true);
 		}
 		public BaseLayoutItem Float(BaseLayoutItem item) {
 			if(item == null || item is LayoutFloatGroup) return item;
@@ -41,7 +41,7 @@ namespace DevExpress.Wpf.Docking {
 			Point location = GetLocationInContainer(item);
 			Size size = MathHelper.IsEmpty(item.FloatSize) ? item.GetSize() : item.FloatSize;
 			RememberDockSituation(item);
-			RemoveFromParent(item);
+			RemoveFromParent(item, false);
 			group = new LayoutFloatGroup();
 			group.FloatLocation = location;
 			group.FloatSize = size;
@@ -77,7 +77,7 @@ namespace DevExpress.Wpf.Docking {
 		BaseLayoutItem TakeItem(BaseLayoutItem item) {
 			LayoutFloatGroup floatGroup = item as LayoutFloatGroup;
 			if(floatGroup == null) {
-				RemoveFromParent(item);
+				RemoveFromParent(item, false);
 				return item;
 			}
 			BaseLayoutItem[] items = floatGroup.GetItems();
@@ -155,14 +155,15 @@ namespace DevExpress.Wpf.Docking {
 			parent.Insert(index, replacement);
 		}
 		/// <summary>
-		/// Removes the item from its group; a float group left empty goes away with it.
+		/// Removes the item from its group. A float group left empty goes away when an item is
+		/// closed; when one is docked, the floating view closes it (DoCloseFloating).
 		/// </summary>
-		bool RemoveFromParent(BaseLayoutItem item) {
+		bool RemoveFromParent(BaseLayoutItem item, bool closeEmptyFloatGroup) {
 			LayoutGroup parent = item.Parent;
 			if(parent == null) return false;
 			bool removed = parent.Remove(item);
 			LayoutFloatGroup floatGroup = parent as LayoutFloatGroup;
-			if(floatGroup != null && floatGroup.Items.Count == 0)
+			if(closeEmptyFloatGroup && floatGroup != null && floatGroup.Items.Count == 0)
 				Container.FloatGroups.Remove(floatGroup);
 			return removed;
 		}

@@ -53,10 +53,11 @@ namespace DevExpress.Wpf.Docking {
 		IView<DockPane> mainViewCore;
 		Panel floatPanesCore;
 		bool isDisposingCore;
+		readonly ObservableCollection<LayoutFloatGroup> floatGroupsCore;
 
 		public DockPaneContainer() {
 			SetValue(DockPaneContainerProperty, this);
-			FloatGroups = new ObservableCollection<LayoutFloatGroup>();
+			floatGroupsCore = new ObservableCollection<LayoutFloatGroup>();
 			FloatGroups.CollectionChanged += OnFloatGroupsChanged;
 			dockControllerCore = new DockController(this);
 			dragAdapterCore = new WPFPlatformAdapter(this);
@@ -80,7 +81,7 @@ namespace DevExpress.Wpf.Docking {
 			get { return (FloatingMode)GetValue(FloatingModeProperty); }
 			set { SetValue(FloatingModeProperty, value); }
 		}
-		public ObservableCollection<LayoutFloatGroup> FloatGroups { get; private set; }
+		public ObservableCollection<LayoutFloatGroup> FloatGroups { get { return floatGroupsCore; } }
 		public IDockController DockController { get { return dockControllerCore; } }
 		public IPlatformAdapter<DockPane> DragAdapter { get { return dragAdapterCore; } }
 		/// <summary>

@@ -29,7 +29,7 @@ namespace DevExpress.Wpf.Layout.Core.Base {
 			return listCore != null && listCore.Contains(element);
 		}
 		public void Add(T element) {
-			if(element == null || listCore == null) return;
+			if(element == null || listCore == null || listCore.Contains(element)) return;
 			listCore.Add(element);
 			OnElementAdded(element);
 		}

@@ -114,6 +114,8 @@ namespace DevExpress.Wpf.Layout.Core.Dragging {
 			if(Adapter != null) Adapter.SortClientsByZOrder(clients);
 			foreach(IDraggingClient<T> client in clients) {
 				if(client == floating || !client.IsActiveAndCanProcessEvent) continue;
+				IView<T> view = client as IView<T>;
+				if(view != null && Adapter != null) Adapter.CheckView(view);
 				if(client.HitTest(screenPoint)) return client;
 			}
 			return null;
@@ -159,7 +161,8 @@ namespace DevExpress.Wpf.Layout.Core.Dragging {
 		protected void Finish(IDraggingClient<T> client) {
 			IDraggingClient<T> source = Dispatcher.DragSource ?? client;
 			Dispatcher.SetState(source, OperationType.Regular);
-			source.ReleaseCapture();
+			IBaseObject sourceObject = source as IBaseObject;
+			if(sourceObject == null || !sourceObject.IsDisposing) source.ReleaseCapture();
 			Dispatcher.ResetOperation();
 			Dispatcher.DragSource = null;
 		}

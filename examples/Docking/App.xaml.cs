@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace DockingExample {
+	public partial class App : Application {
+	}
+}
