@@ -52,6 +52,7 @@ namespace DevExpress.Wpf.Docking {
 		DragAdorner dragAdornerCore;
 		IView<DockPane> mainViewCore;
 		Panel floatPanesCore;
+		Window ownerWindowCore;
 		bool isDisposingCore;
 		readonly ObservableCollection<LayoutFloatGroup> floatGroupsCore;
 
@@ -67,6 +68,12 @@ namespace DevExpress.Wpf.Docking {
 			if(isDisposingCore) return;
 			isDisposingCore = true;
 			Loaded -= OnLoaded;
+			if(ownerWindowCore != null) {
+				ownerWindowCore.Deactivated -= OnOwnerWindowDeactivated;
+				ownerWindowCore.Activated -= OnOwnerWindowActivated;
+				WindowActivationInterceptor.UnRegister(ownerWindowCore);
+				ownerWindowCore = null;
+			}
 			ResetMainView();
 			Ref.Dispose(ref dragAdapterCore);
 			Ref.Dispose(ref dockControllerCore);
@@ -106,6 +113,32 @@ namespace DevExpress.Wpf.Docking {
 		}
 		void OnLoaded(object sender, RoutedEventArgs e) {
 			if(LayoutRoot != null) GetView(LayoutRoot);
+			Window window = Window.GetWindow(this);
+			if(window != null && window != ownerWindowCore) {
+				ownerWindowCore = window;
+				WindowActivationInterceptor.Register(window);
+				window.Deactivated += OnOwnerWindowDeactivated;
+				window.Activated += OnOwnerWindowActivated;
+			}
+		}
+		/// <summary>
+		/// Floating windows are topmost: when another application's window becomes active they
+		/// are closed, and opened again when this window is activated.
+		/// </summary>
+		void OnOwnerWindowDeactivated(object sender, EventArgs e) {
+			if(FloatingMode != FloatingMode.Window || WindowHelper.CheckToBeActivatedWindowIsOwn()) return;
+			foreach(LayoutFloatGroup group in FloatGroups) {
+				if(!group.IsOpened) continue;
+				group.ShouldRestoreOnActivate = true;
+				group.IsOpened = false;
+			}
+		}
+		void OnOwnerWindowActivated(object sender, EventArgs e) {
+			foreach(LayoutFloatGroup group in FloatGroups) {
+				if(!group.ShouldRestoreOnActivate) continue;
+				group.ShouldRestoreOnActivate = false;
+				group.IsOpened = true;
+			}
 		}
 		void OnLayoutRootChanged(LayoutGroup oldRoot, LayoutGroup newRoot) {
 			if(oldRoot != null) {

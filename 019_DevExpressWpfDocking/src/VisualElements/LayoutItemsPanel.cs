@@ -8,12 +8,13 @@ namespace DevExpress.Wpf.Docking.VisualElements {
 	/// splitter takes no room: it is placed across the border in front of the next item.
 	/// </summary>
 	public class LayoutItemsPanel : Panel {
-		bool IsHorizontal {
-			get {
-				LayoutItemsControl owner = ItemsControl.GetItemsOwner(this) as LayoutItemsControl;
-				return owner == null || owner.Orientation == Orientation.Horizontal;
-			}
+		public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register("Orientation", typeof(Orientation), typeof(LayoutItemsPanel),
+			new FrameworkPropertyMetadata(Orientation.Horizontal, FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsArrange));
+		public Orientation Orientation {
+			get { return (Orientation)GetValue(OrientationProperty); }
+			set { SetValue(OrientationProperty, value); }
 		}
+		bool IsHorizontal { get { return Orientation == Orientation.Horizontal; } }
 		double[] CalcLengths(double total, bool horz) {
 			double[] lengths = new double[InternalChildren.Count];
 			double fixedLength = 0d, stars = 0d;
