@@ -84,7 +84,8 @@ namespace WpfLayout.Tests {
 		}
 		protected override Point ViewToScreenCore(Point p) { return p + Origin; }
 		protected override Point ScreenToViewCore(Point p) { return p - Origin; }
-		protected override void ReleaseCaptureCore() { }
+		protected override void ReleaseCaptureCore() { if(IsDisposing) throw new System.ObjectDisposedException("view"); }
+		public View DisposeOnDrop;
 		protected override void SetCaptureCore() { }
 		protected override void BringToFrontCore() { Order = ++order; }
 		public override void DoFloat(Rect r) { Origin = (Vector)r.Location; LayoutRoot.Resize(r.Size); Log.Add("float " + r); }
@@ -92,7 +93,10 @@ namespace WpfLayout.Tests {
 		public override void FloatingDoEndDrag(Point p) { Origin = (Vector)p; Log.Add("moved " + p); }
 		public override void FloatingDoResizing(Rect r) { Log.Add("size " + r); }
 		public override void OnFloatingDragOver(Point p, ILayoutWrapper<Pane> item) { Log.Add("over " + p); }
-		public override void OnFloatingDropOver(Point p, ILayoutWrapper<Pane> item) { Log.Add("drop " + p); }
+		public override void OnFloatingDropOver(Point p, ILayoutWrapper<Pane> item) {
+			Log.Add("drop " + p);
+			if(DisposeOnDrop != null) DisposeOnDrop.Dispose();
+		}
 		public override void OnClick(ILayoutWrapper<Pane> item, BaseSizeableElementHitInfo<Pane> hi) { Log.Add("click " + hi.HitTest); }
 		protected override bool OnDoubleClickDock(ILayoutWrapper<Pane> item) { Log.Add("dock"); return true; }
 		public override void DoCloseFloating() { Log.Add("close"); }

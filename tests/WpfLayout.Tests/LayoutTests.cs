@@ -196,6 +196,14 @@ namespace WpfLayout.Tests {
 			f.ProcessKey(Key.Escape);
 			Assert.Equal("moved 300,0", floating.Log.Last());
 			Assert.Equal(OperationType.Regular, adapter.DragDispatcher.OperationType);
+			// dropped on the docked view, which takes its pane in and closes it
+			docked.DisposeOnDrop = floating;
+			f.ProcessMouseDown(M(60, 10));
+			f.ProcessMouseMove(M(-200, 10));
+			f.ProcessMouseUp(M(-200, 10, MouseButtons.None));
+			Assert.Equal("drop 100,10", docked.Log.Last());
+			Assert.Single(adapter.Views);
+			Assert.Equal(OperationType.Regular, adapter.DragDispatcher.OperationType);
 		}
 	}
 }
