@@ -488,12 +488,8 @@ namespace ToolBoxCreator {
         }
         private bool IsOpenVS()
         {
-            System.Diagnostics.Process[] ps = System.Diagnostics.Process.GetProcesses();
-            foreach (System.Diagnostics.Process p in ps)
-            {
-                if (p.ProcessName == "devenv") return true;
-            }
-            return false;
+            // Looked up by name: under Mono, reading the name of a process that has just exited throws.
+            return System.Diagnostics.Process.GetProcessesByName("devenv").Length > 0;
         }
         private string VisualStudioID(int version)
         {
@@ -530,7 +526,7 @@ namespace ToolBoxCreator {
         }
         private bool IsNotExistVS(int version)
         {
-            Type type = System.Type.GetTypeFromProgID(VisualStudioID(version), false);
+            Type type = VisualStudioStandIn.ComActivation.GetTypeFromProgID(VisualStudioID(version), false);
             return (type == null);
         }
         protected bool IsSilent(string[] args)
@@ -731,7 +727,7 @@ namespace ToolBoxCreator {
         {
             try
             {
-                System.Type type = System.Type.GetTypeFromProgID(VisualStudioID(vsVersion), false);
+                System.Type type = VisualStudioStandIn.ComActivation.GetTypeFromProgID(VisualStudioID(vsVersion), false);
                 if (type == null)
                 {
                     Log("Cannot find DTE");
