@@ -18,7 +18,9 @@ namespace VisualStudioStandIn {
 		readonly string version;
 		readonly Toolbox toolbox;
 		readonly List<string> commandPackages = new List<string>();
+		readonly Designers.Solution solution;
 		public DevelopmentEnvironment(string progID) {
+			solution = new Designers.Solution(this);
 			version = progID.Substring("VisualStudio.DTE.".Length);
 			toolbox = new Toolbox(this, version);
 			string root = @"Software\Microsoft\VisualStudio\" + version;
@@ -37,6 +39,7 @@ namespace VisualStudioStandIn {
 		}
 		public string Version { get { return version; } }
 		public Windows Windows { get { return new Windows(toolbox); } }
+		public Designers.Solution Solution { get { return solution; } }
 		public Commands Commands { get { return new Commands(this, toolbox); } }
 		internal bool HasPackageCommands { get { return commandPackages.Count > 0; } }
 		public void Quit() {
@@ -51,6 +54,8 @@ namespace VisualStudioStandIn {
 		public Window Item(object index) {
 			if(string.Equals(index as string, EnvDTE.Constants.vsWindowKindToolbox, StringComparison.OrdinalIgnoreCase))
 				return new Window(toolbox);
+			if(string.Equals(index as string, EnvDTE.Constants.vsWindowKindSolutionExplorer, StringComparison.OrdinalIgnoreCase))
+				return new Designers.SolutionExplorerWindow(toolbox, toolbox.Owner.Solution);
 			throw new ArgumentException("No window " + index);
 		}
 	}
@@ -59,7 +64,7 @@ namespace VisualStudioStandIn {
 		public Window(Toolbox toolbox) {
 			this.toolbox = toolbox;
 		}
-		public object Object { get { return AutomationProxy.Wrap(typeof(EnvDTE.ToolBox), toolbox); } }
+		public virtual object Object { get { return AutomationProxy.Wrap(typeof(EnvDTE.ToolBox), toolbox); } }
 	}
 	public class Commands {
 		// The toolbox installer package's command: "tab;hex of a BinaryFormatter ToolboxItem" in, "" or the hex

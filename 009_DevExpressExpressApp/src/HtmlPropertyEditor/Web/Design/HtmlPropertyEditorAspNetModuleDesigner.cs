@@ -41,7 +41,7 @@ namespace DevExpress.ExpressApp.HtmlPropertyEditor.Web.Design {
             if (!webDesignerHelper.IsWebSite(project) && addedFiles.Count > 0) {
                 // The resource prefix becomes a folder path, for example
                 // "DevExpress.ASPxHtmlEditorForms." gives "DevExpress\ASPxHtmlEditorForms\", which
-                // is passed to the conversion as the folder to ignore.
+                // is passed to the conversion as the folder to convert.
                 string ignoreFolder = dxAspxHtmlEditorForms.Replace('.', '\\');
                 webDesignerHelper.ConvertUserControlsToWebApplication(project, ignoreFolder);
             }
