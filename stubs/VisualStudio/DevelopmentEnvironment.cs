@@ -1,7 +1,8 @@
 // Part of the Visual Studio stand-in (stands in for Visual Studio 2005 and 2008, ProgIDs VisualStudio.DTE.8.0
 // and 9.0, as their automation object EnvDTE.DTE). At start it loads, as Visual Studio does, the packages
 // listed under AutoLoadPackages that stand under Packages; a package with a Menus entry brings its commands.
-// It keeps the toolbox (see Toolbox.cs) and saves it when it quits.
+// It keeps the toolbox (see Toolbox.cs) and saves it when it quits, and the open solution with its Solution
+// Explorer window (see Designers/Solution.cs).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
