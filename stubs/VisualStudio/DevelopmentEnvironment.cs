@@ -16,13 +16,12 @@ namespace VisualStudioStandIn {
 	public class VisualStudio2008 : ContextBoundObject {
 	}
 	public class DevelopmentEnvironment {
-		readonly string version;
 		readonly Toolbox toolbox;
 		readonly List<string> commandPackages = new List<string>();
 		readonly Designers.Solution solution;
 		public DevelopmentEnvironment(string progID) {
 			solution = new Designers.Solution(this);
-			version = progID.Substring("VisualStudio.DTE.".Length);
+			string version = progID.Substring("VisualStudio.DTE.".Length);
 			toolbox = new Toolbox(this, version);
 			string root = @"Software\Microsoft\VisualStudio\" + version;
 			using(RegistryKey autoLoad = Registry.LocalMachine.OpenSubKey(root + @"\AutoLoadPackages"))
@@ -38,7 +37,6 @@ namespace VisualStudioStandIn {
 									commandPackages.Add(package);
 			}
 		}
-		public string Version { get { return version; } }
 		public Windows Windows { get { return new Windows(toolbox); } }
 		public Designers.Solution Solution { get { return solution; } }
 		public Commands Commands { get { return new Commands(this, toolbox); } }
