@@ -1,7 +1,8 @@
 // Part of the Visual Studio stand-in (stands in for Visual Studio 2005 and 2008, ProgIDs VisualStudio.DTE.8.0
 // and 9.0, as their automation object EnvDTE.DTE). At start it loads, as Visual Studio does, the packages
 // listed under AutoLoadPackages that stand under Packages; a package with a Menus entry brings its commands.
-// It keeps the toolbox (see Toolbox.cs) and saves it when it quits.
+// It keeps the toolbox (see Toolbox.cs) and saves it when it quits, and the open solution with its Solution
+// Explorer window (see Designers/Solution.cs).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -17,7 +18,9 @@ namespace VisualStudioStandIn {
 	public class DevelopmentEnvironment {
 		readonly Toolbox toolbox;
 		readonly List<string> commandPackages = new List<string>();
+		readonly Designers.Solution solution;
 		public DevelopmentEnvironment(string progID) {
+			solution = new Designers.Solution(this);
 			string version = progID.Substring("VisualStudio.DTE.".Length);
 			toolbox = new Toolbox(this, version);
 			string root = @"Software\Microsoft\VisualStudio\" + version;
@@ -35,6 +38,7 @@ namespace VisualStudioStandIn {
 			}
 		}
 		public Windows Windows { get { return new Windows(toolbox); } }
+		public Designers.Solution Solution { get { return solution; } }
 		public Commands Commands { get { return new Commands(this, toolbox); } }
 		internal bool HasPackageCommands { get { return commandPackages.Count > 0; } }
 		public void Quit() {
@@ -49,6 +53,8 @@ namespace VisualStudioStandIn {
 		public Window Item(object index) {
 			if(string.Equals(index as string, EnvDTE.Constants.vsWindowKindToolbox, StringComparison.OrdinalIgnoreCase))
 				return new Window(toolbox);
+			if(string.Equals(index as string, EnvDTE.Constants.vsWindowKindSolutionExplorer, StringComparison.OrdinalIgnoreCase))
+				return new Designers.SolutionExplorerWindow(toolbox, toolbox.Owner.Solution);
 			throw new ArgumentException("No window " + index);
 		}
 	}
@@ -57,7 +63,7 @@ namespace VisualStudioStandIn {
 		public Window(Toolbox toolbox) {
 			this.toolbox = toolbox;
 		}
-		public object Object { get { return AutomationProxy.Wrap(typeof(EnvDTE.ToolBox), toolbox); } }
+		public virtual object Object { get { return AutomationProxy.Wrap(typeof(EnvDTE.ToolBox), toolbox); } }
 	}
 	public class Commands {
 		// The toolbox installer package's command: "tab;hex of a BinaryFormatter ToolboxItem" in, "" or the hex
