@@ -6,60 +6,6 @@ namespace DevExpress.ProjectUpdater {
 	#region additional updaters for version 6.3:
 
 	/// <summary>
-	/// Adds a reference to the prerequisite assembly before each reference to the requisite one.
-	/// Does nothing if the prerequisite is already referenced in any form listed in
-	/// ReferencesRegExesPatterns.
-	/// </summary>
-	public abstract class AddNewPrerequisiteReferenceFileUpdaterBase : RegExFileUpdater {
-		protected abstract string PrerequisiteFormatString { get; }
-		protected abstract string RequisiteFormatString { get; }
-		protected abstract string[] ReferencesRegExesPatterns { get; }
-
-
-		protected virtual string PrerequisiteMatchRegEx {
-			get { return FileUpdaterHelper.ConvertFormatToRegEx(PrerequisiteFormatString); }
-		}
-		protected virtual string RequisiteFileRegEx {
-			get { return FileUpdaterHelper.ConvertFormatToRegEx(RequisiteFormatString); }
-		}
-		protected override string DoProcess(string text) {
-			foreach(string regExPattern in ReferencesRegExesPatterns) {
-				// A single existing prerequisite reference anywhere in the text blocks every
-				// insertion, so running the updater again on its own output adds nothing.
-				if(Regex.IsMatch(text, String.Format(regExPattern, PrerequisiteMatchRegEx), RegexOptions)) {
-					return text;
-				}
-			}		
-			return base.DoProcess(text);
-		}
-		protected override string[] GetRegExStrings() {
-			ArrayList list = new ArrayList();
-			foreach(string regExPattern in ReferencesRegExesPatterns) {
-				// {0} in each pattern receives the requisite regex, so each match is one complete
-				// requisite reference element.
-				list.Add(string.Format(regExPattern, RequisiteFileRegEx));
-			}
-			return (string[])list.ToArray(typeof(string));
-		}
-		protected override RegexOptions RegexOptions {
-			get { return RegexOptions.IgnoreCase | RegexOptions.Singleline; }
-		}
-		protected override string MatchPatcher(Match match) {
-			// The requisite name with "v8.2" in its {0} is used as a pattern and replaced by the
-			// prerequisite name, so the copy keeps the element's other attributes. E.g.
-			// "DevExpress.Utils.v8.2" becomes "DevExpress.Data.v8.2".
-			string prerequisireText = Regex.Replace(match.ToString(), String.Format(RequisiteFormatString, "v8.2"),
-				new MatchEvaluator(AssemblyMatchPatcher), RegexOptions);
-			// The new prerequisite element goes in front of the original element, and the original
-			// stays unchanged.
-			return prerequisireText + "\r\n" + match.ToString();
-		}
-		private string AssemblyMatchPatcher(Match match) {
-			return String.Format(PrerequisiteFormatString, "v8.2");
-		}
-
-	}
-	/// <summary>
 	/// Three project-file forms are covered: an AssemblyName attribute, a self-closing Include
 	/// element, and an Include element with a body up to its closing tag.
 	/// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     public class XAFFileProcessor : FileProcessor {
         /// <summary>
         /// Copies "Model.xml" to "Model.xafml" in the same folder, and never overwrites an existing

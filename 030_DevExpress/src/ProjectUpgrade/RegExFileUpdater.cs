@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     public abstract class RegExFileUpdater : FileUpdaterBase {
         protected abstract string[] GetRegExStrings();
         protected abstract string MatchPatcher(Match match);

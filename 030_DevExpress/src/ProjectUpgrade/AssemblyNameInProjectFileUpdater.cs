@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     /// <summary>
     /// Rewrites suite references, ClickOnce publish entries and a library project's own
     /// AssemblyName, in both attribute-style and element-style project formats.

@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     /// <summary>
     /// Rewrites the assembly attributes of config &lt;add&gt; elements through the same patcher
     /// used for project references, so both get the same names.

@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-namespace DevExpress.ProjectUpdater
+namespace DevExpress.ProjectUpgrade
 {
     /// <summary>
     /// Replaces 'Modules' assembly references in config files with valid assembly names.

@@ -1,6 +1,6 @@
 using System;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     public class ResourceFileUpdater : RegExFileUpdater {
         protected readonly ConversionParameters Parameters;
         public ResourceFileUpdater(ConversionParameters parameters) {

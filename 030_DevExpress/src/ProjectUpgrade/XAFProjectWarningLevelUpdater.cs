@@ -1,6 +1,6 @@
 using System;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     /// <summary>
     /// Updates 'Warning Level' project option for XAF projects from 0 to 4.
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
 	/// <summary>
 	/// Shared base for page and config updaters that hand each match to ReferenceMatchPatcher.
 	/// </summary>
@@ -73,7 +73,7 @@ namespace DevExpress.ProjectUpdater {
             get { return System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline; }
         }
         protected override string[] GetRegExStrings() {
-            // Matches only the v8.2 UI assembly with Namespace and TagPrefix following in this
+            // Matches only the current UI assembly with Namespace and TagPrefix following in this
             // order with these exact values. It too must run after the version upgrade.
             return new string[] {@"<%@\s+Register\s+Assembly=""" + 
                 FileUpdaterHelper.ConvertFormatToRegEx("DevExpress.XtraCharts.{0}.UI") +

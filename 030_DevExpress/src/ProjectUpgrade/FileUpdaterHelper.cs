@@ -1,9 +1,15 @@
 using System;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     public class FileUpdaterHelper {
-        public const string Version = "v8.2";
-        public const string FullVersion = "8.2.4.0";
+        public const string Version = AssemblyInfo.VSuffixWithoutSeparator;
+        public const string FullVersion = AssemblyInfo.Version;
+        /// <summary>
+        /// The framework's assemblies get the version given by /XV:, else the suite's.
+        /// </summary>
+        public static string XAFVersion {
+            get { return ConversionParameters.XafVersion.Length > 0 ? ConversionParameters.XafVersion : FullVersion; }
+        }
         const string XPOProvidersName = "DevExpress.Xpo." + Version + ".Providers";
         const string WebDumpName = "DevExpress.Web." + Version;
 
@@ -72,9 +78,9 @@ namespace DevExpress.ProjectUpdater {
 
         /// <summary>
         /// The merged provider and web names are checked first and returned without the rules
-        /// below. Examples: "DevExpress.XtraGrid.v7.3" gives "DevExpress.XtraGrid.v8.2",
-        /// "DevExpress.XtraGrid.Design" gives "DevExpress.XtraGrid.v8.2.Design", and
-        /// "DevExpress.Data" gives "DevExpress.Data.v8.2".
+        /// below. Examples: "DevExpress.XtraGrid.v7.3" gives "DevExpress.XtraGrid.v9.1",
+        /// "DevExpress.XtraGrid.Design" gives "DevExpress.XtraGrid.v9.1.Design", and
+        /// "DevExpress.Data" gives "DevExpress.Data.v9.1".
         /// </summary>
         public static string GetValidAssemblyName(string assemblyName) {
             string loweredAssemblyName = assemblyName.ToLower();

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     // update HintPaths in csproj files
         public class XAFFileUpdaterHintPaths : RegExFileUpdater {
             protected override string[] GetRegExStrings() { return new string[] {
@@ -64,9 +64,9 @@ namespace DevExpress.ProjectUpdater {
                     string[] del = validAssemblyName.Split(',');
                     s = s.Replace(match1.ToString(), hintPathMatch);
                     s = s.Replace(match1.Groups["AssemblyName"].Value, del[0]);
-                    // Collapses a doubled "v8.2.v8.2" left by the replacements above into a single
-                    // suffix.
-                    s = s.Replace("v8.2.v8.2", "v8.2");
+                    // Collapses a doubled version suffix such as "v9.1.v9.1" left by the replacements
+                    // above into a single one.
+                    s = s.Replace(FileUpdaterHelper.Version + "." + FileUpdaterHelper.Version, FileUpdaterHelper.Version);
                 }
             }
             return s;

@@ -1,15 +1,14 @@
 using System;
 using System.Windows.Forms;
-using DevExpress.ProjectUpdater;
 
-namespace ProjectConverter
+namespace DevExpress.ProjectUpgrade
 {
     /// <summary>
     /// Supplies the XAF processor, which also handles model files and app.config.
     /// </summary>
-    public class XAFConverter : CSProjUpdate.Converter
+    public class XAFConverter : Converter
     {
-        protected override DevExpress.ProjectUpdater.FileProcessor CreateProcessor(ConversionParameters args)
+        protected override FileProcessor CreateProcessor(ConversionParameters args)
         {
             return new XAFFileProcessor(args);
         }

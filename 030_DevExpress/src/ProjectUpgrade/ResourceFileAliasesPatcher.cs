@@ -1,4 +1,4 @@
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     /// <summary>
     /// Also registered for resx. AssemblyName is the Name attribute, and every occurrence of it in
     /// the tag is rewritten, including inside the alias.

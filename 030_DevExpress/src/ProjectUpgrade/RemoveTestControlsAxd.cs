@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace DevExpress.ProjectUpdater
+namespace DevExpress.ProjectUpgrade
 {
     /// <summary>
     /// Deletes every &lt;add&gt; element whose path is TestControls.axd, whatever its verb or type.

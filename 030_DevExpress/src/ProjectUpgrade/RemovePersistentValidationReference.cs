@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     /// <summary>
     /// Drops every project reference whose name contains DevExpress.Persistent.Validation and
     /// returns other references unchanged.

@@ -1,35 +1,34 @@
 using System;
 using System.Windows.Forms;
 
-namespace DevExpress.ProjectUpdater
+namespace DevExpress.ProjectUpgrade
 {
     /// <summary>
     /// Adds the XAF-specific updaters to the end of the shared collection.
     /// </summary>
     public static class GarbageAdder
     {
-        public static void Execute(FileUpdaterCollection fileUpdaters)
+        public static void Execute(FileUpdaterCollection fileUpdaters, ConversionParameters args)
         {
             fileUpdaters.AddFileUpdater(new XAFFileUpdater());
-            // The parameters field is set only by CreateForm. Before CreateForm runs, these
-            // updaters receive null.
-            fileUpdaters.AddFileUpdater(new XAFFileUpdaterLongReferences(parameters));
+            fileUpdaters.AddFileUpdater(new XAFFileUpdaterLongReferences(args));
             fileUpdaters.AddFileUpdater(new XAFFileUpdaterHintPaths());
             fileUpdaters.AddFileUpdater(new RemovePersistentValidationReference());
-            fileUpdaters.AddFileUpdater(new RemoveTestControlsAxd());
+            fileUpdaters.AddFileUpdater(new TestControlsAxdUpdater());
             fileUpdaters.AddFileUpdater(new XAFProjectWarningLevelUpdater());
 
             fileUpdaters.AddFileUpdater(new AddImageResourceAxdUpdater());
             fileUpdaters.AddFileUpdater(new XAFModelFileExtensionsUpdater());
 
-            fileUpdaters.AddFileUpdater(new XafWebConfigFilePatcher(parameters));
+            fileUpdaters.AddFileUpdater(new XafWebConfigFilePatcher(args));
             fileUpdaters.AddFileUpdater(new XAFRemoveASPxDataControlsReference());
         }
 
         private static ConversionParameters parameters;
         /// <summary>
-        /// "a;b" sends a to the XAF updaters and b to the main run. Without ';', the XAF side gets
-        /// the given token. More than two parts throws.
+        /// The older start: "a;b" keeps a in the parameters field and sends b to the main run.
+        /// Without ';', the main run gets the older suite token. More than two parts throws. The
+        /// updaters above take the main run's parameters.
         /// </summary>
         public static Form CreateForm(ConversionParameters p)
         {
@@ -61,7 +60,7 @@ namespace DevExpress.ProjectUpdater
             if (p.ForcedPublicKeyToken == ConversionParameters.GetDefaultPublicKeyToken())
                 p.ForcedPublicKeyToken = "49d90c14d24271b5";
 
-            return new ProjectConverter.frmXAFMain(p);
+            return new frmMain(p);
         }
     }
 }

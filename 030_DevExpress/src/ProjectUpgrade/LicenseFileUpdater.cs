@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace DevExpress.ProjectUpdater {
+namespace DevExpress.ProjectUpgrade {
     public class LicenseFileUpdater : FileUpdaterBase {
         public LicenseFileUpdater() {
         }
