@@ -120,6 +120,15 @@ namespace Tools.Tests {
 		}
 
 		[Fact]
+		public void SuppressedMessagesLeaveTheWindowOpenOnErrors() {
+			File.WriteAllBytes(Path.Combine(dir, "Web/Default.aspx"), Encoding.UTF8.GetBytes("<%@ Register Assembly=\"DevExpress.Web.v8.2\" %>Grüße"));
+			Start("/SC", "/SM", dir);
+			Assert.Null(ReadModal(delegate { WaitFor(() => Get<TextBox>(form, "teNotes").Text.Contains("Conversion complete.") && Get<Button>(form, "bProcess").Enabled); }));
+			Assert.False(form.IsDisposed);
+			Assert.Contains("error converting file", Get<TextBox>(form, "teNotes").Text);
+		}
+
+		[Fact]
 		public void RecentFoldersAreRestoredWithTheGivenPathOnTopAndStoredOnClose() {
 			using(var key = TestUserRegistry.CurrentUser(StorePath)) {
 				key.SetValue("Item0", "/a");

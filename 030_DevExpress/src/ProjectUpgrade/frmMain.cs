@@ -13,7 +13,7 @@ namespace DevExpress.ProjectUpgrade
 	/// </summary>
 	public class frmMain : System.Windows.Forms.Form
 	{
-		bool start, close;
+		bool start, close, suppressMessages;
         string forcedPublicKeyToken;
         private PropertyStoreDesign store;
 		private string storePath = @"Software\Northwind Tools\ProjectConverter\";
@@ -65,6 +65,7 @@ namespace DevExpress.ProjectUpgrade
             // Start-and-close also implies start; close alone never triggers a run.
             start = args.StartAutomatically || args.StartAndCloseAutomatically;
             close = args.StartAndCloseAutomatically;
+            suppressMessages = args.SuppressMessages;
 
             Text = string.Format("Project Converter ({0})", AssemblyInfo.Version);
         }
@@ -175,10 +176,11 @@ namespace DevExpress.ProjectUpgrade
                     // On errors the form stays open so the log can be read, even in
                     // start-and-close mode.
                     close = false;
-                    MessageBox.Show(this,
-                        "There were errors during the conversion process. " +
-                        "Please check the conversion log for more information.",
-                        "Attention", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    if (!suppressMessages)
+                        MessageBox.Show(this,
+                            "There were errors during the conversion process. " +
+                            "Please check the conversion log for more information.",
+                            "Attention", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
 
                 if (close)
