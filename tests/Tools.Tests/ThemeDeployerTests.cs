@@ -129,6 +129,11 @@ namespace Tools.Tests {
 		}
 
 		[Fact]
+		public void BrowseAsksForTheSitePath() {
+			Assert.Contains("Select site path:", ReadModal(delegate { Click(form, "btnBrowse"); }));
+		}
+
+		[Fact]
 		public void StopAbortsTheCopy() {
 			form.BeginInvoke(new MethodInvoker(delegate { Click(form, "btnExecute"); }));
 			CopyTo(site);
