@@ -8,7 +8,7 @@ using static Tools.Tests.WinFormsDriver;
 
 namespace Tools.Tests {
 	// 030: the converter's window as Main starts it, on a small solution the tests write.
-	[Collection("WinForms")]
+	[Collection("Forms")]
 	public class ProjectConverterTests : IDisposable {
 		const string Token = ", Version=8.2.4.0, Culture=neutral, PublicKeyToken=49d90c14d24271b5";
 		const string XafToken = ", Version=8.2.4.4816, Culture=neutral, PublicKeyToken=5377c8e3b72b4073";

@@ -7,9 +7,9 @@ using static Tools.Tests.WinFormsDriver;
 
 namespace Tools.Tests {
 	// 001: the window as Main starts it, on a themes source installed under a root that the
-	// registry names (without MONO_IOMAP the code's "Components\" and "Sources\..." parts are
-	// plain folder names).
-	[Collection("WinForms")]
+	// registry names. The test writes the paths with backslashes as the code forms them, so both
+	// meet in the same folders with or without MONO_IOMAP.
+	[Collection("Forms")]
 	public class ThemeDeployerTests : IDisposable {
 		readonly string site = NewFolder();
 		readonly string iisRoot = NewFolder();
