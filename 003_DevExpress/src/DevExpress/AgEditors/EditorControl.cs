@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using DevExpress.Xpf.Editors.Settings;
-using DevExpress.Xpf.Editors.Validation;
 using DevExpress.WPFToSLUtils;
 namespace DevExpress.AgEditors {
     public class EditorControl : SLControl {

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Data;
-using DevExpress.AgEditors.UIConstraints;
 using DevExpress.AgEditors.Helpers;
 using DevExpress.AgEditors.Settings;
 using DevExpress.AgEditors.Controls;

@@ -33,10 +33,10 @@ namespace DevExpress.AgEditors.ElementStyles {
       System.Resources.ResourceManager manager = new System.Resources.ResourceManager(assemblyName, typeof(dxElementStyles).Assembly);
       System.IO.UnmanagedMemoryStream stream = manager.GetStream("themes/dxelementstyles.xaml");
       string xmlResult = new System.IO.StreamReader(stream).ReadToEnd();
-      // Drops everything before the first '<', so XamlReader.Load receives text that starts with
+      // Drops everything before the first '<', so XamlReader.Parse receives text that starts with
       // markup.
       xmlResult = xmlResult.Remove(0, xmlResult.IndexOf('<'));
-      return System.Windows.Markup.XamlReader.Load(xmlResult) as System.Windows.ResourceDictionary;
+      return System.Windows.Markup.XamlReader.Parse(xmlResult) as System.Windows.ResourceDictionary;
     }
     static void StyleNameChanged(DependencyObject o) {
       // Setting StyleName replaces the element's Style with the dictionary entry of that name.
