@@ -433,10 +433,10 @@ namespace DevExpress.AgMenu {
 		private void UpdateViewStyle() {
 			if(Menu == null) return;
 			if(Menu.IsPopupMenu) {
-				SetValue(ViewStyleProperty, IsSubItem ? AgMenuItemViewStyle.PopupSubItem : AgMenuItemViewStyle.PopupTopItem);
+				SetValue(ViewStyleProperty, IsSubItem ? AgMenuItemViewStyle.PopupMenuSubItem : AgMenuItemViewStyle.PopupMenuItem);
 				return;
 			} else {
-				SetValue(ViewStyleProperty, IsSubItem ? AgMenuItemViewStyle.SubItem : AgMenuItemViewStyle.TopItem);
+				SetValue(ViewStyleProperty, IsSubItem ? AgMenuItemViewStyle.MenuSubItem : AgMenuItemViewStyle.MenuItem);
 				return;
 			}
 		}

@@ -6,6 +6,7 @@ namespace DevExpress.AgMenu {
 	using System.Windows.Controls;
 	using System.Windows.Media.Imaging;
 	using DevExpress.AgMenu.Internal;
+	using MenuItem = DevExpress.AgMenu.Internal.MenuItem;
 
 	/// <summary>
 	/// The loader is the list of top-level items. Every load appends, so loading the same data

@@ -29,7 +29,7 @@ namespace DevExpress.AgMenu.DefaultStyle {
 			} else {
 				// An item with no menu is keyed as a horizontal first item with a popup view
 				// style.
-				keys = GenerateItemTemplateKeys(itemType.Name, Orientation.Horizontal, AgMenuItemPosition.First, item.IsSubItem ? AgMenuItemViewStyle.PopupSubItem : AgMenuItemViewStyle.PopupTopItem);
+				keys = GenerateItemTemplateKeys(itemType.Name, Orientation.Horizontal, AgMenuItemPosition.First, item.IsSubItem ? AgMenuItemViewStyle.PopupMenuSubItem : AgMenuItemViewStyle.PopupMenuItem);
 			}
 			if(itemContainerTemplates != null) {
 				// Key order decides the winner: the first generated key that matches any template
@@ -46,7 +46,7 @@ namespace DevExpress.AgMenu.DefaultStyle {
 		/// <summary>
 		/// Builds fallback keys from most to least specific: eight keys, with orientation, position
 		/// and view style each dropped in turn. For example "AgMenuItem", Horizontal, First,
-		/// TopItem gives "AgMenuItem;Horizontal;First;TopItem" first and plain "AgMenuItem" last.
+		/// MenuItem gives "AgMenuItem;Horizontal;First;MenuItem" first and plain "AgMenuItem" last.
 		/// </summary>
 		protected virtual List<string> GenerateItemTemplateKeys(string baseName, Orientation orientation, AgMenuItemPosition itemPosition, AgMenuItemViewStyle itemViewStyle) {
 			List<string> keys = new List<string>();

@@ -7,9 +7,6 @@ using DevExpress.AgMenu.Utils;
 namespace DevExpress.AgMenu.Internal {
 	public enum AgMenuScrollButtonClickMode { Press, Hover };
 
-	public interface IAgMenuScrollViewer {
-		void MakeItemVisible(int index);
-	}
 
 	public class AgMenuScrollViewer : ContentControl, IAgMenuScrollViewerChildrenOwner, IAgMenuScrollViewer {
 		const string ElementBackwardButtonName = "BackwardButton";
