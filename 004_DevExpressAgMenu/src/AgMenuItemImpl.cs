@@ -111,6 +111,16 @@ namespace DevExpress.AgMenu {
 			}
 		}
 		/// <summary>
+		/// Children declared in markup land in the item's own collection; once it is read they
+		/// move, in order, to the sub-menu.
+		/// </summary>
+		protected override void OnInitialized(EventArgs e) {
+			base.OnInitialized(e);
+			ItemsControl markupItems = this;
+			if(markupItems.ItemsSource == null && markupItems.Items.Count > 0)
+				markupItems.MoveItemsTo(SubMenu);
+		}
+		/// <summary>
 		/// Data templates pass the item template of the children on to the sub-menu.
 		/// </summary>
 		protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue) {
