@@ -175,6 +175,7 @@ namespace DevExpress.AgMenu {
 				if(style != null) SubMenu.Style = style;
 			}
 			SubMenu.PopupAnimationType = root.PopupAnimationType;
+			SubMenu.PopupDelay = root.PopupDelay;
 			SubMenu.CheckAreaDisplayMode = root.CheckAreaDisplayMode;
 			SubMenu.PopupAlign = !Menu.IsPopupMenu && Menu.GetOrientation() == Orientation.Horizontal ? Orientation.Horizontal : Orientation.Vertical;
 			SubMenu.Popup(this, this.GetBoundsNew(null));
