@@ -176,7 +176,6 @@ namespace DevExpress.AgMenu {
 			}
 			SubMenu.PopupAnimationType = root.PopupAnimationType;
 			SubMenu.PopupDelay = root.PopupDelay;
-			SubMenu.CheckAreaDisplayMode = root.CheckAreaDisplayMode;
 			SubMenu.PopupAlign = !Menu.IsPopupMenu && Menu.GetOrientation() == Orientation.Horizontal ? Orientation.Horizontal : Orientation.Vertical;
 			SubMenu.Popup(this, this.GetBoundsNew(null));
 			MenuCheckItemState(oldState);

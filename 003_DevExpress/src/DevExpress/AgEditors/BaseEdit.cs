@@ -22,7 +22,6 @@ namespace DevExpress.AgEditors {
 		public static readonly DependencyProperty EditModeProperty;
 		public static readonly DependencyProperty EditTemplateProperty;
 		public static readonly DependencyProperty DisplayTemplateProperty;
-		public static readonly SLRoutedEvent EditValueChangedEvent;
 		static BaseEdit() {
 			EditValueProperty = DependencyPropertyManager.Register("EditValue", typeof(object), typeof(BaseEdit),
 				new SLPropertyMetadata(null, (d, e) => ((BaseEdit)d).OnEditValueChanged(e.OldValue, e.NewValue)));
@@ -34,7 +33,6 @@ namespace DevExpress.AgEditors {
 				new SLPropertyMetadata(null, (d, e) => ((BaseEdit)d).UpdateTemplate()));
 			DisplayTemplateProperty = DependencyPropertyManager.Register("DisplayTemplate", typeof(ControlTemplate), typeof(BaseEdit),
 				new SLPropertyMetadata(null, (d, e) => ((BaseEdit)d).UpdateTemplate()));
-			EditValueChangedEvent = EventManager.RegisterRoutedEvent("EditValueChanged", RoutingStrategy.Direct, typeof(RoutedEventHandler), typeof(BaseEdit));
 		}
 		public static void OnValueChanged(DependencyObject d, SLDependencyPropertyChangedEventArgs e) {
 			((BaseEdit)d).OnValueChanged();
@@ -66,10 +64,6 @@ namespace DevExpress.AgEditors {
 		public ControlTemplate DisplayTemplate {
 			get { return (ControlTemplate)GetValue(DisplayTemplateProperty); }
 			set { SetValue(DisplayTemplateProperty, value); }
-		}
-		public event RoutedEventHandler EditValueChanged {
-			add { AddHandler(EditValueChangedEvent, value); }
-			remove { RemoveHandler(EditValueChangedEvent, value); }
 		}
 		/// <summary>
 		/// Settings given by a grid column replace the editor's own ones and are copied into it.
@@ -181,7 +175,6 @@ namespace DevExpress.AgEditors {
 			} finally {
 				IsEditValueChanging = false;
 			}
-			RaiseEvent(new SLRoutedEventArgs(EditValueChangedEvent, this));
 		}
 		/// <summary>
 		/// An EditValue set from outside is copied into the editor's value; one that comes from the
