@@ -1,0 +1,19 @@
+using System.Windows.Input;
+
+namespace DevExpress.Data {
+	/// <summary>
+	/// A key press from the platform's keyboard events, with the modifiers held at that moment.
+	/// </summary>
+	public partial class KeyEventArgs {
+		public KeyEventArgs(System.Windows.Input.KeyEventArgs e)
+			: this(ToKeys(e.Key == Key.System ? e.SystemKey : e.Key, Keyboard.Modifiers)) {
+		}
+		static Keys ToKeys(Key key, ModifierKeys modifiers) {
+			Keys result = (Keys)KeyInterop.VirtualKeyFromKey(key);
+			if((modifiers & ModifierKeys.Shift) != 0) result |= Keys.Shift;
+			if((modifiers & ModifierKeys.Control) != 0) result |= Keys.Control;
+			if((modifiers & ModifierKeys.Alt) != 0) result |= Keys.Alt;
+			return result;
+		}
+	}
+}
