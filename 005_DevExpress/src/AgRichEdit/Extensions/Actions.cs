@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using DevExpress.AgMenu;
+using DevExpress.AgCore;
 using System.Reflection;
 using System.Windows.Controls;
 using System.Collections.Generic;

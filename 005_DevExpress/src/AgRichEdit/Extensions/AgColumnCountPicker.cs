@@ -77,7 +77,7 @@ namespace DevExpress.AgRichEdit.Extensions {
         protected override void HandleMouseMove(Point mousePos) {
             Popup controlPopup = (Popup)this.FindParent(typeof(Popup));
             if (controlPopup != null &&  mousePos != AgSizeEnteringControl.OutOfControlMousePos) {
-                Point popupPos = controlPopup.TransformToVisual(null).Transform(new Point(0.0, 0.0));
+                Point popupPos = controlPopup.TransformToVisual(Application.Current.RootVisual).Transform(new Point(0.0, 0.0));
 
                 mousePos = new Point(mousePos.X - popupPos.X, mousePos.Y - popupPos.Y);
             }

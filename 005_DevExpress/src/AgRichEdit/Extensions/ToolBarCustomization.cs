@@ -104,6 +104,14 @@ namespace DevExpress.AgRichEdit.Extensions {
                 if (string.IsNullOrEmpty(menu.Name))
                     return;
                 string fileName = this.Name + "." + menu.Name + ".customization";
+                IsolatedStorageFile isoStore = IsolatedStorageFile.GetUserStoreForApplication();
+                if (!isoStore.FileExists(fileName))
+                    continue;
+                using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(fileName, FileMode.Open, isoStore)) {
+                    menu.SetVisible(stream.ReadByte() != 0);
+                    foreach (AgMenuItemBase subItem in menu.Items)
+                        subItem.SetVisible(stream.ReadByte() != 0);
+                }
             }
         }
 
