@@ -19,7 +19,7 @@ namespace DevExpress.AgDataGrid {
 	}
 	public enum AgDataGridRowState {
 		Normal,
-		AlternativeNormal,
+		NormalAlternative,
 		MouseOver,
 		Focused,
 		Selected,

@@ -6,7 +6,6 @@ namespace DevExpress.AgDataGrid {
     using System.Windows.Media.Animation;
     using DevExpress.AgData;
     using DevExpress.AgCore;
-    using DevExpress.AgCore.UIAutomation;
     using DevExpress.AgDataGrid.UIAutomation;
     
     [TemplatePart(Name = StateNormalName, Type = typeof(Storyboard))]

@@ -9,6 +9,7 @@ namespace DevExpress.AgDataGrid {
     using System.Windows.Media.Animation;
     using DevExpress.AgData;
     using DevExpress.AgCore;
+    using DevExpress.AgEditors.ElementStyles;
     using System.Reflection;
     using System.Linq;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.AgCore;
-using DevExpress.Xpf.Utils;
 using DevExpress.AgDataGrid.Commands;
 using DevExpress.AgDataGrid.Utils;
 using DevExpress.Data;
@@ -25,7 +24,7 @@ namespace DevExpress.AgDataGrid
         {
             // Only the left button acts; right and middle presses leave focus and selection
             // unchanged.
-            if ((e.Button & MouseButton.Left) == 0)
+            if ((e.Button & MouseButtons.Left) == 0)
                 return;
             // Focus is taken before the click is processed so that editing and selection act on a
             // grid that already has keyboard focus.

@@ -17,6 +17,7 @@ namespace DevExpress.AgDataGrid {
 		Like,
 		Equals,
 		Contains,
+		StartsWith,
 	}
 	public enum ColumnHeadersFilterMode {
 		RegularList,

@@ -6,6 +6,7 @@ using DevExpress.Data.Filtering;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.AgCore;
+using DevExpress.AgEditors.ElementStyles;
 
 namespace DevExpress.AgDataGrid
 {

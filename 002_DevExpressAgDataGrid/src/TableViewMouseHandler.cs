@@ -1,7 +1,6 @@
 using System.Drawing;
 using DevExpress.Data;
 using DevExpress.Utils;
-using DevExpress.AgDataGrid.Helpers;
 using DevExpress.AgDataGrid.Commands;
 namespace DevExpress.AgDataGrid {
     /// <summary>

@@ -100,6 +100,8 @@ namespace DevExpress.AgDataGrid.Localization {
             AddString(AgDataGridStringId.MenuCmd_InvertCellRowSelectionNavigationDescription, "Scroll Vertically By Phisical Offset");
             AddString(AgDataGridStringId.MenuCmd_BeginEdit, "Scroll Vertically By Phisical Offset");
             AddString(AgDataGridStringId.MenuCmd_BeginEditDescription, "Scroll Vertically By Phisical Offset");
+            AddString(AgDataGridStringId.MenuCmd_CancelEdit, "Cancel Edit");
+            AddString(AgDataGridStringId.MenuCmd_CancelEditDescription, "Cancel Edit");
         }
         public static XtraLocalizer<AgDataGridStringId> CreateDefaultLocalizer() {
             return new AgDataGridResLocalizer();

@@ -104,6 +104,8 @@ namespace DevExpress.AgDataGrid.Localization {
         MenuCmd_InvertCellRowSelectionNavigation,
         MenuCmd_InvertCellRowSelectionNavigationDescription,
         MenuCmd_BeginEdit,
-        MenuCmd_BeginEditDescription
+        MenuCmd_BeginEditDescription,
+        MenuCmd_CancelEdit,
+        MenuCmd_CancelEditDescription
     }
 }

@@ -7,5 +7,7 @@ namespace DevExpress.AgEditors {
         Standalone,
         GridInactive,
         GridActive,
+        InplaceInactive = GridInactive,
+        InplaceActive = GridActive,
     }
 }

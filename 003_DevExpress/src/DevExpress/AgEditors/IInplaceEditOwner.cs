@@ -14,6 +14,8 @@ namespace DevExpress.AgEditors {
         Left,
         Center,
         Right,
-        Stretch
+        Stretch,
+        Near = Left,
+        Far = Right
     }    
 }
