@@ -11,7 +11,7 @@ namespace DevExpress.AgCore {
 	/// coordinates). ShowDialog puts a veil under it, so the rest of the page takes no input until
 	/// the window is hidden.
 	/// </summary>
-	public class AgWindow : ContentControl {
+	public partial class AgWindow : ContentControl {
 		readonly Popup popup;
 		AgVeil veil;
 		double left, top;
