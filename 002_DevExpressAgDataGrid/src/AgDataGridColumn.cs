@@ -56,6 +56,10 @@ namespace DevExpress.AgDataGrid {
         public BaseEditSettings EditSettings { get { return (BaseEditSettings)GetValue(EditSettingsProperty); } set { SetValue(EditSettingsProperty, value); } }
         public object AutoFilterValue { get { return GetValue(AutoFilterValueProperty); } set { SetValue(AutoFilterValueProperty, value); } }
         public AutoFilterCondition AutoFilterCondition { get; set; }
+        /// <summary>
+        /// The header's filter popup: a list to pick one value from (Default, List) or check boxes (CheckedList).
+        /// </summary>
+        public FilterPopupMode FilterPopupMode { get; set; }
         public bool AllowEditing { get; set; }
         public bool AllowResizing { get; set; }
         public bool AllowFiltering { get; set; }

@@ -50,7 +50,7 @@ namespace DevExpress.AgDataGrid {
         protected override Size MeasureOverride(Size constraint) {
             Size size = base.MeasureOverride(constraint);
             if(Grid != null && Parent != null && Parent == Grid.HeadersPanel)
-                size.Width = Owner.GetColumnHeaderWidth(column) + Owner.ColumnIndent(column);
+                size.Width = Owner.GetColumnHeaderWidth(column);
             return size;
         }
         public void SetZIndexProperties(int zIndex) {
@@ -137,7 +137,7 @@ namespace DevExpress.AgDataGrid {
         /// </summary>
         protected virtual void ShowFilterPopup() {
             if(Owner == null || !AllowFiltering) return;
-            FilterBox box = new FilterRegularListBox();
+            FilterBox box = column.FilterPopupMode == FilterPopupMode.CheckedList ? (FilterBox)new FilterCheckedListBox() : new FilterRegularListBox();
             box.Owner = column;
             box.FilterCriteriaOperand = column.FieldName;
             box.FilterItems = Owner.GetFilterItems(column.FieldName);

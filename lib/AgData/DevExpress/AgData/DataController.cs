@@ -29,6 +29,7 @@ namespace DevExpress.AgData {
 		readonly SelectionController selectionController;
 		CriteriaOperator filterCriteria;
 		List<int> rows = new List<int>();
+		Dictionary<int, int> controllerRowByListRow = new Dictionary<int, int>();
 		List<int> visibleRows = new List<int>();
 		Dictionary<int, int> visibleIndexes = new Dictionary<int, int>();
 		int focusedControllerRow = InvalidRow;
@@ -170,9 +171,15 @@ namespace DevExpress.AgData {
 					if(group.ChildGroups.Count > 0)
 						group.ChildControllerRow = group.ChildGroups[0].ChildControllerRow;
 			}
-			rows = result;
+			SetRows(result);
 			CalcTotalSummary();
 			BuildVisibleRows();
+		}
+		void SetRows(List<int> newRows) {
+			rows = newRows;
+			controllerRowByListRow = new Dictionary<int, int>();
+			for(int i = 0; i < rows.Count; i++)
+				controllerRowByListRow[rows[i]] = i;
 		}
 		int CompareListRows(int a, int b) {
 			foreach(DataColumnSortInfo info in sortInfo) {
@@ -349,8 +356,8 @@ namespace DevExpress.AgData {
 		/// The handle of a row of the data source, or InvalidRow when the filter hides it.
 		/// </summary>
 		public int GetControllerRow(int listSourceRow) {
-			int index = rows.IndexOf(listSourceRow);
-			return index < 0 ? InvalidRow : index;
+			int index;
+			return controllerRowByListRow.TryGetValue(listSourceRow, out index) ? index : InvalidRow;
 		}
 		public bool IsGroupRowHandle(int controllerRow) {
 			return controllerRow < 0 && controllerRow != InvalidRow;
@@ -394,10 +401,15 @@ namespace DevExpress.AgData {
 			DataColumn column = columns[columnName];
 			if(column == null || listSource == null) return result;
 			RowFilter filter = new RowFilter(RowFilter.RemoveColumn(filterCriteria, columnName));
+			HashSet<object> seen = new HashSet<object>();
+			bool hasNull = false;
 			foreach(object row in listSource) {
 				if(!filter.Fit(row)) continue;
 				object value = column.GetValue(row);
-				if(!result.Exists(v => CompareValues(v, value) == 0))
+				if(value == null || value is DBNull) {
+					if(!hasNull) result.Add(null);
+					hasNull = true;
+				} else if(seen.Add(value))
 					result.Add(value);
 			}
 			result.Sort(CompareValues);
@@ -554,12 +566,12 @@ namespace DevExpress.AgData {
 			int nextListRow = controllerRow + 1 < rows.Count ? rows[controllerRow + 1] : (controllerRow > 0 ? rows[controllerRow - 1] : -1);
 			listSource.RemoveAt(listRow);
 			if(nextListRow > listRow) nextListRow--;
-			List<int> oldRows = rows;
-			rows = new List<int>();
-			foreach(int row in oldRows)
-				if(row != listRow) rows.Add(row > listRow ? row - 1 : row);
+			List<int> remaining = new List<int>();
+			foreach(int row in rows)
+				if(row != listRow) remaining.Add(row > listRow ? row - 1 : row);
+			SetRows(remaining);
 			if(nextListRow >= 0)
-				focusedControllerRow = rows.IndexOf(nextListRow);
+				focusedControllerRow = GetControllerRow(nextListRow);
 			if(VisualClient != null) VisualClient.RowDeleted(listRow);
 			DoRefresh();
 			if(focusedControllerRow != oldFocused && VisualClient != null)
