@@ -101,11 +101,17 @@ namespace AgDataGrid.Tests {
 			Assert.Equal(new object[] { 1, 2, 7 }, c.GetFilteredItems("Qty"));
 			Assert.Equal(new object[] { "Oslo", "Rome" }, c.GetFilteredItems("City"));
 		}
+		/// <summary>
+		/// The list tells of the deletion while the row is being deleted, and the grid refreshes
+		/// then (as it does on a collection change).
+		/// </summary>
 		[Fact]
 		public void EditsCancelsAndDeletesTheFocusedRow() {
-			var orders = Orders();
+			var orders = new System.Collections.ObjectModel.ObservableCollection<Order>(Orders());
 			var client = new Client();
-			var c = Create(orders, client);
+			var c = new DataController { VisualClient = client };
+			c.DataSource = orders;
+			orders.CollectionChanged += (sender, e) => c.DoRefresh();
 			c.FocusedControllerRowIndex = 1;
 			Assert.True(c.BeginEdit());
 			c.SetRowValueWithConversion(c.Columns["Qty"], "12");

@@ -549,7 +549,9 @@ namespace DevExpress.AgData {
 			if(VisualClient != null) VisualClient.RowEdited(row, values, cancel);
 		}
 		/// <summary>
-		/// Removes a data row from the list, when the client lets it, and refreshes.
+		/// Removes a data row from the list, when the client lets it, and refreshes. Focus moves
+		/// to the next row (the previous one for the last row). The rows are renumbered before
+		/// the list changes, so a refresh the list's change notice causes already sees them.
 		/// </summary>
 		public void DeleteRow(int controllerRow) {
 			int listRow = GetListSourceRowIndex(controllerRow);
@@ -562,16 +564,14 @@ namespace DevExpress.AgData {
 			selectionController.SetSelected(controllerRow, false);
 			selectionController.OnRowsMoved(h => h > controllerRow ? h - 1 : h);
 			int oldFocused = focusedControllerRow;
-			focusedControllerRow = InvalidRow;
 			int nextListRow = controllerRow + 1 < rows.Count ? rows[controllerRow + 1] : (controllerRow > 0 ? rows[controllerRow - 1] : -1);
-			listSource.RemoveAt(listRow);
 			if(nextListRow > listRow) nextListRow--;
 			List<int> remaining = new List<int>();
 			foreach(int row in rows)
 				if(row != listRow) remaining.Add(row > listRow ? row - 1 : row);
 			SetRows(remaining);
-			if(nextListRow >= 0)
-				focusedControllerRow = GetControllerRow(nextListRow);
+			focusedControllerRow = nextListRow >= 0 ? GetControllerRow(nextListRow) : InvalidRow;
+			listSource.RemoveAt(listRow);
 			if(VisualClient != null) VisualClient.RowDeleted(listRow);
 			DoRefresh();
 			if(focusedControllerRow != oldFocused && VisualClient != null)

@@ -37,7 +37,18 @@ namespace DevExpress.Data {
 		public bool Shift { get { return (KeyData & Keys.Shift) != 0; } }
 		public bool Control { get { return (KeyData & Keys.Control) != 0; } }
 		public bool Alt { get { return (KeyData & Keys.Alt) != 0; } }
-		public bool Handled { get; set; }
+		bool handled;
+		/// <summary>
+		/// A handled key is also handled for the platform event it was made from.
+		/// </summary>
+		public bool Handled {
+			get { return handled; }
+			set {
+				handled = value;
+				OnHandledChanged();
+			}
+		}
+		partial void OnHandledChanged();
 	}
 	/// <summary>
 	/// A mouse action in the suite's terms; Source is the element the platform reported it on.

@@ -5,8 +5,13 @@ namespace DevExpress.Data {
 	/// A key press from the platform's keyboard events, with the modifiers held at that moment.
 	/// </summary>
 	public partial class KeyEventArgs {
+		readonly System.Windows.Input.KeyEventArgs platformArgs;
 		public KeyEventArgs(System.Windows.Input.KeyEventArgs e)
 			: this(ToKeys(e.Key == Key.System ? e.SystemKey : e.Key, Keyboard.Modifiers)) {
+			platformArgs = e;
+		}
+		partial void OnHandledChanged() {
+			if(platformArgs != null) platformArgs.Handled = Handled;
 		}
 		static Keys ToKeys(Key key, ModifierKeys modifiers) {
 			Keys result = (Keys)KeyInterop.VirtualKeyFromKey(key);
