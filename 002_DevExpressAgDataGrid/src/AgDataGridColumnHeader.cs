@@ -17,7 +17,7 @@ namespace DevExpress.AgDataGrid {
     [TemplatePart(Name = SortDescendingName, Type = typeof(UIElement))]
     [TemplatePart(Name = FilterButtonName, Type = typeof(ButtonBase))]
     [TemplatePart(Name = ResizeGripName, Type = typeof(FrameworkElement))]
-    public class AgDataGridColumnHeader : ContentControl, IDragableObject, IResizableObject {
+    public class AgDataGridColumnHeader : ContentControl, IDragableObject, IResizableObject, IFrameworkElement {
         const string SortAscendingName = "SortAscendingElement";
         const string SortDescendingName = "SortDescendingElement";
         const string FilterButtonName = "FilterButton";
@@ -50,8 +50,20 @@ namespace DevExpress.AgDataGrid {
         protected override Size MeasureOverride(Size constraint) {
             Size size = base.MeasureOverride(constraint);
             if(Grid != null && Parent != null && Parent == Grid.HeadersPanel)
-                size.Width = Owner.GetColumnHeaderWidth(column);
+                size.Width = measuredWidth = Owner.GetColumnHeaderWidth(column);
             return size;
+        }
+        double measuredWidth = double.NaN;
+        Size IFrameworkElement.Measure(Size availableSize) {
+            Measure(availableSize);
+            return DesiredSize;
+        }
+        /// <summary>
+        /// Measures again when the column's width (or auto width) changed since the last measure.
+        /// </summary>
+        void IFrameworkElement.InvalidateMeasureEx() {
+            if(Owner != null && Owner.GetColumnHeaderWidth(column) != measuredWidth)
+                InvalidateMeasure();
         }
         public void SetZIndexProperties(int zIndex) {
             Panel.SetZIndex(this, zIndex);

@@ -60,6 +60,13 @@ namespace DevExpress.AgDataGrid {
                 }
             }
         }
+        /// <summary>
+        /// Cells whose column width changed measure again.
+        /// </summary>
+        protected override void InvalidateMeasureEx() {
+            foreach(AgDataGridCell cell in Cells)
+                ((IFrameworkElement)cell).InvalidateMeasureEx();
+        }
         public AgDataGridCell GetCell(AgDataGridColumn column) {
             foreach(AgDataGridCell cell in Cells)
                 if(cell.Column == column) return cell;

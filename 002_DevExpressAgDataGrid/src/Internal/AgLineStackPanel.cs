@@ -42,7 +42,7 @@ namespace DevExpress.AgDataGrid.Internal {
     /// Stacks its children and draws a line of LinesWidth after each of them. A handler of
     /// ShowLine may leave out the line between two children.
     /// </summary>
-    public class AgLineStackPanel : OrderPanelBase {
+    public class AgLineStackPanel : OrderPanelBase, IFrameworkElement {
         public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register("Orientation", typeof(Orientation), typeof(AgLineStackPanel),
             new PropertyMetadata(Orientation.Vertical, OnLayoutPropertyChanged));
         public static readonly DependencyProperty ShowLinesProperty = DependencyProperty.Register("ShowLines", typeof(bool), typeof(AgLineStackPanel),
@@ -97,6 +97,19 @@ namespace DevExpress.AgDataGrid.Internal {
                 if(IsLineShown(ordered[i], i + 1 < ordered.Count ? ordered[i + 1] : null))
                     dc.DrawRectangle(LinesBrush, null, IsVertical ? new Rect(0, offset, ActualWidth, LinesWidth) : new Rect(offset, 0, LinesWidth, ActualHeight));
                 offset += LinesWidth;
+            }
+        }
+        Size IFrameworkElement.Measure(Size availableSize) {
+            Measure(availableSize);
+            return DesiredSize;
+        }
+        /// <summary>
+        /// Passes the check on to the children, which measure again when their column's width changed.
+        /// </summary>
+        void IFrameworkElement.InvalidateMeasureEx() {
+            foreach(UIElement child in InternalChildren) {
+                IFrameworkElement element = child as IFrameworkElement;
+                if(element != null) element.InvalidateMeasureEx();
             }
         }
         bool IsLineShown(UIElement prev, UIElement next) {
