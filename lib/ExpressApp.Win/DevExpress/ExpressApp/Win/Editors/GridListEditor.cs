@@ -1,0 +1,83 @@
+using System;
+using System.Collections;
+using System.Windows.Forms;
+using DevExpress.ExpressApp.Editors;
+
+namespace DevExpress.ExpressApp.Win.Editors {
+	// A list editor on a plain grid: a column per model column, rows bound to the objects; a
+	// double click or Enter opens the focused object.
+	public class GridListEditor : ListEditor {
+		private DataGridView grid;
+		private readonly BindingSource bindingSource = new BindingSource();
+		public GridListEditor(DictionaryNode info) : base(info) { }
+		protected override object CreateControlsCore() {
+			grid = new DataGridView();
+			grid.Name = "grid";
+			grid.AutoGenerateColumns = false;
+			grid.ReadOnly = true;
+			grid.AllowUserToAddRows = false;
+			grid.AllowUserToDeleteRows = false;
+			grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+			grid.MultiSelect = true;
+			grid.RowHeadersVisible = false;
+			grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+			foreach(DictionaryNode column in GetColumnsInfo()) {
+				DataGridViewTextBoxColumn gridColumn = new DataGridViewTextBoxColumn();
+				gridColumn.Name = column.GetAttributeValue("ID");
+				gridColumn.DataPropertyName = column.GetAttributeValue("PropertyName");
+				gridColumn.HeaderText = column.GetAttributeValue("Caption", gridColumn.DataPropertyName);
+				grid.Columns.Add(gridColumn);
+			}
+			grid.SelectionChanged += delegate { OnSelectionChanged(); };
+			grid.CurrentCellChanged += delegate { OnFocusedObjectChanged(); };
+			grid.CellDoubleClick += delegate(object sender, DataGridViewCellEventArgs e) {
+				if(e.RowIndex >= 0) {
+					OnProcessSelectedItem();
+				}
+			};
+			grid.KeyDown += delegate(object sender, KeyEventArgs e) {
+				if(e.KeyCode == Keys.Enter) {
+					e.Handled = true;
+					OnProcessSelectedItem();
+				}
+			};
+			grid.DataSource = bindingSource;
+			return grid;
+		}
+		protected override void AssignDataSourceToControl(IList dataSource) {
+			bindingSource.DataSource = dataSource != null ? (object)dataSource : typeof(object);
+			bindingSource.ResetBindings(false);
+		}
+		public DataGridView Grid {
+			get { return grid; }
+		}
+		public override object FocusedObject {
+			get { return grid != null && grid.CurrentRow != null ? grid.CurrentRow.DataBoundItem : null; }
+			set {
+				if(grid == null) {
+					return;
+				}
+				foreach(DataGridViewRow row in grid.Rows) {
+					if(row.DataBoundItem == value && grid.Columns.Count > 0) {
+						grid.CurrentCell = row.Cells[0];
+					}
+				}
+			}
+		}
+		public override IList GetSelectedObjects() {
+			ArrayList result = new ArrayList();
+			if(grid != null) {
+				foreach(DataGridViewRow row in grid.SelectedRows) {
+					result.Add(row.DataBoundItem);
+				}
+				if(result.Count == 0 && FocusedObject != null) {
+					result.Add(FocusedObject);
+				}
+			}
+			return result;
+		}
+		public override void Refresh() {
+			bindingSource.ResetBindings(false);
+		}
+	}
+}

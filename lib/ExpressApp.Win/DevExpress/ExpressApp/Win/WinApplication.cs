@@ -1,0 +1,81 @@
+using System;
+using System.Windows.Forms;
+using DevExpress.ExpressApp.DC;
+using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Win.Editors;
+using DevExpress.ExpressApp.Win.Templates;
+
+namespace DevExpress.ExpressApp.Win {
+	// The WinForms application: windows are forms made by the frame template factory, list views
+	// show in a grid, properties in text boxes, pickers, check boxes and combo boxes.
+	public class WinApplication : XafApplication {
+		private IFrameTemplateFactory frameTemplateFactory = new DefaultFrameTemplateFactory();
+		public WinApplication() { }
+		public IFrameTemplateFactory FrameTemplateFactory {
+			get { return frameTemplateFactory; }
+			set { frameTemplateFactory = value; }
+		}
+		protected override IFrameTemplate CreateTemplate(TemplateContext context, bool isMain) {
+			return context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
+		}
+		protected override void ShowWindow(Window window, bool isModal) {
+			Form form = (Form)window.Template;
+			form.FormClosed += delegate {
+				if(!window.IsDisposed) {
+					window.Close();
+				}
+			};
+			window.Closed += delegate {
+				if(!form.IsDisposed && !form.Disposing) {
+					form.Close();
+				}
+			};
+			if(isModal) {
+				form.ShowDialog(MainWindow != null ? (Form)MainWindow.Template : null);
+			}
+			else {
+				form.Show();
+			}
+		}
+		public Form MainForm {
+			get { return MainWindow != null ? (Form)MainWindow.Template : null; }
+		}
+		// Opens the main window and runs the message loop until it closes.
+		public void Start() {
+			ShowMainWindow();
+			System.Windows.Forms.Application.Run(MainForm);
+		}
+		protected override ListEditor CreateListEditorCore(DictionaryNode info, Type objectType) {
+			return new GridListEditor(info);
+		}
+		protected override PropertyEditor CreatePropertyEditorCore(Type objectType, IMemberInfo memberInfo, DictionaryNode itemInfo) {
+			Type type = Nullable.GetUnderlyingType(memberInfo.MemberType) ?? memberInfo.MemberType;
+			if(type == typeof(bool)) {
+				return new BooleanPropertyEditor(objectType, itemInfo);
+			}
+			if(type == typeof(DateTime)) {
+				return new DatePropertyEditor(objectType, itemInfo);
+			}
+			if(type.IsEnum) {
+				return new EnumPropertyEditor(objectType, itemInfo);
+			}
+			if(type.IsPrimitive || type == typeof(decimal)) {
+				return new NumericPropertyEditor(objectType, itemInfo);
+			}
+			if(type != typeof(string) && TypesInfo.FindTypeInfo(type).IsPersistent) {
+				return new LookupPropertyEditor(objectType, itemInfo);
+			}
+			return new StringPropertyEditor(objectType, itemInfo);
+		}
+		protected override LayoutManager CreateLayoutManager() {
+			return new WinLayoutManager();
+		}
+		public override void HandleException(Exception e) {
+			if(IgnoredExceptions.Contains(e.GetType())) {
+				return;
+			}
+			MessageBox.Show(e.Message, Title, MessageBoxButtons.OK, MessageBoxIcon.Error);
+		}
+	}
+}

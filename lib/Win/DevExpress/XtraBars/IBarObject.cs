@@ -1,0 +1,7 @@
+using System;
+
+namespace DevExpress.XtraBars.Controls {
+	public interface IBarObject {
+		BarManager Manager { get; }
+	}
+}
