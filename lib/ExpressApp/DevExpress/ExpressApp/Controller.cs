@@ -166,17 +166,18 @@ namespace DevExpress.ExpressApp {
 			if(this.view != null) {
 				this.view.ControlsCreated -= View_ControlsCreated;
 			}
-			Active.BeginUpdate();
-			try {
-				Active.SetItemValue(ViewAssignedKey, false);
-				this.view = view;
-				if(view != null) {
+			// Deactivates with the old view, then activates anew when the new one fits.
+			Active.SetItemValue(ViewAssignedKey, false);
+			this.view = view;
+			if(view != null) {
+				Active.BeginUpdate();
+				try {
 					UpdateViewActive();
-					Active.SetItemValue(ViewAssignedKey, true);
 				}
-			}
-			finally {
-				Active.EndUpdate();
+				finally {
+					Active.EndUpdate();
+				}
+				Active.SetItemValue(ViewAssignedKey, true);
 			}
 			if(view != null) {
 				view.ControlsCreated += View_ControlsCreated;

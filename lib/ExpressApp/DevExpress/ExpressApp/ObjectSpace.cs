@@ -61,6 +61,11 @@ namespace DevExpress.ExpressApp {
 		public T CreateObject<T>() {
 			return (T)CreateObject(typeof(T));
 		}
+		// Reads the objects again from the store, so those already loaded show what other object
+		// spaces saved.
+		public void ReloadObjects(Type type, CriteriaOperator criteria) {
+			session.GetObjects(session.GetClassInfo(type), criteria, null, 0, false, true);
+		}
 		public IList CreateCollection(Type type, CriteriaOperator criteria) {
 			XPBaseCollection result = (XPBaseCollection)Activator.CreateInstance(typeof(XPCollection<>).MakeGenericType(type), session, criteria, new SortProperty[0]);
 			return result;
@@ -225,6 +230,7 @@ namespace DevExpress.ExpressApp {
 			get { return objectTypeInfo; }
 		}
 		protected override IList RecreateCollection(CriteriaOperator criteria, SortingCollection sorting) {
+			ObjectSpace.ReloadObjects(objectTypeInfo.Type, criteria);
 			return ObjectSpace.CreateCollection(objectTypeInfo.Type, criteria);
 		}
 	}

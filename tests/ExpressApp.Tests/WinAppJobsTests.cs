@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using DevExpress.ExpressApp;
+using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Objects;
+using DevExpress.ExpressApp.SystemModule;
+using DevExpress.ExpressApp.Win;
+using DevExpress.ExpressApp.Win.Editors;
+using DevExpress.ExpressApp.Win.Templates;
+using DevExpress.XtraBars;
+using WinApp.BusinessObjects;
+using Xunit;
+using ListView = DevExpress.ExpressApp.ListView;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ExpressApp.Tests {
+	// The jobs, run in the example application as its Main starts it (without the message loop).
+	public class WinAppJobsTests : IDisposable {
+		readonly WinApplication application = WinApp.Program.CreateApplication();
+		readonly List<Frame> shown = new List<Frame>();
+		public WinAppJobsTests() {
+			application.ViewShown += delegate(object sender, ViewShownEventArgs e) { shown.Add(e.TargetFrame); };
+		}
+		public void Dispose() {
+			foreach(Form form in new List<Form>(GetOpenForms())) {
+				form.Close();
+			}
+			application.Dispose();
+		}
+		static IEnumerable<Form> GetOpenForms() {
+			List<Form> result = new List<Form>();
+			foreach(Form form in Application.OpenForms) {
+				result.Add(form);
+			}
+			return result;
+		}
+		static BarItem Item(Frame frame, string actionId) {
+			return ((IBarManagerHolder)frame.Template).BarManager.Items.FindByName(actionId);
+		}
+		static void Click(Frame frame, string actionId) {
+			Item(frame, actionId).PerformClick();
+			Application.DoEvents();
+		}
+		void AddContacts(params string[] names) {
+			ObjectSpace objectSpace = application.CreateObjectSpace();
+			Department department = objectSpace.CreateObject<Department>();
+			department.Title = "Sales";
+			foreach(string name in names) {
+				objectSpace.CreateObject<Contact>().Name = name;
+			}
+			objectSpace.CommitChanges();
+		}
+		Window ShowContacts() {
+			Window main = application.ShowMainWindow();
+			MainForm form = (MainForm)main.Template;
+			ShowNavigationItemController navigation = main.GetController<ShowNavigationItemController>();
+			form.NavigationBar.PerformClick(form.NavigationBar.Groups[0].ItemLinks.Find(delegate(DevExpress.XtraNavBar.NavBarItem link) { return link.Caption == "Contact"; }));
+			Application.DoEvents();
+			return main;
+		}
+		static DataGridView Grid(Frame frame) {
+			return ((GridListEditor)((ListView)frame.View).Editor).Grid;
+		}
+		[Fact]
+		public void ModelAndMainWindowWithNavigationPerClass() {
+			DictionaryNode boModel = application.Info.FindChildNode("BOModel");
+			Assert.NotNull(boModel.FindChildNode("Class", "Name", typeof(Contact).FullName));
+			DictionaryNode columns = application.FindViewInfo("Contact_ListView").FindChildNode("Columns");
+			Assert.Null(columns.FindChildNode("ColumnInfo", "ID", "Oid"));
+			Assert.NotNull(application.Info.FindChildNodeByPath(@"ActionDesign\Actions\Action[@ID='Save']"));
+			Window main = application.ShowMainWindow();
+			MainForm form = (MainForm)main.Template;
+			List<string> captions = new List<string>();
+			foreach(DevExpress.XtraNavBar.NavBarItem link in form.NavigationBar.Groups[0].ItemLinks) {
+				captions.Add(link.Caption);
+			}
+			Assert.Equal(new string[] { "Department", "Contact" }, captions.ToArray());
+			Assert.Equal("Department_ListView", main.View.Id);
+		}
+		[Fact]
+		public void ListShowsObjectsAndOpensDetailView() {
+			AddContacts("Ann", "Bob");
+			Window main = ShowContacts();
+			Assert.Equal("Contact_ListView", main.View.Id);
+			DataGridView grid = Grid(main);
+			Assert.Equal(2, grid.Rows.Count);
+			grid.CurrentCell = grid.Rows[1].Cells[0];
+			Assert.Equal("Bob", ((Contact)main.View.CurrentObject).Name);
+			Click(main, "ListViewShowObject");
+			Frame detail = shown[shown.Count - 1];
+			Assert.IsType<DetailViewForm>(detail.Template);
+			Assert.Equal("Bob", ((Contact)detail.View.CurrentObject).Name);
+			Assert.Equal("Contact - Bob", ((Form)detail.Template).Text);
+		}
+		[Fact]
+		public void DetailViewEditsEachKindSavesAndListShowsIt() {
+			AddContacts("Ann");
+			Window main = ShowContacts();
+			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
+			Frame detail = shown[shown.Count - 1];
+			Control layout = (Control)detail.View.Control;
+			Assert.False(Item(detail, "Save").Enabled);
+			layout.Controls["Name"].Text = "Annie";
+			layout.Controls["Rank"].Text = "7";
+			((DateTimePicker)layout.Controls["Birthday"]).Value = new DateTime(1990, 5, 17);
+			((CheckBox)layout.Controls["Active"]).Checked = true;
+			((ComboBox)layout.Controls["Kind"]).SelectedItem = ContactKind.Company;
+			ComboBox department = (ComboBox)layout.Controls["Department"];
+			department.SelectedIndex = 1;
+			Assert.True(Item(detail, "Save").Enabled);
+			Click(detail, "Save");
+			Assert.False(detail.View.ObjectSpace.IsModified);
+			Contact saved = (Contact)application.CreateObjectSpace().CreateCollection(typeof(Contact))[0];
+			Assert.Equal("Annie", saved.Name);
+			Assert.Equal(7, saved.Rank);
+			Assert.Equal(new DateTime(1990, 5, 17), saved.Birthday);
+			Assert.True(saved.Active);
+			Assert.Equal(ContactKind.Company, saved.Kind);
+			Assert.Equal("Sales", saved.Department.Title);
+			Assert.Equal("Annie", Grid(main).Rows[0].Cells["Name"].Value);
+		}
+		[Fact]
+		public void NewAndDeleteFromTheirActions() {
+			AddContacts("Ann", "Bob");
+			Window main = ShowContacts();
+			SingleChoiceAction newAction = main.GetController<NewObjectViewController>().NewObjectAction;
+			BarSubItem newItem = (BarSubItem)Item(main, "New");
+			newItem.ItemLinks[0].Item.PerformClick();
+			Frame detail = shown[shown.Count - 1];
+			((Control)detail.View.Control).Controls["Name"].Text = "Cid";
+			Click(detail, "SaveAndClose");
+			Assert.True(detail.IsDisposed);
+			Assert.Equal(3, Grid(main).Rows.Count);
+			DataGridView grid = Grid(main);
+			grid.ClearSelection();
+			grid.CurrentCell = grid.Rows[0].Cells[0];
+			grid.Rows[0].Selected = true;
+			main.GetController<DeleteObjectsViewController>().DeleteAction.DoExecute();
+			Assert.Equal(2, Grid(main).Rows.Count);
+			Assert.Equal(2, application.CreateObjectSpace().CreateCollection(typeof(Contact)).Count);
+		}
+		[Fact]
+		public void ContainersOfferOnlyActiveEnabledActionsAndControllersFollowViewType() {
+			AddContacts("Ann");
+			Window main = ShowContacts();
+			Assert.True(main.GetController<ListViewProcessCurrentObjectController>().Active);
+			Assert.False(main.GetController<DetailViewController>().Active);
+			Assert.False(Item(main, "Save").IsVisible);
+			Assert.True(Item(main, "ListViewShowObject").IsVisible);
+			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
+			Frame detail = shown[shown.Count - 1];
+			Assert.True(detail.GetController<DetailViewController>().Active);
+			Assert.False(detail.GetController<ListViewProcessCurrentObjectController>().Active);
+			Assert.False(detail.GetController<ShowNavigationItemController>().Active);
+			BarItem save = Item(detail, "Save");
+			Assert.True(save.IsVisible);
+			Assert.False(save.Enabled);
+			bool executed = false;
+			detail.GetController<DetailViewController>().SaveAction.Executed += delegate { executed = true; };
+			save.PerformClick();
+			Assert.False(executed);
+			Assert.False(Item(detail, "ListViewShowObject").IsVisible);
+		}
+		[Fact]
+		public void BusinessClassLibraryModuleAddsItsAssemblyOrNothing() {
+			Assert.NotNull(application.FindClassInfo(typeof(Department)));
+			WinApplication empty = new WinApplication();
+			empty.Modules.Add(new BusinessClassLibraryCustomizationModule());
+			empty.Setup();
+			Assert.Equal(0, empty.Info.FindChildNode("BOModel").ChildNodeCount);
+			Assert.Equal(0, empty.Info.FindChildNode("Views").ChildNodeCount);
+		}
+		[Fact]
+		public void DiffsOverTheGeneratedModel() {
+			Dictionary original = application.Model.Clone();
+			application.FindViewInfo("Contact_ListView").SetAttribute("Caption", "People");
+			DictionaryNode shortView = application.Info.FindChildNode("Views").AddChildNode("ListView");
+			shortView.SetAttribute("ID", "Contact_ListView_Short");
+			shortView.SetAttribute("ClassName", typeof(Contact).FullName);
+			Dictionary diffs = application.Model.GetDiffs(original);
+			Assert.Null(diffs.RootNode.FindChildNode("BOModel"));
+			Assert.Equal(2, diffs.GetNode(@"Views\ListView[@ID='Contact_ListView']").Attributes.Count);
+			WinApplication next = new WinApplication();
+			next.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
+			next.ApplicationDiffs = new Dictionary(new DictionaryXmlReader().ReadFromString(diffs.RootNode.ToXml()));
+			next.Setup();
+			Assert.Equal("People", next.FindViewInfo("Contact_ListView").GetAttributeValue("Caption"));
+			Assert.Equal("Name", next.FindViewInfo("Contact_ListView").FindChildNode("Columns").ChildNodes[0].GetAttributeValue("ID"));
+			Assert.NotNull(next.FindViewInfo("Contact_ListView_Short"));
+		}
+	}
+}
