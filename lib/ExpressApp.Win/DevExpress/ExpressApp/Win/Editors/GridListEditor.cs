@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
+using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
 
 namespace DevExpress.ExpressApp.Win.Editors {
@@ -28,6 +29,7 @@ namespace DevExpress.ExpressApp.Win.Editors {
 				gridColumn.HeaderText = column.GetAttributeValue("Caption", gridColumn.DataPropertyName);
 				grid.Columns.Add(gridColumn);
 			}
+			grid.CellFormatting += Grid_CellFormatting;
 			grid.SelectionChanged += delegate { OnSelectionChanged(); };
 			grid.CurrentCellChanged += delegate { OnFocusedObjectChanged(); };
 			grid.CellDoubleClick += delegate(object sender, DataGridViewCellEventArgs e) {
@@ -43,6 +45,18 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			};
 			grid.DataSource = bindingSource;
 			return grid;
+		}
+		// A referenced object shows its default property.
+		private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e) {
+			if(e.Value == null || e.Value is string || e.Value.GetType().IsPrimitive || e.Value.GetType().IsEnum || e.Value is DateTime || e.Value is decimal) {
+				return;
+			}
+			IMemberInfo defaultMember = XafTypesInfo.Instance.FindTypeInfo(e.Value.GetType()).DefaultMember;
+			if(defaultMember != null) {
+				object value = defaultMember.GetValue(e.Value);
+				e.Value = value != null ? value.ToString() : string.Empty;
+				e.FormattingApplied = true;
+			}
 		}
 		protected override void AssignDataSourceToControl(IList dataSource) {
 			bindingSource.DataSource = dataSource != null ? (object)dataSource : typeof(object);

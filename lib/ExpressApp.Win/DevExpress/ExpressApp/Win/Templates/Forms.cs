@@ -112,11 +112,12 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public MainForm() {
 			Name = "MainForm";
 			splitContainer.Dock = DockStyle.Fill;
-			splitContainer.SplitterDistance = 180;
+			splitContainer.FixedPanel = FixedPanel.Panel1;
 			navigationBar.Dock = DockStyle.Fill;
 			navigationBar.Name = "navigationBar";
 			splitContainer.Panel1.Controls.Add(navigationBar);
 			InitializeLayout(splitContainer.Panel2, splitContainer);
+			splitContainer.SplitterDistance = 180;
 			AddContainer(new NavBarNavigationContainer(navigationBar));
 		}
 		public NavBarControl NavigationBar {
