@@ -130,6 +130,7 @@ namespace DevExpress.ExpressApp {
 		}
 		private void GenerateActions(DictionaryNode actionDesign, Dictionary model) {
 			DictionaryNode actionsNode = actionDesign.GetChildNode("Actions");
+			DictionaryNode containersNode = actionDesign.GetChildNode("ActionContainers");
 			foreach(Type controllerType in modulesManager.ControllerTypes) {
 				using(Controller controller = (Controller)Activator.CreateInstance(controllerType)) {
 					foreach(ActionBase action in controller.Actions) {
@@ -142,6 +143,7 @@ namespace DevExpress.ExpressApp {
 						if(!string.IsNullOrEmpty(action.ToolTip)) {
 							actionNode.SetAttribute("ToolTip", action.ToolTip);
 						}
+						containersNode.GetChildNode("ActionContainer", "ID", action.Category).GetChildNode("ActionLink", "ActionID", action.Id);
 					}
 					controller.UpdateModel(model);
 				}

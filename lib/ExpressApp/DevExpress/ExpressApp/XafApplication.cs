@@ -125,6 +125,7 @@ namespace DevExpress.ExpressApp {
 				}
 				model.CombineWith(ApplicationDiffs);
 			}
+			Localization.ExceptionLocalizer.SetModel(model);
 			dataLayer = new SimpleDataLayer(DataStore != null ? DataStore : new InMemoryDataStore());
 			if(SetupComplete != null) {
 				SetupComplete(this, EventArgs.Empty);

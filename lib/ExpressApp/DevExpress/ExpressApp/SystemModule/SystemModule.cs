@@ -81,6 +81,9 @@ namespace DevExpress.ExpressApp.SystemModule {
 		</Element>
 	</Element>
 </Element>";
+		public SystemModule() {
+			Localization.ExceptionLocalizer.Register(typeof(Localization.SystemExceptionResourceLocalizer));
+		}
 		public override Schema GetSchema() {
 			return new Schema(new DictionaryXmlReader().ReadFromString(CoreSchema));
 		}

@@ -7,7 +7,7 @@ using DevExpress.ExpressApp.Editors;
 namespace DevExpress.ExpressApp.Win.Editors {
 	// A list editor on a plain grid: a column per model column, rows bound to the objects; a
 	// double click or Enter opens the focused object.
-	public class GridListEditor : ListEditor {
+	public class GridListEditor : ListEditor, ISupportConditionalFormatting {
 		private DataGridView grid;
 		private readonly BindingSource bindingSource = new BindingSource();
 		public GridListEditor(DictionaryNode info) : base(info) { }
@@ -46,8 +46,25 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			grid.DataSource = bindingSource;
 			return grid;
 		}
+		public event EventHandler<ObjectConditionalFormattingEventArgs> ObjectConditionalFormatting;
+		// The row's object colours the cell by its rules for the cell's property.
+		private void ApplyConditionalFormatting(DataGridViewCellFormattingEventArgs e) {
+			if(ObjectConditionalFormatting == null || e.RowIndex < 0 || e.RowIndex >= grid.Rows.Count) {
+				return;
+			}
+			ObjectConditionalFormattingEventArgs args = new ObjectConditionalFormattingEventArgs(grid.Rows[e.RowIndex].DataBoundItem, grid.Columns[e.ColumnIndex].DataPropertyName);
+			ObjectConditionalFormatting(this, args);
+			System.Drawing.Color color;
+			if(args.ColorSet != null && args.ColorSet.TryGetTargetColor(ColorHighlightingTarget.BackColor.ToString(), out color)) {
+				e.CellStyle.BackColor = color;
+			}
+			if(args.ColorSet != null && args.ColorSet.TryGetTargetColor(ColorHighlightingTarget.FontColor.ToString(), out color)) {
+				e.CellStyle.ForeColor = color;
+			}
+		}
 		// A referenced object shows its default property.
 		private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e) {
+			ApplyConditionalFormatting(e);
 			if(e.Value == null || e.Value is string || e.Value.GetType().IsPrimitive || e.Value.GetType().IsEnum || e.Value is DateTime || e.Value is decimal) {
 				return;
 			}
