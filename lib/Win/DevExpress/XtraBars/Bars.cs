@@ -329,6 +329,7 @@ namespace DevExpress.XtraBars {
 		private readonly BarManager manager;
 		private readonly BarItemLinkCollection itemLinks = new BarItemLinkCollection();
 		private ToolStrip control;
+		private bool visible = true;
 		public Bar(BarManager manager, string barName) {
 			this.manager = manager;
 			BarName = barName;
@@ -343,6 +344,15 @@ namespace DevExpress.XtraBars {
 		public bool IsMainMenu { get; set; }
 		public bool IsStatusBar { get; set; }
 		public BarDockStyle DockStyle { get; set; }
+		public bool Visible {
+			get { return visible; }
+			set {
+				visible = value;
+				if(control != null) {
+					control.Visible = value;
+				}
+			}
+		}
 		public BarItemLinkCollection ItemLinks {
 			get { return itemLinks; }
 		}
@@ -354,6 +364,7 @@ namespace DevExpress.XtraBars {
 				if(control == null) {
 					control = IsMainMenu ? new MenuStrip() : IsStatusBar ? new StatusStrip() : new ToolStrip();
 					control.Name = BarName;
+					control.Visible = visible;
 					control.Dock = DockStyle == BarDockStyle.Bottom || IsStatusBar ? System.Windows.Forms.DockStyle.Bottom : System.Windows.Forms.DockStyle.Top;
 					Rebuild();
 				}

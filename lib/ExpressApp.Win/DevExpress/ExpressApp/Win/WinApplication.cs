@@ -16,8 +16,23 @@ namespace DevExpress.ExpressApp.Win {
 			get { return frameTemplateFactory; }
 			set { frameTemplateFactory = value; }
 		}
+		protected override ApplicationModulesManager CreateModulesManager() {
+			ApplicationModulesManager result = new ApplicationModulesManager();
+			result.AddModule(new DevExpress.ExpressApp.SystemModule.SystemModule());
+			result.AddModule(new DevExpress.ExpressApp.Win.SystemModule.SystemWindowsFormsModule());
+			foreach(ModuleBase module in Modules) {
+				result.AddModule(module);
+			}
+			return result;
+		}
 		protected override IFrameTemplate CreateTemplate(TemplateContext context, bool isMain) {
-			return context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
+			IFrameTemplate result = context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
+			ISupportStoreSettings settings = result as ISupportStoreSettings;
+			if(settings != null) {
+				settings.SetSettings(Info.GetChildNode("Templates").GetChildNode("Template", "ID", context.Name));
+				((Form)result).FormClosing += delegate { settings.SaveSettings(); };
+			}
+			return result;
 		}
 		protected override void ShowWindow(Window window, bool isModal) {
 			Form form = (Form)window.Template;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Win.Controls;
 using DevExpress.ExpressApp.Win.Templates.ActionContainers;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -17,7 +18,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		private readonly Bar toolbar;
 		private readonly Bar statusBar;
 		private readonly BarStaticItem statusItem = new BarStaticItem();
-		private readonly PanelControl viewSite = new PanelControl();
+		private readonly ViewSitePanel viewSite = new ViewSitePanel();
 		private readonly List<IActionContainer> containers = new List<IActionContainer>();
 		private readonly DefaultBarActionItemsFactory factory;
 		private IActionContainer defaultContainer;
@@ -134,17 +135,35 @@ namespace DevExpress.ExpressApp.Win.Templates {
 			InitializeLayout(this, (Control)ViewSiteControl);
 		}
 	}
+}
+namespace DevExpress.ExpressApp.Win {
+	using DevExpress.ExpressApp.Win.Templates;
 	public interface IFrameTemplateFactory {
 		IFrameTemplate CreateApplicationWindowTemplate();
 		IFrameTemplate CreateViewTemplate();
 	}
+	// The main form with navigation and the detail view form.
 	public class DefaultFrameTemplateFactory : IFrameTemplateFactory {
 		public DefaultFrameTemplateFactory() { }
-		public virtual IFrameTemplate CreateApplicationWindowTemplate() {
+		protected virtual IFrameTemplate CreateApplicationWindowTemplate() {
 			return new MainForm();
 		}
-		public virtual IFrameTemplate CreateViewTemplate() {
+		protected virtual IFrameTemplate CreateViewTemplate() {
 			return new DetailViewForm();
+		}
+		IFrameTemplate IFrameTemplateFactory.CreateApplicationWindowTemplate() {
+			return CreateApplicationWindowTemplate();
+		}
+		IFrameTemplate IFrameTemplateFactory.CreateViewTemplate() {
+			return CreateViewTemplate();
+		}
+	}
+}
+namespace DevExpress.ExpressApp.Win.Controls {
+	// The panel of a form that holds the view's control.
+	public class ViewSitePanel : PanelControl {
+		public ViewSitePanel() {
+			BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
 		}
 	}
 }
