@@ -21,7 +21,8 @@ namespace ExpressApp.Tests {
 		public void SchemaMergeAddsElementsAndKeysDiffs() {
 			Schema schema = new SystemModule().GetSchema();
 			schema.CombineWith(new Schema(new DictionaryXmlReader().ReadFromString(
-				"<Element Name=\"Application\"><Element Name=\"Views\"><Element Name=\"ListView\"><Element Name=\"Variants\"><Element Name=\"Variant\" KeyAttribute=\"ViewID\" Multiple=\"True\" /></Element></Element></Element></Element>")));
+				"<Element Name=\"Application\"><Element Name=\"Views\"><Element Name=\"ListView\"><Element Name=\"Variants\"><Attribute Name=\"Current\" DefaultValueExpr=\"SourceNode=Views\\ListView; SourceAttribute=@ID\" />"
+				+ "<Element Name=\"Variant\" KeyAttribute=\"ViewID\" Multiple=\"True\"><Attribute Name=\"Caption\" DefaultValue=\"Default\" /></Element></Element></Element></Element></Element>")));
 			NodeSchema listView = schema.FindNodeSchema("Application/Views/ListView");
 			Assert.Equal("ID", listView.KeyAttribute);
 			Assert.NotNull(listView.GetChildNodeSchema("Columns"));
@@ -32,7 +33,12 @@ namespace ExpressApp.Tests {
 			Dictionary diffs = new Dictionary(new DictionaryXmlReader().ReadFromString(
 				"<Application><Views><ListView ID=\"L\"><Variants><Variant ID=\"X\" ViewID=\"V2\" /></Variants></ListView></Views></Application>"), schema);
 			model.CombineWith(diffs);
-			Assert.Equal(2, model.GetNode(@"Views\ListView\Variants").ChildNodeCount);
+			DictionaryNode variants = model.GetNode(@"Views\ListView\Variants");
+			Assert.Equal(2, variants.ChildNodeCount);
+			// Missing attributes take the schema's defaults.
+			Assert.Equal("Default", variants.ChildNodes[1].GetAttributeValue("Caption"));
+			Assert.Equal("L", variants.GetAttributeValue("Current"));
+			Assert.Equal("", variants.ChildNodes[1].GetAttributeValue("Other"));
 		}
 	}
 	public class BoolListTests {

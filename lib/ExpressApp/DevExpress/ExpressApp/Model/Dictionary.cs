@@ -49,8 +49,18 @@ namespace DevExpress.ExpressApp {
 		public const string ElementNodeName = "Element";
 		public const string AttributeNodeName = "Attribute";
 		private readonly DictionaryNode rootNode;
+		private readonly Dictionary<DictionaryNode, NodeSchema> nodeSchemas = new Dictionary<DictionaryNode, NodeSchema>();
 		public Schema(DictionaryNode rootNode) {
 			this.rootNode = rootNode;
+		}
+		// One NodeSchema per schema element, so the schemas of two nodes compare by reference.
+		internal NodeSchema GetNodeSchema(DictionaryNode element) {
+			NodeSchema result;
+			if(!nodeSchemas.TryGetValue(element, out result)) {
+				result = new NodeSchema(this, element);
+				nodeSchemas[element] = result;
+			}
+			return result;
 		}
 		public DictionaryNode RootNode {
 			get { return rootNode; }
@@ -62,7 +72,7 @@ namespace DevExpress.ExpressApp {
 			}
 		}
 		public NodeSchema GetRootNodeSchema(string nodeName) {
-			return rootNode.Name == ElementNodeName && rootNode.GetAttributeValue("Name") == nodeName ? new NodeSchema(rootNode) : null;
+			return rootNode.Name == ElementNodeName && rootNode.GetAttributeValue("Name") == nodeName ? GetNodeSchema(rootNode) : null;
 		}
 		public NodeSchema FindNodeSchema(string path) {
 			string[] steps = path.Trim('/', '\\').Split('/', '\\');
@@ -74,8 +84,10 @@ namespace DevExpress.ExpressApp {
 		}
 	}
 	public class NodeSchema {
+		private readonly Schema schema;
 		private readonly DictionaryNode element;
-		public NodeSchema(DictionaryNode element) {
+		internal NodeSchema(Schema schema, DictionaryNode element) {
+			this.schema = schema;
 			this.element = element;
 		}
 		public DictionaryNode Node {
@@ -95,7 +107,7 @@ namespace DevExpress.ExpressApp {
 		}
 		public NodeSchema GetChildNodeSchema(string name) {
 			DictionaryNode child = element.FindChildNode(Schema.ElementNodeName, "Name", name);
-			return child != null ? new NodeSchema(child) : null;
+			return child != null ? schema.GetNodeSchema(child) : null;
 		}
 		public DictionaryNode FindAttributeSchema(string name) {
 			return element.FindChildNode(Schema.AttributeNodeName, "Name", name);

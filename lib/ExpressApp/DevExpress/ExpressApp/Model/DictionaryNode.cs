@@ -56,11 +56,17 @@ namespace DevExpress.ExpressApp {
 			DictionaryAttribute attribute = FindAttribute(name);
 			return attribute != null ? attribute.Value : defaultValue;
 		}
+		// A missing attribute takes the default its schema gives, else an empty string.
 		public string GetAttributeValue(string name) {
-			return GetAttributeValue(name, string.Empty);
+			DictionaryAttribute attribute = FindAttribute(name);
+			if(attribute != null) {
+				return attribute.Value;
+			}
+			string defaultValue = Dictionary != null ? Core.DictionaryHelpers.DefaultValueHelper.GetDefaultValue(this, name) : null;
+			return defaultValue ?? string.Empty;
 		}
 		public bool GetAttributeBoolValue(string name, bool defaultValue) {
-			string value = GetAttributeValue(name, null);
+			string value = GetAttributeValue(name);
 			bool result;
 			return !string.IsNullOrEmpty(value) && bool.TryParse(value, out result) ? result : defaultValue;
 		}
@@ -68,7 +74,7 @@ namespace DevExpress.ExpressApp {
 			return GetAttributeBoolValue(name, false);
 		}
 		public int GetAttributeIntValue(string name, int defaultValue) {
-			string value = GetAttributeValue(name, null);
+			string value = GetAttributeValue(name);
 			int result;
 			return !string.IsNullOrEmpty(value) && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
 		}
@@ -76,7 +82,7 @@ namespace DevExpress.ExpressApp {
 			return GetAttributeIntValue(name, 0);
 		}
 		public T GetAttributeEnumValue<T>(string name, T defaultValue) {
-			string value = GetAttributeValue(name, null);
+			string value = GetAttributeValue(name);
 			if(string.IsNullOrEmpty(value)) {
 				return defaultValue;
 			}
