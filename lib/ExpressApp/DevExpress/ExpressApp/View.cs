@@ -176,8 +176,8 @@ namespace DevExpress.ExpressApp {
 		public CollectionSourceBase CollectionSource {
 			get { return collectionSource; }
 		}
-		public DictionaryNode Model {
-			get { return Info; }
+		public NodeWrappers.ListViewInfoNodeWrapper Model {
+			get { return new NodeWrappers.ListViewInfoNodeWrapper(Info); }
 		}
 		public override ITypeInfo ObjectTypeInfo {
 			get { return collectionSource.ObjectTypeInfo; }

@@ -25,6 +25,19 @@ namespace DevExpress.ExpressApp {
 		public override string ToString() {
 			return ViewId + (string.IsNullOrEmpty(ObjectKey) ? string.Empty : ":" + ObjectKey);
 		}
+		public override bool Equals(object obj) {
+			ViewShortcut shortcut = obj as ViewShortcut;
+			return shortcut != null && (shortcut.ViewId ?? string.Empty) == (ViewId ?? string.Empty) && (shortcut.ObjectKey ?? string.Empty) == (ObjectKey ?? string.Empty);
+		}
+		public override int GetHashCode() {
+			return ToString().GetHashCode();
+		}
+		public static bool operator ==(ViewShortcut a, ViewShortcut b) {
+			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+		}
+		public static bool operator !=(ViewShortcut a, ViewShortcut b) {
+			return !(a == b);
+		}
 	}
 	public class ShowViewParameters {
 		public ShowViewParameters() { }

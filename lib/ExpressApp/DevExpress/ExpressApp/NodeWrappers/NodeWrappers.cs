@@ -101,6 +101,30 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 	public class ListViewInfoNodeWrapper : ViewInfoNodeWrapper {
 		public const string NodeName = "ListView";
 		public ListViewInfoNodeWrapper(DictionaryNode node) : base(node) { }
+		public ColumnsInfoNodeWrapper Columns {
+			get { return new ColumnsInfoNodeWrapper(Node.GetChildNode(ColumnsInfoNodeWrapper.NodeName)); }
+		}
+	}
+	public class ColumnsInfoNodeWrapper : NodeWrapper {
+		public const string NodeName = "Columns";
+		public ColumnsInfoNodeWrapper(DictionaryNode node) : base(node) { }
+		public IList<ColumnInfoNodeWrapper> Items {
+			get { return GetChildWrappers<ColumnInfoNodeWrapper>(ColumnInfoNodeWrapper.NodeName); }
+		}
+		public ColumnInfoNodeWrapper FindColumnInfo(string propertyName) {
+			DictionaryNode node = Node.FindChildNode(ColumnInfoNodeWrapper.NodeName, "PropertyName", propertyName);
+			return node != null ? new ColumnInfoNodeWrapper(node) : null;
+		}
+	}
+	public class ColumnInfoNodeWrapper : NodeWrapper {
+		public const string NodeName = "ColumnInfo";
+		public ColumnInfoNodeWrapper(DictionaryNode node) : base(node) { }
+		public string PropertyName {
+			get { return Node.GetAttributeValue("PropertyName"); }
+		}
+		public string Caption {
+			get { return Node.GetAttributeValue("Caption"); }
+		}
 	}
 	public class DetailViewInfoNodeWrapper : ViewInfoNodeWrapper {
 		public const string NodeName = "DetailView";

@@ -17,25 +17,31 @@ namespace DevExpress.ExpressApp.SystemModule {
 			showNavigationItemAction.ItemType = SingleChoiceActionItemType.ItemIsMode;
 			showNavigationItemAction.Execute += ShowNavigationItemAction_Execute;
 		}
+		public event EventHandler<EventArgs> ItemsInitialized;
 		private void ShowNavigationItemAction_Execute(object sender, SingleChoiceActionExecuteEventArgs e) {
 			View view = Application.ProcessShortcut(new ViewShortcut((string)e.SelectedChoiceActionItem.Data, null));
 			Application.ShowView(new ShowViewParameters(view) { TargetWindow = TargetWindow.Current }, Frame);
 		}
+		private DictionaryNode NavigationItemsNode {
+			get { return Application.Info.FindChildNode("NavigationItems"); }
+		}
 		protected override void OnActivated() {
 			base.OnActivated();
 			showNavigationItemAction.Items.Clear();
-			DictionaryNode navigationItems = Application.Info.FindChildNode("NavigationItems");
-			DictionaryNode items = navigationItems != null ? navigationItems.FindChildNode("Items") : null;
-			if(items == null) {
-				return;
+			DictionaryNode items = NavigationItemsNode != null ? NavigationItemsNode.FindChildNode("Items") : null;
+			if(items != null) {
+				foreach(DictionaryNode item in items.ChildNodes) {
+					showNavigationItemAction.Items.Add(new ChoiceActionItem(item, item.GetAttributeValue("ViewID")));
+				}
 			}
-			foreach(DictionaryNode item in items.ChildNodes) {
-				showNavigationItemAction.Items.Add(new ChoiceActionItem(item, item.GetAttributeValue("ViewID")));
+			if(ItemsInitialized != null) {
+				ItemsInitialized(this, EventArgs.Empty);
 			}
-			if(showNavigationItemAction.Items.Count > 0 && Frame.View == null) {
-				ChoiceActionItem startup = showNavigationItemAction.Items.FindItemByID(navigationItems.GetAttributeValue("StartupNavigationItem"));
-				showNavigationItemAction.DoExecute(startup != null ? startup : showNavigationItemAction.Items[0]);
-			}
+		}
+		// The model's StartupNavigationItem, else the first item.
+		public ChoiceActionItem GetStartupNavigationItem() {
+			ChoiceActionItem result = NavigationItemsNode != null ? showNavigationItemAction.Items.FindItemByID(NavigationItemsNode.GetAttributeValue("StartupNavigationItem")) : null;
+			return result != null ? result : (showNavigationItemAction.Items.Count > 0 ? showNavigationItemAction.Items[0] : null);
 		}
 		public SingleChoiceAction ShowNavigationItemAction {
 			get { return showNavigationItemAction; }
@@ -102,11 +108,24 @@ namespace DevExpress.ExpressApp.SystemModule {
 			}
 			newObjectAction.Active["Can create"] = newObjectAction.Items.Count > 0 && View.AllowNew;
 		}
+		public event EventHandler<ObjectCreatingEventArgs> ObjectCreating;
+		public event EventHandler<ObjectCreatedEventArgs> ObjectCreated;
+		// The object is made in a new object space and shown in its detail view, unless an
+		// ObjectCreating handler turns the view off.
 		private void NewObjectAction_Execute(object sender, SingleChoiceActionExecuteEventArgs e) {
 			Type type = e.SelectedChoiceActionItem != null ? (Type)e.SelectedChoiceActionItem.Data : View.ObjectType;
+			ObjectCreatingEventArgs creatingArgs = new ObjectCreatingEventArgs(type);
+			if(ObjectCreating != null) {
+				ObjectCreating(this, creatingArgs);
+			}
 			ObjectSpace objectSpace = Application.CreateObjectSpace();
 			object obj = objectSpace.CreateObject(type);
-			Application.ShowView(new ShowViewParameters(Application.CreateDetailView(objectSpace, obj, true)), Frame);
+			if(ObjectCreated != null) {
+				ObjectCreated(this, new ObjectCreatedEventArgs(obj, objectSpace));
+			}
+			if(creatingArgs.ShowDetailView) {
+				Application.ShowView(new ShowViewParameters(Application.CreateDetailView(objectSpace, obj, true)), Frame);
+			}
 		}
 		public SingleChoiceAction NewObjectAction {
 			get { return newObjectAction; }
@@ -140,10 +159,14 @@ namespace DevExpress.ExpressApp.SystemModule {
 			deleteAction.Enabled["Has selection"] = View.SelectedObjects.Count > 0;
 			deleteAction.Active["Allow delete"] = View.AllowDelete;
 		}
+		// A root view's deletion is saved at once; a nested view's only with AutoCommit.
+		public bool AutoCommit { get; set; }
 		public void Delete() {
 			IList objects = new ArrayList(View.SelectedObjects);
 			View.ObjectSpace.Delete(objects);
-			View.ObjectSpace.CommitChanges();
+			if(AutoCommit || View.IsRoot) {
+				View.ObjectSpace.CommitChanges();
+			}
 			ListView listView = View as ListView;
 			if(listView != null) {
 				listView.Refresh();
@@ -227,6 +250,33 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 		public SimpleAction CloseAction {
 			get { return closeAction; }
+		}
+	}
+}
+namespace DevExpress.ExpressApp.SystemModule {
+	public class ObjectCreatingEventArgs : EventArgs {
+		private readonly Type objectType;
+		public ObjectCreatingEventArgs(Type objectType) {
+			this.objectType = objectType;
+			ShowDetailView = true;
+		}
+		public Type ObjectType {
+			get { return objectType; }
+		}
+		public bool ShowDetailView { get; set; }
+	}
+	public class ObjectCreatedEventArgs : EventArgs {
+		private readonly object createdObject;
+		private readonly ObjectSpace objectSpace;
+		public ObjectCreatedEventArgs(object createdObject, ObjectSpace objectSpace) {
+			this.createdObject = createdObject;
+			this.objectSpace = objectSpace;
+		}
+		public object CreatedObject {
+			get { return createdObject; }
+		}
+		public ObjectSpace ObjectSpace {
+			get { return objectSpace; }
 		}
 	}
 }

@@ -8,3 +8,39 @@ namespace DevExpress.ExpressApp.Win.SystemModule {
 		public SystemWindowsFormsModule() { }
 	}
 }
+namespace DevExpress.ExpressApp.Win.SystemModule {
+	using DevExpress.ExpressApp.Actions;
+	using DevExpress.ExpressApp.SystemModule;
+	// The main window opens with the start-up navigation item's view.
+	public class WinShowStartupNavigationItemController : WindowController {
+		private ShowNavigationItemController controller;
+		public WinShowStartupNavigationItemController() {
+			TargetWindowType = WindowType.Main;
+		}
+		private void ShowStartupItem() {
+			ChoiceActionItem startupItem = controller.GetStartupNavigationItem();
+			if(Window.View == null && startupItem != null && controller.ShowNavigationItemAction.Active && controller.ShowNavigationItemAction.Enabled) {
+				controller.ShowNavigationItemAction.DoExecute(startupItem);
+			}
+		}
+		private void Controller_ItemsInitialized(object sender, EventArgs e) {
+			ShowStartupItem();
+		}
+		protected override void OnActivated() {
+			base.OnActivated();
+			controller = Window.GetController<ShowNavigationItemController>();
+			if(controller == null) {
+				Active.SetItemValue("ShowNavigationItemController is not null", false);
+				return;
+			}
+			controller.ItemsInitialized += Controller_ItemsInitialized;
+			ShowStartupItem();
+		}
+		protected override void OnDeactivating() {
+			if(controller != null) {
+				controller.ItemsInitialized -= Controller_ItemsInitialized;
+			}
+			base.OnDeactivating();
+		}
+	}
+}
