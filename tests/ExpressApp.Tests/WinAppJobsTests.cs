@@ -93,6 +93,10 @@ namespace ExpressApp.Tests {
 			Assert.IsType<DetailViewForm>(detail.Template);
 			Assert.Equal("Bob", ((Contact)detail.View.CurrentObject).Name);
 			Assert.Equal("Contact - Bob", ((Form)detail.Template).Text);
+			Assert.False(Item(detail, "NextObject").Enabled);
+			Click(detail, "PreviousObject");
+			Assert.Equal("Ann", ((Control)detail.View.Control).Controls["Name"].Text);
+			Assert.False(Item(detail, "PreviousObject").Enabled);
 		}
 		[Fact]
 		public void DetailViewEditsEachKindSavesAndListShowsIt() {

@@ -69,3 +69,15 @@ namespace DevExpress.Persistent.Base {
 		}
 	}
 }
+namespace DevExpress.Persistent.Base {
+	// A business class method offered as an action on the class's views.
+	[AttributeUsage(AttributeTargets.Method, Inherited = true)]
+	public class ActionAttribute : Attribute {
+		public ActionAttribute() { }
+		public string Caption { get; set; }
+		public string ToolTip { get; set; }
+		public string ImageName { get; set; }
+		public string ConfirmationMessage { get; set; }
+		public string Category { get; set; }
+	}
+}
