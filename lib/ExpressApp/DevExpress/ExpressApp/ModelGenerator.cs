@@ -128,6 +128,10 @@ namespace DevExpress.ExpressApp {
 				}
 			}
 		}
+		public void AddClass(Dictionary model, ITypeInfo typeInfo) {
+			DictionaryNode root = model.RootNode;
+			GenerateClass(root.GetChildNode("BOModel"), root.GetChildNode("Views"), root.GetChildNode("NavigationItems"), typeInfo);
+		}
 		private void GenerateActions(DictionaryNode actionDesign, Dictionary model) {
 			DictionaryNode actionsNode = actionDesign.GetChildNode("Actions");
 			DictionaryNode containersNode = actionDesign.GetChildNode("ActionContainers");

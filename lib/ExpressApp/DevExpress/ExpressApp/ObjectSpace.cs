@@ -138,6 +138,13 @@ namespace DevExpress.ExpressApp {
 			}
 		}
 	}
+	// An object space on its own in-memory store, for objects that live only while it does.
+	public class ObjectSpaceInMemory : ObjectSpace {
+		public ObjectSpaceInMemory(UnitOfWork session) : base(session, XafTypesInfo.Instance) { }
+		public static ObjectSpaceInMemory CreateNew() {
+			return new ObjectSpaceInMemory(new UnitOfWork(new SimpleDataLayer(new DevExpress.Xpo.DB.InMemoryDataStore())));
+		}
+	}
 	public class ObjectChangedEventArgs : EventArgs {
 		private readonly object obj;
 		public ObjectChangedEventArgs(object obj) {

@@ -203,9 +203,20 @@ namespace DevExpress.ExpressApp {
 				ViewShown(this, new ViewShownEventArgs(target));
 			}
 		}
-		public virtual void ShowPopupWindow(PopupWindowShowAction action, View view) {
-			Window window = CreateWindow(TemplateContext.PopupWindow, CreateControllers(), false);
-			window.SetView(view);
+		// A modal window with the action's view; its dialog controller runs the action on OK.
+		public virtual void ShowPopupWindow(PopupWindowShowAction action, CustomizePopupWindowParamsEventArgs args) {
+			List<Controller> controllers = CreateControllers();
+			SystemModule.DialogController dialogController = args.DialogController;
+			if(dialogController == null) {
+				dialogController = controllers.Find(delegate(Controller c) { return c.GetType() == typeof(SystemModule.DialogController); }) as SystemModule.DialogController;
+			}
+			else {
+				controllers.RemoveAll(delegate(Controller c) { return c.GetType() == typeof(SystemModule.DialogController); });
+				controllers.Add(dialogController);
+			}
+			dialogController.PopupAction = action;
+			Window window = CreateWindow(TemplateContext.PopupWindow, controllers, false);
+			window.SetView(args.View);
 			window.SetTemplate(CreateTemplate(TemplateContext.PopupWindow, false));
 			ShowWindow(window, true);
 		}
@@ -268,7 +279,12 @@ namespace DevExpress.ExpressApp {
 			result.Application = this;
 			return result;
 		}
+		// A class outside the model (a diagnostic or other non-persistent object) gets its nodes
+		// when first shown.
 		public DetailView CreateDetailView(ObjectSpace objectSpace, object obj, bool isRoot) {
+			if(FindClassInfo(obj.GetType()) == null) {
+				new ModelGenerator(modulesManager, TypesInfo).AddClass(model, TypesInfo.FindTypeInfo(obj.GetType()));
+			}
 			return CreateDetailView(objectSpace, FindViewInfo(GetDetailViewId(obj.GetType())), obj, isRoot);
 		}
 		// The view a shortcut names, in a new object space: a list view, or a detail view of the

@@ -252,6 +252,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 		public View View { get; set; }
 		public bool IsSizeable { get; set; }
+		public SystemModule.DialogController DialogController { get; set; }
 	}
 	public delegate void CustomizePopupWindowParamsEventHandler(object sender, CustomizePopupWindowParamsEventArgs e);
 	public class PopupWindowShowActionExecuteEventArgs : ActionBaseEventArgs {
@@ -287,7 +288,7 @@ namespace DevExpress.ExpressApp.Actions {
 		public void ShowPopupWindow() {
 			CustomizePopupWindowParamsEventArgs args = GetPopupWindowParams();
 			if(Application != null && args.View != null) {
-				Application.ShowPopupWindow(this, args.View);
+				Application.ShowPopupWindow(this, args);
 			}
 		}
 		public bool DoExecute(Window popupWindow) {

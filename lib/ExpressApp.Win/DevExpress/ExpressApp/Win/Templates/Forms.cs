@@ -13,7 +13,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 	// A window's form: a tool bar whose containers take actions by category, a site for the view,
 	// a status bar; the main form adds the navigation bar.
 	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder {
-		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "Unspecified" };
+		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "PopupActions", "Unspecified" };
 		private readonly BarManager barManager = new BarManager();
 		private readonly Bar toolbar;
 		private readonly Bar statusBar;
@@ -86,6 +86,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				control.Dock = DockStyle.Fill;
 				viewSite.Controls.Add(control);
 				SetCaption(view.Caption);
+				toolbar.Visible = view.ObjectTypeInfo == null || view.ObjectTypeInfo.FindAttribute<DevExpress.ExpressApp.SystemModule.SuppressToolBarAttribute>() == null;
 			}
 			viewSite.ResumeLayout();
 		}
