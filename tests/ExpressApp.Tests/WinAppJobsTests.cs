@@ -168,6 +168,27 @@ namespace ExpressApp.Tests {
 			Assert.False(Item(detail, "ListViewShowObject").IsVisible);
 		}
 		[Fact]
+		public void PopupWindowActionRunsOnOkOfItsModalWindow() {
+			AddContacts("Ann");
+			Window main = ShowContacts();
+			PopupWindowShowAction action = new PopupWindowShowAction(main.GetController<ShowNavigationItemController>(), "PickDepartment", "Tools");
+			action.CustomizePopupWindowParams += delegate(object sender, CustomizePopupWindowParamsEventArgs e) {
+				e.View = application.CreateListView(application.CreateObjectSpace(), typeof(Department), true);
+			};
+			object picked = null;
+			action.Execute += delegate(object sender, PopupWindowShowActionExecuteEventArgs e) { picked = e.PopupWindowView.CurrentObject; };
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate {
+				timer.Stop();
+				Click(shown[shown.Count - 1], "DialogOK");
+			};
+			application.ViewShown += delegate(object sender, ViewShownEventArgs e) { timer.Start(); };
+			action.ShowPopupWindow();
+			Assert.Equal("Sales", ((Department)picked).Title);
+			Assert.True(shown[shown.Count - 1].IsDisposed);
+		}
+		[Fact]
 		public void BusinessClassLibraryModuleAddsItsAssemblyOrNothing() {
 			Assert.NotNull(application.FindClassInfo(typeof(Department)));
 			WinApplication empty = new WinApplication();

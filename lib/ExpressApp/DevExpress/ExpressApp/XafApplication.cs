@@ -218,6 +218,9 @@ namespace DevExpress.ExpressApp {
 			Window window = CreateWindow(TemplateContext.PopupWindow, controllers, false);
 			window.SetView(args.View);
 			window.SetTemplate(CreateTemplate(TemplateContext.PopupWindow, false));
+			if(ViewShown != null) {
+				ViewShown(this, new ViewShownEventArgs(window));
+			}
 			ShowWindow(window, true);
 		}
 		#endregion
