@@ -115,7 +115,7 @@ namespace DevExpress.XtraBars {
 			toolStripItem.ToolTipText = hint;
 			toolStripItem.Image = glyph;
 			toolStripItem.Enabled = enabled;
-			toolStripItem.Visible = IsVisible;
+			toolStripItem.Available = IsVisible;
 			toolStripItem.Name = Name;
 		}
 		public override string ToString() {
@@ -330,6 +330,7 @@ namespace DevExpress.XtraBars {
 		private readonly BarItemLinkCollection itemLinks = new BarItemLinkCollection();
 		private ToolStrip control;
 		private bool visible = true;
+		private readonly List<BarItem> observedItems = new List<BarItem>();
 		public Bar(BarManager manager, string barName) {
 			this.manager = manager;
 			BarName = barName;
@@ -384,13 +385,48 @@ namespace DevExpress.XtraBars {
 			foreach(ToolStripItem item in old) {
 				item.Dispose();
 			}
+			foreach(BarItem item in observedItems) {
+				item.Changed -= Item_Changed;
+			}
+			observedItems.Clear();
 			foreach(BarItemLink link in itemLinks) {
 				if(link.BeginGroup && control.Items.Count > 0) {
 					control.Items.Add(new ToolStripSeparator());
 				}
 				control.Items.Add(link.CreateToolStripItem());
+				if(!observedItems.Contains(link.Item)) {
+					observedItems.Add(link.Item);
+					link.Item.Changed += Item_Changed;
+				}
 			}
+			UpdateSeparators();
 			control.ResumeLayout();
+		}
+		private void Item_Changed(object sender, EventArgs e) {
+			UpdateSeparators();
+		}
+		// A separator shows only between shown items.
+		private void UpdateSeparators() {
+			if(control == null) {
+				return;
+			}
+			ToolStripItem pendingSeparator = null;
+			bool shownBefore = false;
+			foreach(ToolStripItem item in control.Items) {
+				if(item is ToolStripSeparator) {
+					item.Available = false;
+					if(shownBefore) {
+						pendingSeparator = item;
+					}
+				}
+				else if(item.Available) {
+					if(pendingSeparator != null) {
+						pendingSeparator.Available = true;
+						pendingSeparator = null;
+					}
+					shownBefore = true;
+				}
+			}
 		}
 		public void AddItem(BarItem item) {
 			itemLinks.Add(item);
