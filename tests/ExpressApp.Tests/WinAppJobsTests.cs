@@ -107,6 +107,7 @@ namespace ExpressApp.Tests {
 			Control layout = (Control)detail.View.Control;
 			Assert.False(Item(detail, "Save").Enabled);
 			layout.Controls["Name"].Text = "Annie";
+			Assert.Equal("Contact - Annie", ((Form)detail.Template).Text);
 			layout.Controls["Rank"].Text = "7";
 			((DateTimePicker)layout.Controls["Birthday"]).Value = new DateTime(1990, 5, 17);
 			((CheckBox)layout.Controls["Active"]).Checked = true;

@@ -114,6 +114,9 @@ namespace DevExpress.ExpressApp {
 			isDisposed = true;
 			DisposeCore();
 			control = null;
+			if(isRoot && objectSpace != null) {
+				objectSpace.Dispose();
+			}
 		}
 		public override string ToString() {
 			return Id;
@@ -225,6 +228,13 @@ namespace DevExpress.ExpressApp {
 				item.View = this;
 			}
 			CurrentObject = obj;
+			if(objectSpace != null) {
+				objectSpace.ObjectChanged += delegate(object sender, ObjectChangedEventArgs e) {
+					if(e.Object == currentObject) {
+						OnCaptionChanged();
+					}
+				};
+			}
 		}
 		protected override object CreateControlsCore() {
 			foreach(DetailViewItem item in items) {
@@ -259,6 +269,7 @@ namespace DevExpress.ExpressApp {
 						item.CurrentObject = value;
 					}
 					OnCurrentObjectChanged();
+					OnCaptionChanged();
 				}
 			}
 		}

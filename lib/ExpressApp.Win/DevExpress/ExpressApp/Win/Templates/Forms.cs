@@ -76,7 +76,19 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public IActionContainer FindContainer(string id) {
 			return containers.Find(delegate(IActionContainer container) { return container.ContainerId == id; });
 		}
+		private void View_CaptionChanged(object sender, EventArgs e) {
+			UpdateCaption();
+		}
+		protected virtual void UpdateCaption() {
+			SetCaption(view != null ? view.Caption : string.Empty);
+		}
 		public virtual void SetView(View view) {
+			if(this.view != null && this.view != view) {
+				this.view.CaptionChanged -= View_CaptionChanged;
+			}
+			if(view != null && this.view != view) {
+				view.CaptionChanged += View_CaptionChanged;
+			}
 			this.view = view;
 			viewSite.SuspendLayout();
 			viewSite.Controls.Clear();
@@ -85,7 +97,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				Control control = (Control)view.Control;
 				control.Dock = DockStyle.Fill;
 				viewSite.Controls.Add(control);
-				SetCaption(view.Caption);
+				UpdateCaption();
 				toolbar.Visible = view.ObjectTypeInfo == null || view.ObjectTypeInfo.FindAttribute<DevExpress.ExpressApp.SystemModule.SuppressToolBarAttribute>() == null;
 			}
 			viewSite.ResumeLayout();
@@ -125,9 +137,8 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public NavBarControl NavigationBar {
 			get { return navigationBar; }
 		}
-		public override void SetView(View view) {
-			base.SetView(view);
-			SetCaption(view != null ? view.Caption + " - " + (view.Application != null ? view.Application.Title : string.Empty) : string.Empty);
+		protected override void UpdateCaption() {
+			SetCaption(View != null ? View.Caption + " - " + (View.Application != null ? View.Application.Title : string.Empty) : string.Empty);
 		}
 	}
 	public class DetailViewForm : XafFormBase {
