@@ -12,6 +12,9 @@ namespace WinApp {
 			WinApplication application = new WinApplication();
 			application.ApplicationName = "WinApp";
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
+			application.Modules.Add(new DevExpress.ExpressApp.ViewVariantsModule.ViewVariantsModule());
+			application.Modules.Add(new DevExpress.ExpressApp.ConditionalFormatting.ConditionalFormattingModule());
+			application.ApplicationDiffs = new DevExpress.ExpressApp.Dictionary(new DevExpress.ExpressApp.DictionaryXmlReader().ReadFromResource(typeof(Program).Assembly, "Model.xml"));
 			application.DataStore = new InMemoryDataStore();
 			application.Setup();
 			return application;

@@ -166,9 +166,9 @@ namespace DevExpress.ExpressApp {
 			if(this.view != null) {
 				this.view.ControlsCreated -= View_ControlsCreated;
 			}
+			Active.SetItemValue(ViewAssignedKey, false);
 			Active.BeginUpdate();
 			try {
-				Active.SetItemValue(ViewAssignedKey, false);
 				this.view = view;
 				if(view != null) {
 					UpdateViewActive();

@@ -6,7 +6,7 @@ using DevExpress.ExpressApp.Editors;
 namespace DevExpress.ExpressApp.Win.Editors {
 	// A list editor on a plain grid: a column per model column, rows bound to the objects; a
 	// double click or Enter opens the focused object.
-	public class GridListEditor : ListEditor {
+	public partial class GridListEditor : ListEditor {
 		private DataGridView grid;
 		private readonly BindingSource bindingSource = new BindingSource();
 		public GridListEditor(DictionaryNode info) : base(info) { }
@@ -28,6 +28,7 @@ namespace DevExpress.ExpressApp.Win.Editors {
 				gridColumn.HeaderText = column.GetAttributeValue("Caption", gridColumn.DataPropertyName);
 				grid.Columns.Add(gridColumn);
 			}
+			grid.CellFormatting += Grid_CellFormatting;
 			grid.SelectionChanged += delegate { OnSelectionChanged(); };
 			grid.CurrentCellChanged += delegate { OnFocusedObjectChanged(); };
 			grid.CellDoubleClick += delegate(object sender, DataGridViewCellEventArgs e) {
