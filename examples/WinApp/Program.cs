@@ -14,6 +14,7 @@ namespace WinApp {
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
 			application.Modules.Add(new DevExpress.ExpressApp.ViewVariantsModule.ViewVariantsModule());
 			application.Modules.Add(new DevExpress.ExpressApp.ConditionalFormatting.ConditionalFormattingModule());
+			application.Modules.Add(new DevExpress.ExpressApp.RibbonUI.Win.RibbonUIWindowsFormsModule());
 			application.ApplicationDiffs = new DevExpress.ExpressApp.Dictionary(new DevExpress.ExpressApp.DictionaryXmlReader().ReadFromResource(typeof(Program).Assembly, "Model.xml"));
 			application.DataStore = new InMemoryDataStore();
 			application.Setup();

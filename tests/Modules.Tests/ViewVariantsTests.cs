@@ -52,7 +52,17 @@ namespace Modules.Tests {
 			try {
 				window.SetView(application.ProcessShortcut(new ViewShortcut("Contact_ListView", null)));
 				SingleChoiceAction action = window.GetController<ChangeVariantController>().ChangeVariantAction;
-				ArgumentNullException e = Assert.Throws<ArgumentNullException>(() => action.DoExecute(new ChoiceActionItem("Gone", "Gone", "Contact_ListView_Gone")));
+				// The ribbon's container hands the action's exception to the thread exception handler.
+				Exception e = null;
+				System.Threading.ThreadExceptionEventHandler handler = delegate(object sender, System.Threading.ThreadExceptionEventArgs args) { e = args.Exception; };
+				System.Windows.Forms.Application.ThreadException += handler;
+				try {
+					action.DoExecute(new ChoiceActionItem("Gone", "Gone", "Contact_ListView_Gone"));
+				}
+				finally {
+					System.Windows.Forms.Application.ThreadException -= handler;
+				}
+				Assert.IsType<ArgumentNullException>(e);
 				Assert.Contains("Contact_ListView_Gone", e.Message);
 				Assert.Equal("Contact_ListView", window.View.Id);
 				Assert.Equal("Default", ContactVariants(application).GetAttributeValue("Current"));

@@ -130,12 +130,14 @@ namespace DevExpress.ExpressApp {
 		}
 		private void GenerateActions(DictionaryNode actionDesign, Dictionary model) {
 			DictionaryNode actionsNode = actionDesign.GetChildNode("Actions");
+			DictionaryNode containersNode = actionDesign.GetChildNode("ActionContainers");
 			foreach(Type controllerType in modulesManager.ControllerTypes) {
 				using(Controller controller = (Controller)Activator.CreateInstance(controllerType)) {
 					foreach(ActionBase action in controller.Actions) {
 						DictionaryNode actionNode = actionsNode.GetChildNode("Action", "ID", action.Id);
 						actionNode.SetAttribute("Caption", action.Caption);
 						actionNode.SetAttribute("Category", action.Category);
+						containersNode.GetChildNode("ActionContainer", "ID", action.Category).GetChildNode("ActionLink", "ActionID", action.Id);
 						if(!string.IsNullOrEmpty(action.ImageName)) {
 							actionNode.SetAttribute("ImageName", action.ImageName);
 						}

@@ -24,7 +24,7 @@ namespace DevExpress.XtraBars {
 	public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 	// A command of a bar manager; each link shows it on a bar or in a sub-menu.
 	[ToolboxItem(false), DesignTimeVisible(false)]
-	public class BarItem : Component {
+	public partial class BarItem : Component {
 		private string caption = string.Empty;
 		private string hint;
 		private Image glyph;
@@ -436,7 +436,7 @@ namespace DevExpress.XtraBars {
 				ForceLinkCreate();
 			}
 		}
-		public void ForceLinkCreate() {
+		public virtual void ForceLinkCreate() {
 			foreach(Bar bar in bars) {
 				bar.Rebuild();
 			}

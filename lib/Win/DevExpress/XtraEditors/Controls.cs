@@ -7,7 +7,7 @@ namespace DevExpress.XtraEditors.Controls {
 }
 namespace DevExpress.XtraEditors {
 	using DevExpress.XtraEditors.Controls;
-	public class PanelControl : Panel {
+	public partial class PanelControl : Panel {
 		private BorderStyles borderStyle = BorderStyles.Default;
 		public PanelControl() { }
 		public new BorderStyles BorderStyle {
@@ -18,7 +18,7 @@ namespace DevExpress.XtraEditors {
 			}
 		}
 	}
-	public class SimpleButton : Button {
+	public partial class SimpleButton : Button {
 		public SimpleButton() { }
 	}
 }

@@ -9,7 +9,7 @@ using DevExpress.ExpressApp.Win.Templates;
 namespace DevExpress.ExpressApp.Win {
 	// The WinForms application: windows are forms made by the frame template factory, list views
 	// show in a grid, properties in text boxes, pickers, check boxes and combo boxes.
-	public class WinApplication : XafApplication {
+	public partial class WinApplication : XafApplication {
 		private IFrameTemplateFactory frameTemplateFactory = new DefaultFrameTemplateFactory();
 		public WinApplication() { }
 		public IFrameTemplateFactory FrameTemplateFactory {
@@ -21,6 +21,7 @@ namespace DevExpress.ExpressApp.Win {
 		}
 		protected override void ShowWindow(Window window, bool isModal) {
 			Form form = (Form)window.Template;
+			SetupTemplateSettings(window, form);
 			form.FormClosed += delegate {
 				if(!window.IsDisposed) {
 					window.Close();

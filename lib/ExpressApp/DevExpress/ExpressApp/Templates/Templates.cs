@@ -8,7 +8,6 @@ namespace DevExpress.ExpressApp.Templates {
 		string ContainerId { get; }
 		ReadOnlyCollection<ActionBase> Actions { get; }
 		void Register(ActionBase action);
-		void Clear();
 	}
 	public interface IFrameTemplate {
 		IActionContainer DefaultContainer { get; }
@@ -30,10 +29,6 @@ namespace DevExpress.ExpressApp.Templates {
 	}
 	public interface ISupportViewControlAdding {
 		event EventHandler ViewControlAdding;
-	}
-	public interface ISupportUpdate {
-		void BeginUpdate();
-		void EndUpdate();
 	}
 	public struct TemplateContext {
 		public static readonly TemplateContext Undefined = new TemplateContext(string.Empty);
@@ -72,6 +67,10 @@ namespace DevExpress.ExpressApp.Templates {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
+	public interface ISupportUpdate {
+		void BeginUpdate();
+		void EndUpdate();
+	}
 	public class ViewChangingEventArgs : EventArgs {
 		private readonly View view;
 		public ViewChangingEventArgs(View view) {
@@ -169,9 +168,6 @@ namespace DevExpress.ExpressApp {
 				return;
 			}
 			ICollection<IActionContainer> containers = template.GetContainers();
-			foreach(IActionContainer container in containers) {
-				container.Clear();
-			}
 			DictionaryNode containersNode = application != null && application.Model != null
 				? application.Model.RootNode.FindChildNodeByPath(@"ActionDesign\ActionContainers") as DictionaryNode : null;
 			foreach(ActionBase action in Actions) {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 namespace DevExpress.ExpressApp.Utils {
-	public static class Enumerator {
+	public static partial class Enumerator {
 		public static T Find<T>(IEnumerable<T> items, Predicate<T> match) {
 			foreach(T item in items) {
 				if(match(item)) {

@@ -133,17 +133,26 @@ namespace DevExpress.ExpressApp.Win.Templates {
 			InitializeLayout(this, (Control)ViewSiteControl);
 		}
 	}
+}
+namespace DevExpress.ExpressApp.Win {
+	using DevExpress.ExpressApp.Win.Templates;
 	public interface IFrameTemplateFactory {
 		IFrameTemplate CreateApplicationWindowTemplate();
 		IFrameTemplate CreateViewTemplate();
 	}
 	public class DefaultFrameTemplateFactory : IFrameTemplateFactory {
 		public DefaultFrameTemplateFactory() { }
-		public virtual IFrameTemplate CreateApplicationWindowTemplate() {
+		protected virtual IFrameTemplate CreateApplicationWindowTemplate() {
 			return new MainForm();
 		}
-		public virtual IFrameTemplate CreateViewTemplate() {
+		protected virtual IFrameTemplate CreateViewTemplate() {
 			return new DetailViewForm();
+		}
+		IFrameTemplate IFrameTemplateFactory.CreateApplicationWindowTemplate() {
+			return CreateApplicationWindowTemplate();
+		}
+		IFrameTemplate IFrameTemplateFactory.CreateViewTemplate() {
+			return CreateViewTemplate();
 		}
 	}
 }
