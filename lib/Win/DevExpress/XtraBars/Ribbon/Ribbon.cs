@@ -296,9 +296,6 @@ namespace DevExpress.XtraBars.Ribbon {
 			strip.GripStyle = ToolStripGripStyle.Hidden;
 			strip.Dock = DockStyle.Fill;
 			foreach(BarItemLink link in itemLinks) {
-				if(!link.Item.IsVisible) {
-					continue;
-				}
 				if(link.BeginGroup && strip.Items.Count > 0) {
 					strip.Items.Add(new ToolStripSeparator());
 				}

@@ -162,6 +162,9 @@ namespace DevExpress.ExpressApp.Win.Templates {
 			if(!items.TryGetValue(action, out result)) {
 				result = CreateActionItem(action, info);
 				items[action] = result;
+				if(info != null) {
+					result.Control.Tag = info;
+				}
 			}
 			return result;
 		}
