@@ -128,6 +128,10 @@ namespace DevExpress.ExpressApp {
 				}
 			}
 		}
+		public void AddClass(Dictionary model, ITypeInfo typeInfo) {
+			DictionaryNode root = model.RootNode;
+			GenerateClass(root.GetChildNode("BOModel"), root.GetChildNode("Views"), root.GetChildNode("NavigationItems"), typeInfo);
+		}
 		private void GenerateActions(DictionaryNode actionDesign, Dictionary model) {
 			DictionaryNode actionsNode = actionDesign.GetChildNode("Actions");
 			DictionaryNode containersNode = actionDesign.GetChildNode("ActionContainers");
@@ -144,6 +148,7 @@ namespace DevExpress.ExpressApp {
 						if(!string.IsNullOrEmpty(action.ToolTip)) {
 							actionNode.SetAttribute("ToolTip", action.ToolTip);
 						}
+						containersNode.GetChildNode("ActionContainer", "ID", action.Category).GetChildNode("ActionLink", "ActionID", action.Id);
 					}
 					controller.UpdateModel(model);
 				}

@@ -25,6 +25,19 @@ namespace DevExpress.ExpressApp {
 		public override string ToString() {
 			return ViewId + (string.IsNullOrEmpty(ObjectKey) ? string.Empty : ":" + ObjectKey);
 		}
+		public override bool Equals(object obj) {
+			ViewShortcut shortcut = obj as ViewShortcut;
+			return shortcut != null && (shortcut.ViewId ?? string.Empty) == (ViewId ?? string.Empty) && (shortcut.ObjectKey ?? string.Empty) == (ObjectKey ?? string.Empty);
+		}
+		public override int GetHashCode() {
+			return ToString().GetHashCode();
+		}
+		public static bool operator ==(ViewShortcut a, ViewShortcut b) {
+			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+		}
+		public static bool operator !=(ViewShortcut a, ViewShortcut b) {
+			return !(a == b);
+		}
 	}
 	public class ShowViewParameters {
 		public ShowViewParameters() { }
@@ -125,6 +138,7 @@ namespace DevExpress.ExpressApp {
 				}
 				model.CombineWith(ApplicationDiffs);
 			}
+			Localization.ExceptionLocalizer.SetModel(model);
 			dataLayer = new SimpleDataLayer(DataStore != null ? DataStore : new InMemoryDataStore());
 			if(SetupComplete != null) {
 				SetupComplete(this, EventArgs.Empty);
@@ -189,10 +203,24 @@ namespace DevExpress.ExpressApp {
 				ViewShown(this, new ViewShownEventArgs(target));
 			}
 		}
-		public virtual void ShowPopupWindow(PopupWindowShowAction action, View view) {
-			Window window = CreateWindow(TemplateContext.PopupWindow, CreateControllers(), false);
-			window.SetView(view);
+		// A modal window with the action's view; its dialog controller runs the action on OK.
+		public virtual void ShowPopupWindow(PopupWindowShowAction action, CustomizePopupWindowParamsEventArgs args) {
+			List<Controller> controllers = CreateControllers();
+			SystemModule.DialogController dialogController = args.DialogController;
+			if(dialogController == null) {
+				dialogController = controllers.Find(delegate(Controller c) { return c.GetType() == typeof(SystemModule.DialogController); }) as SystemModule.DialogController;
+			}
+			else {
+				controllers.RemoveAll(delegate(Controller c) { return c.GetType() == typeof(SystemModule.DialogController); });
+				controllers.Add(dialogController);
+			}
+			dialogController.PopupAction = action;
+			Window window = CreateWindow(TemplateContext.PopupWindow, controllers, false);
+			window.SetView(args.View);
 			window.SetTemplate(CreateTemplate(TemplateContext.PopupWindow, false));
+			if(ViewShown != null) {
+				ViewShown(this, new ViewShownEventArgs(window));
+			}
 			ShowWindow(window, true);
 		}
 		#endregion
@@ -254,7 +282,12 @@ namespace DevExpress.ExpressApp {
 			result.Application = this;
 			return result;
 		}
+		// A class outside the model (a diagnostic or other non-persistent object) gets its nodes
+		// when first shown.
 		public DetailView CreateDetailView(ObjectSpace objectSpace, object obj, bool isRoot) {
+			if(FindClassInfo(obj.GetType()) == null) {
+				new ModelGenerator(modulesManager, TypesInfo).AddClass(model, TypesInfo.FindTypeInfo(obj.GetType()));
+			}
 			return CreateDetailView(objectSpace, FindViewInfo(GetDetailViewId(obj.GetType())), obj, isRoot);
 		}
 		// The view a shortcut names, in a new object space: a list view, or a detail view of the

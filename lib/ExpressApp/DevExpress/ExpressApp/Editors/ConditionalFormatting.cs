@@ -3,23 +3,22 @@ using System.Collections.Generic;
 using System.Drawing;
 
 namespace DevExpress.ExpressApp.Editors {
-	// The parts of a row or cell that a formatting rule colours.
-	public enum ColorHighlightingTarget { BackColor, ForeColor }
-	// Colours by target name.
+	public enum ColorHighlightingTarget { BackColor, FontColor }
+	// Colours by target (back colour, font colour...).
 	public class ColorSet {
 		private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 		public ColorSet() { }
-		public void SetTargetColor(Color color, string targetName) {
-			colors[targetName] = color;
+		public void SetTargetColor(Color color, string target) {
+			colors[target] = color;
 		}
-		public bool TryGetTargetColor(string targetName, out Color color) {
-			return colors.TryGetValue(targetName, out color);
+		public bool TryGetTargetColor(string target, out Color color) {
+			return colors.TryGetValue(target, out color);
 		}
-		// Takes the other set's colours for the targets this set has none for.
+		// Takes the other set's colours for targets not set here.
 		public void AppendOnlyMissingTargets(ColorSet colorSet) {
 			foreach(KeyValuePair<string, Color> pair in colorSet.colors) {
 				if(!colors.ContainsKey(pair.Key)) {
-					colors.Add(pair.Key, pair.Value);
+					colors[pair.Key] = pair.Value;
 				}
 			}
 		}
@@ -37,13 +36,11 @@ namespace DevExpress.ExpressApp.Editors {
 		public object Object {
 			get { return obj; }
 		}
-		// The column's property; empty for the whole row.
 		public string PropertyName {
 			get { return propertyName; }
 		}
 		public ColorSet ColorSet { get; set; }
 	}
-	// A list editor that asks for the colours of its rows and cells.
 	public interface ISupportConditionalFormatting {
 		event EventHandler<ObjectConditionalFormattingEventArgs> ObjectConditionalFormatting;
 	}

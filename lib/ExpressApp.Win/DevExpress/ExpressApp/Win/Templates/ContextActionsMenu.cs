@@ -7,22 +7,41 @@ using DevExpress.ExpressApp.Templates;
 using DevExpress.XtraBars;
 
 namespace DevExpress.ExpressApp.Win.Templates {
-	// The view control's context menu: the active actions of its containers, a separator between
-	// containers.
+	// The actions of some containers in a view's context menu; the menu is built from their
+	// active actions each time it opens.
 	public class ContextActionsMenu : IDisposable {
+		private class MenuActionContainer : IActionContainer {
+			private readonly string containerId;
+			private readonly List<ActionBase> actions = new List<ActionBase>();
+			public MenuActionContainer(string containerId) {
+				this.containerId = containerId;
+			}
+			public string ContainerId {
+				get { return containerId; }
+			}
+			public ReadOnlyCollection<ActionBase> Actions {
+				get { return actions.AsReadOnly(); }
+			}
+			public void Register(ActionBase action) {
+				if(!actions.Contains(action)) {
+					actions.Add(action);
+				}
+			}
+		}
 		private readonly Form form;
 		private readonly List<IActionContainer> containers = new List<IActionContainer>();
-		private ContextMenuStrip menu;
+		private readonly ContextMenuStrip menu = new ContextMenuStrip();
 		public ContextActionsMenu(Form form, string[] containerIds) {
 			this.form = form;
 			foreach(string id in containerIds) {
-				containers.Add(new ContextMenuActionContainer(id));
+				containers.Add(new MenuActionContainer(id));
 			}
+			menu.Opening += delegate(object sender, System.ComponentModel.CancelEventArgs e) {
+				BuildItems();
+				e.Cancel = menu.Items.Count == 0;
+			};
 		}
-		public ICollection<IActionContainer> Containers {
-			get { return containers.AsReadOnly(); }
-		}
-		private static void Execute(ActionBase action, System.Action execute) {
+		private static void Run(ActionBase action, System.Action execute) {
 			try {
 				execute();
 			}
@@ -33,30 +52,36 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				action.Application.HandleException(e);
 			}
 		}
-		private static ToolStripMenuItem CreateMenuItem(ActionBase action) {
-			ToolStripMenuItem result = new ToolStripMenuItem(action.Caption);
-			result.Name = action.Id;
-			result.Enabled = action.Enabled;
+		private ToolStripItem CreateItem(ActionBase action) {
+			ToolStripMenuItem item = new ToolStripMenuItem(action.Caption);
+			item.Name = action.Id;
+			item.Enabled = action.Enabled;
 			SingleChoiceAction choiceAction = action as SingleChoiceAction;
 			if(choiceAction != null) {
 				foreach(ChoiceActionItem choice in choiceAction.Items) {
-					ChoiceActionItem current = choice;
+					if(!choice.Active) {
+						continue;
+					}
 					ToolStripMenuItem choiceItem = new ToolStripMenuItem(choice.Caption);
+					choiceItem.Enabled = choice.Enabled;
 					choiceItem.Checked = choiceAction.ItemType == SingleChoiceActionItemType.ItemIsMode && choiceAction.SelectedItem == choice;
-					choiceItem.Click += delegate { Execute(action, delegate { choiceAction.DoExecute(current); }); };
-					result.DropDownItems.Add(choiceItem);
+					ChoiceActionItem current = choice;
+					choiceItem.Click += delegate { Run(action, delegate { choiceAction.DoExecute(current); }); };
+					item.DropDownItems.Add(choiceItem);
 				}
 			}
 			else if(action is SimpleAction) {
-				result.Click += delegate { Execute(action, delegate { ((SimpleAction)action).DoExecute(); }); };
+				item.Click += delegate { Run(action, delegate { ((SimpleAction)action).DoExecute(); }); };
 			}
 			else if(action is PopupWindowShowAction) {
-				result.Click += delegate { Execute(action, delegate { ((PopupWindowShowAction)action).ShowPopupWindow(); }); };
+				item.Click += delegate { Run(action, delegate { ((PopupWindowShowAction)action).ShowPopupWindow(); }); };
 			}
-			return result;
+			else {
+				return null;
+			}
+			return item;
 		}
-		// Builds the menu from the actions active now, on every opening.
-		private void Menu_Opening(object sender, System.ComponentModel.CancelEventArgs e) {
+		public void BuildItems() {
 			menu.Items.Clear();
 			foreach(IActionContainer container in containers) {
 				bool first = true;
@@ -64,63 +89,48 @@ namespace DevExpress.ExpressApp.Win.Templates {
 					if(!action.Active) {
 						continue;
 					}
+					ToolStripItem item = CreateItem(action);
+					if(item == null) {
+						continue;
+					}
 					if(first && menu.Items.Count > 0) {
 						menu.Items.Add(new ToolStripSeparator());
 					}
 					first = false;
-					menu.Items.Add(CreateMenuItem(action));
+					menu.Items.Add(item);
 				}
 			}
-			e.Cancel = menu.Items.Count == 0;
 		}
-		public void CreateControls(View view) {
-			if(menu == null) {
-				menu = new ContextMenuStrip();
-				menu.Opening += Menu_Opening;
-			}
-			Control control = view.Control as Control;
-			if(control != null) {
-				control.ContextMenuStrip = menu;
-			}
+		public ICollection<IActionContainer> Containers {
+			get { return containers; }
 		}
 		public ContextMenuStrip Menu {
 			get { return menu; }
 		}
+		public void CreateControls(View view) {
+			Control control = view != null ? view.Control as Control : null;
+			if(control != null) {
+				control.ContextMenuStrip = menu;
+			}
+		}
 		public void Dispose() {
-			if(menu != null) {
-				menu.Dispose();
-				menu = null;
-			}
+			menu.Dispose();
 		}
 	}
-	public class ContextMenuActionContainer : IActionContainer {
-		private readonly string containerId;
-		private readonly List<ActionBase> actions = new List<ActionBase>();
-		public ContextMenuActionContainer(string containerId) {
-			this.containerId = containerId;
-		}
-		public string ContainerId {
-			get { return containerId; }
-		}
-		public ReadOnlyCollection<ActionBase> Actions {
-			get { return actions.AsReadOnly(); }
-		}
-		public void Register(ActionBase action) {
-			if(!actions.Contains(action)) {
-				actions.Add(action);
-			}
-		}
-	}
-	// A main menu drop-down; its links are redrawn once when an update ends.
+	// A main menu's drop-down; updates of its links wait for EndUpdate.
 	public class MainMenuItem : BarSubItem {
 		private int updateCount;
+		public MainMenuItem() { }
 		public void BeginUpdate() {
 			updateCount++;
 		}
 		public void EndUpdate() {
-			if(--updateCount == 0) {
+			if(updateCount > 0 && --updateCount == 0) {
 				OnChanged();
 			}
+		}
+		public bool IsUpdating {
+			get { return updateCount > 0; }
 		}
 	}
 }

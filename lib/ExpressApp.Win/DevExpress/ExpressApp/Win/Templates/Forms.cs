@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Win.Controls;
 using DevExpress.ExpressApp.Win.Templates.ActionContainers;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -12,12 +13,12 @@ namespace DevExpress.ExpressApp.Win.Templates {
 	// A window's form: a tool bar whose containers take actions by category, a site for the view,
 	// a status bar; the main form adds the navigation bar.
 	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder {
-		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "Unspecified" };
+		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "PopupActions", "Unspecified" };
 		private readonly BarManager barManager = new BarManager();
 		private readonly Bar toolbar;
 		private readonly Bar statusBar;
 		private readonly BarStaticItem statusItem = new BarStaticItem();
-		private readonly PanelControl viewSite = new PanelControl();
+		private readonly ViewSitePanel viewSite = new ViewSitePanel();
 		private readonly List<IActionContainer> containers = new List<IActionContainer>();
 		private readonly DefaultBarActionItemsFactory factory;
 		private IActionContainer defaultContainer;
@@ -85,6 +86,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				control.Dock = DockStyle.Fill;
 				viewSite.Controls.Add(control);
 				SetCaption(view.Caption);
+				toolbar.Visible = view.ObjectTypeInfo == null || view.ObjectTypeInfo.FindAttribute<DevExpress.ExpressApp.SystemModule.SuppressToolBarAttribute>() == null;
 			}
 			viewSite.ResumeLayout();
 		}
@@ -112,11 +114,12 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public MainForm() {
 			Name = "MainForm";
 			splitContainer.Dock = DockStyle.Fill;
-			splitContainer.SplitterDistance = 180;
+			splitContainer.FixedPanel = FixedPanel.Panel1;
 			navigationBar.Dock = DockStyle.Fill;
 			navigationBar.Name = "navigationBar";
 			splitContainer.Panel1.Controls.Add(navigationBar);
 			InitializeLayout(splitContainer.Panel2, splitContainer);
+			splitContainer.SplitterDistance = 180;
 			AddContainer(new NavBarNavigationContainer(navigationBar));
 		}
 		public NavBarControl NavigationBar {
@@ -140,6 +143,7 @@ namespace DevExpress.ExpressApp.Win {
 		IFrameTemplate CreateApplicationWindowTemplate();
 		IFrameTemplate CreateViewTemplate();
 	}
+	// The main form with navigation and the detail view form.
 	public class DefaultFrameTemplateFactory : IFrameTemplateFactory {
 		public DefaultFrameTemplateFactory() { }
 		protected virtual IFrameTemplate CreateApplicationWindowTemplate() {
@@ -153,6 +157,14 @@ namespace DevExpress.ExpressApp.Win {
 		}
 		IFrameTemplate IFrameTemplateFactory.CreateViewTemplate() {
 			return CreateViewTemplate();
+		}
+	}
+}
+namespace DevExpress.ExpressApp.Win.Controls {
+	// The panel of a form that holds the view's control.
+	public class ViewSitePanel : PanelControl {
+		public ViewSitePanel() {
+			BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
 		}
 	}
 }

@@ -1,0 +1,46 @@
+using System;
+using System.ComponentModel;
+
+namespace DevExpress.ExpressApp.Win.SystemModule {
+	// The WinForms application's own module: it brings the WinForms layer's controllers.
+	[ToolboxItem(false)]
+	public sealed class SystemWindowsFormsModule : ModuleBase {
+		public SystemWindowsFormsModule() { }
+	}
+}
+namespace DevExpress.ExpressApp.Win.SystemModule {
+	using DevExpress.ExpressApp.Actions;
+	using DevExpress.ExpressApp.SystemModule;
+	// The main window opens with the start-up navigation item's view.
+	public class WinShowStartupNavigationItemController : WindowController {
+		private ShowNavigationItemController controller;
+		public WinShowStartupNavigationItemController() {
+			TargetWindowType = WindowType.Main;
+		}
+		private void ShowStartupItem() {
+			ChoiceActionItem startupItem = controller.GetStartupNavigationItem();
+			if(Window.View == null && startupItem != null && controller.ShowNavigationItemAction.Active && controller.ShowNavigationItemAction.Enabled) {
+				controller.ShowNavigationItemAction.DoExecute(startupItem);
+			}
+		}
+		private void Controller_ItemsInitialized(object sender, EventArgs e) {
+			ShowStartupItem();
+		}
+		protected override void OnActivated() {
+			base.OnActivated();
+			controller = Window.GetController<ShowNavigationItemController>();
+			if(controller == null) {
+				Active.SetItemValue("ShowNavigationItemController is not null", false);
+				return;
+			}
+			controller.ItemsInitialized += Controller_ItemsInitialized;
+			ShowStartupItem();
+		}
+		protected override void OnDeactivating() {
+			if(controller != null) {
+				controller.ItemsInitialized -= Controller_ItemsInitialized;
+			}
+			base.OnDeactivating();
+		}
+	}
+}
