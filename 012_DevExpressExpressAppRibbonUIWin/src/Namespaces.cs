@@ -1,8 +1,5 @@
 // Namespaces of the suite's libraries that the module's files import although they use no
 // type of them here.
 namespace DevExpress.ExpressApp.Templates.InfoWrappers { }
-namespace DevExpress.ExpressApp.Core.DictionaryHelpers { }
-namespace DevExpress.ExpressApp.Win.Controls { }
-namespace DevExpress.ExpressApp.Win.SystemModule { }
 namespace DevExpress.Utils.Menu { }
 namespace DevExpress.XtraEditors.ViewInfo { }

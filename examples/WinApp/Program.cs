@@ -8,13 +8,13 @@ namespace WinApp {
 	public static class Program {
 		// The host's part: the application with the modules that run on WinForms, the business
 		// class assembly, the in-memory store, then Setup.
-		public static WinApplication CreateApplication() {
+		public static WinApplication CreateApplication(params DevExpress.ExpressApp.ModuleBase[] modules) {
 			WinApplication application = new WinApplication();
 			application.ApplicationName = "WinApp";
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
 			application.Modules.Add(new DevExpress.ExpressApp.ViewVariantsModule.ViewVariantsModule());
 			application.Modules.Add(new DevExpress.ExpressApp.ConditionalFormatting.ConditionalFormattingModule());
-			application.Modules.Add(new DevExpress.ExpressApp.RibbonUI.Win.RibbonUIWindowsFormsModule());
+			application.Modules.AddRange(modules);
 			application.ApplicationDiffs = new DevExpress.ExpressApp.Dictionary(new DevExpress.ExpressApp.DictionaryXmlReader().ReadFromResource(typeof(Program).Assembly, "Model.xml"));
 			application.DataStore = new InMemoryDataStore();
 			application.Setup();
@@ -23,7 +23,7 @@ namespace WinApp {
 		[STAThread]
 		public static void Main(string[] args) {
 			System.Windows.Forms.Application.EnableVisualStyles();
-			CreateApplication().Start();
+			CreateApplication(new DevExpress.ExpressApp.RibbonUI.Win.RibbonUIWindowsFormsModule()).Start();
 		}
 	}
 }

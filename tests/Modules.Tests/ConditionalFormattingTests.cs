@@ -87,19 +87,19 @@ namespace Modules.Tests {
 			Contact contact;
 			FormattingRuleManager manager = CreateManager(
 				"<Rule ID=\"High\" Criteria=\"[Rank] &gt; 5\" Priority=\"2\"><Target Name=\"BackColor\" Color=\"Red\" /></Rule>" +
-				"<Rule ID=\"Low\" Criteria=\"[Rank] &gt; 1\" Priority=\"1\"><Target Name=\"BackColor\" Color=\"Blue\" /><Target Name=\"ForeColor\" Color=\"White\" /></Rule>" +
+				"<Rule ID=\"Low\" Criteria=\"[Rank] &gt; 1\" Priority=\"1\"><Target Name=\"BackColor\" Color=\"Blue\" /><Target Name=\"FontColor\" Color=\"White\" /></Rule>" +
 				"<Rule ID=\"NoFit\" Criteria=\"[Rank] &gt; 8\" Priority=\"3\"><Target Name=\"BackColor\" Color=\"Black\" /></Rule>" +
 				"<Rule ID=\"Empty\" Criteria=\"\" Priority=\"9\"><Target Name=\"BackColor\" Color=\"Black\" /></Rule>",
 				"<Rule ID=\"Col\" Criteria=\"[Rank] = 7\" Priority=\"5\"><Target Name=\"BackColor\" Color=\"Yellow\" /></Rule>" +
-				"<Rule ID=\"ColLow\" Criteria=\"[Rank] = 7\" Priority=\"0\"><Target Name=\"ForeColor\" Color=\"Gray\" /></Rule>",
+				"<Rule ID=\"ColLow\" Criteria=\"[Rank] = 7\" Priority=\"0\"><Target Name=\"FontColor\" Color=\"Gray\" /></Rule>",
 				out objectSpace, out contact);
 			ColorSet row = manager.GetColorSet(contact);
 			Assert.Equal(Color.Red, Get(row, "BackColor"));
-			Assert.Equal(Color.White, Get(row, "ForeColor"));
+			Assert.Equal(Color.White, Get(row, "FontColor"));
 			// A column rule is merged by priority with the view rules: it wins above them, loses below.
 			ColorSet cell = manager.GetColorSet(contact, "Name");
 			Assert.Equal(Color.Yellow, Get(cell, "BackColor"));
-			Assert.Equal(Color.White, Get(cell, "ForeColor"));
+			Assert.Equal(Color.White, Get(cell, "FontColor"));
 			contact.Rank = 9;
 			Assert.Equal(Color.Black, Get(manager.GetColorSet(contact, "Rank"), "BackColor"));
 			contact.Rank = 0;

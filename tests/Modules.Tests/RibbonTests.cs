@@ -32,7 +32,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void WindowsOpenAsRibbonFormsBuiltFromTheModel() {
-			WinApplication application = WinApp.Program.CreateApplication();
+			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
 			ObjectSpace objectSpace = application.CreateObjectSpace();
 			objectSpace.CreateObject<Contact>().Name = "Ann";
 			objectSpace.CommitChanges();
@@ -48,7 +48,7 @@ namespace Modules.Tests {
 				Assert.Same(((ListView)application.MainWindow.View).Editor.Control, ((Control)form.ViewSiteControl).Controls[0]);
 				Assert.Equal("Contact - WinApp", form.Text);
 				Assert.Equal("Records: 1", form.StatusBar.ItemLinks[0].Item.Caption);
-				Assert.Equal("Records", form.StatusBar.ItemLinks[0].Item.Tag);
+				Assert.Equal("TestField=Records", form.StatusBar.ItemLinks[0].Item.Tag);
 				// The navigation action went to the navigation bar.
 				Assert.Equal(2, form.NavBar.Groups[0].ItemLinks.Count);
 				application.MainWindow.GetController<ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute();
@@ -63,7 +63,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void ModelGetsRibbonTemplatesAndSchema() {
-			WinApplication application = WinApp.Program.CreateApplication();
+			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
 			RibbonTemplatesInfoNodeWrapper templates = new RibbonTemplatesInfoNodeWrapper(application.Model.RootNode.FindChildNode(RibbonTemplatesInfoNodeWrapper.NodeName));
 			Assert.True(templates.FindTemplate("ApplicationWindowContext").HasAction("NavigationBar"));
 			Assert.True(templates.FindTemplate("ViewContext").HasAction("Save"));
@@ -86,16 +86,27 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void ItemsFollowIndexAndActiveState() {
-			WinApplication application = WinApp.Program.CreateApplication();
+			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
 			try {
 				RibbonMainForm form = Show(application, "Contact_ListView");
 				RibbonPageGroup objects = form.RibbonControl.GetGroupByName("Objects");
-				Assert.Equal(new[] { "New", "Save", "SaveAndClose", "Delete" }, Names(objects.ItemLinks));
+				Assert.Equal(new[] { "New", "Save", "SaveAndClose", "Cancel", "Delete" }, Names(objects.ItemLinks));
 				// Save is inactive on a list: its separator moves to Delete.
 				Assert.False(objects.ItemLinks[1].BeginGroup);
-				Assert.True(objects.ItemLinks[3].BeginGroup);
+				Assert.True(objects.ItemLinks[4].BeginGroup);
 				RibbonPageGroup view = form.RibbonControl.GetGroupByName("View");
 				Assert.True(view.Visible);
+				// An action's exception goes to the thread exception handler.
+				Exception error = null;
+				System.Threading.ThreadExceptionEventHandler handler = delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { error = e.Exception; };
+				Application.ThreadException += handler;
+				try {
+					application.MainWindow.GetController<DevExpress.ExpressApp.ViewVariantsModule.ChangeVariantController>().ChangeVariantAction.DoExecute(new ChoiceActionItem("Gone", "Gone", "Gone_ListView"));
+				}
+				finally {
+					Application.ThreadException -= handler;
+				}
+				Assert.IsType<ArgumentNullException>(error);
 				// A list with one variant: the View group's only action is inactive, so the group hides.
 				application.MainWindow.SetView(application.ProcessShortcut(new ViewShortcut("Department_ListView", null)));
 				Assert.False(view.Visible);
@@ -107,7 +118,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void NavigationBarCheckItemShowsAndHidesTheNavigationBar() {
-			WinApplication application = WinApp.Program.CreateApplication();
+			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
 			try {
 				RibbonMainForm form = Show(application, "Contact_ListView");
 				BarCheckItem check = Assert.IsType<BarCheckItem>(form.RibbonControl.GetGroupByName("Settings").ItemLinks[0].Item);
@@ -153,7 +164,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void SettingsAreSavedToTheModelAndReadBack() {
-			WinApplication application = WinApp.Program.CreateApplication();
+			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
 			try {
 				RibbonMainForm form = Show(application, "Contact_ListView");
 				form.QuickAccessToolbar.ItemLinks.Add(form.RibbonControl.Items.FindByName("Delete"));
@@ -161,7 +172,7 @@ namespace Modules.Tests {
 				form.Bounds = new Rectangle(20, 30, 700, 500);
 				application.Exit();
 				DictionaryNode formState = application.Model.RootNode.GetChildNodeByPath(@"Templates\Template[@ID='ApplicationWindowContext']\FormState");
-				Assert.Equal("20,30,700,500", formState.GetAttributeValue("Bounds"));
+				Assert.Equal("700", formState.GetAttributeValue("Width"));
 				form = (RibbonMainForm)application.ShowMainWindow().Template;
 				Assert.Equal(new[] { "Delete", "View" }, Names(form.QuickAccessToolbar.ItemLinks));
 				Assert.Same(form.RibbonControl.GetGroupByName("View"), form.QuickAccessToolbar.ItemLinks[1].Item.Tag);

@@ -19,7 +19,7 @@ namespace Modules.Tests {
 			Assert.Equal("Default", variants.GetAttributeValue("Current"));
 			Assert.Equal("Department_ListView", variants.ChildNodes[0].GetAttributeValue("ViewID"));
 			// The example's diffs add a second variant beside the generated one, matched by the schema's key.
-			Assert.Equal(new[] { "Default", "Short" }, new[] { ContactVariants(application).ChildNodes[0].GetAttributeValue("ID"), ContactVariants(application).ChildNodes[1].GetAttributeValue("ID") });
+			Assert.Equal(new[] { "Default", "Ranks" }, new[] { ContactVariants(application).ChildNodes[0].GetAttributeValue("ID"), ContactVariants(application).ChildNodes[1].GetAttributeValue("ID") });
 			Schema schema = new ViewVariantsModule().GetSchema();
 			Assert.Equal("ID", schema.FindNodeSchema("Application/Views/ListView/Variants/Variant").KeyAttribute);
 		}
@@ -34,8 +34,8 @@ namespace Modules.Tests {
 				Assert.Equal(2, action.Items.Count);
 				Assert.Equal("Default", action.SelectedItem.Id);
 				action.DoExecute(action.Items[1]);
-				Assert.Equal("Contact_ListView_Short", window.View.Id);
-				Assert.Equal("Short", ContactVariants(application).GetAttributeValue("Current"));
+				Assert.Equal("Contact_ListView_Ranks", window.View.Id);
+				Assert.Equal("Ranks", ContactVariants(application).GetAttributeValue("Current"));
 				Assert.True(action.Active);
 				// A list of another class has one variant only: nothing to switch to.
 				window.SetView(application.ProcessShortcut(new ViewShortcut("Department_ListView", null)));
@@ -52,17 +52,7 @@ namespace Modules.Tests {
 			try {
 				window.SetView(application.ProcessShortcut(new ViewShortcut("Contact_ListView", null)));
 				SingleChoiceAction action = window.GetController<ChangeVariantController>().ChangeVariantAction;
-				// The ribbon's container hands the action's exception to the thread exception handler.
-				Exception e = null;
-				System.Threading.ThreadExceptionEventHandler handler = delegate(object sender, System.Threading.ThreadExceptionEventArgs args) { e = args.Exception; };
-				System.Windows.Forms.Application.ThreadException += handler;
-				try {
-					action.DoExecute(new ChoiceActionItem("Gone", "Gone", "Contact_ListView_Gone"));
-				}
-				finally {
-					System.Windows.Forms.Application.ThreadException -= handler;
-				}
-				Assert.IsType<ArgumentNullException>(e);
+				ArgumentNullException e = Assert.Throws<ArgumentNullException>(() => action.DoExecute(new ChoiceActionItem("Gone", "Gone", "Contact_ListView_Gone")));
 				Assert.Contains("Contact_ListView_Gone", e.Message);
 				Assert.Equal("Contact_ListView", window.View.Id);
 				Assert.Equal("Default", ContactVariants(application).GetAttributeValue("Current"));

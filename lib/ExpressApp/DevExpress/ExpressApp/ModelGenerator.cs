@@ -141,7 +141,6 @@ namespace DevExpress.ExpressApp {
 						DictionaryNode actionNode = actionsNode.GetChildNode("Action", "ID", action.Id);
 						actionNode.SetAttribute("Caption", action.Caption);
 						actionNode.SetAttribute("Category", action.Category);
-						containersNode.GetChildNode("ActionContainer", "ID", action.Category).GetChildNode("ActionLink", "ActionID", action.Id);
 						if(!string.IsNullOrEmpty(action.ImageName)) {
 							actionNode.SetAttribute("ImageName", action.ImageName);
 						}

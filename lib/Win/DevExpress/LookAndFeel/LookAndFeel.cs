@@ -23,9 +23,6 @@ namespace DevExpress.LookAndFeel {
 		public Color Border { get; private set; }
 		public Color Button { get; private set; }
 		public Color ButtonBorder { get; private set; }
-		public static ICollection<string> SkinNames {
-			get { return palettes.Keys; }
-		}
 		// An unknown name gives the system colours.
 		public static SkinPalette GetPalette(string skinName) {
 			SkinPalette result;

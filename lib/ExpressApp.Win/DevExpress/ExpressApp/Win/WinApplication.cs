@@ -9,7 +9,7 @@ using DevExpress.ExpressApp.Win.Templates;
 namespace DevExpress.ExpressApp.Win {
 	// The WinForms application: windows are forms made by the frame template factory, list views
 	// show in a grid, properties in text boxes, pickers, check boxes and combo boxes.
-	public partial class WinApplication : XafApplication {
+	public class WinApplication : XafApplication {
 		private IFrameTemplateFactory frameTemplateFactory = new DefaultFrameTemplateFactory();
 		public WinApplication() { }
 		public IFrameTemplateFactory FrameTemplateFactory {
@@ -26,17 +26,16 @@ namespace DevExpress.ExpressApp.Win {
 			return result;
 		}
 		protected override IFrameTemplate CreateTemplate(TemplateContext context, bool isMain) {
-			IFrameTemplate result = context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
-			ISupportStoreSettings settings = result as ISupportStoreSettings;
-			if(settings != null) {
-				settings.SetSettings(Info.GetChildNode("Templates").GetChildNode("Template", "ID", context.Name));
-				((Form)result).FormClosing += delegate { settings.SaveSettings(); };
-			}
-			return result;
+			return context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
 		}
 		protected override void ShowWindow(Window window, bool isModal) {
 			Form form = (Form)window.Template;
-			SetupTemplateSettings(window, form);
+			// Settings are read once the template holds the window's actions, whose items they name.
+			ISupportStoreSettings settings = form as ISupportStoreSettings;
+			if(settings != null) {
+				settings.SetSettings(Info.GetChildNode("Templates").GetChildNode("Template", "ID", window.Context.Name));
+				form.FormClosing += delegate { settings.SaveSettings(); };
+			}
 			form.FormClosed += delegate {
 				if(!window.IsDisposed) {
 					window.Close();
