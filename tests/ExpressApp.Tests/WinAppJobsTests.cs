@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Localization;
 using DevExpress.ExpressApp.Objects;
 using DevExpress.ExpressApp.SystemModule;
+using DevExpress.ExpressApp.Utils;
 using DevExpress.ExpressApp.Win;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.ExpressApp.Win.Templates;
@@ -111,7 +113,7 @@ namespace ExpressApp.Tests {
 			layout.Controls["Rank"].Text = "7";
 			((DateTimePicker)layout.Controls["Birthday"]).Value = new DateTime(1990, 5, 17);
 			((CheckBox)layout.Controls["Active"]).Checked = true;
-			((ComboBox)layout.Controls["Kind"]).SelectedItem = ContactKind.Company;
+			((ComboBox)layout.Controls["Kind"]).SelectedItem = "Company";
 			ComboBox department = (ComboBox)layout.Controls["Department"];
 			department.SelectedIndex = 1;
 			Assert.True(Item(detail, "Save").Enabled);
@@ -208,6 +210,9 @@ namespace ExpressApp.Tests {
 			Dictionary diffs = application.Model.GetDiffs(original);
 			Assert.Null(diffs.RootNode.FindChildNode("BOModel"));
 			Assert.Equal(2, diffs.GetNode(@"Views\ListView[@ID='Contact_ListView']").Attributes.Count);
+			diffs.RootNode.AddChildNode(new DictionaryXmlReader().ReadFromString("<Localization><LocalizationGroup Name='Enums'><LocalizationGroup Name='WinApp.BusinessObjects.ContactKind'>"
+				+ "<LocalizationItem Name='Company' Value='Firm' /></LocalizationGroup></LocalizationGroup><LocalizationGroup Name='Exceptions'><LocalizationGroup Name='SystemExceptions'>"
+				+ "<LocalizationItem Name='ViewNodeIsNull' Value='No view {0}' /></LocalizationGroup></LocalizationGroup></Localization>"));
 			WinApplication next = new WinApplication();
 			next.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
 			next.ApplicationDiffs = new Dictionary(new DictionaryXmlReader().ReadFromString(diffs.RootNode.ToXml()));
@@ -215,6 +220,8 @@ namespace ExpressApp.Tests {
 			Assert.Equal("People", next.FindViewInfo("Contact_ListView").GetAttributeValue("Caption"));
 			Assert.Equal("Name", next.FindViewInfo("Contact_ListView").FindChildNode("Columns").ChildNodes[0].GetAttributeValue("ID"));
 			Assert.NotNull(next.FindViewInfo("Contact_ListView_Short"));
+			Assert.Equal(new string[] { "Person", "Firm" }, new EnumDescriptor(typeof(ContactKind)).Captions);
+			Assert.Equal("No view X", ExceptionLocalizerTemplate<SystemExceptionResourceLocalizer, ExceptionId>.GetExceptionMessage(ExceptionId.ViewNodeIsNull, "X"));
 		}
 	}
 }

@@ -139,6 +139,7 @@ namespace DevExpress.ExpressApp {
 				model.CombineWith(ApplicationDiffs);
 			}
 			Localization.ExceptionLocalizer.SetModel(model);
+			Utils.CaptionHelper.ApplicationModel = model;
 			dataLayer = new SimpleDataLayer(DataStore != null ? DataStore : new InMemoryDataStore());
 			if(SetupComplete != null) {
 				SetupComplete(this, EventArgs.Empty);

@@ -22,7 +22,7 @@ namespace DevExpress.Persistent.Base {
 			get { return groupName; }
 		}
 	}
-	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Field, Inherited = true)]
 	public class ImageNameAttribute : Attribute {
 		private readonly string imageName;
 		public ImageNameAttribute(string imageName) {

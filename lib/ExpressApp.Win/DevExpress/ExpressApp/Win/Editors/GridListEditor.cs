@@ -3,6 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Utils;
 
 namespace DevExpress.ExpressApp.Win.Editors {
 	// A list editor on a plain grid: a column per model column, rows bound to the objects; a
@@ -65,7 +66,17 @@ namespace DevExpress.ExpressApp.Win.Editors {
 		// A referenced object shows its default property.
 		private void Grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e) {
 			ApplyConditionalFormatting(e);
-			if(e.Value == null || e.Value is string || e.Value.GetType().IsPrimitive || e.Value.GetType().IsEnum || e.Value is DateTime || e.Value is decimal) {
+			if(e.Value != null && e.Value.GetType().IsEnum) {
+				e.Value = new EnumDescriptor(e.Value.GetType()).GetCaption(e.Value);
+				e.FormattingApplied = true;
+				return;
+			}
+			if(e.Value is bool) {
+				e.Value = CaptionHelper.GetBoolText((bool)e.Value);
+				e.FormattingApplied = true;
+				return;
+			}
+			if(e.Value == null || e.Value is string || e.Value.GetType().IsPrimitive || e.Value is DateTime || e.Value is decimal) {
 				return;
 			}
 			IMemberInfo defaultMember = XafTypesInfo.Instance.FindTypeInfo(e.Value.GetType()).DefaultMember;

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Utils;
 
 namespace DevExpress.ExpressApp.Win.Editors {
 	public abstract class WinPropertyEditor : PropertyEditor {
@@ -99,22 +100,26 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			((CheckBox)Control).Checked = value is bool && (bool)value;
 		}
 	}
+	// The enum's values by their captions.
 	public class EnumPropertyEditor : WinPropertyEditor {
+		private EnumDescriptor descriptor;
 		public EnumPropertyEditor(Type objectType, DictionaryNode info) : base(objectType, info) { }
 		protected override object CreateControlCore() {
+			descriptor = new EnumDescriptor(PropertyType);
 			ComboBox result = new ComboBox();
 			result.DropDownStyle = ComboBoxStyle.DropDownList;
-			foreach(object value in Enum.GetValues(PropertyType)) {
-				result.Items.Add(value);
-			}
+			result.Items.AddRange(descriptor.Captions);
 			result.SelectedIndexChanged += delegate { OnControlValueChanged(); };
 			return result;
 		}
 		protected override object ControlValue {
-			get { return ((ComboBox)Control).SelectedItem; }
+			get {
+				string caption = ((ComboBox)Control).SelectedItem as string;
+				return caption != null ? descriptor.ParseCaption(caption) : null;
+			}
 		}
 		protected override void ReadValueCore() {
-			((ComboBox)Control).SelectedItem = PropertyValue;
+			((ComboBox)Control).SelectedItem = PropertyValue != null ? descriptor.GetCaption(PropertyValue) : null;
 		}
 	}
 	// A reference to another business object, chosen among the objects of its class.
