@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using DevExpress.Data.Filtering;
 using DevExpress.Data.Filtering.Exceptions;
@@ -118,7 +120,7 @@ namespace Xpo.Tests {
 			Customer saved;
 			using(UnitOfWork uow = new UnitOfWork(layer)) {
 				saved = new Customer(uow) { Name = "Dee", Notes = "long text" };
-				new Customer(uow) { Name = "Eve", Notes = "other" };
+				new Customer(uow) { Name = "Eve", Notes = "other", Referrer = new Customer(uow) { Name = "Ref" } };
 				uow.CommitChanges();
 			}
 			using(Session session = new Session(layer)) {
@@ -131,8 +133,10 @@ namespace Xpo.Tests {
 				Assert.Equal(selects + 1, counting.Selects);
 				List<Customer> all = new XPCollection<Customer>(session).ToList();
 				selects = counting.Selects;
-				session.PreFetch(all, "Notes");
+				session.PreFetch(all, "Notes", "Referrer");
 				Assert.Equal("other", all.Single(x => x.Name == "Eve").Notes);
+				Assert.Equal("Ref", all.Single(x => x.Name == "Eve").Referrer.Name);
+				Assert.Null(c.Referrer);
 				Assert.Equal(selects + 1, counting.Selects);
 				XPObjectType type = session.TypesManager.GetObjectType(ci);
 				Assert.Same(type, session.TypesManager.GetObjectType(type.Oid));
@@ -219,7 +223,14 @@ namespace Xpo.Tests {
 				Assert.Equal(typeof(int), CriteriaTypeResolver.ResolveType(ci, CriteriaOperator.Parse("[Customer.Partner]")));
 				Assert.Equal(typeof(decimal), CriteriaTypeResolver.ResolveType(ci, CriteriaOperator.Parse("[Customer.Orders].Sum([Amount])")));
 			}
-			XPQueryData data = new XPQueryData { Criteria = CriteriaOperator.Parse("[Amount] > 5 And [Customer.Name] In ('a', 'b')"), Top = 3,
+			Customer ann = AddCustomer("Ann");
+			List<Customer> captured = new List<Customer> { ann };
+			decimal limit = 5;
+			CriteriaOperator criteria = CriteriaOperator.And(
+				new BinaryOperator(new OperandProperty("Amount"), new ConstantCompiler(layer.Dictionary, Expression.Field(Expression.Constant(new StrongBox<decimal>(limit)), "Value")), BinaryOperatorType.Greater),
+				new InOperatorCompiler(layer.Dictionary, new OperandProperty("Customer"), Expression.Constant(captured)));
+			Assert.Equal("[Amount] > 5m And [Customer] In (" + ann.Oid + ")", criteria.ToString());
+			XPQueryData data = new XPQueryData { Criteria = criteria, Top = 3,
 				Sorting = new SortingCollection(new SortProperty("[Amount]", SortingDirection.Descending)) };
 			XmlSerializer serializer = new XmlSerializer(typeof(XPQueryData));
 			StringWriter writer = new StringWriter();
