@@ -192,6 +192,23 @@ namespace ExpressApp.Tests {
 			Assert.True(shown[shown.Count - 1].IsDisposed);
 		}
 		[Fact]
+		public void FormStateKeptInUserModelDiffsBetweenRuns() {
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.Delete(file);
+			WinApplication first = WinApp.Program.CreateApplication(file);
+			Form form = (Form)first.ShowMainWindow().Template;
+			form.Bounds = new System.Drawing.Rectangle(40, 30, 700, 500);
+			form.Close();
+			first.SaveModelChanges();
+			DictionaryNode saved = new DictionaryXmlReader().ReadFromFile(file);
+			Assert.Null(saved.FindChildNode("BOModel"));
+			WinApplication second = WinApp.Program.CreateApplication(file);
+			Form again = (Form)second.ShowMainWindow().Template;
+			Assert.Equal(new System.Drawing.Rectangle(40, 30, 700, 500), again.Bounds);
+			again.Close();
+			System.IO.File.Delete(file);
+		}
+		[Fact]
 		public void BusinessClassLibraryModuleAddsItsAssemblyOrNothing() {
 			Assert.NotNull(application.FindClassInfo(typeof(Department)));
 			WinApplication empty = new WinApplication();

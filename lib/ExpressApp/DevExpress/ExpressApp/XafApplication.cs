@@ -73,6 +73,7 @@ namespace DevExpress.ExpressApp {
 		private readonly List<Type> ignoredExceptions = new List<Type>();
 		private ApplicationModulesManager modulesManager;
 		private Dictionary model;
+		private Dictionary modelWithoutUserDiffs;
 		private IDataLayer dataLayer;
 		private Window mainWindow;
 		private string title;
@@ -107,6 +108,16 @@ namespace DevExpress.ExpressApp {
 		public Dictionary Model {
 			get { return model; }
 		}
+		// The file that keeps the user's model changes (form states, layouts) between runs; none
+		// when empty.
+		public string UserModelDiffsFileName { get; set; }
+		// Writes what the user changed in the model since Setup to UserModelDiffsFileName.
+		public void SaveModelChanges() {
+			if(string.IsNullOrEmpty(UserModelDiffsFileName) || model == null) {
+				return;
+			}
+			new DictionaryXmlWriter().WriteToFile(model.GetDiffs(modelWithoutUserDiffs).RootNode, UserModelDiffsFileName);
+		}
 		public DictionaryNode Info {
 			get { return model != null ? model.RootNode : null; }
 		}
@@ -137,6 +148,10 @@ namespace DevExpress.ExpressApp {
 					}
 				}
 				model.CombineWith(ApplicationDiffs);
+			}
+			modelWithoutUserDiffs = model.Clone();
+			if(!string.IsNullOrEmpty(UserModelDiffsFileName) && System.IO.File.Exists(UserModelDiffsFileName)) {
+				model.CombineWith(new Dictionary(new DictionaryXmlReader().ReadFromFile(UserModelDiffsFileName), model.Schema));
 			}
 			Localization.ExceptionLocalizer.SetModel(model);
 			Utils.CaptionHelper.ApplicationModel = model;

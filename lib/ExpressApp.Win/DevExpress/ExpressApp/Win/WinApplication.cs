@@ -59,6 +59,7 @@ namespace DevExpress.ExpressApp.Win {
 		// Opens the main window and runs the message loop until it closes.
 		public void Start() {
 			ShowMainWindow();
+			MainForm.FormClosed += delegate { SaveModelChanges(); };
 			System.Windows.Forms.Application.Run(MainForm);
 		}
 		protected override ListEditor CreateListEditorCore(DictionaryNode info, Type objectType) {

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Win.Controls;
+using DevExpress.ExpressApp.Win.Core;
 using DevExpress.ExpressApp.Win.Templates.ActionContainers;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -12,7 +13,7 @@ using DevExpress.XtraNavBar;
 namespace DevExpress.ExpressApp.Win.Templates {
 	// A window's form: a tool bar whose containers take actions by category, a site for the view,
 	// a status bar; the main form adds the navigation bar.
-	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder {
+	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder, ISupportStoreSettings {
 		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "PopupActions", "Unspecified" };
 		private readonly BarManager barManager = new BarManager();
 		private readonly Bar toolbar;
@@ -105,6 +106,22 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public bool IsSizeable {
 			get { return FormBorderStyle == FormBorderStyle.Sizable; }
 			set { FormBorderStyle = value ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog; }
+		}
+		private DictionaryNode settingsNode;
+		// The form's state and bounds are kept in the model, per template.
+		public void SetSettings(DictionaryNode settingsNode) {
+			this.settingsNode = settingsNode;
+			ReloadSettings();
+		}
+		public void ReloadSettings() {
+			if(settingsNode != null) {
+				new FormStateAndBoundsManager().Load(this, new SettingsStorageOnDictionary(settingsNode.GetChildNode("FormState")));
+			}
+		}
+		public void SaveSettings() {
+			if(settingsNode != null) {
+				new FormStateAndBoundsManager().Save(this, new SettingsStorageOnDictionary(settingsNode.GetChildNode("FormState")));
+			}
 		}
 		public void SetCaption(string caption) {
 			Text = caption;
