@@ -12,6 +12,10 @@ namespace WinApp.BusinessObjects {
 			get { return title; }
 			set { SetPropertyValue("Title", ref title, value); }
 		}
+		[Association("Department-Contacts")]
+		public XPCollection<Contact> Contacts {
+			get { return GetCollection<Contact>("Contacts"); }
+		}
 	}
 	[DefaultClassOptions]
 	public class Contact : XPObject {
@@ -42,6 +46,7 @@ namespace WinApp.BusinessObjects {
 			get { return kind; }
 			set { SetPropertyValue("Kind", ref kind, value); }
 		}
+		[Association("Department-Contacts")]
 		public Department Department {
 			get { return department; }
 			set { SetPropertyValue("Department", ref department, value); }

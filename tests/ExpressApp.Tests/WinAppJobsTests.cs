@@ -149,6 +149,23 @@ namespace ExpressApp.Tests {
 			Assert.Equal(2, application.CreateObjectSpace().CreateCollection(typeof(Contact)).Count);
 		}
 		[Fact]
+		public void NestedListOfADetailViewAddsToTheMastersCollection() {
+			AddContacts("Ann");
+			Window main = application.ShowMainWindow();
+			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
+			Frame departmentFrame = shown[shown.Count - 1];
+			Frame nested = ((ListPropertyEditor)((DetailView)departmentFrame.View).FindItem("Contacts")).Frame;
+			Assert.Equal(0, Grid(nested).Rows.Count);
+			Assert.False(nested.GetController<DetailViewController>().Active);
+			((BarSubItem)Item(nested, "New")).ItemLinks[0].Item.PerformClick();
+			Frame contact = shown[shown.Count - 1];
+			((Control)contact.View.Control).Controls["Name"].Text = "Dan";
+			Assert.Equal(1, Grid(nested).Rows.Count);
+			Click(departmentFrame, "Save");
+			Contact saved = (Contact)application.CreateObjectSpace().FindObject(typeof(Contact), DevExpress.Data.Filtering.CriteriaOperator.Parse("Name = 'Dan'"));
+			Assert.Equal("Sales", saved.Department.Title);
+		}
+		[Fact]
 		public void ContainersOfferOnlyActiveEnabledActionsAndControllersFollowViewType() {
 			AddContacts("Ann");
 			Window main = ShowContacts();

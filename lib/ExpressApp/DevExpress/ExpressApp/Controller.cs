@@ -252,7 +252,7 @@ namespace DevExpress.ExpressApp {
 			UpdateWindowActive();
 		}
 		private void UpdateWindowActive() {
-			Window window = Frame as Window;
+			Window window = base.Frame as Window;
 			bool fits = window != null && (targetWindowType == WindowType.Any || (targetWindowType == WindowType.Main) == window.IsMain);
 			Active.SetItemValue(WindowTypeKey, fits);
 		}

@@ -111,7 +111,7 @@ namespace DevExpress.ExpressApp {
 			DictionaryNode items = detailView.GetChildNode("Items");
 			foreach(IMemberInfo member in members) {
 				VisibleInDetailViewAttribute visible = member.FindAttribute<VisibleInDetailViewAttribute>();
-				if(member.IsList || (visible != null && !visible.Value)) {
+				if(visible != null && !visible.Value) {
 					continue;
 				}
 				DictionaryNode item = items.GetChildNode("PropertyEditor", "ID", member.Name);

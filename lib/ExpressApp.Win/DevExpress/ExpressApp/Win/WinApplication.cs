@@ -66,6 +66,9 @@ namespace DevExpress.ExpressApp.Win {
 			return new GridListEditor(info);
 		}
 		protected override PropertyEditor CreatePropertyEditorCore(Type objectType, IMemberInfo memberInfo, DictionaryNode itemInfo) {
+			if(memberInfo.IsList) {
+				return new ListPropertyEditor(objectType, itemInfo);
+			}
 			Type type = Nullable.GetUnderlyingType(memberInfo.MemberType) ?? memberInfo.MemberType;
 			if(type == typeof(bool)) {
 				return new BooleanPropertyEditor(objectType, itemInfo);

@@ -118,13 +118,20 @@ namespace DevExpress.ExpressApp.SystemModule {
 			if(ObjectCreating != null) {
 				ObjectCreating(this, creatingArgs);
 			}
-			ObjectSpace objectSpace = Application.CreateObjectSpace();
+			// A nested list's new object joins its collection in the master's object space.
+			ListView listView = View as ListView;
+			bool nested = listView != null && listView.CollectionSource is PropertyCollectionSource;
+			ObjectSpace objectSpace = nested ? View.ObjectSpace : Application.CreateObjectSpace();
 			object obj = objectSpace.CreateObject(type);
+			if(nested) {
+				listView.CollectionSource.Add(obj);
+				listView.Editor.Refresh();
+			}
 			if(ObjectCreated != null) {
 				ObjectCreated(this, new ObjectCreatedEventArgs(obj, objectSpace));
 			}
 			if(creatingArgs.ShowDetailView) {
-				Application.ShowView(new ShowViewParameters(Application.CreateDetailView(objectSpace, obj, true)), Frame);
+				Application.ShowView(new ShowViewParameters(Application.CreateDetailView(objectSpace, obj, !nested)), Frame);
 			}
 		}
 		public SingleChoiceAction NewObjectAction {
@@ -168,7 +175,13 @@ namespace DevExpress.ExpressApp.SystemModule {
 				View.ObjectSpace.CommitChanges();
 			}
 			ListView listView = View as ListView;
-			if(listView != null) {
+			if(listView != null && listView.CollectionSource is PropertyCollectionSource) {
+				foreach(object obj in objects) {
+					listView.CollectionSource.Remove(obj);
+				}
+				listView.Editor.Refresh();
+			}
+			else if(listView != null) {
 				listView.Refresh();
 			}
 			else if(Frame is Window && !((Window)Frame).IsMain) {

@@ -204,3 +204,43 @@ namespace DevExpress.ExpressApp.Win.Editors {
 		}
 	}
 }
+namespace DevExpress.ExpressApp.Win.Editors {
+	using DevExpress.ExpressApp.Templates;
+	using DevExpress.ExpressApp.Win.Templates;
+	// A list member: the master object's collection in a nested frame with its own list view and
+	// actions, in the detail view's object space.
+	public class ListPropertyEditor : WinPropertyEditor {
+		private Frame frame;
+		private PropertyCollectionSource collectionSource;
+		public ListPropertyEditor(Type objectType, DictionaryNode info) : base(objectType, info) { }
+		protected override object CreateControlCore() {
+			XafApplication application = View.Application;
+			frame = application.CreateNestedFrame(TemplateContext.NestedFrame);
+			NestedFrameTemplate template = new NestedFrameTemplate();
+			frame.SetTemplate(template);
+			string listViewId = application.GetListViewId(MemberInfo.ListElementType);
+			collectionSource = application.CreatePropertyCollectionSource(View.ObjectSpace, ObjectType, CurrentObject, MemberInfo, listViewId);
+			frame.SetView(application.CreateListView(application.FindViewInfo(listViewId), collectionSource, false));
+			return template;
+		}
+		public Frame Frame {
+			get { return frame; }
+		}
+		protected override object ControlValue {
+			get { return PropertyValue; }
+		}
+		protected override void ReadValueCore() {
+			if(collectionSource.MasterObject != CurrentObject) {
+				collectionSource.MasterObject = CurrentObject;
+			}
+		}
+		protected override void UpdateControlReadOnly() { }
+		public override void Dispose() {
+			if(frame != null) {
+				frame.Dispose();
+				frame = null;
+			}
+			base.Dispose();
+		}
+	}
+}
