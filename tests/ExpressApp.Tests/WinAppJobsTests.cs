@@ -164,6 +164,10 @@ namespace ExpressApp.Tests {
 			Click(departmentFrame, "Save");
 			Contact saved = (Contact)application.CreateObjectSpace().FindObject(typeof(Contact), DevExpress.Data.Filtering.CriteriaOperator.Parse("Name = 'Dan'"));
 			Assert.Equal("Sales", saved.Department.Title);
+			Grid(nested).Rows[0].Selected = true;
+			Click(nested, "Unlink");
+			Assert.Equal(0, Grid(nested).Rows.Count);
+			Assert.True(departmentFrame.View.ObjectSpace.IsModified);
 		}
 		[Fact]
 		public void ContainersOfferOnlyActiveEnabledActionsAndControllersFollowViewType() {

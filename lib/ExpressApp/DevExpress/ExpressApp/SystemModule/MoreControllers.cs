@@ -41,6 +41,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 			Link(e.PopupWindowView.SelectedObjects);
 		}
 		private void Commit() {
+			((ListView)View).Editor.Refresh();
 			if(AutoCommit) {
 				View.ObjectSpace.CommitChanges();
 			}
