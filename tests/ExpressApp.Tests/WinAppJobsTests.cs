@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Localization;
 using DevExpress.ExpressApp.Objects;
 using DevExpress.ExpressApp.SystemModule;
+using DevExpress.ExpressApp.Utils;
 using DevExpress.ExpressApp.Win;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.ExpressApp.Win.Templates;
@@ -107,10 +109,11 @@ namespace ExpressApp.Tests {
 			Control layout = (Control)detail.View.Control;
 			Assert.False(Item(detail, "Save").Enabled);
 			layout.Controls["Name"].Text = "Annie";
+			Assert.Equal("Contact - Annie", ((Form)detail.Template).Text);
 			layout.Controls["Rank"].Text = "7";
 			((DateTimePicker)layout.Controls["Birthday"]).Value = new DateTime(1990, 5, 17);
 			((CheckBox)layout.Controls["Active"]).Checked = true;
-			((ComboBox)layout.Controls["Kind"]).SelectedItem = ContactKind.Company;
+			((ComboBox)layout.Controls["Kind"]).SelectedItem = "Company";
 			ComboBox department = (ComboBox)layout.Controls["Department"];
 			department.SelectedIndex = 1;
 			Assert.True(Item(detail, "Save").Enabled);
@@ -144,6 +147,27 @@ namespace ExpressApp.Tests {
 			main.GetController<DeleteObjectsViewController>().DeleteAction.DoExecute();
 			Assert.Equal(2, Grid(main).Rows.Count);
 			Assert.Equal(2, application.CreateObjectSpace().CreateCollection(typeof(Contact)).Count);
+		}
+		[Fact]
+		public void NestedListOfADetailViewAddsToTheMastersCollection() {
+			AddContacts("Ann");
+			Window main = application.ShowMainWindow();
+			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
+			Frame departmentFrame = shown[shown.Count - 1];
+			Frame nested = ((ListPropertyEditor)((DetailView)departmentFrame.View).FindItem("Contacts")).Frame;
+			Assert.Equal(0, Grid(nested).Rows.Count);
+			Assert.False(nested.GetController<DetailViewController>().Active);
+			((BarSubItem)Item(nested, "New")).ItemLinks[0].Item.PerformClick();
+			Frame contact = shown[shown.Count - 1];
+			((Control)contact.View.Control).Controls["Name"].Text = "Dan";
+			Assert.Equal(1, Grid(nested).Rows.Count);
+			Click(departmentFrame, "Save");
+			Contact saved = (Contact)application.CreateObjectSpace().FindObject(typeof(Contact), DevExpress.Data.Filtering.CriteriaOperator.Parse("Name = 'Dan'"));
+			Assert.Equal("Sales", saved.Department.Title);
+			Grid(nested).Rows[0].Selected = true;
+			Click(nested, "Unlink");
+			Assert.Equal(0, Grid(nested).Rows.Count);
+			Assert.True(departmentFrame.View.ObjectSpace.IsModified);
 		}
 		[Fact]
 		public void ContainersOfferOnlyActiveEnabledActionsAndControllersFollowViewType() {
@@ -189,6 +213,23 @@ namespace ExpressApp.Tests {
 			Assert.True(shown[shown.Count - 1].IsDisposed);
 		}
 		[Fact]
+		public void FormStateKeptInUserModelDiffsBetweenRuns() {
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.Delete(file);
+			WinApplication first = WinApp.Program.CreateApplication(file);
+			Form form = (Form)first.ShowMainWindow().Template;
+			form.Bounds = new System.Drawing.Rectangle(40, 30, 700, 500);
+			form.Close();
+			first.SaveModelChanges();
+			DictionaryNode saved = new DictionaryXmlReader().ReadFromFile(file);
+			Assert.Null(saved.FindChildNode("BOModel"));
+			WinApplication second = WinApp.Program.CreateApplication(file);
+			Form again = (Form)second.ShowMainWindow().Template;
+			Assert.Equal(new System.Drawing.Rectangle(40, 30, 700, 500), again.Bounds);
+			again.Close();
+			System.IO.File.Delete(file);
+		}
+		[Fact]
 		public void BusinessClassLibraryModuleAddsItsAssemblyOrNothing() {
 			Assert.NotNull(application.FindClassInfo(typeof(Department)));
 			WinApplication empty = new WinApplication();
@@ -207,6 +248,9 @@ namespace ExpressApp.Tests {
 			Dictionary diffs = application.Model.GetDiffs(original);
 			Assert.Null(diffs.RootNode.FindChildNode("BOModel"));
 			Assert.Equal(2, diffs.GetNode(@"Views\ListView[@ID='Contact_ListView']").Attributes.Count);
+			diffs.RootNode.AddChildNode(new DictionaryXmlReader().ReadFromString("<Localization><LocalizationGroup Name='Enums'><LocalizationGroup Name='WinApp.BusinessObjects.ContactKind'>"
+				+ "<LocalizationItem Name='Company' Value='Firm' /></LocalizationGroup></LocalizationGroup><LocalizationGroup Name='Exceptions'><LocalizationGroup Name='SystemExceptions'>"
+				+ "<LocalizationItem Name='ViewNodeIsNull' Value='No view {0}' /></LocalizationGroup></LocalizationGroup></Localization>"));
 			WinApplication next = new WinApplication();
 			next.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
 			next.ApplicationDiffs = new Dictionary(new DictionaryXmlReader().ReadFromString(diffs.RootNode.ToXml()));
@@ -214,6 +258,8 @@ namespace ExpressApp.Tests {
 			Assert.Equal("People", next.FindViewInfo("Contact_ListView").GetAttributeValue("Caption"));
 			Assert.Equal("Name", next.FindViewInfo("Contact_ListView").FindChildNode("Columns").ChildNodes[0].GetAttributeValue("ID"));
 			Assert.NotNull(next.FindViewInfo("Contact_ListView_Short"));
+			Assert.Equal(new string[] { "Person", "Firm" }, new EnumDescriptor(typeof(ContactKind)).Captions);
+			Assert.Equal("No view X", ExceptionLocalizerTemplate<SystemExceptionResourceLocalizer, ExceptionId>.GetExceptionMessage(ExceptionId.ViewNodeIsNull, "X"));
 		}
 	}
 }

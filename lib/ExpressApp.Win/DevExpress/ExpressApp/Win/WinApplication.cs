@@ -59,12 +59,16 @@ namespace DevExpress.ExpressApp.Win {
 		// Opens the main window and runs the message loop until it closes.
 		public void Start() {
 			ShowMainWindow();
+			MainForm.FormClosed += delegate { SaveModelChanges(); };
 			System.Windows.Forms.Application.Run(MainForm);
 		}
 		protected override ListEditor CreateListEditorCore(DictionaryNode info, Type objectType) {
 			return new GridListEditor(info);
 		}
 		protected override PropertyEditor CreatePropertyEditorCore(Type objectType, IMemberInfo memberInfo, DictionaryNode itemInfo) {
+			if(memberInfo.IsList) {
+				return new ListPropertyEditor(objectType, itemInfo);
+			}
 			Type type = Nullable.GetUnderlyingType(memberInfo.MemberType) ?? memberInfo.MemberType;
 			if(type == typeof(bool)) {
 				return new BooleanPropertyEditor(objectType, itemInfo);

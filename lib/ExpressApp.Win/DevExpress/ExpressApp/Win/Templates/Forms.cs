@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Win.Controls;
+using DevExpress.ExpressApp.Win.Core;
 using DevExpress.ExpressApp.Win.Templates.ActionContainers;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -12,7 +13,7 @@ using DevExpress.XtraNavBar;
 namespace DevExpress.ExpressApp.Win.Templates {
 	// A window's form: a tool bar whose containers take actions by category, a site for the view,
 	// a status bar; the main form adds the navigation bar.
-	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder {
+	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder, ISupportStoreSettings {
 		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "PopupActions", "Unspecified" };
 		private readonly BarManager barManager = new BarManager();
 		private readonly Bar toolbar;
@@ -76,7 +77,19 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public IActionContainer FindContainer(string id) {
 			return containers.Find(delegate(IActionContainer container) { return container.ContainerId == id; });
 		}
+		private void View_CaptionChanged(object sender, EventArgs e) {
+			UpdateCaption();
+		}
+		protected virtual void UpdateCaption() {
+			SetCaption(view != null ? view.Caption : string.Empty);
+		}
 		public virtual void SetView(View view) {
+			if(this.view != null && this.view != view) {
+				this.view.CaptionChanged -= View_CaptionChanged;
+			}
+			if(view != null && this.view != view) {
+				view.CaptionChanged += View_CaptionChanged;
+			}
 			this.view = view;
 			viewSite.SuspendLayout();
 			viewSite.Controls.Clear();
@@ -85,7 +98,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				Control control = (Control)view.Control;
 				control.Dock = DockStyle.Fill;
 				viewSite.Controls.Add(control);
-				SetCaption(view.Caption);
+				UpdateCaption();
 				toolbar.Visible = view.ObjectTypeInfo == null || view.ObjectTypeInfo.FindAttribute<DevExpress.ExpressApp.SystemModule.SuppressToolBarAttribute>() == null;
 			}
 			viewSite.ResumeLayout();
@@ -93,6 +106,22 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public bool IsSizeable {
 			get { return FormBorderStyle == FormBorderStyle.Sizable; }
 			set { FormBorderStyle = value ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog; }
+		}
+		private DictionaryNode settingsNode;
+		// The form's state and bounds are kept in the model, per template.
+		public void SetSettings(DictionaryNode settingsNode) {
+			this.settingsNode = settingsNode;
+			ReloadSettings();
+		}
+		public void ReloadSettings() {
+			if(settingsNode != null) {
+				new FormStateAndBoundsManager().Load(this, new SettingsStorageOnDictionary(settingsNode.GetChildNode("FormState")));
+			}
+		}
+		public void SaveSettings() {
+			if(settingsNode != null) {
+				new FormStateAndBoundsManager().Save(this, new SettingsStorageOnDictionary(settingsNode.GetChildNode("FormState")));
+			}
 		}
 		public void SetCaption(string caption) {
 			Text = caption;
@@ -125,9 +154,8 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public NavBarControl NavigationBar {
 			get { return navigationBar; }
 		}
-		public override void SetView(View view) {
-			base.SetView(view);
-			SetCaption(view != null ? view.Caption + " - " + (view.Application != null ? view.Application.Title : string.Empty) : string.Empty);
+		protected override void UpdateCaption() {
+			SetCaption(View != null ? View.Caption + " - " + (View.Application != null ? View.Application.Title : string.Empty) : string.Empty);
 		}
 	}
 	public class DetailViewForm : XafFormBase {
