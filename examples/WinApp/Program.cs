@@ -8,7 +8,7 @@ namespace WinApp {
 	public static class Program {
 		// The host's part: the application with the modules that run on WinForms, the business
 		// class assembly, the in-memory store, then Setup.
-		public static WinApplication CreateApplication(string userModelDiffsFileName = null) {
+		public static WinApplication CreateApplication(string userModelDiffsFileName = null, params DevExpress.ExpressApp.ModuleBase[] modules) {
 			WinApplication application = new WinApplication();
 			application.UserModelDiffsFileName = userModelDiffsFileName;
 			application.ApplicationName = "WinApp";
@@ -24,7 +24,7 @@ namespace WinApp {
 		[STAThread]
 		public static void Main(string[] args) {
 			System.Windows.Forms.Application.EnableVisualStyles();
-			CreateApplication(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Model.User.xml")).Start();
+			CreateApplication(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Model.User.xml"), new DevExpress.ExpressApp.RibbonUI.Win.RibbonUIWindowsFormsModule()).Start();
 		}
 	}
 }

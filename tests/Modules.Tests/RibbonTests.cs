@@ -32,7 +32,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void WindowsOpenAsRibbonFormsBuiltFromTheModel() {
-			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			ObjectSpace objectSpace = application.CreateObjectSpace();
 			objectSpace.CreateObject<Contact>().Name = "Ann";
 			objectSpace.CommitChanges();
@@ -63,7 +63,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void ModelGetsRibbonTemplatesAndSchema() {
-			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			RibbonTemplatesInfoNodeWrapper templates = new RibbonTemplatesInfoNodeWrapper(application.Model.RootNode.FindChildNode(RibbonTemplatesInfoNodeWrapper.NodeName));
 			Assert.True(templates.FindTemplate("ApplicationWindowContext").HasAction("NavigationBar"));
 			Assert.True(templates.FindTemplate("ViewContext").HasAction("Save"));
@@ -86,7 +86,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void ItemsFollowIndexAndActiveState() {
-			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			try {
 				RibbonMainForm form = Show(application, "Contact_ListView");
 				RibbonPageGroup objects = form.RibbonControl.GetGroupByName("Objects");
@@ -118,7 +118,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void NavigationBarCheckItemShowsAndHidesTheNavigationBar() {
-			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			try {
 				RibbonMainForm form = Show(application, "Contact_ListView");
 				BarCheckItem check = Assert.IsType<BarCheckItem>(form.RibbonControl.GetGroupByName("Settings").ItemLinks[0].Item);
@@ -164,7 +164,7 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void SettingsAreSavedToTheModelAndReadBack() {
-			WinApplication application = WinApp.Program.CreateApplication(new RibbonUIWindowsFormsModule());
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			try {
 				RibbonMainForm form = Show(application, "Contact_ListView");
 				form.QuickAccessToolbar.ItemLinks.Add(form.RibbonControl.Items.FindByName("Delete"));
