@@ -6,9 +6,9 @@ namespace DevExpress.ExpressApp.SystemModule {
 	// Gives the window's template the caption and status of the current view: the main window's
 	// caption adds the application's title; a list view's status counts its records.
 	public class WindowTemplateController : WindowController {
+		private View view;
 		private void UpdateTemplate() {
 			IWindowTemplate template = Frame.Template as IWindowTemplate;
-			View view = Frame.View;
 			if(template == null || view == null) {
 				return;
 			}
@@ -20,18 +20,35 @@ namespace DevExpress.ExpressApp.SystemModule {
 			}
 			template.SetStatus(status);
 		}
-		private void Frame_Changed(object sender, EventArgs e) {
+		private void SetView(View newView) {
+			if(view != null) {
+				view.CaptionChanged -= View_CaptionChanged;
+			}
+			view = newView;
+			if(view != null) {
+				view.CaptionChanged += View_CaptionChanged;
+			}
+			UpdateTemplate();
+		}
+		private void View_CaptionChanged(object sender, EventArgs e) {
+			UpdateTemplate();
+		}
+		private void Frame_ViewChanged(object sender, EventArgs e) {
+			SetView(Frame.View);
+		}
+		private void Frame_TemplateChanged(object sender, EventArgs e) {
 			UpdateTemplate();
 		}
 		protected override void OnActivated() {
 			base.OnActivated();
-			Frame.ViewChanged += Frame_Changed;
-			Frame.TemplateChanged += Frame_Changed;
-			UpdateTemplate();
+			Frame.ViewChanged += Frame_ViewChanged;
+			Frame.TemplateChanged += Frame_TemplateChanged;
+			SetView(Frame.View);
 		}
 		protected override void OnDeactivating() {
-			Frame.ViewChanged -= Frame_Changed;
-			Frame.TemplateChanged -= Frame_Changed;
+			Frame.ViewChanged -= Frame_ViewChanged;
+			Frame.TemplateChanged -= Frame_TemplateChanged;
+			SetView(null);
 			base.OnDeactivating();
 		}
 	}

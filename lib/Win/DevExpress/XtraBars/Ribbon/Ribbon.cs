@@ -309,7 +309,7 @@ namespace DevExpress.XtraBars.Ribbon {
 				strip.Items.Add(item);
 			}
 			box.Controls.Add(strip);
-			box.Size = new Size(Math.Max(strip.PreferredSize.Width + 12, 64), 80);
+			box.Size = new Size(Math.Max(strip.PreferredSize.Width, TextRenderer.MeasureText(Text ?? string.Empty, box.Font).Width + 8) + 12, 80);
 			return box;
 		}
 	}
