@@ -5,7 +5,7 @@ using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
 
-namespace DevExpress.ExpressApp {
+namespace DevExpress.ExpressApp.Model.NodeGenerators {
 	// Builds the application model: the schema of every module, the nodes generated from the
 	// business classes and controllers, each module's UpdateModel, then the diffs laid over it.
 	public class ModelGenerator {

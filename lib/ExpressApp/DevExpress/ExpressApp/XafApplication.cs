@@ -8,6 +8,7 @@ using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Updating;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp {
 	public class ViewShortcut {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp.SystemModule {
 	// The main window's navigation: one item per model navigation item; the first (or the

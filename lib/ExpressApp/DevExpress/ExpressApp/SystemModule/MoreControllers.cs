@@ -5,6 +5,7 @@ using System.Reflection;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp.SystemModule {
 	// Links objects chosen in a popup list to a nested list's collection, and unlinks the

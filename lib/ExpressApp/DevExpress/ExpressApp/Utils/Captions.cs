@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp.Utils {
 	// Captions and texts from the application model's BOModel and Localization nodes, with the
