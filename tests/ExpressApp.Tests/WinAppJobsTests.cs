@@ -62,6 +62,9 @@ namespace ExpressApp.Tests {
 			Application.DoEvents();
 			return main;
 		}
+		static Control Editor(Frame frame, string id) {
+			return WinLayoutManager.FindItemControl((Control)frame.View.Control, id);
+		}
 		static DataGridView Grid(Frame frame) {
 			return ((GridListEditor)((ListView)frame.View).Editor).Grid;
 		}
@@ -97,7 +100,7 @@ namespace ExpressApp.Tests {
 			Assert.Equal("Contact - Bob", ((Form)detail.Template).Text);
 			Assert.False(Item(detail, "NextObject").Enabled);
 			Click(detail, "PreviousObject");
-			Assert.Equal("Ann", ((Control)detail.View.Control).Controls["Name"].Text);
+			Assert.Equal("Ann", Editor(detail, "Name").Text);
 			Assert.False(Item(detail, "PreviousObject").Enabled);
 		}
 		[Fact]
@@ -106,15 +109,14 @@ namespace ExpressApp.Tests {
 			Window main = ShowContacts();
 			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
 			Frame detail = shown[shown.Count - 1];
-			Control layout = (Control)detail.View.Control;
 			Assert.False(Item(detail, "Save").Enabled);
-			layout.Controls["Name"].Text = "Annie";
+			Editor(detail, "Name").Text = "Annie";
 			Assert.Equal("Contact - Annie", ((Form)detail.Template).Text);
-			layout.Controls["Rank"].Text = "7";
-			((DateTimePicker)layout.Controls["Birthday"]).Value = new DateTime(1990, 5, 17);
-			((CheckBox)layout.Controls["Active"]).Checked = true;
-			((ComboBox)layout.Controls["Kind"]).SelectedItem = "Company";
-			ComboBox department = (ComboBox)layout.Controls["Department"];
+			Editor(detail, "Rank").Text = "7";
+			((DateTimePicker)Editor(detail, "Birthday")).Value = new DateTime(1990, 5, 17);
+			((CheckBox)Editor(detail, "Active")).Checked = true;
+			((ComboBox)Editor(detail, "Kind")).SelectedItem = "Company";
+			ComboBox department = (ComboBox)Editor(detail, "Department");
 			department.SelectedIndex = 1;
 			Assert.True(Item(detail, "Save").Enabled);
 			Click(detail, "Save");
@@ -129,6 +131,25 @@ namespace ExpressApp.Tests {
 			Assert.Equal("Annie", Grid(main).Rows[0].Cells["Name"].Value);
 		}
 		[Fact]
+		public void DetailViewLaidOutByTheModelsGroupsAndTabs() {
+			AddContacts("Ann");
+			DictionaryNode layout = application.FindViewInfo("Contact_DetailView").FindChildNode("Layout");
+			DictionaryNode main = layout.FindChildNode("LayoutGroup", "ID", "Main");
+			main.RemoveChildNode(main.FindChildNode("LayoutItem", "ID", "Rank"));
+			main.RemoveChildNode(main.FindChildNode("LayoutItem", "ID", "Kind"));
+			DictionaryNode tabs = layout.AddChildNode("TabbedGroup");
+			tabs.SetAttribute("ID", "Tabs");
+			DictionaryNode page = tabs.AddChildNode("LayoutGroup");
+			page.SetAttribute("Caption", "More");
+			page.AddChildNode("LayoutItem").SetAttribute("ID", "Rank");
+			Window list = ShowContacts();
+			list.GetController<ListViewProcessCurrentObjectController>().ShowObject(list.View.CurrentObject);
+			Frame detail = shown[shown.Count - 1];
+			Assert.Equal("More", Editor(detail, "Rank").Parent.Parent.Text);
+			Assert.Equal("layout", Editor(detail, "Kind").Parent.Name);
+			Assert.Equal("Main", Editor(detail, "Name").Parent.Name);
+		}
+		[Fact]
 		public void NewAndDeleteFromTheirActions() {
 			AddContacts("Ann", "Bob");
 			Window main = ShowContacts();
@@ -136,7 +157,7 @@ namespace ExpressApp.Tests {
 			BarSubItem newItem = (BarSubItem)Item(main, "New");
 			newItem.ItemLinks[0].Item.PerformClick();
 			Frame detail = shown[shown.Count - 1];
-			((Control)detail.View.Control).Controls["Name"].Text = "Cid";
+			Editor(detail, "Name").Text = "Cid";
 			Click(detail, "SaveAndClose");
 			Assert.True(detail.IsDisposed);
 			Assert.Equal(3, Grid(main).Rows.Count);
@@ -159,7 +180,7 @@ namespace ExpressApp.Tests {
 			Assert.False(nested.GetController<DetailViewController>().Active);
 			((BarSubItem)Item(nested, "New")).ItemLinks[0].Item.PerformClick();
 			Frame contact = shown[shown.Count - 1];
-			((Control)contact.View.Control).Controls["Name"].Text = "Dan";
+			Editor(contact, "Name").Text = "Dan";
 			Assert.Equal(1, Grid(nested).Rows.Count);
 			Click(departmentFrame, "Save");
 			Contact saved = (Contact)application.CreateObjectSpace().FindObject(typeof(Contact), DevExpress.Data.Filtering.CriteriaOperator.Parse("Name = 'Dan'"));

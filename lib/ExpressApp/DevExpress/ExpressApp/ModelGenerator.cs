@@ -118,6 +118,26 @@ namespace DevExpress.ExpressApp.Model.NodeGenerators {
 				item.SetAttribute("PropertyName", member.Name);
 				item.SetAttribute("Caption", GetCaption(member));
 			}
+			// One main group with the simple items, then a group per list.
+			DictionaryNode layout = detailView.GetChildNode("Layout");
+			DictionaryNode mainGroup = layout.GetChildNode("LayoutGroup", "ID", "Main");
+			int itemIndex = 0;
+			int groupIndex = 1;
+			foreach(DictionaryNode item in items.ChildNodes) {
+				IMemberInfo member = typeInfo.FindMember(item.GetAttributeValue("PropertyName"));
+				if(member != null && member.IsList) {
+					DictionaryNode group = layout.GetChildNode("LayoutGroup", "ID", item.GetAttributeValue("ID") + "_Group");
+					group.SetAttribute("Index", groupIndex++);
+					group.SetAttribute("Caption", item.GetAttributeValue("Caption"));
+					group.SetAttribute("ShowCaption", true);
+					DictionaryNode listItem = group.GetChildNode("LayoutItem", "ID", item.GetAttributeValue("ID"));
+					listItem.SetAttribute("ShowCaption", false);
+				}
+				else {
+					mainGroup.GetChildNode("LayoutItem", "ID", item.GetAttributeValue("ID")).SetAttribute("Index", itemIndex++);
+				}
+			}
+			mainGroup.SetAttribute("Index", 0);
 			NavigationItemAttribute navigationItem = typeInfo.FindAttribute<NavigationItemAttribute>();
 			if(typeInfo.FindAttribute<DefaultClassOptionsAttribute>() != null || (navigationItem != null && navigationItem.IsNavigationItem)) {
 				DictionaryNode item = navigationItems.GetChildNode("Items").GetChildNode("Item", "ID", type.Name);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 
 namespace DevExpress.ExpressApp {
 	// What a frame shows: a list of objects or one object, described by its model node.
@@ -240,7 +241,8 @@ namespace DevExpress.ExpressApp {
 			foreach(DetailViewItem item in items) {
 				item.CreateControl();
 			}
-			return layoutManager.LayoutControls(Info, items);
+			layoutManager.LayoutControls(Info.FindChildNode("Layout"), new DetailViewItemsCollection(items));
+			return layoutManager.Container;
 		}
 		public IList<T> GetItems<T>() {
 			List<T> result = new List<T>();
@@ -303,6 +305,7 @@ namespace DevExpress.ExpressApp {
 				item.Dispose();
 			}
 			base.DisposeCore();
+			layoutManager.Dispose();
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Updating;
 using DevExpress.Xpo;

@@ -105,6 +105,9 @@ namespace DevExpress.ExpressApp.Editors {
 		public virtual string Caption {
 			get { return info.GetAttributeValue("Caption", Id); }
 		}
+		public virtual bool IsCaptionVisible {
+			get { return info.GetAttributeBoolValue("ShowCaption", true); }
+		}
 		public object Control {
 			get { return control; }
 		}
@@ -200,8 +203,27 @@ namespace DevExpress.ExpressApp.Editors {
 			}
 		}
 	}
-	// Places a detail view's item controls; returns the control that holds them.
-	public abstract class LayoutManager {
-		public abstract object LayoutControls(DictionaryNode viewInfo, IList<DetailViewItem> items);
+	// A detail view's items, by index or by ID.
+	public class DetailViewItemsCollection : List<DetailViewItem> {
+		public DetailViewItemsCollection() { }
+		public DetailViewItemsCollection(IEnumerable<DetailViewItem> items) : base(items) { }
+		public DetailViewItem this[string id] {
+			get { return Find(delegate(DetailViewItem item) { return item.Id == id; }); }
+		}
+	}
+}
+namespace DevExpress.ExpressApp.Layout {
+	using DevExpress.ExpressApp.Editors;
+	// Places a detail view's item controls by the view's Layout node (groups, tabbed groups and
+	// items); Container holds them.
+	public abstract class LayoutManager : IDisposable {
+		protected LayoutManager() { }
+		protected abstract object GetContainerCore();
+		public virtual void LayoutControls(DictionaryNode layoutInfo, DetailViewItemsCollection detailViewItems) { }
+		public object Container {
+			get { return GetContainerCore(); }
+		}
+		public virtual void BreakLinksToControls() { }
+		public virtual void Dispose() { }
 	}
 }

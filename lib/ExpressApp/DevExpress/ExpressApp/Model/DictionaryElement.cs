@@ -87,6 +87,23 @@ namespace DevExpress.ExpressApp {
 		public bool Contains(DictionaryNode node) {
 			return items.Contains(node);
 		}
+		// The nodes by their Index attribute; nodes without one keep their order after those
+		// with one.
+		public IList<DictionaryNode> GetOrderedByIndex() {
+			List<KeyValuePair<int, DictionaryNode>> pairs = new List<KeyValuePair<int, DictionaryNode>>();
+			for(int i = 0; i < items.Count; i++) {
+				pairs.Add(new KeyValuePair<int, DictionaryNode>(i, items[i]));
+			}
+			pairs.Sort(delegate(KeyValuePair<int, DictionaryNode> a, KeyValuePair<int, DictionaryNode> b) {
+				int result = a.Value.GetAttributeIntValue("Index", int.MaxValue).CompareTo(b.Value.GetAttributeIntValue("Index", int.MaxValue));
+				return result != 0 ? result : a.Key.CompareTo(b.Key);
+			});
+			List<DictionaryNode> ordered = new List<DictionaryNode>();
+			foreach(KeyValuePair<int, DictionaryNode> pair in pairs) {
+				ordered.Add(pair.Value);
+			}
+			return ordered;
+		}
 		public IEnumerator<DictionaryNode> GetEnumerator() {
 			return items.GetEnumerator();
 		}

@@ -48,6 +48,23 @@ namespace DevExpress.ExpressApp.SystemModule {
 					<Attribute Name=""Caption"" IsLocalized=""True"" />
 				</Element>
 			</Element>
+			<Element Name=""Layout"">
+				<Element Name=""LayoutGroup"" KeyAttribute=""ID"" Multiple=""True"">
+					<Attribute Name=""ID"" Required=""True"" />
+					<Attribute Name=""Caption"" IsLocalized=""True"" />
+					<Attribute Name=""ShowCaption"" />
+					<Attribute Name=""Index"" />
+				</Element>
+				<Element Name=""TabbedGroup"" KeyAttribute=""ID"" Multiple=""True"">
+					<Attribute Name=""ID"" Required=""True"" />
+					<Attribute Name=""Index"" />
+				</Element>
+				<Element Name=""LayoutItem"" KeyAttribute=""ID"" Multiple=""True"">
+					<Attribute Name=""ID"" Required=""True"" />
+					<Attribute Name=""ShowCaption"" />
+					<Attribute Name=""Index"" />
+				</Element>
+			</Element>
 		</Element>
 	</Element>
 	<Element Name=""NavigationItems"">

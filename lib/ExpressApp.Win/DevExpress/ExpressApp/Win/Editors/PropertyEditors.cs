@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.Utils;
 
 namespace DevExpress.ExpressApp.Win.Editors {
@@ -175,32 +176,115 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			}
 		}
 	}
-	// Rows of caption and editor.
+	// The Layout node as nested tables: a group is a table of caption and editor rows (in a group
+	// box when it shows its caption), a tabbed group is a tab control; items the layout does not
+	// place follow in the main table.
 	public class WinLayoutManager : LayoutManager {
-		public override object LayoutControls(DictionaryNode viewInfo, IList<DetailViewItem> items) {
+		private Control container;
+		private static TableLayoutPanel CreateTable() {
 			TableLayoutPanel result = new TableLayoutPanel();
-			result.Name = "layout";
-			result.AutoScroll = true;
 			result.ColumnCount = 2;
 			result.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
 			result.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
-			result.Padding = new Padding(8);
-			foreach(DetailViewItem item in items) {
-				Label label = new Label();
+			result.AutoSize = true;
+			result.Dock = DockStyle.Top;
+			return result;
+		}
+		private static void AddRow(TableLayoutPanel table, Control label, Control control) {
+			table.RowCount++;
+			table.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+			if(label != null) {
+				table.Controls.Add(label, 0, table.RowCount - 1);
+				table.Controls.Add(control, 1, table.RowCount - 1);
+			}
+			else {
+				table.Controls.Add(control, 0, table.RowCount - 1);
+				table.SetColumnSpan(control, 2);
+			}
+		}
+		private static void AddItem(TableLayoutPanel table, DetailViewItem item, bool showCaption) {
+			Control control = (Control)item.Control;
+			control.Name = item.Id;
+			control.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+			Label label = null;
+			if(showCaption && item.IsCaptionVisible) {
+				label = new Label();
 				label.Text = item.Caption + ":";
 				label.AutoSize = true;
 				label.Anchor = AnchorStyles.Left;
-				Control control = (Control)item.Control;
-				control.Name = item.Id;
-				control.Anchor = AnchorStyles.Left | AnchorStyles.Right;
-				result.RowCount++;
-				result.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-				result.Controls.Add(label, 0, result.RowCount - 1);
-				result.Controls.Add(control, 1, result.RowCount - 1);
+			}
+			AddRow(table, label, control);
+		}
+		private static void AddGroupItems(TableLayoutPanel table, DictionaryNode groupInfo, DetailViewItemsCollection items, List<DetailViewItem> placed) {
+			foreach(DictionaryNode info in groupInfo.ChildNodes.GetOrderedByIndex()) {
+				if(info.Name == "LayoutItem") {
+					DetailViewItem item = items[info.GetAttributeValue("ID")];
+					if(item != null && !placed.Contains(item)) {
+						placed.Add(item);
+						AddItem(table, item, info.GetAttributeBoolValue("ShowCaption", true));
+					}
+				}
+				else if(info.Name == "LayoutGroup") {
+					TableLayoutPanel groupTable = CreateTable();
+					AddGroupItems(groupTable, info, items, placed);
+					Control groupControl = groupTable;
+					if(info.GetAttributeBoolValue("ShowCaption")) {
+						GroupBox box = new GroupBox();
+						box.Text = info.GetAttributeValue("Caption", info.GetAttributeValue("ID"));
+						box.AutoSize = true;
+						box.Controls.Add(groupTable);
+						groupControl = box;
+					}
+					groupControl.Name = info.GetAttributeValue("ID");
+					groupControl.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+					AddRow(table, null, groupControl);
+				}
+				else if(info.Name == "TabbedGroup") {
+					TabControl tabs = new TabControl();
+					tabs.Name = info.GetAttributeValue("ID");
+					tabs.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+					tabs.Height = 200;
+					foreach(DictionaryNode page in info.ChildNodes.GetOrderedByIndex()) {
+						TabPage tabPage = new TabPage(page.GetAttributeValue("Caption", page.GetAttributeValue("ID")));
+						TableLayoutPanel pageTable = CreateTable();
+						AddGroupItems(pageTable, page, items, placed);
+						tabPage.Controls.Add(pageTable);
+						tabs.TabPages.Add(tabPage);
+					}
+					AddRow(table, null, tabs);
+				}
+			}
+		}
+		public override void LayoutControls(DictionaryNode layoutInfo, DetailViewItemsCollection detailViewItems) {
+			TableLayoutPanel result = CreateTable();
+			result.Name = "layout";
+			result.Dock = DockStyle.Fill;
+			result.AutoSize = false;
+			result.AutoScroll = true;
+			result.Padding = new Padding(8);
+			List<DetailViewItem> placed = new List<DetailViewItem>();
+			if(layoutInfo != null) {
+				AddGroupItems(result, layoutInfo, detailViewItems, placed);
+			}
+			foreach(DetailViewItem item in detailViewItems) {
+				if(!placed.Contains(item)) {
+					AddItem(result, item, true);
+				}
 			}
 			result.RowCount++;
 			result.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-			return result;
+			container = result;
+		}
+		protected override object GetContainerCore() {
+			return container;
+		}
+		// Finds an item's control among the nested tables, groups and tabs.
+		public static Control FindItemControl(Control container, string id) {
+			Control[] found = container.Controls.Find(id, true);
+			return found.Length > 0 ? found[0] : null;
+		}
+		public override void BreakLinksToControls() {
+			container = null;
 		}
 	}
 }
@@ -235,6 +319,9 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			}
 		}
 		protected override void UpdateControlReadOnly() { }
+		public override bool IsCaptionVisible {
+			get { return false; }
+		}
 		public override void Dispose() {
 			if(frame != null) {
 				frame.Dispose();
