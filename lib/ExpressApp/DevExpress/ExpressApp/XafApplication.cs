@@ -4,10 +4,12 @@ using System.ComponentModel;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Updating;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp {
 	public class ViewShortcut {
