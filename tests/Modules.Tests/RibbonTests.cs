@@ -137,30 +137,34 @@ namespace Modules.Tests {
 		}
 		[Fact]
 		public void SkinGalleryShowsPreviewsAndChoosesASkin() {
-			SingleChoiceAction action = new SingleChoiceAction(null, "ChooseSkin", "Appearance");
-			action.Items.Add(new ChoiceActionItem("Blue", "Blue"));
-			action.Items.Add(new ChoiceActionItem("Black", "Black"));
-			ChoiceActionItem chosen = null;
-			action.Execute += delegate(object sender, SingleChoiceActionExecuteEventArgs e) { chosen = e.SelectedChoiceActionItem; };
-			BarManager manager = new BarManager();
-			ItemInfoNodeWrapper info = new ItemInfoNodeWrapper();
-			info.ItemBuilderTypeName = typeof(SkinGalleryBuilder).FullName;
-			RibbonGalleryBarItem item = Assert.IsType<RibbonGalleryBarItem>(new CustomRibbonActionItem(action, manager, info).Control);
-			Bitmap blue = (Bitmap)item.Gallery.Groups[0].Items[0].Image;
-			Assert.Equal(new Size(32, 17), blue.Size);
-			Assert.Equal(Color.FromArgb(191, 219, 255).ToArgb(), blue.GetPixel(1, 1).ToArgb());
-			Assert.NotEqual(blue.GetPixel(1, 1), ((Bitmap)item.Gallery.Groups[0].Items[1].Image).GetPixel(1, 1));
-			Bar bar = new Bar(manager, "Gallery");
-			bar.ItemLinks.Add(item);
-			ToolStripDropDownButton button = (ToolStripDropDownButton)bar.Control.Items[0];
-			// The drop-down shows the large previews with captions.
-			Assert.Equal("Black", button.DropDownItems[1].Text);
-			Assert.Equal(70, button.DropDownItems[1].Image.Width);
-			button.DropDownItems[1].PerformClick();
-			Assert.Same(action.Items[1], chosen);
-			info.ItemBuilderTypeName = typeof(object).FullName;
-			Exception error = Assert.ThrowsAny<Exception>(() => new CustomRibbonActionItem(action, manager, info).Control);
-			Assert.Contains("IRibbonItemBuilder", error.Message);
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			try {
+				RibbonMainForm form = Show(application, "Contact_ListView");
+				RibbonGalleryBarItem item = Assert.IsType<RibbonGalleryBarItem>(form.RibbonControl.GetGroupByName("Skin").ItemLinks[0].Item);
+				GalleryItemCollection items = item.Gallery.Groups[0].Items;
+				Bitmap blue = (Bitmap)items[0].Image;
+				Assert.Equal("Blue", items[0].Caption);
+				Assert.Equal(new Size(32, 17), blue.Size);
+				Assert.Equal(Color.FromArgb(191, 219, 255).ToArgb(), blue.GetPixel(1, 1).ToArgb());
+				Assert.NotEqual(blue.GetPixel(1, 1), ((Bitmap)items[1].Image).GetPixel(1, 1));
+				Bar bar = new Bar(new BarManager(), "Gallery");
+				bar.ItemLinks.Add(item);
+				ToolStripDropDownButton button = (ToolStripDropDownButton)bar.Control.Items[0];
+				// The drop-down shows the large previews with captions.
+				Assert.Equal("Black", button.DropDownItems[1].Text);
+				Assert.Equal(70, button.DropDownItems[1].Image.Width);
+				button.DropDownItems[1].PerformClick();
+				Assert.Equal("Black", application.Info.FindChildNode("Options").GetAttributeValue("Skin"));
+				Assert.Equal(Color.FromArgb(83, 83, 83), form.RibbonControl.BackColor);
+				ItemInfoNodeWrapper info = new ItemInfoNodeWrapper();
+				info.ItemBuilderTypeName = typeof(object).FullName;
+				Exception error = Assert.ThrowsAny<Exception>(() => new CustomRibbonActionItem(application.MainWindow.FindAction("ChooseSkin"), form.BarManager, info).Control);
+				Assert.Contains("IRibbonItemBuilder", error.Message);
+			}
+			finally {
+				DevExpress.LookAndFeel.UserLookAndFeel.Default.SetSkinStyle(null);
+				application.Exit();
+			}
 		}
 		[Fact]
 		public void SettingsAreSavedToTheModelAndReadBack() {

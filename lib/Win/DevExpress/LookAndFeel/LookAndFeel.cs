@@ -23,6 +23,9 @@ namespace DevExpress.LookAndFeel {
 		public Color Border { get; private set; }
 		public Color Button { get; private set; }
 		public Color ButtonBorder { get; private set; }
+		public static ICollection<string> SkinNames {
+			get { return palettes.Keys; }
+		}
 		// An unknown name gives the system colours.
 		public static SkinPalette GetPalette(string skinName) {
 			SkinPalette result;
@@ -49,13 +52,22 @@ namespace DevExpress.LookAndFeel {
 	}
 	// The skin a control draws with.
 	public class UserLookAndFeel {
+		private static readonly UserLookAndFeel defaultLookAndFeel = new UserLookAndFeel();
 		private string skinName;
 		public UserLookAndFeel() { }
+		// The skin of the application's forms.
+		public static UserLookAndFeel Default {
+			get { return defaultLookAndFeel; }
+		}
+		public event EventHandler StyleChanged;
 		public string SkinName {
 			get { return skinName; }
 		}
 		public void SetSkinStyle(string skinName) {
 			this.skinName = skinName;
+			if(StyleChanged != null) {
+				StyleChanged(this, EventArgs.Empty);
+			}
 		}
 		public LookAndFeelPainters Painter {
 			get { return new LookAndFeelPainters(SkinPalette.GetPalette(skinName)); }

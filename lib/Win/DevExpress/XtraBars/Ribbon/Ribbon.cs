@@ -68,6 +68,17 @@ namespace DevExpress.XtraBars.Ribbon {
 			};
 			Controls.Add(tabs);
 			Controls.Add(toolbarStrip);
+			DevExpress.LookAndFeel.UserLookAndFeel.Default.StyleChanged += LookAndFeel_StyleChanged;
+			ApplySkin();
+		}
+		private void LookAndFeel_StyleChanged(object sender, EventArgs e) {
+			ApplySkin();
+		}
+		// The ribbon takes the panel colour of the application's skin.
+		private void ApplySkin() {
+			string skinName = DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName;
+			BackColor = string.IsNullOrEmpty(skinName) ? SystemColors.Control : DevExpress.LookAndFeel.SkinPalette.GetPalette(skinName).Panel;
+			toolbarStrip.BackColor = BackColor;
 		}
 		public RibbonBarManager Manager {
 			get { return manager; }
@@ -195,6 +206,7 @@ namespace DevExpress.XtraBars.Ribbon {
 		}
 		protected override void Dispose(bool disposing) {
 			if(disposing) {
+				DevExpress.LookAndFeel.UserLookAndFeel.Default.StyleChanged -= LookAndFeel_StyleChanged;
 				manager.Dispose();
 			}
 			base.Dispose(disposing);
