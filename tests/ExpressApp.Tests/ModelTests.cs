@@ -69,3 +69,32 @@ namespace ExpressApp.Tests {
 		}
 	}
 }
+namespace ExpressApp.Tests {
+	using DevExpress.ExpressApp.Win.Core;
+	using DevExpress.XtraBars;
+	public class SettingsTests {
+		static BarManager CreateBars() {
+			BarManager manager = new BarManager();
+			Bar bar = new Bar(manager, "Tools");
+			bar.AddItem(new BarButtonItem(manager, "Save") { Name = "Save" });
+			bar.AddItem(new BarButtonItem(manager, "Close") { Name = "Close" });
+			return manager;
+		}
+		[Fact]
+		public void BarsCustomizationKeepsOnlyChangesAndAppliesThem() {
+			BarManager manager = CreateBars();
+			DictionaryNode initial = XtraBarsHelper.Serialize(manager);
+			manager.Bars[0].Visible = false;
+			manager.Bars[0].ItemLinks[1].BeginGroup = true;
+			DictionaryNode stored = new DictionaryNode("XtraBarsCustomization");
+			XtraBarsHelper.WriteCustomization(initial, XtraBarsHelper.Serialize(manager), stored);
+			DictionaryNode bar = stored.FindChildNode("Bar");
+			Assert.Null(bar.FindChildNode("Link", "Name", "Save"));
+			BarManager again = CreateBars();
+			XtraBarsHelper.ApplyCustomization(again, stored);
+			Assert.False(again.Bars[0].Visible);
+			Assert.True(again.Bars[0].ItemLinks[1].BeginGroup);
+			Assert.False(again.Bars[0].ItemLinks[0].BeginGroup);
+		}
+	}
+}
