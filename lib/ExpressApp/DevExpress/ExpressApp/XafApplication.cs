@@ -187,6 +187,14 @@ namespace DevExpress.ExpressApp {
 		public Frame CreateNestedFrame(TemplateContext context) {
 			return new Frame(this, context, CreateControllers().ToArray());
 		}
+		public Frame CreateFrame(TemplateContext context) {
+			return CreateNestedFrame(context);
+		}
+		public T CreateController<T>() where T : Controller, new() {
+			T result = new T();
+			result.Application = this;
+			return result;
+		}
 		protected abstract IFrameTemplate CreateTemplate(TemplateContext context, bool isMain);
 		protected abstract void ShowWindow(Window window, bool isModal);
 		// The main window with its template; its navigation shows the start-up view.

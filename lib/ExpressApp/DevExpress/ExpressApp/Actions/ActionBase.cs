@@ -25,11 +25,16 @@ namespace DevExpress.ExpressApp.Actions {
 	}
 	public class ActionBaseEventArgs : EventArgs {
 		private readonly ActionBase action;
+		private readonly ShowViewParameters showViewParameters = new ShowViewParameters();
 		public ActionBaseEventArgs(ActionBase action) {
 			this.action = action;
 		}
 		public ActionBase Action {
 			get { return action; }
+		}
+		// A view an Execute handler puts here is shown once the action has run.
+		public ShowViewParameters ShowViewParameters {
+			get { return showViewParameters; }
 		}
 	}
 	public enum SelectionDependencyType { Independent, RequireSingleObject, RequireMultipleObjects }
@@ -95,6 +100,12 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 		// Runs an execution: Executing may cancel it; an exception goes to HandleException first
 		// and is thrown on when no handler takes it.
+		// Shows the view an Execute handler asked for, from the owner controller's frame.
+		protected void ShowCreatedView(ActionBaseEventArgs args) {
+			if(args.ShowViewParameters.CreatedView != null && Application != null) {
+				Application.ShowView(args.ShowViewParameters, Controller.Frame);
+			}
+		}
 		protected bool ExecuteCore(Action execute) {
 			if(!Active || !Enabled) {
 				return false;

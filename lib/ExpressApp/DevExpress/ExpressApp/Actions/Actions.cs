@@ -17,9 +17,11 @@ namespace DevExpress.ExpressApp.Actions {
 		public event SimpleActionExecuteEventHandler Execute;
 		public bool DoExecute() {
 			return ExecuteCore(delegate {
+				SimpleActionExecuteEventArgs args = new SimpleActionExecuteEventArgs(this);
 				if(Execute != null) {
-					Execute(this, new SimpleActionExecuteEventArgs(this));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 	}
@@ -47,13 +49,19 @@ namespace DevExpress.ExpressApp.Actions {
 			get { return valueType; }
 			set { valueType = value; }
 		}
+		public event EventHandler ValueChanged;
 		public object Value {
 			get { return value; }
 			set {
 				this.value = value;
 				OnChanged(ActionChangedType.Value);
+				if(ValueChanged != null) {
+					ValueChanged(this, EventArgs.Empty);
+				}
 			}
 		}
+		// The caption of the button beside the box.
+		public string ShortCaption { get; set; }
 		public string NullValuePrompt { get; set; }
 		// The text or value a user typed, converted to ValueType.
 		public bool DoExecute(object parameterValue) {
@@ -63,9 +71,11 @@ namespace DevExpress.ExpressApp.Actions {
 			}
 			Value = converted;
 			return ExecuteCore(delegate {
+				ParametrizedActionExecuteEventArgs args = new ParametrizedActionExecuteEventArgs(this, converted);
 				if(Execute != null) {
-					Execute(this, new ParametrizedActionExecuteEventArgs(this, converted));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 	}
@@ -151,6 +161,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 	}
 	public enum EmptyItemsBehavior { None, Disable, Deactivate }
+	public enum ChoiceActionItemHierarchyType { Flat, Tree }
 	public abstract class ChoiceActionBase : ActionBase {
 		public const string EmptyItemsKey = "No items";
 		private readonly ChoiceActionItemCollection items = new ChoiceActionItemCollection();
@@ -159,6 +170,9 @@ namespace DevExpress.ExpressApp.Actions {
 			items.CollectionChanged += delegate {
 				UpdateEmptyItemsState();
 				OnChanged(ActionChangedType.Items);
+				if(ItemsChanged != null) {
+					ItemsChanged(this, EventArgs.Empty);
+				}
 			};
 		}
 		protected ChoiceActionBase(IContainer container) : this() {
@@ -183,6 +197,8 @@ namespace DevExpress.ExpressApp.Actions {
 				Enabled[EmptyItemsKey] = items.Count > 0;
 			}
 		}
+		public event EventHandler ItemsChanged;
+		public ChoiceActionItemHierarchyType ItemHierarchyType { get; set; }
 		public ChoiceActionItemCollection Items {
 			get { return items; }
 		}
@@ -236,9 +252,11 @@ namespace DevExpress.ExpressApp.Actions {
 				if(itemType == SingleChoiceActionItemType.ItemIsMode) {
 					SelectedItem = item;
 				}
+				SingleChoiceActionExecuteEventArgs args = new SingleChoiceActionExecuteEventArgs(this, item);
 				if(Execute != null) {
-					Execute(this, new SingleChoiceActionExecuteEventArgs(this, item));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 	}
@@ -276,6 +294,9 @@ namespace DevExpress.ExpressApp.Actions {
 		public PopupWindowShowAction(Controller owner, string id, PredefinedCategory category) : base(owner, id, category) { }
 		public event CustomizePopupWindowParamsEventHandler CustomizePopupWindowParams;
 		public event PopupWindowShowActionExecuteEventHandler Execute;
+		// The popup's OK and Cancel captions; the dialog's own when empty.
+		public string AcceptButtonCaption { get; set; }
+		public string CancelButtonCaption { get; set; }
 		public event EventHandler Cancel;
 		public CustomizePopupWindowParamsEventArgs GetPopupWindowParams() {
 			CustomizePopupWindowParamsEventArgs args = new CustomizePopupWindowParamsEventArgs(Application);
@@ -293,9 +314,11 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 		public bool DoExecute(Window popupWindow) {
 			return ExecuteCore(delegate {
+				PopupWindowShowActionExecuteEventArgs args = new PopupWindowShowActionExecuteEventArgs(this, popupWindow);
 				if(Execute != null) {
-					Execute(this, new PopupWindowShowActionExecuteEventArgs(this, popupWindow));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 		public void DoCancel() {

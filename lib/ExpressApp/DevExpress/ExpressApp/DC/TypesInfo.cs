@@ -320,6 +320,9 @@ namespace DevExpress.ExpressApp.DC {
 		public static Type CastTypeInfoToType(ITypeInfo typeInfo) {
 			return typeInfo != null ? typeInfo.Type : null;
 		}
+		public static ITypeInfo CastTypeToTypeInfo(Type type) {
+			return Instance.FindTypeInfo(type);
+		}
 		public static void Reset() {
 			instance = new XafTypesInfo();
 		}

@@ -23,7 +23,15 @@ namespace DevExpress.ExpressApp.SystemModule {
 		public event EventHandler Cancelling;
 		public PopupWindowShowAction PopupAction {
 			get { return popupAction; }
-			set { popupAction = value; }
+			set {
+				popupAction = value;
+				if(value != null && !string.IsNullOrEmpty(value.AcceptButtonCaption)) {
+					acceptAction.Caption = value.AcceptButtonCaption;
+				}
+				if(value != null && !string.IsNullOrEmpty(value.CancelButtonCaption)) {
+					cancelAction.Caption = value.CancelButtonCaption;
+				}
+			}
 		}
 		protected override void OnActivated() {
 			base.OnActivated();
