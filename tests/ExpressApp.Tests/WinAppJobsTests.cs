@@ -198,6 +198,12 @@ namespace ExpressApp.Tests {
 			Assert.False(main.GetController<DetailViewController>().Active);
 			Assert.False(Item(main, "Save").IsVisible);
 			Assert.True(Item(main, "ListViewShowObject").IsVisible);
+			ContextMenuStrip menu = Grid(main).ContextMenuStrip;
+			menu.Show(Grid(main), System.Drawing.Point.Empty);
+			Assert.NotNull(menu.Items["ListViewShowObject"]);
+			Assert.NotNull(menu.Items["Delete"]);
+			Assert.Null(menu.Items["Save"]);
+			menu.Close();
 			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
 			Frame detail = shown[shown.Count - 1];
 			Assert.True(detail.GetController<DetailViewController>().Active);

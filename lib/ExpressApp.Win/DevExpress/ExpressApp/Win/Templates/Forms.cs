@@ -43,7 +43,12 @@ namespace DevExpress.ExpressApp.Win.Templates {
 					defaultContainer = container;
 				}
 			}
+			contextMenu = new ContextActionsMenu(this, ContextMenuContainerIds);
+			containers.AddRange(contextMenu.Containers);
 		}
+		// The actions a view's context menu offers.
+		public static readonly string[] ContextMenuContainerIds = { "OpenObject", "ObjectsCreation", "Edit", "RecordEdit" };
+		private readonly ContextActionsMenu contextMenu;
 		// Docks the view site, then the bars; a descendant adds its own panes between.
 		protected void InitializeLayout(Control viewSiteParent, Control fillControl) {
 			viewSiteParent.Controls.Add(viewSite);
@@ -98,6 +103,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				Control control = (Control)view.Control;
 				control.Dock = DockStyle.Fill;
 				viewSite.Controls.Add(control);
+				contextMenu.CreateControls(view);
 				UpdateCaption();
 				toolbar.Visible = view.ObjectTypeInfo == null || view.ObjectTypeInfo.FindAttribute<DevExpress.ExpressApp.SystemModule.SuppressToolBarAttribute>() == null;
 			}
@@ -133,6 +139,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 			if(disposing) {
 				factory.Dispose();
 				barManager.Dispose();
+				contextMenu.Dispose();
 			}
 			base.Dispose(disposing);
 		}
