@@ -4,10 +4,12 @@ using System.ComponentModel;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Updating;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp {
 	public class ViewShortcut {
@@ -73,6 +75,7 @@ namespace DevExpress.ExpressApp {
 		private readonly List<Type> ignoredExceptions = new List<Type>();
 		private ApplicationModulesManager modulesManager;
 		private Dictionary model;
+		private Dictionary modelWithoutUserDiffs;
 		private IDataLayer dataLayer;
 		private Window mainWindow;
 		private string title;
@@ -107,6 +110,16 @@ namespace DevExpress.ExpressApp {
 		public Dictionary Model {
 			get { return model; }
 		}
+		// The file that keeps the user's model changes (form states, layouts) between runs; none
+		// when empty.
+		public string UserModelDiffsFileName { get; set; }
+		// Writes what the user changed in the model since Setup to UserModelDiffsFileName.
+		public void SaveModelChanges() {
+			if(string.IsNullOrEmpty(UserModelDiffsFileName) || model == null) {
+				return;
+			}
+			new DictionaryXmlWriter().WriteToFile(model.GetDiffs(modelWithoutUserDiffs).RootNode, UserModelDiffsFileName);
+		}
 		public DictionaryNode Info {
 			get { return model != null ? model.RootNode : null; }
 		}
@@ -138,7 +151,12 @@ namespace DevExpress.ExpressApp {
 				}
 				model.CombineWith(ApplicationDiffs);
 			}
+			modelWithoutUserDiffs = model.Clone();
+			if(!string.IsNullOrEmpty(UserModelDiffsFileName) && System.IO.File.Exists(UserModelDiffsFileName)) {
+				model.CombineWith(new Dictionary(new DictionaryXmlReader().ReadFromFile(UserModelDiffsFileName), model.Schema));
+			}
 			Localization.ExceptionLocalizer.SetModel(model);
+			Utils.CaptionHelper.ApplicationModel = model;
 			dataLayer = new SimpleDataLayer(DataStore != null ? DataStore : new InMemoryDataStore());
 			if(SetupComplete != null) {
 				SetupComplete(this, EventArgs.Empty);
@@ -168,6 +186,14 @@ namespace DevExpress.ExpressApp {
 		}
 		public Frame CreateNestedFrame(TemplateContext context) {
 			return new Frame(this, context, CreateControllers().ToArray());
+		}
+		public Frame CreateFrame(TemplateContext context) {
+			return CreateNestedFrame(context);
+		}
+		public T CreateController<T>() where T : Controller, new() {
+			T result = new T();
+			result.Application = this;
+			return result;
 		}
 		protected abstract IFrameTemplate CreateTemplate(TemplateContext context, bool isMain);
 		protected abstract void ShowWindow(Window window, bool isModal);

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.ExpressApp.Win.Templates;
@@ -26,16 +27,16 @@ namespace DevExpress.ExpressApp.Win {
 			return result;
 		}
 		protected override IFrameTemplate CreateTemplate(TemplateContext context, bool isMain) {
-			IFrameTemplate result = context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
-			ISupportStoreSettings settings = result as ISupportStoreSettings;
-			if(settings != null) {
-				settings.SetSettings(Info.GetChildNode("Templates").GetChildNode("Template", "ID", context.Name));
-				((Form)result).FormClosing += delegate { settings.SaveSettings(); };
-			}
-			return result;
+			return context == TemplateContext.ApplicationWindow ? frameTemplateFactory.CreateApplicationWindowTemplate() : frameTemplateFactory.CreateViewTemplate();
 		}
 		protected override void ShowWindow(Window window, bool isModal) {
 			Form form = (Form)window.Template;
+			// Settings are read once the template holds the window's actions, whose items they name.
+			ISupportStoreSettings settings = form as ISupportStoreSettings;
+			if(settings != null) {
+				settings.SetSettings(Info.GetChildNode("Templates").GetChildNode("Template", "ID", window.Context.Name));
+				form.FormClosing += delegate { settings.SaveSettings(); };
+			}
 			form.FormClosed += delegate {
 				if(!window.IsDisposed) {
 					window.Close();
@@ -59,12 +60,16 @@ namespace DevExpress.ExpressApp.Win {
 		// Opens the main window and runs the message loop until it closes.
 		public void Start() {
 			ShowMainWindow();
+			MainForm.FormClosed += delegate { SaveModelChanges(); };
 			System.Windows.Forms.Application.Run(MainForm);
 		}
 		protected override ListEditor CreateListEditorCore(DictionaryNode info, Type objectType) {
 			return new GridListEditor(info);
 		}
 		protected override PropertyEditor CreatePropertyEditorCore(Type objectType, IMemberInfo memberInfo, DictionaryNode itemInfo) {
+			if(memberInfo.IsList) {
+				return new ListPropertyEditor(objectType, itemInfo);
+			}
 			Type type = Nullable.GetUnderlyingType(memberInfo.MemberType) ?? memberInfo.MemberType;
 			if(type == typeof(bool)) {
 				return new BooleanPropertyEditor(objectType, itemInfo);

@@ -5,6 +5,8 @@ using System.Globalization;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
+using DevExpress.ExpressApp.Utils;
 
 namespace DevExpress.ExpressApp.Win.Editors {
 	public abstract class WinPropertyEditor : PropertyEditor {
@@ -99,22 +101,26 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			((CheckBox)Control).Checked = value is bool && (bool)value;
 		}
 	}
+	// The enum's values by their captions.
 	public class EnumPropertyEditor : WinPropertyEditor {
+		private EnumDescriptor descriptor;
 		public EnumPropertyEditor(Type objectType, DictionaryNode info) : base(objectType, info) { }
 		protected override object CreateControlCore() {
+			descriptor = new EnumDescriptor(PropertyType);
 			ComboBox result = new ComboBox();
 			result.DropDownStyle = ComboBoxStyle.DropDownList;
-			foreach(object value in Enum.GetValues(PropertyType)) {
-				result.Items.Add(value);
-			}
+			result.Items.AddRange(descriptor.Captions);
 			result.SelectedIndexChanged += delegate { OnControlValueChanged(); };
 			return result;
 		}
 		protected override object ControlValue {
-			get { return ((ComboBox)Control).SelectedItem; }
+			get {
+				string caption = ((ComboBox)Control).SelectedItem as string;
+				return caption != null ? descriptor.ParseCaption(caption) : null;
+			}
 		}
 		protected override void ReadValueCore() {
-			((ComboBox)Control).SelectedItem = PropertyValue;
+			((ComboBox)Control).SelectedItem = PropertyValue != null ? descriptor.GetCaption(PropertyValue) : null;
 		}
 	}
 	// A reference to another business object, chosen among the objects of its class.
@@ -170,32 +176,158 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			}
 		}
 	}
-	// Rows of caption and editor.
+	// The Layout node as nested tables: a group is a table of caption and editor rows (in a group
+	// box when it shows its caption), a tabbed group is a tab control; items the layout does not
+	// place follow in the main table.
 	public class WinLayoutManager : LayoutManager {
-		public override object LayoutControls(DictionaryNode viewInfo, IList<DetailViewItem> items) {
+		private Control container;
+		private static TableLayoutPanel CreateTable() {
 			TableLayoutPanel result = new TableLayoutPanel();
-			result.Name = "layout";
-			result.AutoScroll = true;
 			result.ColumnCount = 2;
 			result.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
 			result.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
-			result.Padding = new Padding(8);
-			foreach(DetailViewItem item in items) {
-				Label label = new Label();
+			result.AutoSize = true;
+			result.Dock = DockStyle.Top;
+			return result;
+		}
+		private static void AddRow(TableLayoutPanel table, Control label, Control control) {
+			table.RowCount++;
+			table.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+			if(label != null) {
+				table.Controls.Add(label, 0, table.RowCount - 1);
+				table.Controls.Add(control, 1, table.RowCount - 1);
+			}
+			else {
+				table.Controls.Add(control, 0, table.RowCount - 1);
+				table.SetColumnSpan(control, 2);
+			}
+		}
+		private static void AddItem(TableLayoutPanel table, DetailViewItem item, bool showCaption) {
+			Control control = (Control)item.Control;
+			control.Name = item.Id;
+			control.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+			Label label = null;
+			if(showCaption && item.IsCaptionVisible) {
+				label = new Label();
 				label.Text = item.Caption + ":";
 				label.AutoSize = true;
 				label.Anchor = AnchorStyles.Left;
-				Control control = (Control)item.Control;
-				control.Name = item.Id;
-				control.Anchor = AnchorStyles.Left | AnchorStyles.Right;
-				result.RowCount++;
-				result.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-				result.Controls.Add(label, 0, result.RowCount - 1);
-				result.Controls.Add(control, 1, result.RowCount - 1);
+			}
+			AddRow(table, label, control);
+		}
+		private static void AddGroupItems(TableLayoutPanel table, DictionaryNode groupInfo, DetailViewItemsCollection items, List<DetailViewItem> placed) {
+			foreach(DictionaryNode info in groupInfo.ChildNodes.GetOrderedByIndex()) {
+				if(info.Name == "LayoutItem") {
+					DetailViewItem item = items[info.GetAttributeValue("ID")];
+					if(item != null && !placed.Contains(item)) {
+						placed.Add(item);
+						AddItem(table, item, info.GetAttributeBoolValue("ShowCaption", true));
+					}
+				}
+				else if(info.Name == "LayoutGroup") {
+					TableLayoutPanel groupTable = CreateTable();
+					AddGroupItems(groupTable, info, items, placed);
+					Control groupControl = groupTable;
+					if(info.GetAttributeBoolValue("ShowCaption")) {
+						GroupBox box = new GroupBox();
+						box.Text = info.GetAttributeValue("Caption", info.GetAttributeValue("ID"));
+						box.AutoSize = true;
+						box.Controls.Add(groupTable);
+						groupControl = box;
+					}
+					groupControl.Name = info.GetAttributeValue("ID");
+					groupControl.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+					AddRow(table, null, groupControl);
+				}
+				else if(info.Name == "TabbedGroup") {
+					TabControl tabs = new TabControl();
+					tabs.Name = info.GetAttributeValue("ID");
+					tabs.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+					tabs.Height = 200;
+					foreach(DictionaryNode page in info.ChildNodes.GetOrderedByIndex()) {
+						TabPage tabPage = new TabPage(page.GetAttributeValue("Caption", page.GetAttributeValue("ID")));
+						TableLayoutPanel pageTable = CreateTable();
+						AddGroupItems(pageTable, page, items, placed);
+						tabPage.Controls.Add(pageTable);
+						tabs.TabPages.Add(tabPage);
+					}
+					AddRow(table, null, tabs);
+				}
+			}
+		}
+		public override void LayoutControls(DictionaryNode layoutInfo, DetailViewItemsCollection detailViewItems) {
+			TableLayoutPanel result = CreateTable();
+			result.Name = "layout";
+			result.Dock = DockStyle.Fill;
+			result.AutoSize = false;
+			result.AutoScroll = true;
+			result.Padding = new Padding(8);
+			List<DetailViewItem> placed = new List<DetailViewItem>();
+			if(layoutInfo != null) {
+				AddGroupItems(result, layoutInfo, detailViewItems, placed);
+			}
+			foreach(DetailViewItem item in detailViewItems) {
+				if(!placed.Contains(item)) {
+					AddItem(result, item, true);
+				}
 			}
 			result.RowCount++;
 			result.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-			return result;
+			container = result;
+		}
+		protected override object GetContainerCore() {
+			return container;
+		}
+		// Finds an item's control among the nested tables, groups and tabs.
+		public static Control FindItemControl(Control container, string id) {
+			Control[] found = container.Controls.Find(id, true);
+			return found.Length > 0 ? found[0] : null;
+		}
+		public override void BreakLinksToControls() {
+			container = null;
+		}
+	}
+}
+namespace DevExpress.ExpressApp.Win.Editors {
+	using DevExpress.ExpressApp.Templates;
+	using DevExpress.ExpressApp.Win.Templates;
+	// A list member: the master object's collection in a nested frame with its own list view and
+	// actions, in the detail view's object space.
+	public class ListPropertyEditor : WinPropertyEditor {
+		private Frame frame;
+		private PropertyCollectionSource collectionSource;
+		public ListPropertyEditor(Type objectType, DictionaryNode info) : base(objectType, info) { }
+		protected override object CreateControlCore() {
+			XafApplication application = View.Application;
+			frame = application.CreateNestedFrame(TemplateContext.NestedFrame);
+			NestedFrameTemplate template = new NestedFrameTemplate();
+			frame.SetTemplate(template);
+			string listViewId = application.GetListViewId(MemberInfo.ListElementType);
+			collectionSource = application.CreatePropertyCollectionSource(View.ObjectSpace, ObjectType, CurrentObject, MemberInfo, listViewId);
+			frame.SetView(application.CreateListView(application.FindViewInfo(listViewId), collectionSource, false));
+			return template;
+		}
+		public Frame Frame {
+			get { return frame; }
+		}
+		protected override object ControlValue {
+			get { return PropertyValue; }
+		}
+		protected override void ReadValueCore() {
+			if(collectionSource.MasterObject != CurrentObject) {
+				collectionSource.MasterObject = CurrentObject;
+			}
+		}
+		protected override void UpdateControlReadOnly() { }
+		public override bool IsCaptionVisible {
+			get { return false; }
+		}
+		public override void Dispose() {
+			if(frame != null) {
+				frame.Dispose();
+				frame = null;
+			}
+			base.Dispose();
 		}
 	}
 }

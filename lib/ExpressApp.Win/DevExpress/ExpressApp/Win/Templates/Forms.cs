@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Win.Controls;
+using DevExpress.ExpressApp.Win.Core;
 using DevExpress.ExpressApp.Win.Templates.ActionContainers;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -12,7 +13,7 @@ using DevExpress.XtraNavBar;
 namespace DevExpress.ExpressApp.Win.Templates {
 	// A window's form: a tool bar whose containers take actions by category, a site for the view,
 	// a status bar; the main form adds the navigation bar.
-	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder {
+	public class XafFormBase : Form, IWindowTemplate, IViewSiteTemplate, IBarManagerHolder, ISupportStoreSettings {
 		public static readonly string[] ToolbarContainerIds = { "ObjectsCreation", "Save", "Edit", "RecordEdit", "OpenObject", "View", "RecordsNavigation", "Reports", "Export", "Search", "Filters", "Tools", "Options", "Diagnostic", "Close", "PopupActions", "Unspecified" };
 		private readonly BarManager barManager = new BarManager();
 		private readonly Bar toolbar;
@@ -42,7 +43,12 @@ namespace DevExpress.ExpressApp.Win.Templates {
 					defaultContainer = container;
 				}
 			}
+			contextMenu = new ContextActionsMenu(this, ContextMenuContainerIds);
+			containers.AddRange(contextMenu.Containers);
 		}
+		// The actions a view's context menu offers.
+		public static readonly string[] ContextMenuContainerIds = { "OpenObject", "ObjectsCreation", "Edit", "RecordEdit" };
+		private readonly ContextActionsMenu contextMenu;
 		// Docks the view site, then the bars; a descendant adds its own panes between.
 		protected void InitializeLayout(Control viewSiteParent, Control fillControl) {
 			viewSiteParent.Controls.Add(viewSite);
@@ -97,6 +103,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 				Control control = (Control)view.Control;
 				control.Dock = DockStyle.Fill;
 				viewSite.Controls.Add(control);
+				contextMenu.CreateControls(view);
 				UpdateCaption();
 				toolbar.Visible = view.ObjectTypeInfo == null || view.ObjectTypeInfo.FindAttribute<DevExpress.ExpressApp.SystemModule.SuppressToolBarAttribute>() == null;
 			}
@@ -105,6 +112,22 @@ namespace DevExpress.ExpressApp.Win.Templates {
 		public bool IsSizeable {
 			get { return FormBorderStyle == FormBorderStyle.Sizable; }
 			set { FormBorderStyle = value ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog; }
+		}
+		private DictionaryNode settingsNode;
+		// The form's state and bounds are kept in the model, per template.
+		public void SetSettings(DictionaryNode settingsNode) {
+			this.settingsNode = settingsNode;
+			ReloadSettings();
+		}
+		public void ReloadSettings() {
+			if(settingsNode != null) {
+				new FormStateAndBoundsManager().Load(this, new SettingsStorageOnDictionary(settingsNode.GetChildNode("FormState")));
+			}
+		}
+		public void SaveSettings() {
+			if(settingsNode != null) {
+				new FormStateAndBoundsManager().Save(this, new SettingsStorageOnDictionary(settingsNode.GetChildNode("FormState")));
+			}
 		}
 		public void SetCaption(string caption) {
 			Text = caption;
@@ -116,6 +139,7 @@ namespace DevExpress.ExpressApp.Win.Templates {
 			if(disposing) {
 				factory.Dispose();
 				barManager.Dispose();
+				contextMenu.Dispose();
 			}
 			base.Dispose(disposing);
 		}
