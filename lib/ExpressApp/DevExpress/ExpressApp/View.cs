@@ -7,7 +7,7 @@ using DevExpress.ExpressApp.Layout;
 
 namespace DevExpress.ExpressApp {
 	// What a frame shows: a list of objects or one object, described by its model node.
-	public abstract class View : IDisposable {
+	public abstract partial class View : IDisposable {
 		private readonly DictionaryNode info;
 		private readonly ObjectSpace objectSpace;
 		private readonly bool isRoot;
@@ -123,7 +123,7 @@ namespace DevExpress.ExpressApp {
 			return Id;
 		}
 	}
-	public class ListView : View {
+	public partial class ListView : View {
 		private readonly CollectionSourceBase collectionSource;
 		private ListEditor editor;
 		public ListView(CollectionSourceBase collectionSource, ListEditor editor, bool isRoot, DictionaryNode info)
@@ -214,7 +214,7 @@ namespace DevExpress.ExpressApp {
 		}
 		public bool Handled { get; set; }
 	}
-	public class DetailView : View {
+	public partial class DetailView : View {
 		private readonly ITypeInfo objectTypeInfo;
 		private readonly List<DetailViewItem> items = new List<DetailViewItem>();
 		private readonly LayoutManager layoutManager;

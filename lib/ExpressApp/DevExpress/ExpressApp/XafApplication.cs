@@ -12,7 +12,7 @@ using DevExpress.Xpo.DB;
 using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp {
-	public class ViewShortcut {
+	public partial class ViewShortcut {
 		public ViewShortcut() { }
 		public ViewShortcut(string viewId, string objectKey) {
 			ViewId = viewId;
@@ -70,7 +70,7 @@ namespace DevExpress.ExpressApp {
 	// The application: it loads the modules, builds the model, opens object spaces on the data
 	// store, creates windows with their controllers, and views with their editors.
 	[ToolboxItem(false)]
-	public abstract class XafApplication : Component {
+	public abstract partial class XafApplication : Component {
 		private readonly ModuleList modules = new ModuleList();
 		private readonly List<Type> ignoredExceptions = new List<Type>();
 		private ApplicationModulesManager modulesManager;

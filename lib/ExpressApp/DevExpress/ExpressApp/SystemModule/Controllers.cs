@@ -9,7 +9,7 @@ using DevExpress.ExpressApp.Model.NodeGenerators;
 namespace DevExpress.ExpressApp.SystemModule {
 	// The main window's navigation: one item per model navigation item; the first (or the
 	// StartupNavigationItem) is shown when the window opens.
-	public class ShowNavigationItemController : WindowController {
+	public partial class ShowNavigationItemController : WindowController {
 		private readonly SingleChoiceAction showNavigationItemAction;
 		public ShowNavigationItemController() {
 			TargetWindowType = WindowType.Main;
@@ -89,7 +89,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 	}
 	// Creates an object of the view's class (or of a descendant) and opens its detail view.
-	public class NewObjectViewController : ViewController {
+	public partial class NewObjectViewController : ViewController {
 		private readonly SingleChoiceAction newObjectAction;
 		public NewObjectViewController() {
 			newObjectAction = new SingleChoiceAction(this, "New", PredefinedCategory.ObjectsCreation);
@@ -140,7 +140,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 	}
 	// Deletes the selected objects and saves the deletion; a deleted detail view's window closes.
-	public class DeleteObjectsViewController : ViewController {
+	public partial class DeleteObjectsViewController : ViewController {
 		private readonly SimpleAction deleteAction;
 		public DeleteObjectsViewController() {
 			deleteAction = new SimpleAction(this, "Delete", PredefinedCategory.Edit);

@@ -6,7 +6,7 @@ using System.IO;
 using System.Reflection;
 
 namespace DevExpress.ExpressApp.Utils {
-	public static class Guard {
+	public static partial class Guard {
 		public static void ArgumentNotNull(object value, string argumentName) {
 			if(value == null) {
 				throw new ArgumentNullException(argumentName);
@@ -56,7 +56,7 @@ namespace DevExpress.ExpressApp.Utils {
 			return string.Format("TestAction={0}", actionName);
 		}
 	}
-	public class ImageInfo {
+	public partial class ImageInfo {
 		public static readonly ImageInfo Empty = new ImageInfo(null, null);
 		private readonly string imageName;
 		private readonly Image image;
