@@ -7,7 +7,7 @@ namespace DevExpress.Web.ASPxClasses.Internal {
 	/// <summary>
 	/// Rendering helpers that depend on the current request.
 	/// </summary>
-	public static class RenderUtils {
+	public static partial class RenderUtils {
 		static readonly Regex ieVersion = new Regex(@"MSIE (\d+)", RegexOptions.CultureInvariant);
 		/// <summary>
 		/// True when the current request comes from Internet Explorer 6 or older (its user agent

@@ -1,0 +1,280 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using DevExpress.Data.Filtering;
+using DevExpress.Web.ASPxClasses;
+using DevExpress.Web.ASPxEditors.FilterControl;
+
+namespace DevExpress.Web.ASPxEditors {
+	public abstract class FilterControlColumn : IFilterColumn {
+		public string PropertyName { get; set; }
+		public string DisplayName { get; set; }
+		protected internal virtual Type GetPropertyType() {
+			return typeof(string);
+		}
+		Type IFilterColumn.PropertyType {
+			get { return GetPropertyType(); }
+		}
+		string IFilterColumn.PropertyName {
+			get { return PropertyName; }
+		}
+	}
+	public class FilterControlEditColumn : FilterControlColumn {
+		EditPropertiesBase propertiesEdit;
+		public EditPropertiesBase PropertiesEdit {
+			get {
+				if(propertiesEdit == null)
+					propertiesEdit = CreateEditProperties();
+				return propertiesEdit;
+			}
+		}
+		protected virtual EditPropertiesBase CreateEditProperties() {
+			return new TextBoxProperties();
+		}
+	}
+	public class FilterControlTextColumn : FilterControlEditColumn {
+	}
+	public class FilterControlDateColumn : FilterControlEditColumn {
+		protected internal override Type GetPropertyType() {
+			return typeof(DateTime);
+		}
+		protected override EditPropertiesBase CreateEditProperties() {
+			return new DateEditProperties();
+		}
+	}
+	public class FilterControlCheckColumn : FilterControlEditColumn {
+		protected internal override Type GetPropertyType() {
+			return typeof(bool);
+		}
+		protected override EditPropertiesBase CreateEditProperties() {
+			return new CheckBoxProperties();
+		}
+	}
+	public class FilterControlSpinEditColumn : FilterControlEditColumn {
+		public FilterControlSpinEditColumn() {
+			PropertiesSpinEdit.NumberType = SpinEditNumberType.Integer;
+		}
+		public SpinEditProperties PropertiesSpinEdit {
+			get { return (SpinEditProperties)PropertiesEdit; }
+		}
+		protected internal override Type GetPropertyType() {
+			return PropertiesSpinEdit.NumberType == SpinEditNumberType.Float ? typeof(double) : typeof(decimal);
+		}
+		protected override EditPropertiesBase CreateEditProperties() {
+			return new SpinEditProperties();
+		}
+	}
+	public class FilterControlColumnCollection : IEnumerable {
+		readonly List<FilterControlColumn> columns = new List<FilterControlColumn>();
+		public int Count {
+			get { return columns.Count; }
+		}
+		public FilterControlColumn this[int index] {
+			get { return columns[index]; }
+		}
+		public void Add(FilterControlColumn column) {
+			columns.Add(column);
+		}
+		public void Clear() {
+			columns.Clear();
+		}
+		public IEnumerator GetEnumerator() {
+			return columns.GetEnumerator();
+		}
+	}
+	public class EditorImages {
+	}
+	public class EditorStyles {
+	}
+	/// <summary>
+	/// A filter editor: shows the conditions of FilterExpression, one row per clause with an input
+	/// per value. Changing a value sends a callback "ChangeValue|clause|index|text" that the
+	/// operations object applies to the expression.
+	/// </summary>
+	public class ASPxFilterControl : ASPxWebControl, IFilterControlOwner {
+		readonly FilterControlColumnCollection columns = new FilterControlColumnCollection();
+		readonly EditorImages imagesEditors = new EditorImages();
+		readonly EditorStyles stylesEditors = new EditorStyles();
+		public ASPxFilterControl() : base(HtmlTextWriterTag.Div) { }
+		public FilterControlColumnCollection Columns {
+			get { return columns; }
+		}
+		public string FilterExpression {
+			get { return (string)ViewState["FilterExpression"] ?? ""; }
+			set { ViewState["FilterExpression"] = value; }
+		}
+		protected override string GetClientObjectClassName() {
+			return "ASPxClientFilterControl";
+		}
+		protected virtual WebFilterOperationsBase CreateOperations(string text) {
+			return new WebFilterOperations(this, text);
+		}
+		protected EditorImages GetImagesEditors() {
+			return imagesEditors;
+		}
+		protected EditorStyles GetStylesEditors() {
+			return stylesEditors;
+		}
+		protected virtual bool GetValueDisplayText(IFilterColumn column, object value, out string displayText) {
+			displayText = value == null ? "" : HttpUtility.HtmlEncode(Convert.ToString(value, CultureInfo.CurrentCulture));
+			return true;
+		}
+		protected override void RaiseCallbackEvent(string eventArgument) {
+			string[] parts = (eventArgument ?? "").Split('|');
+			if(parts.Length < 2)
+				return;
+			WebFilterOperationsBase operations = CreateOperations(FilterExpression);
+			operations.Execute(parts[0], parts.Length > 1 ? Int32.Parse(parts[1], CultureInfo.InvariantCulture) : -1, SubArray(parts, 2));
+			FilterExpression = operations.GetCriteriaString();
+		}
+		static string[] SubArray(string[] parts, int start) {
+			string[] result = new string[Math.Max(0, parts.Length - start)];
+			Array.Copy(parts, start, result, 0, result.Length);
+			return result;
+		}
+		IFilterColumn IFilterControlOwner.GetColumnByPropertyName(string propertyName) {
+			foreach(FilterControlColumn column in columns)
+				if(column.PropertyName == propertyName)
+					return column;
+			return null;
+		}
+		protected override void RenderContents(HtmlTextWriter writer) {
+			WebFilterOperationsBase operations = CreateOperations(FilterExpression);
+			writer.RenderBeginTag(HtmlTextWriterTag.Table);
+			IList<WebFilterClauseNode> clauses = operations.Clauses;
+			for(int i = 0; i < clauses.Count; i++) {
+				WebFilterClauseNode clause = clauses[i];
+				writer.RenderBeginTag(HtmlTextWriterTag.Tr);
+				writer.RenderBeginTag(HtmlTextWriterTag.Td);
+				IFilterColumn column = ((IFilterControlOwner)this).GetColumnByPropertyName(clause.FirstOperand.PropertyName);
+				FilterControlColumn filterColumn = column as FilterControlColumn;
+				writer.WriteEncodedText(filterColumn != null && !String.IsNullOrEmpty(filterColumn.DisplayName) ? filterColumn.DisplayName : clause.FirstOperand.PropertyName);
+				writer.RenderEndTag();
+				writer.RenderBeginTag(HtmlTextWriterTag.Td);
+				writer.WriteEncodedText(clause.OperationText);
+				writer.RenderEndTag();
+				for(int j = 0; j < clause.ValueCount; j++) {
+					writer.RenderBeginTag(HtmlTextWriterTag.Td);
+					string text;
+					GetValueDisplayText(column, clause.GetValue(j), out text);
+					writer.AddAttribute(HtmlTextWriterAttribute.Type, "text");
+					writer.AddAttribute(HtmlTextWriterAttribute.Value, HttpUtility.HtmlDecode(text ?? ""));
+					writer.AddAttribute("onchange", "aspxFCChangeValue('" + ClientID + "'," + i.ToString(CultureInfo.InvariantCulture) + "," + j.ToString(CultureInfo.InvariantCulture) + ",this.value);");
+					writer.RenderBeginTag(HtmlTextWriterTag.Input);
+					writer.RenderEndTag();
+					writer.RenderEndTag();
+				}
+				writer.RenderEndTag();
+			}
+			writer.RenderEndTag();
+			writer.AddAttribute(HtmlTextWriterAttribute.Type, "hidden");
+			writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "_FE");
+			writer.AddAttribute(HtmlTextWriterAttribute.Value, FilterExpression);
+			writer.RenderBeginTag(HtmlTextWriterTag.Input);
+			writer.RenderEndTag();
+		}
+		protected override void AddClientObjectProperties(System.Text.StringBuilder script) {
+			if(Page != null)
+				script.Append("window['" + ClientID + "'].callback=function(arg){" + GetCallbackReference("arg") + ";};");
+		}
+	}
+}
+namespace DevExpress.Web.ASPxEditors.FilterControl {
+	public interface IFilterColumn {
+		string PropertyName { get; }
+		Type PropertyType { get; }
+	}
+	public interface IFilterControlOwner {
+		IFilterColumn GetColumnByPropertyName(string propertyName);
+	}
+	/// <summary>
+	/// One condition of the filter: a property compared with one or more values.
+	/// </summary>
+	public class WebFilterClauseNode {
+		readonly CriteriaOperator criteria;
+		readonly List<OperandValue> values;
+		internal WebFilterClauseNode(CriteriaOperator criteria, OperandProperty property, List<OperandValue> values, string operationText) {
+			this.criteria = criteria;
+			FirstOperand = property;
+			this.values = values;
+			OperationText = operationText;
+		}
+		public OperandProperty FirstOperand { get; private set; }
+		public int ValueCount {
+			get { return values.Count; }
+		}
+		public string OperationText { get; private set; }
+		public object GetValue(int index) {
+			return values[index].Value;
+		}
+		public void SetValue(int index, object value) {
+			values[index].Value = value;
+		}
+	}
+	public abstract class WebFilterOperationsBase {
+		readonly CriteriaOperator criteria;
+		readonly List<WebFilterClauseNode> clauses = new List<WebFilterClauseNode>();
+		protected WebFilterOperationsBase(IFilterControlOwner owner, string criteria) {
+			Owner = owner;
+			this.criteria = String.IsNullOrEmpty(criteria) ? null : CriteriaOperator.Parse(criteria);
+			Collect(this.criteria);
+		}
+		protected IFilterControlOwner Owner { get; private set; }
+		public IList<WebFilterClauseNode> Clauses {
+			get { return clauses; }
+		}
+		void Collect(CriteriaOperator node) {
+			GroupOperator group = node as GroupOperator;
+			if(!ReferenceEquals(group, null)) {
+				foreach(CriteriaOperator operand in group.Operands)
+					Collect(operand);
+				return;
+			}
+			BinaryOperator binary = node as BinaryOperator;
+			if(!ReferenceEquals(binary, null) && binary.LeftOperand is OperandProperty && binary.RightOperand is OperandValue) {
+				clauses.Add(new WebFilterClauseNode(binary, (OperandProperty)binary.LeftOperand, new List<OperandValue> { (OperandValue)binary.RightOperand }, binary.OperatorType.ToString()));
+				return;
+			}
+			InOperator inOperator = node as InOperator;
+			if(!ReferenceEquals(inOperator, null) && inOperator.LeftOperand is OperandProperty) {
+				List<OperandValue> values = new List<OperandValue>();
+				foreach(CriteriaOperator operand in inOperator.Operands)
+					if(operand is OperandValue)
+						values.Add((OperandValue)operand);
+				clauses.Add(new WebFilterClauseNode(inOperator, (OperandProperty)inOperator.LeftOperand, values, "In"));
+			}
+		}
+		public IFilterColumn GetColumnByPropertyName(string propertyName) {
+			return Owner.GetColumnByPropertyName(propertyName);
+		}
+		public Type GetTypeByPropertyName(string propertyName) {
+			IFilterColumn column = GetColumnByPropertyName(propertyName);
+			return column == null ? typeof(string) : column.PropertyType;
+		}
+		internal void Execute(string operation, int clauseIndex, string[] parameters) {
+			if(operation == "ChangeValue" && clauseIndex >= 0 && clauseIndex < clauses.Count)
+				ChangeValue(clauses[clauseIndex], parameters);
+		}
+		/// <summary>
+		/// parameters[0] is the value index, parameters[1] the text typed for it.
+		/// </summary>
+		protected virtual void ChangeValue(WebFilterClauseNode node, string[] parameters) {
+			int index = Int32.Parse(parameters[0], CultureInfo.InvariantCulture);
+			Type type = GetTypeByPropertyName(node.FirstOperand.PropertyName);
+			object value = parameters[1];
+			if(type != typeof(string) && !String.IsNullOrEmpty(parameters[1]))
+				value = type.IsEnum ? Enum.Parse(type, parameters[1]) : Convert.ChangeType(parameters[1], Nullable.GetUnderlyingType(type) ?? type, CultureInfo.CurrentCulture);
+			node.SetValue(index, value);
+		}
+		public string GetCriteriaString() {
+			return ReferenceEquals(criteria, null) ? "" : criteria.ToString();
+		}
+	}
+	public class WebFilterOperations : WebFilterOperationsBase {
+		public WebFilterOperations(IFilterControlOwner owner, string criteria) : base(owner, criteria) { }
+	}
+}
