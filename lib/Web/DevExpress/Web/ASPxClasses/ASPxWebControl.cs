@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using DevExpress.Web.ASPxClasses.Internal;
 
 namespace DevExpress.Web.ASPxClasses {
+	public enum DefaultBoolean { True, False, Default }
 	/// <summary>
 	/// Base of the suite's web controls: a plain WebControl that writes a small client object
 	/// (window[ClientID]) with the client-side events and the JS properties, and that takes

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using DevExpress.Data;
-using DevExpress.Utils;
+
 using DevExpress.Web.ASPxClasses;
 
 namespace DevExpress.Web.ASPxGridView {

@@ -1,15 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 
-namespace DevExpress.Utils {
-	public enum DefaultBoolean { True, False, Default }
-	/// <summary>
-	/// Hides a component from the toolbox while keeping it usable in code.
-	/// </summary>
-	[AttributeUsage(AttributeTargets.Class)]
-	public class HiddenToolboxItemAttribute : Attribute {
-	}
+namespace DevExpress.ExpressApp.Utils {
 	public class LockedChangedEventArgs : EventArgs {
 		public LockedChangedEventArgs(bool locked, IList<string> pendingCalls) {
 			Locked = locked;
