@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace DevExpress.ExpressApp.NodeWrappers {
 	// A typed view of a model node: its properties read and write the node's attributes.
-	public class NodeWrapper {
+	public partial class NodeWrapper {
 		private readonly DictionaryNode node;
 		public NodeWrapper(DictionaryNode node) {
 			this.node = node;
@@ -31,7 +31,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			return node.GetHashCode();
 		}
 	}
-	public class ApplicationNodeWrapper : NodeWrapper {
+	public partial class ApplicationNodeWrapper : NodeWrapper {
 		private readonly Dictionary dictionary;
 		public ApplicationNodeWrapper(Dictionary dictionary) : base(dictionary.RootNode) {
 			this.dictionary = dictionary;
@@ -49,7 +49,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return new ActionDesignNodeWrapper(Node.GetChildNode(ActionDesignNodeWrapper.NodeName)); }
 		}
 	}
-	public class BOModelNodeWrapper : NodeWrapper {
+	public partial class BOModelNodeWrapper : NodeWrapper {
 		public const string NodeName = "BOModel";
 		public BOModelNodeWrapper(DictionaryNode node) : base(node) { }
 		public IList<ClassInfoNodeWrapper> Classes {
@@ -60,7 +60,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			return node != null ? new ClassInfoNodeWrapper(node) : null;
 		}
 	}
-	public class ClassInfoNodeWrapper : NodeWrapper {
+	public partial class ClassInfoNodeWrapper : NodeWrapper {
 		public const string NodeName = "Class";
 		public ClassInfoNodeWrapper(DictionaryNode node) : base(node) { }
 		public string Name {
@@ -86,7 +86,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return GetChildWrappers<DetailViewInfoNodeWrapper>(DetailViewInfoNodeWrapper.NodeName); }
 		}
 	}
-	public abstract class ViewInfoNodeWrapper : NodeWrapper {
+	public abstract class ViewInfoNodeWrapper : BaseViewInfoNodeWrapper {
 		protected ViewInfoNodeWrapper(DictionaryNode node) : base(node) { }
 		public string Id {
 			get { return Node.GetAttributeValue("ID"); }
@@ -98,7 +98,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return Node.GetAttributeValue("Caption"); }
 		}
 	}
-	public class ListViewInfoNodeWrapper : ViewInfoNodeWrapper {
+	public partial class ListViewInfoNodeWrapper : ViewInfoNodeWrapper {
 		public const string NodeName = "ListView";
 		public ListViewInfoNodeWrapper(DictionaryNode node) : base(node) { }
 	}

@@ -56,7 +56,7 @@ namespace DevExpress.ExpressApp.Utils {
 			return string.Format("TestAction={0}", actionName);
 		}
 	}
-	public class ImageInfo {
+	public partial class ImageInfo {
 		public static readonly ImageInfo Empty = new ImageInfo(null, null);
 		private readonly string imageName;
 		private readonly Image image;
