@@ -36,7 +36,7 @@ namespace DevExpress.ExpressApp.Actions {
 	// An action: its owner controller registers it, a window's action containers show it while
 	// both its Active and Enabled lists say so, and a click runs its Execute handlers.
 	[ToolboxItem(false), DesignTimeVisible(false)]
-	public abstract class ActionBase : Component {
+	public abstract partial class ActionBase : Component {
 		public const string ControllerActiveKey = "Controller active";
 		private string id;
 		private string caption;

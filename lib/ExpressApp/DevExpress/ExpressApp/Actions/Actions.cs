@@ -33,7 +33,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 	}
 	public delegate void ParametrizedActionExecuteEventHandler(object sender, ParametrizedActionExecuteEventArgs e);
-	public class ParametrizedAction : ActionBase {
+	public partial class ParametrizedAction : ActionBase {
 		private Type valueType = typeof(string);
 		private object value;
 		public ParametrizedAction() { }
@@ -69,7 +69,7 @@ namespace DevExpress.ExpressApp.Actions {
 			});
 		}
 	}
-	public class ChoiceActionItem {
+	public partial class ChoiceActionItem {
 		private string id;
 		private string caption;
 		private object data;
@@ -205,7 +205,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 	}
 	public delegate void SingleChoiceActionExecuteEventHandler(object sender, SingleChoiceActionExecuteEventArgs e);
-	public class SingleChoiceAction : ChoiceActionBase {
+	public partial class SingleChoiceAction : ChoiceActionBase {
 		private ChoiceActionItem selectedItem;
 		private SingleChoiceActionItemType itemType = SingleChoiceActionItemType.ItemIsOperation;
 		public SingleChoiceAction() { }
@@ -242,7 +242,7 @@ namespace DevExpress.ExpressApp.Actions {
 			});
 		}
 	}
-	public class CustomizePopupWindowParamsEventArgs : EventArgs {
+	public partial class CustomizePopupWindowParamsEventArgs : EventArgs {
 		private readonly XafApplication application;
 		public CustomizePopupWindowParamsEventArgs(XafApplication application) {
 			this.application = application;
@@ -268,7 +268,7 @@ namespace DevExpress.ExpressApp.Actions {
 	}
 	public delegate void PopupWindowShowActionExecuteEventHandler(object sender, PopupWindowShowActionExecuteEventArgs e);
 	// Shows a view in a popup window; Execute runs when the user accepts it.
-	public class PopupWindowShowAction : ActionBase {
+	public partial class PopupWindowShowAction : ActionBase {
 		public PopupWindowShowAction() { }
 		public PopupWindowShowAction(IContainer container) : base(container) { }
 		public PopupWindowShowAction(Controller owner, string id, string category) : base(owner, id, category) { }

@@ -120,7 +120,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return GetChildWrappers<ActionNodeWrapper>(ActionNodeWrapper.NodeName); }
 		}
 	}
-	public class ActionNodeWrapper : NodeWrapper {
+	public partial class ActionNodeWrapper : NodeWrapper {
 		public const string NodeName = "Action";
 		public ActionNodeWrapper(DictionaryNode node) : base(node) { }
 		public string Id {

@@ -8,7 +8,7 @@ using DevExpress.Persistent.Base;
 namespace DevExpress.ExpressApp.SystemModule {
 	// The main window's navigation: one item per model navigation item; the first (or the
 	// StartupNavigationItem) is shown when the window opens.
-	public class ShowNavigationItemController : WindowController {
+	public partial class ShowNavigationItemController : WindowController {
 		private readonly SingleChoiceAction showNavigationItemAction;
 		public ShowNavigationItemController() {
 			TargetWindowType = WindowType.Main;
@@ -32,6 +32,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 			foreach(DictionaryNode item in items.ChildNodes) {
 				showNavigationItemAction.Items.Add(new ChoiceActionItem(item, item.GetAttributeValue("ViewID")));
 			}
+			OnItemsInitialized();
 			if(showNavigationItemAction.Items.Count > 0 && Frame.View == null) {
 				ChoiceActionItem startup = showNavigationItemAction.Items.FindItemByID(navigationItems.GetAttributeValue("StartupNavigationItem"));
 				showNavigationItemAction.DoExecute(startup != null ? startup : showNavigationItemAction.Items[0]);
@@ -82,7 +83,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 	}
 	// Creates an object of the view's class (or of a descendant) and opens its detail view.
-	public class NewObjectViewController : ViewController {
+	public partial class NewObjectViewController : ViewController {
 		private readonly SingleChoiceAction newObjectAction;
 		public NewObjectViewController() {
 			newObjectAction = new SingleChoiceAction(this, "New", PredefinedCategory.ObjectsCreation);
@@ -104,16 +105,21 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 		private void NewObjectAction_Execute(object sender, SingleChoiceActionExecuteEventArgs e) {
 			Type type = e.SelectedChoiceActionItem != null ? (Type)e.SelectedChoiceActionItem.Data : View.ObjectType;
+			ObjectCreatingEventArgs creating = new ObjectCreatingEventArgs(type);
+			OnObjectCreating(creating);
 			ObjectSpace objectSpace = Application.CreateObjectSpace();
 			object obj = objectSpace.CreateObject(type);
-			Application.ShowView(new ShowViewParameters(Application.CreateDetailView(objectSpace, obj, true)), Frame);
+			OnObjectCreated(new ObjectCreatedEventArgs(obj, objectSpace));
+			if(creating.ShowDetailView) {
+				Application.ShowView(new ShowViewParameters(Application.CreateDetailView(objectSpace, obj, true)), Frame);
+			}
 		}
 		public SingleChoiceAction NewObjectAction {
 			get { return newObjectAction; }
 		}
 	}
 	// Deletes the selected objects and saves the deletion; a deleted detail view's window closes.
-	public class DeleteObjectsViewController : ViewController {
+	public partial class DeleteObjectsViewController : ViewController {
 		private readonly SimpleAction deleteAction;
 		public DeleteObjectsViewController() {
 			deleteAction = new SimpleAction(this, "Delete", PredefinedCategory.Edit);
@@ -143,7 +149,9 @@ namespace DevExpress.ExpressApp.SystemModule {
 		public void Delete() {
 			IList objects = new ArrayList(View.SelectedObjects);
 			View.ObjectSpace.Delete(objects);
-			View.ObjectSpace.CommitChanges();
+			if(AutoCommit) {
+				View.ObjectSpace.CommitChanges();
+			}
 			ListView listView = View as ListView;
 			if(listView != null) {
 				listView.Refresh();

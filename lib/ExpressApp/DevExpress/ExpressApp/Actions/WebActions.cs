@@ -1,0 +1,154 @@
+using System;
+using DevExpress.ExpressApp.NodeWrappers;
+using DevExpress.ExpressApp.Templates;
+
+namespace DevExpress.ExpressApp {
+}
+namespace DevExpress.ExpressApp.Actions {
+	public enum ActionMeaning { Unknown, Accept, Cancel }
+	public enum SelectionType { None, FocusedObject, MultipleSelection, Full = FocusedObject | MultipleSelection }
+	/// <summary>
+	/// What an action's selection depends on: the view of its controller.
+	/// </summary>
+	public interface ISelectionContext {
+		SelectionType SelectionType { get; }
+		object CurrentObject { get; }
+	}
+	public interface IActionSource {
+		ActionBase[] Actions { get; }
+	}
+	public enum ChoiceActionItemHierarchyType { Flat, Tree }
+	public class ChoiceActionItemChangedEventArgs : EventArgs {
+		public ChoiceActionItemChangedEventArgs(ChoiceActionItemChangedType changedPropertyType) {
+			ChangedPropertyType = changedPropertyType;
+		}
+		public ChoiceActionItemChangedType ChangedPropertyType { get; private set; }
+	}
+	public enum ChoiceActionItemChangedType { Active, Enabled, Caption, ImageName }
+	class ViewSelectionContext : ISelectionContext {
+		readonly View view;
+		public ViewSelectionContext(View view) {
+			this.view = view;
+		}
+		public SelectionType SelectionType {
+			get { return view is ListView ? SelectionType.MultipleSelection : SelectionType.FocusedObject; }
+		}
+		public object CurrentObject {
+			get { return view.CurrentObject; }
+		}
+	}
+	public partial class ActionBase {
+		ActionNodeWrapper info;
+		public ActionMeaning ActionMeaning { get; set; }
+		public bool HasImage {
+			get { return !string.IsNullOrEmpty(ImageName); }
+		}
+		/// <summary>
+		/// The action's node in the application model (ActionDesign/Actions/Action with this ID); a
+		/// detached node while the action has no application.
+		/// </summary>
+		public ActionNodeWrapper Info {
+			get {
+				DictionaryNode node = null;
+				if(Application != null && Application.Model != null) {
+					node = Application.Model.RootNode.GetChildNode(ActionDesignNodeWrapper.NodeName).GetChildNode(ActionsNodeWrapper.NodeName).FindChildNode(ActionNodeWrapper.NodeName, "ID", Id);
+				}
+				if(node != null) {
+					return new ActionNodeWrapper(node);
+				}
+				if(info == null) {
+					DictionaryNode detached = new DictionaryNode(ActionNodeWrapper.NodeName);
+					detached.SetAttribute("ID", Id);
+					info = new ActionNodeWrapper(detached);
+				}
+				return info;
+			}
+		}
+		/// <summary>
+		/// The selection the action depends on: the current view of a view controller; null for
+		/// other controllers.
+		/// </summary>
+		public ISelectionContext SelectionContext {
+			get {
+				ViewController viewController = Controller as ViewController;
+				return viewController != null && viewController.View != null ? new ViewSelectionContext(viewController.View) : null;
+			}
+		}
+	}
+	public partial class ChoiceActionItem {
+		EventHandler<ChoiceActionItemChangedEventArgs> changed;
+		public bool BeginGroup { get; set; }
+		/// <summary>
+		/// Raised when the item's Active or Enabled result changes.
+		/// </summary>
+		public event EventHandler<ChoiceActionItemChangedEventArgs> Changed {
+			add {
+				if(changed == null) {
+					Active.ResultValueChanged += delegate { RaiseChanged(ChoiceActionItemChangedType.Active); };
+					Enabled.ResultValueChanged += delegate { RaiseChanged(ChoiceActionItemChangedType.Enabled); };
+				}
+				changed += value;
+			}
+			remove { changed -= value; }
+		}
+		void RaiseChanged(ChoiceActionItemChangedType type) {
+			if(changed != null) {
+				changed(this, new ChoiceActionItemChangedEventArgs(type));
+			}
+		}
+	}
+	public partial class SingleChoiceAction {
+		EventHandler itemsChanged;
+		public ChoiceActionItemHierarchyType ItemHierarchyType { get; set; }
+		/// <summary>
+		/// Raised when items are added to or removed from Items.
+		/// </summary>
+		public event EventHandler ItemsChanged {
+			add {
+				if(itemsChanged == null) {
+					Items.CollectionChanged += delegate { if(itemsChanged != null) itemsChanged(this, EventArgs.Empty); };
+				}
+				itemsChanged += value;
+			}
+			remove { itemsChanged -= value; }
+		}
+	}
+	public partial class ParametrizedAction {
+		EventHandler valueChanged;
+		public string ShortCaption { get; set; }
+		/// <summary>
+		/// Raised when Value is set.
+		/// </summary>
+		public event EventHandler ValueChanged {
+			add {
+				if(valueChanged == null) {
+					Changed += delegate(object sender, ActionChangedEventArgs e) {
+						if(e.ChangedPropertyType == ActionChangedType.Value && valueChanged != null) valueChanged(this, EventArgs.Empty);
+					};
+				}
+				valueChanged += value;
+			}
+			remove { valueChanged -= value; }
+		}
+	}
+	public partial class PopupWindowShowAction {
+		public string AcceptButtonCaption { get; set; }
+		public string CancelButtonCaption { get; set; }
+	}
+	public partial class CustomizePopupWindowParamsEventArgs {
+		public DevExpress.ExpressApp.SystemModule.DialogController DialogController { get; set; }
+	}
+}
+namespace DevExpress.ExpressApp.NodeWrappers {
+	public partial class ActionNodeWrapper {
+		public ActionItemPaintStyle PaintStyle {
+			get { return Node.GetAttributeEnumValue("PaintStyle", ActionItemPaintStyle.Default); }
+		}
+		public string GetAttributeValue(string name) {
+			return Node.GetAttributeValue(name);
+		}
+		public bool GetAttributeBoolValue(string name, bool defaultValue) {
+			return Node.GetAttributeBoolValue(name, defaultValue);
+		}
+	}
+}
