@@ -69,8 +69,8 @@ namespace DevExpress.ExpressApp {
 				return result;
 			}
 		}
-		protected virtual IEnumerable<Type> GetRequiredModuleTypesCore() {
-			return requiredModuleTypes;
+		protected virtual ModuleTypeList GetRequiredModuleTypesCore() {
+			return new ModuleTypeList(requiredModuleTypes.ToArray());
 		}
 		public IEnumerable<Type> GetRequiredModuleTypes() {
 			return GetRequiredModuleTypesCore();
@@ -93,7 +93,7 @@ namespace DevExpress.ExpressApp {
 			}
 			return result;
 		}
-		public virtual IEnumerable<Type> GetXafResourceLocalizerTypes() {
+		public virtual ICollection<Type> GetXafResourceLocalizerTypes() {
 			return new Type[0];
 		}
 		public virtual void Setup(XafApplication application) {

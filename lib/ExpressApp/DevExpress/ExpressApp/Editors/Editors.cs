@@ -201,7 +201,9 @@ namespace DevExpress.ExpressApp.Editors {
 		}
 	}
 	// Places a detail view's item controls; returns the control that holds them.
-	public abstract class LayoutManager {
-		public abstract object LayoutControls(DictionaryNode viewInfo, IList<DetailViewItem> items);
+	public abstract partial class LayoutManager {
+		public virtual object LayoutControls(DictionaryNode viewInfo, IList<DetailViewItem> items) {
+			return LayoutItems(viewInfo, items);
+		}
 	}
 }

@@ -73,7 +73,7 @@ namespace DevExpress.ExpressApp {
 			return items.GetEnumerator();
 		}
 	}
-	public class ReadOnlyDictionaryNodeCollection : IEnumerable<DictionaryNode> {
+	public partial class ReadOnlyDictionaryNodeCollection : IEnumerable<DictionaryNode> {
 		protected readonly List<DictionaryNode> items = new List<DictionaryNode>();
 		public DictionaryNode this[int index] {
 			get { return items[index]; }
