@@ -6,7 +6,7 @@ using DevExpress.ExpressApp.Editors;
 
 namespace DevExpress.ExpressApp {
 	// What a frame shows: a list of objects or one object, described by its model node.
-	public abstract class View : IDisposable {
+	public abstract partial class View : IDisposable {
 		private readonly DictionaryNode info;
 		private readonly ObjectSpace objectSpace;
 		private readonly bool isRoot;
@@ -25,7 +25,7 @@ namespace DevExpress.ExpressApp {
 		public event EventHandler ControlsCreated;
 		public event EventHandler CurrentObjectChanged;
 		public event EventHandler SelectionChanged;
-		public event EventHandler Disposing;
+		public event System.ComponentModel.CancelEventHandler Disposing;
 		public event EventHandler CaptionChanged;
 		protected abstract object CreateControlsCore();
 		public void CreateControls() {
@@ -109,7 +109,7 @@ namespace DevExpress.ExpressApp {
 				return;
 			}
 			if(Disposing != null) {
-				Disposing(this, EventArgs.Empty);
+				Disposing(this, new System.ComponentModel.CancelEventArgs());
 			}
 			isDisposed = true;
 			DisposeCore();
@@ -119,7 +119,7 @@ namespace DevExpress.ExpressApp {
 			return Id;
 		}
 	}
-	public class ListView : View {
+	public partial class ListView : View {
 		private readonly CollectionSourceBase collectionSource;
 		private ListEditor editor;
 		public ListView(CollectionSourceBase collectionSource, ListEditor editor, bool isRoot, DictionaryNode info)
@@ -176,8 +176,8 @@ namespace DevExpress.ExpressApp {
 		public CollectionSourceBase CollectionSource {
 			get { return collectionSource; }
 		}
-		public DictionaryNode Model {
-			get { return Info; }
+		public NodeWrappers.ListViewInfoNodeWrapper Model {
+			get { return new NodeWrappers.ListViewInfoNodeWrapper(Info); }
 		}
 		public override ITypeInfo ObjectTypeInfo {
 			get { return collectionSource.ObjectTypeInfo; }
@@ -210,7 +210,7 @@ namespace DevExpress.ExpressApp {
 		}
 		public bool Handled { get; set; }
 	}
-	public class DetailView : View {
+	public partial class DetailView : View {
 		private readonly ITypeInfo objectTypeInfo;
 		private readonly List<DetailViewItem> items = new List<DetailViewItem>();
 		private readonly LayoutManager layoutManager;

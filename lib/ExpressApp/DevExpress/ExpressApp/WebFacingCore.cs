@@ -98,6 +98,8 @@ namespace DevExpress.ExpressApp.Security {
 			return true;
 		}
 	}
+}
+namespace DevExpress.ExpressApp {
 	/// <summary>
 	/// The logon window's Accept (log on) and Cancel actions.
 	/// </summary>
@@ -130,5 +132,12 @@ namespace DevExpress.ExpressApp.Security {
 			Window.ViewChanged -= Window_ViewChanged;
 			base.OnDeactivating();
 		}
+	}
+}
+namespace DevExpress.ExpressApp.Core.Design {
+	/// <summary>
+	/// Edits an action container's ID in a property grid as plain text.
+	/// </summary>
+	public class ContainerIdConverter : System.ComponentModel.StringConverter {
 	}
 }

@@ -9,7 +9,7 @@ namespace DevExpress.ExpressApp.Editors {
 		ViewEditMode ViewEditMode { get; set; }
 	}
 	// Shows a list view's objects in a control; columns come from the view's model node.
-	public abstract class ListEditor : IDisposable {
+	public abstract partial class ListEditor : IDisposable {
 		private readonly DictionaryNode info;
 		private IList dataSource;
 		protected ListEditor(DictionaryNode info) {
@@ -76,7 +76,7 @@ namespace DevExpress.ExpressApp.Editors {
 			}
 		}
 	}
-	public abstract class DetailViewItem : IDisposable {
+	public abstract partial class DetailViewItem : IDisposable {
 		private readonly DictionaryNode info;
 		private object control;
 		private object currentObject;
@@ -125,7 +125,7 @@ namespace DevExpress.ExpressApp.Editors {
 	}
 	// Shows and edits one property of the current object: ReadValue puts the value into the
 	// control, a change of the control's value writes it back and marks the object modified.
-	public abstract class PropertyEditor : DetailViewItem, ISupportViewEditMode {
+	public abstract partial class PropertyEditor : DetailViewItem, ISupportViewEditMode {
 		private readonly Type objectType;
 		private readonly IMemberInfo memberInfo;
 		private bool isReadingValue;

@@ -367,7 +367,7 @@ namespace DevExpress.ExpressApp.Utils {
 			this.collectionSource = collectionSource;
 			collectionSource.CollectionChanged += CollectionSource_CollectionChanged;
 		}
-		public event EventHandler DataSourceChanged;
+		public event EventHandler<EventArgs> DataSourceChanged;
 		void CollectionSource_CollectionChanged(object sender, EventArgs e) {
 			if(DataSourceChanged != null) {
 				DataSourceChanged(this, EventArgs.Empty);

@@ -8,18 +8,19 @@ using System.Web.UI.WebControls;
 using DevExpress.Data.Filtering;
 using DevExpress.Web.ASPxClasses;
 using DevExpress.Web.ASPxEditors.FilterControl;
+using IFilterColumn = DevExpress.Web.ASPxEditors.ASPxFilterControl.FilterControl.IFilterColumn;
 
 namespace DevExpress.Web.ASPxEditors {
-	public abstract class FilterControlColumn : IFilterColumn {
+	public abstract class FilterControlColumn : ASPxFilterControl.FilterControl.IFilterColumn {
 		public string PropertyName { get; set; }
 		public string DisplayName { get; set; }
 		protected internal virtual Type GetPropertyType() {
 			return typeof(string);
 		}
-		Type IFilterColumn.PropertyType {
+		Type ASPxFilterControl.FilterControl.IFilterColumn.PropertyType {
 			get { return GetPropertyType(); }
 		}
-		string IFilterColumn.PropertyName {
+		string ASPxFilterControl.FilterControl.IFilterColumn.PropertyName {
 			get { return PropertyName; }
 		}
 	}
@@ -86,6 +87,65 @@ namespace DevExpress.Web.ASPxEditors {
 			return columns.GetEnumerator();
 		}
 	}
+	public abstract class WebFilterOperationsBase {
+		readonly CriteriaOperator criteria;
+		readonly List<WebFilterClauseNode> clauses = new List<WebFilterClauseNode>();
+		protected WebFilterOperationsBase(IFilterControlOwner owner, string criteria) {
+			Owner = owner;
+			this.criteria = String.IsNullOrEmpty(criteria) ? null : CriteriaOperator.Parse(criteria);
+			Collect(this.criteria);
+		}
+		protected IFilterControlOwner Owner { get; private set; }
+		public IList<WebFilterClauseNode> Clauses {
+			get { return clauses; }
+		}
+		void Collect(CriteriaOperator node) {
+			GroupOperator group = node as GroupOperator;
+			if(!ReferenceEquals(group, null)) {
+				foreach(CriteriaOperator operand in group.Operands)
+					Collect(operand);
+				return;
+			}
+			BinaryOperator binary = node as BinaryOperator;
+			if(!ReferenceEquals(binary, null) && binary.LeftOperand is OperandProperty && binary.RightOperand is OperandValue) {
+				clauses.Add(new WebFilterClauseNode(binary, (OperandProperty)binary.LeftOperand, new List<OperandValue> { (OperandValue)binary.RightOperand }, binary.OperatorType.ToString()));
+				return;
+			}
+			InOperator inOperator = node as InOperator;
+			if(!ReferenceEquals(inOperator, null) && inOperator.LeftOperand is OperandProperty) {
+				List<OperandValue> values = new List<OperandValue>();
+				foreach(CriteriaOperator operand in inOperator.Operands)
+					if(operand is OperandValue)
+						values.Add((OperandValue)operand);
+				clauses.Add(new WebFilterClauseNode(inOperator, (OperandProperty)inOperator.LeftOperand, values, "In"));
+			}
+		}
+		public IFilterColumn GetColumnByPropertyName(string propertyName) {
+			return Owner.GetColumnByPropertyName(propertyName);
+		}
+		public Type GetTypeByPropertyName(string propertyName) {
+			IFilterColumn column = GetColumnByPropertyName(propertyName);
+			return column == null ? typeof(string) : column.PropertyType;
+		}
+		internal void Execute(string operation, int clauseIndex, string[] parameters) {
+			if(operation == "ChangeValue" && clauseIndex >= 0 && clauseIndex < clauses.Count)
+				ChangeValue(clauses[clauseIndex], parameters);
+		}
+		/// <summary>
+		/// parameters[0] is the value index, parameters[1] the text typed for it.
+		/// </summary>
+		protected virtual void ChangeValue(WebFilterClauseNode node, string[] parameters) {
+			int index = Int32.Parse(parameters[0], CultureInfo.InvariantCulture);
+			Type type = GetTypeByPropertyName(node.FirstOperand.PropertyName);
+			object value = parameters[1];
+			if(type != typeof(string) && !String.IsNullOrEmpty(parameters[1]))
+				value = type.IsEnum ? Enum.Parse(type, parameters[1]) : Convert.ChangeType(parameters[1], Nullable.GetUnderlyingType(type) ?? type, CultureInfo.CurrentCulture);
+			node.SetValue(index, value);
+		}
+		public string GetCriteriaString() {
+			return ReferenceEquals(criteria, null) ? "" : criteria.ToString();
+		}
+	}
 	public class EditorImages {
 	}
 	public class EditorStyles {
@@ -96,6 +156,15 @@ namespace DevExpress.Web.ASPxEditors {
 	/// operations object applies to the expression.
 	/// </summary>
 	public class ASPxFilterControl : ASPxWebControl, IFilterControlOwner {
+		public static class FilterControl {
+			/// <summary>
+			/// A column the filter can compare: its property and type.
+			/// </summary>
+			public interface IFilterColumn {
+				string PropertyName { get; }
+				Type PropertyType { get; }
+			}
+		}
 		readonly FilterControlColumnCollection columns = new FilterControlColumnCollection();
 		readonly EditorImages imagesEditors = new EditorImages();
 		readonly EditorStyles stylesEditors = new EditorStyles();
@@ -184,10 +253,7 @@ namespace DevExpress.Web.ASPxEditors {
 	}
 }
 namespace DevExpress.Web.ASPxEditors.FilterControl {
-	public interface IFilterColumn {
-		string PropertyName { get; }
-		Type PropertyType { get; }
-	}
+	using IFilterColumn = DevExpress.Web.ASPxEditors.ASPxFilterControl.FilterControl.IFilterColumn;
 	public interface IFilterControlOwner {
 		IFilterColumn GetColumnByPropertyName(string propertyName);
 	}
@@ -213,65 +279,6 @@ namespace DevExpress.Web.ASPxEditors.FilterControl {
 		}
 		public void SetValue(int index, object value) {
 			values[index].Value = value;
-		}
-	}
-	public abstract class WebFilterOperationsBase {
-		readonly CriteriaOperator criteria;
-		readonly List<WebFilterClauseNode> clauses = new List<WebFilterClauseNode>();
-		protected WebFilterOperationsBase(IFilterControlOwner owner, string criteria) {
-			Owner = owner;
-			this.criteria = String.IsNullOrEmpty(criteria) ? null : CriteriaOperator.Parse(criteria);
-			Collect(this.criteria);
-		}
-		protected IFilterControlOwner Owner { get; private set; }
-		public IList<WebFilterClauseNode> Clauses {
-			get { return clauses; }
-		}
-		void Collect(CriteriaOperator node) {
-			GroupOperator group = node as GroupOperator;
-			if(!ReferenceEquals(group, null)) {
-				foreach(CriteriaOperator operand in group.Operands)
-					Collect(operand);
-				return;
-			}
-			BinaryOperator binary = node as BinaryOperator;
-			if(!ReferenceEquals(binary, null) && binary.LeftOperand is OperandProperty && binary.RightOperand is OperandValue) {
-				clauses.Add(new WebFilterClauseNode(binary, (OperandProperty)binary.LeftOperand, new List<OperandValue> { (OperandValue)binary.RightOperand }, binary.OperatorType.ToString()));
-				return;
-			}
-			InOperator inOperator = node as InOperator;
-			if(!ReferenceEquals(inOperator, null) && inOperator.LeftOperand is OperandProperty) {
-				List<OperandValue> values = new List<OperandValue>();
-				foreach(CriteriaOperator operand in inOperator.Operands)
-					if(operand is OperandValue)
-						values.Add((OperandValue)operand);
-				clauses.Add(new WebFilterClauseNode(inOperator, (OperandProperty)inOperator.LeftOperand, values, "In"));
-			}
-		}
-		public IFilterColumn GetColumnByPropertyName(string propertyName) {
-			return Owner.GetColumnByPropertyName(propertyName);
-		}
-		public Type GetTypeByPropertyName(string propertyName) {
-			IFilterColumn column = GetColumnByPropertyName(propertyName);
-			return column == null ? typeof(string) : column.PropertyType;
-		}
-		internal void Execute(string operation, int clauseIndex, string[] parameters) {
-			if(operation == "ChangeValue" && clauseIndex >= 0 && clauseIndex < clauses.Count)
-				ChangeValue(clauses[clauseIndex], parameters);
-		}
-		/// <summary>
-		/// parameters[0] is the value index, parameters[1] the text typed for it.
-		/// </summary>
-		protected virtual void ChangeValue(WebFilterClauseNode node, string[] parameters) {
-			int index = Int32.Parse(parameters[0], CultureInfo.InvariantCulture);
-			Type type = GetTypeByPropertyName(node.FirstOperand.PropertyName);
-			object value = parameters[1];
-			if(type != typeof(string) && !String.IsNullOrEmpty(parameters[1]))
-				value = type.IsEnum ? Enum.Parse(type, parameters[1]) : Convert.ChangeType(parameters[1], Nullable.GetUnderlyingType(type) ?? type, CultureInfo.CurrentCulture);
-			node.SetValue(index, value);
-		}
-		public string GetCriteriaString() {
-			return ReferenceEquals(criteria, null) ? "" : criteria.ToString();
 		}
 	}
 	public class WebFilterOperations : WebFilterOperationsBase {

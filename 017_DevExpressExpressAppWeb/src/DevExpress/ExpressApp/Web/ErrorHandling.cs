@@ -1,0 +1,23 @@
+using System;
+using System.Web;
+
+namespace DevExpress.ExpressApp.Web {
+	/// <summary>
+	/// Keeps an exception raised while a page is processed, for the page to show in its error
+	/// area instead of failing the request.
+	/// </summary>
+	public static class ErrorHandling {
+		const string PageErrorKey = "XafPageError";
+		public static void SetPageError(Exception exception) {
+			HttpContext context = HttpContext.Current;
+			if(context == null) {
+				throw exception;
+			}
+			context.Items[PageErrorKey] = exception;
+		}
+		public static Exception GetPageError() {
+			HttpContext context = HttpContext.Current;
+			return context == null ? null : context.Items[PageErrorKey] as Exception;
+		}
+	}
+}
