@@ -11,7 +11,7 @@ using DevExpress.Xpo.Metadata;
 namespace DevExpress.ExpressApp {
 	// A unit of work of the ORM for one view or window: objects are read, created, changed and
 	// deleted in it and saved together by CommitChanges.
-	public class ObjectSpace : IDisposable {
+	public partial class ObjectSpace : IDisposable {
 		private readonly UnitOfWork session;
 		private readonly ITypesInfo typesInfo;
 		private bool isModified;
@@ -156,7 +156,7 @@ namespace DevExpress.ExpressApp {
 			get { return objects; }
 		}
 	}
-	public abstract class CollectionSourceBase : IDisposable {
+	public abstract partial class CollectionSourceBase : IDisposable {
 		private readonly ObjectSpace objectSpace;
 		private readonly Dictionary<string, CriteriaOperator> criteria = new Dictionary<string, CriteriaOperator>();
 		private IList collection;
@@ -235,7 +235,7 @@ namespace DevExpress.ExpressApp {
 		}
 	}
 	// The objects of a master object's list member, shown in a nested list view.
-	public class PropertyCollectionSource : CollectionSourceBase {
+	public partial class PropertyCollectionSource : CollectionSourceBase {
 		private readonly Type masterObjectType;
 		private readonly IMemberInfo memberInfo;
 		private object masterObject;

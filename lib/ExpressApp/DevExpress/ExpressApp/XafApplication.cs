@@ -10,7 +10,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 
 namespace DevExpress.ExpressApp {
-	public class ViewShortcut {
+	public partial class ViewShortcut {
 		public ViewShortcut() { }
 		public ViewShortcut(string viewId, string objectKey) {
 			ViewId = viewId;
@@ -55,7 +55,7 @@ namespace DevExpress.ExpressApp {
 	// The application: it loads the modules, builds the model, opens object spaces on the data
 	// store, creates windows with their controllers, and views with their editors.
 	[ToolboxItem(false)]
-	public abstract class XafApplication : Component {
+	public abstract partial class XafApplication : Component {
 		private readonly ModuleList modules = new ModuleList();
 		private readonly List<Type> ignoredExceptions = new List<Type>();
 		private ApplicationModulesManager modulesManager;
@@ -151,7 +151,7 @@ namespace DevExpress.ExpressApp {
 			return result;
 		}
 		public Window CreateWindow(TemplateContext context, ICollection<Controller> controllers, bool isMain) {
-			return new Window(this, context, controllers != null ? controllers : CreateControllers(), isMain);
+			return CreateWindowCore(context, controllers != null ? controllers : CreateControllers(), isMain);
 		}
 		public Frame CreateNestedFrame(TemplateContext context) {
 			return new Frame(this, context, CreateControllers().ToArray());
@@ -253,6 +253,7 @@ namespace DevExpress.ExpressApp {
 			}
 			DetailView result = new DetailView(info, objectSpace, obj, typeInfo, items, CreateLayoutManager(), isRoot);
 			result.Application = this;
+			SetupComplexEditors(result, objectSpace);
 			return result;
 		}
 		public DetailView CreateDetailView(ObjectSpace objectSpace, object obj, bool isRoot) {

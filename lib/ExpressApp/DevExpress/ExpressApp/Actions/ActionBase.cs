@@ -186,7 +186,8 @@ namespace DevExpress.ExpressApp.Actions {
 			internal set { controller = value; }
 		}
 		public XafApplication Application {
-			get { return controller != null ? controller.Application : null; }
+			get { return application != null ? application : controller != null ? controller.Application : null; }
+			set { application = value; }
 		}
 		// Takes the caption, category, image and tool tip the model gives this action.
 		public virtual void SetInfo(DictionaryNode info) {

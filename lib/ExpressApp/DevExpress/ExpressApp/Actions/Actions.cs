@@ -6,7 +6,12 @@ using DevExpress.Persistent.Base;
 
 namespace DevExpress.ExpressApp.Actions {
 	public class SimpleActionExecuteEventArgs : ActionBaseEventArgs {
+		private readonly ShowViewParameters showViewParameters = new ShowViewParameters();
 		public SimpleActionExecuteEventArgs(ActionBase action) : base(action) { }
+		// A view a handler puts here is shown after the execution.
+		public ShowViewParameters ShowViewParameters {
+			get { return showViewParameters; }
+		}
 	}
 	public delegate void SimpleActionExecuteEventHandler(object sender, SimpleActionExecuteEventArgs e);
 	public class SimpleAction : ActionBase {
@@ -18,7 +23,11 @@ namespace DevExpress.ExpressApp.Actions {
 		public bool DoExecute() {
 			return ExecuteCore(delegate {
 				if(Execute != null) {
-					Execute(this, new SimpleActionExecuteEventArgs(this));
+					SimpleActionExecuteEventArgs args = new SimpleActionExecuteEventArgs(this);
+					Execute(this, args);
+					if(args.ShowViewParameters.CreatedView != null && Application != null) {
+						Application.ShowView(args.ShowViewParameters, Controller != null ? Controller.Frame : null);
+					}
 				}
 			});
 		}

@@ -39,6 +39,7 @@ namespace DevExpress.ExpressApp.Actions {
 	}
 	public partial class ActionBase {
 		ActionNodeWrapper info;
+		XafApplication application;
 		public ActionMeaning ActionMeaning { get; set; }
 		public bool HasImage {
 			get { return !string.IsNullOrEmpty(ImageName); }

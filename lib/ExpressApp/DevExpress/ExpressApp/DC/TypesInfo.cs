@@ -24,6 +24,7 @@ namespace DevExpress.ExpressApp.DC {
 		bool IsAggregated { get; }
 		bool IsList { get; }
 		Type ListElementType { get; }
+		bool IsManyToMany { get; }
 		object GetValue(object obj);
 		void SetValue(object obj, object value);
 		T FindAttribute<T>() where T : Attribute;
@@ -74,7 +75,7 @@ namespace DevExpress.ExpressApp.DC {
 			get { return allTypesLoaded; }
 		}
 	}
-	public class XafMemberInfo : IMemberInfo {
+	public partial class XafMemberInfo : IMemberInfo {
 		private readonly TypeInfo owner;
 		private readonly PropertyInfo property;
 		private readonly List<Attribute> attributes;
@@ -310,7 +311,7 @@ namespace DevExpress.ExpressApp.DC {
 		}
 	}
 	// Type information of the application's business classes, filled as assemblies load.
-	public class XafTypesInfo : ITypesInfo {
+	public partial class XafTypesInfo : ITypesInfo {
 		private static XafTypesInfo instance = new XafTypesInfo();
 		private readonly Dictionary<Type, TypeInfo> types = new Dictionary<Type, TypeInfo>();
 		private readonly Dictionary<Assembly, AssemblyInfo> assemblies = new Dictionary<Assembly, AssemblyInfo>();

@@ -66,3 +66,13 @@ namespace DevExpress.ExpressApp.Editors {
 		}
 	}
 }
+namespace DevExpress.ExpressApp.Editors {
+	public abstract partial class DetailViewItem {
+		/// <summary>
+		/// Forgets the control, so that CreateControl makes a new one.
+		/// </summary>
+		protected void ClearControl() {
+			control = null;
+		}
+	}
+}

@@ -478,3 +478,20 @@ namespace DevExpress.ExpressApp.Utils {
 		}
 	}
 }
+namespace DevExpress.ExpressApp.Editors {
+	/// <summary>
+	/// Marks a property editor as the one for properties of a type (the default one unless
+	/// isDefaultEditor is false); without a type, the editor for any type.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+	public class PropertyEditorAttribute : Attribute {
+		public PropertyEditorAttribute() : this(null, true) { }
+		public PropertyEditorAttribute(Type propertyType) : this(propertyType, true) { }
+		public PropertyEditorAttribute(Type propertyType, bool isDefaultEditor) {
+			PropertyType = propertyType;
+			IsDefaultEditor = isDefaultEditor;
+		}
+		public Type PropertyType { get; private set; }
+		public bool IsDefaultEditor { get; private set; }
+	}
+}

@@ -1,0 +1,42 @@
+// The framework's client functions: popup windows, postbacks of controls, grid row clicks and
+// the lookup callbacks the editors write.
+var xafMouseMoved = false;
+function xafMD() { xafMouseMoved = false; return true; }
+function xafMM() { xafMouseMoved = true; return true; }
+function xafClk() { return !xafMouseMoved; }
+function xafDoPostBack(target, argument) { __doPostBack(target, argument); }
+function xafHtmlDecode(text) {
+	if(text == null) return '';
+	var element = document.createElement('textarea');
+	element.innerHTML = text;
+	return element.value;
+}
+function xafShowError(message) {
+	var area = document.getElementById('ErrorInfo');
+	if(area) { area.style.display = ''; area.innerText = message; }
+	else alert(message);
+}
+function xafShowPopup(url, width, height, onClosed) {
+	window.xafPopupClosed = onClosed;
+	var popup = window.open(url, '_blank', 'width=' + width + ',height=' + height + ',resizable=yes,scrollbars=yes');
+	if(popup) popup.focus();
+	return false;
+}
+function xafClosePopup() {
+	var opener = window.opener;
+	if(opener && !opener.closed) {
+		if(opener.xafPopupClosed) { opener.xafPopupClosed(); opener.xafPopupClosed = null; }
+		else if(opener.document.forms.length > 0 && opener.__doPostBack) opener.__doPostBack('', 'xafPostBackForced');
+	}
+	window.close();
+}
+function xafFindLookupProcessFindObject(uniqueId, hiddenId, autoPostBack, key) {
+	if(key == null) return;
+	var hidden = document.getElementById(hiddenId);
+	if(hidden) hidden.value = key;
+	__doPostBack(uniqueId, 'found' + key);
+}
+function xafDropDownLookupProcessNewObject(uniqueId, key) {
+	if(key == null) return;
+	__doPostBack(uniqueId, 'new' + key);
+}
