@@ -13,3 +13,4 @@ namespace DevExpress.Web.ASPxPopupControl { }
 namespace DevExpress.ExpressApp.Web.ScriptUtils { }
 namespace DevExpress.ExpressApp.Web.Hierarchy { }
 namespace DevExpress.ExpressApp.Web.Security { }
+namespace DevExpress.ExpressApp.Web.Utils { }

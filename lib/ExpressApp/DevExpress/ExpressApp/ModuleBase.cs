@@ -119,7 +119,7 @@ namespace DevExpress.ExpressApp {
 		}
 	}
 	// Loads the application's modules with those they require, in dependency order.
-	public class ApplicationModulesManager {
+	public partial class ApplicationModulesManager {
 		private readonly ModuleList modules = new ModuleList();
 		private readonly List<Type> controllerTypes = new List<Type>();
 		public ApplicationModulesManager() { }
@@ -161,6 +161,7 @@ namespace DevExpress.ExpressApp {
 					}
 				}
 			}
+			RemoveReplacedControllerTypes();
 		}
 		public IList<Type> ControllerTypes {
 			get { return controllerTypes; }

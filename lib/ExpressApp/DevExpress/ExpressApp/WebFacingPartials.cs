@@ -224,3 +224,23 @@ namespace DevExpress.ExpressApp {
 		}
 	}
 }
+namespace DevExpress.ExpressApp {
+	public partial class PropertyCollectionSource {
+		/// <summary>
+		/// Forgets the loaded collection; it is read again from the master object when used.
+		/// </summary>
+		public void ResetCollection() {
+			Reload();
+		}
+	}
+}
+namespace DevExpress.ExpressApp.Editors {
+	public abstract partial class DetailViewItem {
+		/// <summary>
+		/// Whether the layout shows the item's caption (the model's ShowCaption, true by default).
+		/// </summary>
+		public virtual bool IsCaptionVisible {
+			get { return Info.GetAttributeBoolValue("ShowCaption", true); }
+		}
+	}
+}

@@ -43,9 +43,15 @@ namespace DevExpress.Utils.Localization.Internal {
 			this.localizer = defaultLocalizer;
 		}
 		public virtual XtraLocalizer<T> GetActiveLocalizer() {
-			return localizer;
+			return GetActiveLocalizerCore();
 		}
 		public virtual void SetActiveLocalizer(XtraLocalizer<T> localizer) {
+			SetActiveLocalizerCore(localizer);
+		}
+		protected virtual XtraLocalizer<T> GetActiveLocalizerCore() {
+			return localizer;
+		}
+		protected virtual void SetActiveLocalizerCore(XtraLocalizer<T> localizer) {
 			this.localizer = localizer;
 		}
 	}

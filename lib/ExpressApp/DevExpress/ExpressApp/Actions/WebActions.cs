@@ -6,7 +6,8 @@ namespace DevExpress.ExpressApp {
 }
 namespace DevExpress.ExpressApp.Actions {
 	public enum ActionMeaning { Unknown, Accept, Cancel }
-	public enum SelectionType { None, FocusedObject, MultipleSelection, Full = FocusedObject | MultipleSelection }
+	[Flags]
+	public enum SelectionType { None = 0, Nothing = None, Object = 1, FocusedObject = Object, MultipleSelection = 3, Full = MultipleSelection }
 	/// <summary>
 	/// What an action's selection depends on: the view of its controller.
 	/// </summary>
@@ -15,16 +16,16 @@ namespace DevExpress.ExpressApp.Actions {
 		object CurrentObject { get; }
 	}
 	public interface IActionSource {
-		ActionBase[] Actions { get; }
+		System.Collections.Generic.IList<ActionBase> Actions { get; }
 	}
 	public enum ChoiceActionItemHierarchyType { Flat, Tree }
 	public class ChoiceActionItemChangedEventArgs : EventArgs {
-		public ChoiceActionItemChangedEventArgs(ChoiceActionItemChangedType changedPropertyType) {
+		public ChoiceActionItemChangedEventArgs(ChoiceActionItemType changedPropertyType) {
 			ChangedPropertyType = changedPropertyType;
 		}
-		public ChoiceActionItemChangedType ChangedPropertyType { get; private set; }
+		public ChoiceActionItemType ChangedPropertyType { get; private set; }
 	}
-	public enum ChoiceActionItemChangedType { Active, Enabled, Caption, ImageName }
+	public enum ChoiceActionItemType { Active, Enabled, Caption, ImageName }
 	class ViewSelectionContext : ISelectionContext {
 		readonly View view;
 		public ViewSelectionContext(View view) {
@@ -85,14 +86,14 @@ namespace DevExpress.ExpressApp.Actions {
 		public event EventHandler<ChoiceActionItemChangedEventArgs> Changed {
 			add {
 				if(changed == null) {
-					Active.ResultValueChanged += delegate { RaiseChanged(ChoiceActionItemChangedType.Active); };
-					Enabled.ResultValueChanged += delegate { RaiseChanged(ChoiceActionItemChangedType.Enabled); };
+					Active.ResultValueChanged += delegate { RaiseChanged(ChoiceActionItemType.Active); };
+					Enabled.ResultValueChanged += delegate { RaiseChanged(ChoiceActionItemType.Enabled); };
 				}
 				changed += value;
 			}
 			remove { changed -= value; }
 		}
-		void RaiseChanged(ChoiceActionItemChangedType type) {
+		void RaiseChanged(ChoiceActionItemType type) {
 			if(changed != null) {
 				changed(this, new ChoiceActionItemChangedEventArgs(type));
 			}

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 
 namespace DevExpress.ExpressApp {
-	public class DictionaryNode : DictionaryElement {
+	public partial class DictionaryNode : DictionaryElement {
 		public const string IdAttribute = "ID";
 		public const string NameAttribute = "Name";
 		private readonly DictionaryAttributeCollection attributes = new DictionaryAttributeCollection();

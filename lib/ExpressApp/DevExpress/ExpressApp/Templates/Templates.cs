@@ -8,6 +8,9 @@ namespace DevExpress.ExpressApp.Templates {
 		string ContainerId { get; }
 		ReadOnlyCollection<ActionBase> Actions { get; }
 		void Register(ActionBase action);
+	}
+	// A container that keeps its actions between registrations and so is emptied first.
+	public interface ISupportClearActions {
 		void Clear();
 	}
 	public interface IFrameTemplate {
@@ -35,6 +38,8 @@ namespace DevExpress.ExpressApp.Templates {
 		void BeginUpdate();
 		void EndUpdate();
 	}
+}
+namespace DevExpress.ExpressApp {
 	public struct TemplateContext {
 		public static readonly TemplateContext Undefined = new TemplateContext(string.Empty);
 		public static readonly TemplateContext ApplicationWindow = new TemplateContext("ApplicationWindowContext");
@@ -69,6 +74,8 @@ namespace DevExpress.ExpressApp.Templates {
 			return Name;
 		}
 	}
+}
+namespace DevExpress.ExpressApp.Templates {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
@@ -170,7 +177,9 @@ namespace DevExpress.ExpressApp {
 			}
 			ICollection<IActionContainer> containers = template.GetContainers();
 			foreach(IActionContainer container in containers) {
-				container.Clear();
+				if(container is ISupportClearActions) {
+					((ISupportClearActions)container).Clear();
+				}
 			}
 			DictionaryNode containersNode = application != null && application.Model != null
 				? application.Model.RootNode.FindChildNodeByPath(@"ActionDesign\ActionContainers") as DictionaryNode : null;

@@ -6,7 +6,7 @@ using System.IO;
 using System.Reflection;
 
 namespace DevExpress.ExpressApp.Utils {
-	public static class Guard {
+	public static partial class Guard {
 		public static void ArgumentNotNull(object value, string argumentName) {
 			if(value == null) {
 				throw new ArgumentNullException(argumentName);

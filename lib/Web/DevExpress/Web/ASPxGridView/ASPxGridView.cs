@@ -291,6 +291,10 @@ namespace DevExpress.Web.ASPxGridView {
 					return i;
 			return -1;
 		}
+		/// <summary>
+		/// The object of the new row being edited; null when none is.
+		/// </summary>
+		public object NewObject { get; set; }
 		public virtual void CancelEdit() {
 		}
 		public override void DataBind() {

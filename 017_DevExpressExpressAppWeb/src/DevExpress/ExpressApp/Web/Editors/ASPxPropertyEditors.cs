@@ -10,7 +10,7 @@ using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Utils;
 using DevExpress.ExpressApp.Web.TestScripts;
-using DevExpress.ExpressApp.Web.Utils;
+
 using DevExpress.Web.ASPxEditors;
 
 namespace DevExpress.ExpressApp.Web.Editors.ASPx {
@@ -257,11 +257,13 @@ namespace DevExpress.ExpressApp.Web.Editors.Standard {
 			return Convert.ChangeType(Double.Parse(Editor.Text, NumberStyles.Any, CultureInfo.CurrentCulture), type, CultureInfo.CurrentCulture);
 		}
 	}
+}
+namespace DevExpress.ExpressApp.Web {
 	/// <summary>
 	/// A collection member: a nested list view of the collection in a frame of its own, with the
 	/// list's actions (New, Delete, Link, Unlink).
 	/// </summary>
-	public class ListPropertyEditor : WebPropertyEditor, IComplexPropertyEditor {
+	public class ListPropertyEditor : DevExpress.ExpressApp.Web.Editors.WebPropertyEditor, IComplexPropertyEditor {
 		XafApplication application;
 		ObjectSpace objectSpace;
 		Frame frame;

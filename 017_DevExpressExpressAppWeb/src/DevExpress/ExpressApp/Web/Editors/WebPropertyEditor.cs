@@ -83,11 +83,11 @@ namespace DevExpress.ExpressApp.Web.Editors {
 		protected override object CreateControlCore() {
 			if(ViewEditMode == ViewEditMode.Edit) {
 				editor = CreateEditModeControlCore();
-				editor.ID = Utils.WebIdHelper.GetCorrectedId(PropertyName + "_Edit");
+				editor.ID = WebIdHelper.GetCorrectedId(PropertyName + "_Edit");
 				return editor;
 			}
 			inplaceViewModeEditor = CreateViewModeControlCore();
-			inplaceViewModeEditor.ID = Utils.WebIdHelper.GetCorrectedId(PropertyName + "_View");
+			inplaceViewModeEditor.ID = WebIdHelper.GetCorrectedId(PropertyName + "_View");
 			return inplaceViewModeEditor;
 		}
 		protected override void OnControlCreated() {

@@ -3,12 +3,13 @@ using System.Text;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Web.Editors.ASPx;
 using DevExpress.ExpressApp.Web.Layout;
 using DevExpress.Web.ASPxClasses;
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxMenu;
 
-namespace DevExpress.ExpressApp.Web.Utils {
+namespace DevExpress.ExpressApp.Web {
 	/// <summary>
 	/// Creates the web controls the framework uses, set up alike.
 	/// </summary>
@@ -17,8 +18,8 @@ namespace DevExpress.ExpressApp.Web.Utils {
 			control.EnableDefaultAppearance = true;
 			control.EnableClientSideAPI = true;
 		}
-		public static ASPxButton CreateASPxButton() {
-			ASPxButton result = new ASPxButton();
+		public static ASPxButtonEx CreateASPxButton() {
+			ASPxButtonEx result = new ASPxButtonEx();
 			SetupASPxWebControl(result);
 			return result;
 		}
@@ -27,8 +28,8 @@ namespace DevExpress.ExpressApp.Web.Utils {
 			SetupASPxWebControl(result);
 			return result;
 		}
-		public static ASPxComboBox CreateASPxComboBox() {
-			ASPxComboBox result = new ASPxComboBox();
+		public static ASPxComboBoxEx CreateASPxComboBox() {
+			ASPxComboBoxEx result = new ASPxComboBoxEx();
 			SetupASPxWebControl(result);
 			return result;
 		}

@@ -8,7 +8,7 @@ using DevExpress.XtraNavBar;
 
 namespace DevExpress.ExpressApp.Win.Templates.ActionContainers {
 	// The actions of one category on a bar, after a separator from the previous container.
-	public class BarActionContainer : IActionContainer {
+	public class BarActionContainer : IActionContainer, ISupportClearActions {
 		private readonly string containerId;
 		private readonly Bar bar;
 		private readonly BarActionItemsFactory<object> factory;
@@ -53,7 +53,7 @@ namespace DevExpress.ExpressApp.Win.Templates.ActionContainers {
 		}
 	}
 	// The navigation action's items as links of a navigation bar.
-	public class NavBarNavigationContainer : IActionContainer {
+	public class NavBarNavigationContainer : IActionContainer, ISupportClearActions {
 		public const string NavigationContainerId = "ViewsNavigation";
 		private readonly NavBarControl navBar;
 		private readonly List<ActionBase> actions = new List<ActionBase>();

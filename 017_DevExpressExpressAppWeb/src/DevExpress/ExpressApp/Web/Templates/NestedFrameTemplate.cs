@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Web.Templates.ActionContainers;
+
+namespace DevExpress.ExpressApp.Web {
+	/// <summary>
+	/// The template of a nested frame (a collection's list view inside a detail view): a toolbar
+	/// with the frame's actions above the view's control.
+	/// </summary>
+	public class NestedFrameTemplate : WebControl, IFrameTemplate, INamingContainer {
+		readonly Frame frame;
+		readonly WebActionContainer toolbar = new WebActionContainer();
+		readonly PlaceHolder viewSite = new PlaceHolder();
+		public NestedFrameTemplate(Frame frame) : base(HtmlTextWriterTag.Div) {
+			this.frame = frame;
+			CssClass = "NestedFrame";
+			toolbar.ID = "Toolbar";
+			toolbar.ContainerId = "RecordEdit";
+			Controls.Add(toolbar);
+			viewSite.ID = "View";
+			Controls.Add(viewSite);
+		}
+		public IActionContainer DefaultContainer {
+			get { return toolbar; }
+		}
+		public ICollection<IActionContainer> GetContainers() {
+			return new IActionContainer[] { toolbar };
+		}
+		public void SetView(View view) {
+			viewSite.Controls.Clear();
+			if(view != null) {
+				view.CreateControls();
+				viewSite.Controls.Add((Control)view.Control);
+			}
+		}
+	}
+}
