@@ -120,6 +120,14 @@ namespace DevExpress.ExpressApp {
 		public DevExpress.ExpressApp.Actions.SimpleAction CancelAction {
 			get { return cancelAction; }
 		}
+		public static readonly TemplateContext LogonWindowContext = new TemplateContext("LogonWindowContext");
+		/// <summary>
+		/// Active only in the logon window.
+		/// </summary>
+		protected override void OnFrameAssigned() {
+			base.OnFrameAssigned();
+			Active.SetItemValue("Logon window", Frame.Context == LogonWindowContext);
+		}
 		protected virtual void WindowViewChanged() {
 		}
 		void Window_ViewChanged(object sender, EventArgs e) {

@@ -37,6 +37,12 @@ namespace DevExpress.ExpressApp {
 		internal PropertyEditor CreatePropertyEditor(Type objectType, IMemberInfo memberInfo, DictionaryNode itemInfo) {
 			return CreatePropertyEditorCore(objectType, memberInfo, itemInfo);
 		}
+		void SetupComplexListEditor(ListView view) {
+			IComplexListEditor editor = view.Editor as IComplexListEditor;
+			if(editor != null) {
+				editor.Setup(view.CollectionSource, this);
+			}
+		}
 		void SetupComplexEditors(DetailView view, ObjectSpace objectSpace) {
 			foreach(IComplexPropertyEditor editor in view.GetItems<IComplexPropertyEditor>()) {
 				editor.Setup(objectSpace, this);

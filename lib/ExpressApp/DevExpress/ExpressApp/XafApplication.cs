@@ -230,6 +230,7 @@ namespace DevExpress.ExpressApp {
 		public ListView CreateListView(DictionaryNode info, CollectionSourceBase collectionSource, bool isRoot) {
 			ListView result = new ListView(collectionSource, CreateListEditorCore(info, collectionSource.ObjectTypeInfo.Type), isRoot, info);
 			result.Application = this;
+			SetupComplexListEditor(result);
 			return result;
 		}
 		public ListView CreateListView(ObjectSpace objectSpace, Type objectType, bool isRoot) {

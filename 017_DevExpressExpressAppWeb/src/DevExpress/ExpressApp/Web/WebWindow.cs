@@ -64,6 +64,9 @@ namespace DevExpress.ExpressApp.Web {
 		/// </summary>
 		public virtual void CreateControls(Page page, IFrameTemplate template) {
 			this.page = page;
+			if(Template != null) {
+				SetTemplate(null);
+			}
 			ViewShortcut requested = GetCurrentRequestShortcut();
 			if(!page.IsPostBack && requested != ViewShortcut.Empty && requested != CurrentShortcut) {
 				SetView(Application.ProcessShortcut(requested));
@@ -180,6 +183,7 @@ namespace DevExpress.ExpressApp.Web {
 		/// </summary>
 		public PopupWindow CreatePopupWindow(View view, PopupWindowShowAction action, DialogController dialog) {
 			List<Controller> controllers = application.CreateControllers();
+			controllers.RemoveAll(delegate(Controller controller) { return controller is DialogController; });
 			if(dialog != null) {
 				dialog.PopupAction = action;
 				if(action != null) {

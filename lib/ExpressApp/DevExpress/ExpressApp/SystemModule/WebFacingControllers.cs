@@ -82,6 +82,13 @@ namespace DevExpress.ExpressApp.SystemModule {
 			cancelAction.ActionMeaning = ActionMeaning.Cancel;
 			cancelAction.Execute += delegate { Cancel(); };
 		}
+		/// <summary>
+		/// Active only in a popup window (lookup or popup context).
+		/// </summary>
+		protected override void OnFrameAssigned() {
+			base.OnFrameAssigned();
+			Active.SetItemValue("Popup window", Frame.Context == TemplateContext.PopupWindow || Frame.Context == TemplateContext.LookupWindow);
+		}
 		public event EventHandler Accepting;
 		public event EventHandler Cancelling;
 		public PopupWindowShowAction PopupAction { get; set; }

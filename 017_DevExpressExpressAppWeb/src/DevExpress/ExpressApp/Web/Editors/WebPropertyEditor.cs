@@ -105,7 +105,6 @@ namespace DevExpress.ExpressApp.Web.Editors {
 			}
 			Control parent = ((Control)Control).Parent;
 			int index = parent != null ? parent.Controls.IndexOf((Control)Control) : -1;
-			BreakLinksToControl(false);
 			ResetControl();
 			CreateControl();
 			if(parent != null && index >= 0) {
@@ -113,10 +112,14 @@ namespace DevExpress.ExpressApp.Web.Editors {
 				parent.Controls.AddAt(index, (Control)Control);
 			}
 		}
-		void ResetControl() {
+		/// <summary>
+		/// Forgets the controls (a page makes them again on every request).
+		/// </summary>
+		public override void ResetControl() {
+			BreakLinksToControl(false);
 			editor = null;
 			inplaceViewModeEditor = null;
-			ClearControl();
+			base.ResetControl();
 		}
 		protected virtual void ApplyReadOnly() {
 			if(editor != null) {

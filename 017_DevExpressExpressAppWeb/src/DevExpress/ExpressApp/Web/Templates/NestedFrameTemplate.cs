@@ -12,14 +12,16 @@ namespace DevExpress.ExpressApp.Web {
 	/// </summary>
 	public class NestedFrameTemplate : WebControl, IFrameTemplate, INamingContainer {
 		readonly Frame frame;
+		readonly ActionContainerHolder holder = new ActionContainerHolder();
 		readonly WebActionContainer toolbar = new WebActionContainer();
 		readonly PlaceHolder viewSite = new PlaceHolder();
 		public NestedFrameTemplate(Frame frame) : base(HtmlTextWriterTag.Div) {
 			this.frame = frame;
 			CssClass = "NestedFrame";
-			toolbar.ID = "Toolbar";
+			holder.ID = "Toolbar";
 			toolbar.ContainerId = "RecordEdit";
-			Controls.Add(toolbar);
+			holder.ChildActionContainers.Add(toolbar);
+			Controls.Add(holder);
 			viewSite.ID = "View";
 			Controls.Add(viewSite);
 		}
