@@ -7,6 +7,7 @@ using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Web;
 using DevExpress.ExpressApp.Web.Templates.ActionContainers;
 using View = DevExpress.ExpressApp.View;
+using ListView = DevExpress.ExpressApp.ListView;
 
 namespace WebApp {
 	/// <summary>
@@ -63,6 +64,10 @@ namespace WebApp {
 		public void SetView(View view) {
 			ViewSite.Controls.Clear();
 			if(view != null) {
+				ListView listView = view as ListView;
+				if(listView != null && listView.Editor != null && listView.Editor.ContextMenuTemplate != null) {
+					listView.Editor.ContextMenuTemplate.CreateActionItems(this, listView, GetContainers());
+				}
 				view.CreateControls();
 				ViewSite.Controls.Add((Control)view.Control);
 				if(ViewCaption != null) {

@@ -266,10 +266,10 @@ namespace DevExpress.ExpressApp {
 			}
 		}
 		public new Window Frame {
-			get { return (Window)base.Frame; }
+			get { return base.Frame as Window; }
 		}
 		public Window Window {
-			get { return (Window)base.Frame; }
+			get { return base.Frame as Window; }
 		}
 	}
 }

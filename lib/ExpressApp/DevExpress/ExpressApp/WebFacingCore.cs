@@ -126,7 +126,7 @@ namespace DevExpress.ExpressApp {
 		/// </summary>
 		protected override void OnFrameAssigned() {
 			base.OnFrameAssigned();
-			Active.SetItemValue("Logon window", Frame.Context == LogonWindowContext);
+			Active.SetItemValue("Logon window", ((Controller)this).Frame.Context == LogonWindowContext);
 		}
 		protected virtual void WindowViewChanged() {
 		}

@@ -10,6 +10,7 @@ namespace DevExpress.ExpressApp.Web {
 		const string PageErrorKey = "XafPageError";
 		public static void SetPageError(Exception exception) {
 			HttpContext context = HttpContext.Current;
+			DevExpress.Persistent.Base.Tracing.Tracer.LogError(exception);
 			if(context == null) {
 				throw exception;
 			}

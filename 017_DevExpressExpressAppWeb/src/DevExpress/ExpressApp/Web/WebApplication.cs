@@ -72,7 +72,7 @@ namespace DevExpress.ExpressApp.Web {
 			if(defaultEditors.TryGetValue(type, out result)) {
 				return result;
 			}
-			for(Type current = type.BaseType; current != null; current = current.BaseType) {
+			for(Type current = type.BaseType; current != null && current != typeof(object); current = current.BaseType) {
 				if(defaultEditors.TryGetValue(current, out result)) {
 					return result;
 				}

@@ -174,7 +174,9 @@ namespace DevExpress.ExpressApp.Editors {
 		readonly string dataSourceProperty;
 		public LookupEditorHelper(XafApplication application, ObjectSpace objectSpace, ITypeInfo lookupObjectTypeInfo, DictionaryNode info)
 			: this(application, objectSpace, lookupObjectTypeInfo, FindDisplayMember(lookupObjectTypeInfo, info), info != null ? info.GetAttributeValue("DataSourceProperty") : null) {
+			isSearchMode = info != null && info.GetAttributeValue("LookupEditorMode") == "Search";
 		}
+		readonly bool isSearchMode;
 		public LookupEditorHelper(XafApplication application, ObjectSpace objectSpace, ITypeInfo lookupObjectTypeInfo, IMemberInfo displayMember, string dataSourceProperty) {
 			this.application = application;
 			this.objectSpace = objectSpace;
@@ -211,8 +213,12 @@ namespace DevExpress.ExpressApp.Editors {
 				return result;
 			}
 		}
+		/// <summary>
+		/// Whether the objects are picked by searching in a popup list (the model's
+		/// LookupEditorMode is Search) rather than from a drop-down of all of them.
+		/// </summary>
 		public bool CanFilterDataSource(object currentObject) {
-			return string.IsNullOrEmpty(dataSourceProperty) || currentObject != null;
+			return isSearchMode;
 		}
 		/// <summary>
 		/// The objects to choose from: the DataSourceProperty collection of the current object, or

@@ -87,7 +87,8 @@ namespace DevExpress.ExpressApp.SystemModule {
 		/// </summary>
 		protected override void OnFrameAssigned() {
 			base.OnFrameAssigned();
-			Active.SetItemValue("Popup window", Frame.Context == TemplateContext.PopupWindow || Frame.Context == TemplateContext.LookupWindow);
+			TemplateContext context = ((Controller)this).Frame.Context;
+			Active.SetItemValue("Popup window", context == TemplateContext.PopupWindow || context == TemplateContext.LookupWindow);
 		}
 		public event EventHandler Accepting;
 		public event EventHandler Cancelling;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Utils;
 
@@ -6,7 +7,12 @@ namespace DevExpress.ExpressApp.Templates {
 	public enum ActionItemPaintStyle { Default, Caption, Image, CaptionAndImage }
 	public enum ActionContainerOrientation { Horizontal, Vertical }
 	public enum ActionContainerStyle { Buttons, Links, ToolBar }
+	/// <summary>
+	/// A list editor's row menu: it takes the selection-dependent actions of the template's
+	/// containers.
+	/// </summary>
 	public interface IContextMenuTemplate {
+		void CreateActionItems(IFrameTemplate parent, ListView context, ICollection<IActionContainer> contextContainers);
 	}
 	public static class ActionItemPaintStyleMerger {
 		/// <summary>

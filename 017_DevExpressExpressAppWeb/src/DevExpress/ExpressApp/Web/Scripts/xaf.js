@@ -40,3 +40,4 @@ function xafDropDownLookupProcessNewObject(uniqueId, key) {
 	if(key == null) return;
 	__doPostBack(uniqueId, 'new' + key);
 }
+function itemClick(id, index) { __doPostBack(id, index); }
