@@ -250,3 +250,74 @@ namespace DevExpress.ExpressApp.Editors {
 		}
 	}
 }
+namespace DevExpress.ExpressApp.DC {
+	public partial class TypeInfo {
+		/// <summary>
+		/// A member path ("Department.Title"): the members along it, each found in the type of
+		/// the one before; null when one is missing.
+		/// </summary>
+		IMemberInfo FindMemberPath(string path) {
+			List<IMemberInfo> members = new List<IMemberInfo>();
+			ITypeInfo current = this;
+			foreach(string part in path.Split('.')) {
+				IMemberInfo member = current != null ? current.FindMember(part) : null;
+				if(member == null) {
+					return null;
+				}
+				members.Add(member);
+				current = member.MemberTypeInfo;
+			}
+			return new MemberPathInfo(path, members);
+		}
+	}
+	/// <summary>
+	/// A member reached through references; its value is read along the path (null when a
+	/// reference on the way is null) and written to the last member.
+	/// </summary>
+	public class MemberPathInfo : IMemberInfo {
+		readonly string path;
+		readonly List<IMemberInfo> members;
+		public MemberPathInfo(string path, List<IMemberInfo> members) {
+			this.path = path;
+			this.members = members;
+		}
+		IMemberInfo Last {
+			get { return members[members.Count - 1]; }
+		}
+		public string Name { get { return path; } }
+		public string DisplayName { get { return Last.DisplayName; } }
+		public Type MemberType { get { return Last.MemberType; } }
+		public ITypeInfo MemberTypeInfo { get { return Last.MemberTypeInfo; } }
+		public ITypeInfo Owner { get { return members[0].Owner; } }
+		public bool IsVisible { get { return Last.IsVisible; } }
+		public bool IsReadOnly { get { return Last.IsReadOnly; } }
+		public bool IsPublic { get { return Last.IsPublic; } }
+		public bool IsPersistent { get { return false; } }
+		public bool IsAggregated { get { return false; } }
+		public bool IsList { get { return Last.IsList; } }
+		public Type ListElementType { get { return Last.ListElementType; } }
+		public bool IsManyToMany { get { return Last.IsManyToMany; } }
+		object GetOwner(object obj) {
+			for(int i = 0; i < members.Count - 1 && obj != null; i++) {
+				obj = members[i].GetValue(obj);
+			}
+			return obj;
+		}
+		public object GetValue(object obj) {
+			object owner = GetOwner(obj);
+			return owner == null ? null : Last.GetValue(owner);
+		}
+		public void SetValue(object obj, object value) {
+			object owner = GetOwner(obj);
+			if(owner != null) {
+				Last.SetValue(owner, value);
+			}
+		}
+		public T FindAttribute<T>() where T : Attribute {
+			return Last.FindAttribute<T>();
+		}
+		public IEnumerable<T> FindAttributes<T>() where T : Attribute {
+			return Last.FindAttributes<T>();
+		}
+	}
+}

@@ -170,7 +170,7 @@ namespace DevExpress.ExpressApp.DC {
 			return owner.Name + "." + Name;
 		}
 	}
-	public class TypeInfo : ITypeInfo {
+	public partial class TypeInfo : ITypeInfo {
 		private readonly XafTypesInfo typesInfo;
 		private readonly Type type;
 		private readonly List<Attribute> attributes;
@@ -276,6 +276,9 @@ namespace DevExpress.ExpressApp.DC {
 			}
 		}
 		public IMemberInfo FindMember(string name) {
+			if(name != null && name.IndexOf('.') >= 0) {
+				return FindMemberPath(name);
+			}
 			foreach(IMemberInfo member in Members) {
 				if(member.Name == name) {
 					return member;

@@ -39,8 +39,10 @@ namespace DevExpress.ExpressApp.Editors {
 		/// ("Owner.Name"); the member itself otherwise.
 		/// </summary>
 		protected string GetDisplayablePropertyName(string memberName) {
-			IMemberInfo displayable = ReflectionHelper.FindDisplayableMemberDescriptor(Model.BusinessObjectTypeInfo, memberName);
-			return displayable != null ? displayable.Name : memberName;
+			IMemberInfo member = ReflectionHelper.FindDisplayableMemberDescriptor(Model.BusinessObjectTypeInfo, memberName);
+			ITypeInfo memberType = member != null && SimpleTypes.IsClass(member.MemberType) ? member.MemberTypeInfo : null;
+			IMemberInfo defaultMember = memberType != null ? memberType.DefaultMember : null;
+			return defaultMember != null ? memberName + "." + defaultMember.Name : memberName;
 		}
 		public virtual string[] ShownProperties {
 			get {

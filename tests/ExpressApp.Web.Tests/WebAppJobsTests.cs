@@ -1,0 +1,95 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ExpressApp.Web.Tests {
+	public class WebAppJobsTests : IClassFixture<SiteHost> {
+		readonly SiteHost host;
+		public WebAppJobsTests(SiteHost host) {
+			this.host = host;
+		}
+		static string Unique(string prefix) {
+			return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
+		}
+		Client NewContact(out Client client, params string[] fieldValues) {
+			client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			client.PostBack("Save", "", fieldValues);
+			return client;
+		}
+		[Fact]
+		public void ListViewShowsTheObjectsSortsThemAndOpensARow() {
+			string first = Unique("A"), second = Unique("B");
+			Client client;
+			NewContact(out client, "Name_Edit", second);
+			NewContact(out client, "Name_Edit", first);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Contains(first, client.Text);
+			Assert.Contains(second, client.Text);
+			Match header = Regex.Match(client.Html, "testaction=\"Name\" href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;");
+			client.PostBack(header.Groups[1].Value, "");
+			client.PostBack(Regex.Match(client.Html, "testaction=\"Name\" href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value, "");
+			Assert.True(client.Text.IndexOf(second, StringComparison.Ordinal) < client.Text.IndexOf(first, StringComparison.Ordinal), "descending after the second click");
+			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\)");
+			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
+			Assert.Contains("Save", client.Text);
+			Assert.Contains("name=\"Name_Edit\"", client.Html);
+		}
+		[Fact]
+		public void DetailViewEditsEachKindOfProperty() {
+			string name = Unique("C");
+			Client client;
+			NewContact(out client, "Name_Edit", name, "Birthday_Edit", "1/2/1990", "Rank_Edit", "7", "Salary_Edit", "1200.5",
+				"WorkTime_Edit", "08:30:00", "Active_Edit", "on", "Kind_Edit", "Company", "Password_Edit", "secret", "Notes_Edit", "hello");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			string text = client.Text;
+			Assert.Matches(name + " 01/02/1990 00:00:00 7 1200.5 08:30:00 True Company \\*+ ", text);
+			Assert.DoesNotContain("secret", client.Html);
+		}
+		[Fact]
+		public void EditRejectedByAConversionKeepsTheValue() {
+			string name = Unique("D");
+			Client client;
+			NewContact(out client, "Name_Edit", name, "Rank_Edit", "3");
+			client.PostBack("Save", "", "Rank_Edit", "abc");
+			Assert.Contains("The value of 'Rank' is not valid", client.Text);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + " \\S* ?3 ", client.Text);
+		}
+		[Fact]
+		public void LookupPicksARelatedObjectFromTheDropDown() {
+			string title = Unique("Dept");
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.ClickMenuItem("New_Menu", "Department");
+			client.PostBack("Save", "", "Title_Edit", title);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Match option = Regex.Match(client.Html, "<option value=\"(\\d+)\">" + title + "</option>");
+			Assert.True(option.Success);
+			string name = Unique("E");
+			client.PostBack("Save", "", "Name_Edit", name, "Department_Edit$Select", option.Groups[1].Value);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + ".*" + title, client.Text);
+		}
+		[Fact]
+		public void NavigationShowsTheStartupViewAndSwitchesViews() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx");
+			Assert.Contains("<span id=\"ViewCaption\">Contact</span>", client.Html);
+			client.ClickMenuItem("Navigation", "Department");
+			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
+		}
+		[Fact]
+		public void DeleteInADetailViewIsSavedAtOnce() {
+			string name = Unique("F");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.PostBack("Delete", "");
+			client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.DoesNotContain(name, client.Text);
+		}
+	}
+}
