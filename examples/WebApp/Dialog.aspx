@@ -1,5 +1,6 @@
 <%@ Page Language="C#" Inherits="WebApp.DialogPage" EnableEventValidation="false" %>
 <%@ Register Assembly="DevExpress.ExpressApp.Web.v9.1" Namespace="DevExpress.ExpressApp.Web.Templates.ActionContainers" TagPrefix="xaf" %>
+<%@ Register Assembly="WebApp" Namespace="WebApp" TagPrefix="app" %>
 <!DOCTYPE html>
 <html>
 <head><title>WebApp</title></head>
@@ -14,9 +15,11 @@
 		<xaf:WebActionContainer ContainerId="Tools" />
 	</xaf:ActionContainerHolder>
 	<asp:PlaceHolder ID="ViewSite" runat="server" />
-	<xaf:ActionContainerHolder ID="PopupActions" runat="server" ContainerStyle="Buttons" Orientation="Horizontal">
-		<xaf:WebActionContainer ContainerId="PopupActions" />
-	</xaf:ActionContainerHolder>
+	<app:ContainerSite ID="PopupActionsSite" runat="server">
+		<xaf:ActionContainerHolder ID="PopupActions" runat="server" ContainerStyle="Buttons" Orientation="Horizontal">
+			<xaf:WebActionContainer ContainerId="PopupActions" />
+		</xaf:ActionContainerHolder>
+	</app:ContainerSite>
 </form>
 </body>
 </html>

@@ -129,3 +129,11 @@ namespace WebApp {
 		}
 	}
 }
+namespace WebApp {
+	/// <summary>
+	/// A panel that is a naming container, so that two action container holders of one page
+	/// keep their inner controls' IDs apart.
+	/// </summary>
+	public class ContainerSite : Panel, INamingContainer {
+	}
+}

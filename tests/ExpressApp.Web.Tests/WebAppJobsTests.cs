@@ -91,5 +91,45 @@ namespace ExpressApp.Web.Tests {
 			client.Get("Default.aspx?ViewID=Contact_ListView");
 			Assert.DoesNotContain(name, client.Text);
 		}
+		[Fact]
+		public void PopupWindowOfTheLookupCreatesAnObject() {
+			string title = Unique("Popup");
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			string dialog = Regex.Match(client.Html, "xafShowPopup\\(&#39;([^&]*)&#39;").Groups[1].Value;
+			client.Get(dialog);
+			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
+			client.PostBack("PopupActionsSite$DialogOK", "", "Title_Edit", title);
+			Assert.Contains("xafClosePopup();", client.Html);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			Assert.Contains(title, client.Text);
+		}
+		[Fact]
+		public void NextAndPreviousRecordMoveBetweenObjects() {
+			string first = Unique("G"), second = Unique("H");
+			Client client;
+			NewContact(out client, "Name_Edit", first);
+			NewContact(out client, "Name_Edit", second);
+			client.PostBack("PreviousObject", "");
+			Assert.Contains("value=\"" + first + "\"", client.Html);
+			client.PostBack("NextObject", "");
+			Assert.Contains("value=\"" + second + "\"", client.Html);
+		}
+	}
+	public class EmptySiteTests : IClassFixture<SiteHost> {
+		readonly SiteHost host;
+		public EmptySiteTests(SiteHost host) {
+			this.host = host;
+		}
+		[Fact]
+		public void LookupWithNoObjectsOffersOnlyTheEmptyValue() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Match select = Regex.Match(client.Html, "<select name=\"Department_Edit\\$Select\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
+			Assert.Single(Regex.Matches(select.Groups[1].Value, "<option"));
+			Assert.Contains(">N/A</option>", select.Groups[1].Value);
+		}
 	}
 }

@@ -159,10 +159,12 @@ namespace DevExpress.ExpressApp.SystemModule {
 		protected override void OnActivated() {
 			base.OnActivated();
 			View.CurrentObjectChanged += View_CurrentObjectChanged;
+			View.ObjectSpace.Committed += View_CurrentObjectChanged;
 			UpdateEnabled();
 		}
 		protected override void OnDeactivating() {
 			View.CurrentObjectChanged -= View_CurrentObjectChanged;
+			View.ObjectSpace.Committed -= View_CurrentObjectChanged;
 			base.OnDeactivating();
 		}
 		public SimpleAction PreviousObjectAction {
