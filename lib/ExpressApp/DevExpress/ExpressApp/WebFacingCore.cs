@@ -101,49 +101,6 @@ namespace DevExpress.ExpressApp.Security {
 		public static bool IsLogoffEnabled { get; set; }
 	}
 }
-namespace DevExpress.ExpressApp {
-	/// <summary>
-	/// The logon window's Accept (log on) and Cancel actions.
-	/// </summary>
-	public class LogonController : WindowController {
-		readonly DevExpress.ExpressApp.Actions.SimpleAction acceptAction;
-		readonly DevExpress.ExpressApp.Actions.SimpleAction cancelAction;
-		public LogonController() {
-			acceptAction = new DevExpress.ExpressApp.Actions.SimpleAction(this, "Logon", DevExpress.Persistent.Base.PredefinedCategory.PopupActions);
-			acceptAction.Caption = "Log On";
-			cancelAction = new DevExpress.ExpressApp.Actions.SimpleAction(this, "Cancel", DevExpress.Persistent.Base.PredefinedCategory.PopupActions);
-			cancelAction.Caption = "Cancel";
-		}
-		public DevExpress.ExpressApp.Actions.SimpleAction AcceptAction {
-			get { return acceptAction; }
-		}
-		public DevExpress.ExpressApp.Actions.SimpleAction CancelAction {
-			get { return cancelAction; }
-		}
-		public static readonly TemplateContext LogonWindowContext = new TemplateContext("LogonWindowContext");
-		/// <summary>
-		/// Active only in the logon window.
-		/// </summary>
-		protected override void OnFrameAssigned() {
-			base.OnFrameAssigned();
-			Active.SetItemValue("Logon window", ((Controller)this).Frame.Context == LogonWindowContext);
-		}
-		protected virtual void WindowViewChanged() {
-		}
-		void Window_ViewChanged(object sender, EventArgs e) {
-			WindowViewChanged();
-		}
-		protected override void OnActivated() {
-			base.OnActivated();
-			Window.ViewChanged += Window_ViewChanged;
-			WindowViewChanged();
-		}
-		protected override void OnDeactivating() {
-			Window.ViewChanged -= Window_ViewChanged;
-			base.OnDeactivating();
-		}
-	}
-}
 namespace DevExpress.ExpressApp.Core.Design {
 	/// <summary>
 	/// Edits an action container's ID in a property grid as plain text.

@@ -6,12 +6,7 @@ using DevExpress.Persistent.Base;
 
 namespace DevExpress.ExpressApp.Actions {
 	public class SimpleActionExecuteEventArgs : ActionBaseEventArgs {
-		private readonly ShowViewParameters showViewParameters = new ShowViewParameters();
 		public SimpleActionExecuteEventArgs(ActionBase action) : base(action) { }
-		// A view a handler puts here is shown after the execution.
-		public ShowViewParameters ShowViewParameters {
-			get { return showViewParameters; }
-		}
 	}
 	public delegate void SimpleActionExecuteEventHandler(object sender, SimpleActionExecuteEventArgs e);
 	public class SimpleAction : ActionBase {
@@ -22,13 +17,11 @@ namespace DevExpress.ExpressApp.Actions {
 		public event SimpleActionExecuteEventHandler Execute;
 		public bool DoExecute() {
 			return ExecuteCore(delegate {
+				SimpleActionExecuteEventArgs args = new SimpleActionExecuteEventArgs(this);
 				if(Execute != null) {
-					SimpleActionExecuteEventArgs args = new SimpleActionExecuteEventArgs(this);
 					Execute(this, args);
-					if(args.ShowViewParameters.CreatedView != null && Application != null) {
-						Application.ShowView(args.ShowViewParameters, Controller != null ? Controller.Frame : null);
-					}
 				}
+				ShowCreatedView(args);
 			});
 		}
 	}
@@ -42,7 +35,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 	}
 	public delegate void ParametrizedActionExecuteEventHandler(object sender, ParametrizedActionExecuteEventArgs e);
-	public partial class ParametrizedAction : ActionBase {
+	public class ParametrizedAction : ActionBase {
 		private Type valueType = typeof(string);
 		private object value;
 		public ParametrizedAction() { }
@@ -56,13 +49,19 @@ namespace DevExpress.ExpressApp.Actions {
 			get { return valueType; }
 			set { valueType = value; }
 		}
+		public event EventHandler ValueChanged;
 		public object Value {
 			get { return value; }
 			set {
 				this.value = value;
 				OnChanged(ActionChangedType.Value);
+				if(ValueChanged != null) {
+					ValueChanged(this, EventArgs.Empty);
+				}
 			}
 		}
+		// The caption of the button beside the box.
+		public string ShortCaption { get; set; }
 		public string NullValuePrompt { get; set; }
 		// The text or value a user typed, converted to ValueType.
 		public bool DoExecute(object parameterValue) {
@@ -72,9 +71,11 @@ namespace DevExpress.ExpressApp.Actions {
 			}
 			Value = converted;
 			return ExecuteCore(delegate {
+				ParametrizedActionExecuteEventArgs args = new ParametrizedActionExecuteEventArgs(this, converted);
 				if(Execute != null) {
-					Execute(this, new ParametrizedActionExecuteEventArgs(this, converted));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 	}
@@ -160,6 +161,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 	}
 	public enum EmptyItemsBehavior { None, Disable, Deactivate }
+	public enum ChoiceActionItemHierarchyType { Flat, Tree }
 	public abstract class ChoiceActionBase : ActionBase {
 		public const string EmptyItemsKey = "No items";
 		private readonly ChoiceActionItemCollection items = new ChoiceActionItemCollection();
@@ -168,6 +170,9 @@ namespace DevExpress.ExpressApp.Actions {
 			items.CollectionChanged += delegate {
 				UpdateEmptyItemsState();
 				OnChanged(ActionChangedType.Items);
+				if(ItemsChanged != null) {
+					ItemsChanged(this, EventArgs.Empty);
+				}
 			};
 		}
 		protected ChoiceActionBase(IContainer container) : this() {
@@ -192,6 +197,8 @@ namespace DevExpress.ExpressApp.Actions {
 				Enabled[EmptyItemsKey] = items.Count > 0;
 			}
 		}
+		public event EventHandler ItemsChanged;
+		public ChoiceActionItemHierarchyType ItemHierarchyType { get; set; }
 		public ChoiceActionItemCollection Items {
 			get { return items; }
 		}
@@ -214,7 +221,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 	}
 	public delegate void SingleChoiceActionExecuteEventHandler(object sender, SingleChoiceActionExecuteEventArgs e);
-	public partial class SingleChoiceAction : ChoiceActionBase {
+	public class SingleChoiceAction : ChoiceActionBase {
 		private ChoiceActionItem selectedItem;
 		private SingleChoiceActionItemType itemType = SingleChoiceActionItemType.ItemIsOperation;
 		public SingleChoiceAction() { }
@@ -245,13 +252,15 @@ namespace DevExpress.ExpressApp.Actions {
 				if(itemType == SingleChoiceActionItemType.ItemIsMode) {
 					SelectedItem = item;
 				}
+				SingleChoiceActionExecuteEventArgs args = new SingleChoiceActionExecuteEventArgs(this, item);
 				if(Execute != null) {
-					Execute(this, new SingleChoiceActionExecuteEventArgs(this, item));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 	}
-	public partial class CustomizePopupWindowParamsEventArgs : EventArgs {
+	public class CustomizePopupWindowParamsEventArgs : EventArgs {
 		private readonly XafApplication application;
 		public CustomizePopupWindowParamsEventArgs(XafApplication application) {
 			this.application = application;
@@ -261,6 +270,7 @@ namespace DevExpress.ExpressApp.Actions {
 		}
 		public View View { get; set; }
 		public bool IsSizeable { get; set; }
+		public SystemModule.DialogController DialogController { get; set; }
 	}
 	public delegate void CustomizePopupWindowParamsEventHandler(object sender, CustomizePopupWindowParamsEventArgs e);
 	public class PopupWindowShowActionExecuteEventArgs : ActionBaseEventArgs {
@@ -277,13 +287,16 @@ namespace DevExpress.ExpressApp.Actions {
 	}
 	public delegate void PopupWindowShowActionExecuteEventHandler(object sender, PopupWindowShowActionExecuteEventArgs e);
 	// Shows a view in a popup window; Execute runs when the user accepts it.
-	public partial class PopupWindowShowAction : ActionBase {
+	public class PopupWindowShowAction : ActionBase {
 		public PopupWindowShowAction() { }
 		public PopupWindowShowAction(IContainer container) : base(container) { }
 		public PopupWindowShowAction(Controller owner, string id, string category) : base(owner, id, category) { }
 		public PopupWindowShowAction(Controller owner, string id, PredefinedCategory category) : base(owner, id, category) { }
 		public event CustomizePopupWindowParamsEventHandler CustomizePopupWindowParams;
 		public event PopupWindowShowActionExecuteEventHandler Execute;
+		// The popup's OK and Cancel captions; the dialog's own when empty.
+		public string AcceptButtonCaption { get; set; }
+		public string CancelButtonCaption { get; set; }
 		public event EventHandler Cancel;
 		public CustomizePopupWindowParamsEventArgs GetPopupWindowParams() {
 			CustomizePopupWindowParamsEventArgs args = new CustomizePopupWindowParamsEventArgs(Application);
@@ -296,14 +309,16 @@ namespace DevExpress.ExpressApp.Actions {
 		public void ShowPopupWindow() {
 			CustomizePopupWindowParamsEventArgs args = GetPopupWindowParams();
 			if(Application != null && args.View != null) {
-				Application.ShowPopupWindow(this, args.View);
+				Application.ShowPopupWindow(this, args);
 			}
 		}
 		public bool DoExecute(Window popupWindow) {
 			return ExecuteCore(delegate {
+				PopupWindowShowActionExecuteEventArgs args = new PopupWindowShowActionExecuteEventArgs(this, popupWindow);
 				if(Execute != null) {
-					Execute(this, new PopupWindowShowActionExecuteEventArgs(this, popupWindow));
+					Execute(this, args);
 				}
+				ShowCreatedView(args);
 			});
 		}
 		public void DoCancel() {

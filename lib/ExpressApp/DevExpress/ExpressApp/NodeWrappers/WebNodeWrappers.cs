@@ -53,9 +53,6 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 		}
 	}
 	public partial class ListViewInfoNodeWrapper {
-		public ColumnsInfoNodeWrapper Columns {
-			get { return new ColumnsInfoNodeWrapper(Node.GetChildNode("Columns")); }
-		}
 		public bool IsFooterVisible {
 			get { return Node.GetAttributeBoolValue("IsFooterVisible", false); }
 		}
@@ -63,11 +60,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			return wrapper == null ? null : wrapper.Node;
 		}
 	}
-	public class ColumnInfoNodeWrapper : NodeWrapper {
-		public ColumnInfoNodeWrapper(DictionaryNode node) : base(node) { }
-		public string PropertyName {
-			get { return Node.GetAttributeValue("PropertyName"); }
-		}
+	public partial class ColumnInfoNodeWrapper {
 		public string LookupPropertyName {
 			get { return Node.GetAttributeValue("LookupProperty"); }
 		}
@@ -112,11 +105,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return !String.IsNullOrEmpty(ImageForFalse) && !String.IsNullOrEmpty(ImageForTrue); }
 		}
 	}
-	public class ColumnsInfoNodeWrapper : NodeWrapper {
-		public ColumnsInfoNodeWrapper(DictionaryNode node) : base(node) { }
-		public IList<ColumnInfoNodeWrapper> Items {
-			get { return GetChildWrappers<ColumnInfoNodeWrapper>("ColumnInfo"); }
-		}
+	public partial class ColumnsInfoNodeWrapper {
 		/// <summary>
 		/// The shown columns (Index 0 or more) in Index order.
 		/// </summary>
@@ -130,12 +119,6 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 				});
 				return result;
 			}
-		}
-		public ColumnInfoNodeWrapper FindColumnInfo(string propertyName) {
-			foreach(ColumnInfoNodeWrapper item in Items)
-				if(item.PropertyName == propertyName)
-					return item;
-			return null;
 		}
 	}
 	public class DetailViewItemInfoNodeWrapper : NodeWrapper {

@@ -9,10 +9,6 @@ namespace DevExpress.ExpressApp.Templates {
 		ReadOnlyCollection<ActionBase> Actions { get; }
 		void Register(ActionBase action);
 	}
-	// A container that keeps its actions between registrations and so is emptied first.
-	public interface ISupportClearActions {
-		void Clear();
-	}
 	public interface IFrameTemplate {
 		IActionContainer DefaultContainer { get; }
 		ICollection<IActionContainer> GetContainers();
@@ -34,10 +30,6 @@ namespace DevExpress.ExpressApp.Templates {
 	public interface ISupportViewControlAdding {
 		event EventHandler ViewControlAdding;
 	}
-	public interface ISupportUpdate {
-		void BeginUpdate();
-		void EndUpdate();
-	}
 }
 namespace DevExpress.ExpressApp {
 	public struct TemplateContext {
@@ -48,6 +40,7 @@ namespace DevExpress.ExpressApp {
 		public static readonly TemplateContext LookupWindow = new TemplateContext("LookupWindowContext");
 		public static readonly TemplateContext LookupControl = new TemplateContext("LookupControlContext");
 		public static readonly TemplateContext NestedFrame = new TemplateContext("NestedFrameContext");
+		public static readonly TemplateContext LogonWindow = new TemplateContext("LogonWindowContext");
 		private readonly string name;
 		public TemplateContext(string name) {
 			this.name = name;
@@ -79,6 +72,10 @@ namespace DevExpress.ExpressApp.Templates {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
+	public interface ISupportUpdate {
+		void BeginUpdate();
+		void EndUpdate();
+	}
 	public class ViewChangingEventArgs : EventArgs {
 		private readonly View view;
 		public ViewChangingEventArgs(View view) {
@@ -176,11 +173,6 @@ namespace DevExpress.ExpressApp {
 				return;
 			}
 			ICollection<IActionContainer> containers = template.GetContainers();
-			foreach(IActionContainer container in containers) {
-				if(container is ISupportClearActions) {
-					((ISupportClearActions)container).Clear();
-				}
-			}
 			DictionaryNode containersNode = application != null && application.Model != null
 				? application.Model.RootNode.FindChildNodeByPath(@"ActionDesign\ActionContainers") as DictionaryNode : null;
 			foreach(ActionBase action in Actions) {

@@ -22,7 +22,7 @@ namespace DevExpress.Persistent.Base {
 			get { return groupName; }
 		}
 	}
-	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = true)]
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface | AttributeTargets.Field, Inherited = true)]
 	public class ImageNameAttribute : Attribute {
 		private readonly string imageName;
 		public ImageNameAttribute(string imageName) {
@@ -67,5 +67,17 @@ namespace DevExpress.Persistent.Base {
 		public string Value {
 			get { return value; }
 		}
+	}
+}
+namespace DevExpress.Persistent.Base {
+	// A business class method offered as an action on the class's views.
+	[AttributeUsage(AttributeTargets.Method, Inherited = true)]
+	public class ActionAttribute : Attribute {
+		public ActionAttribute() { }
+		public string Caption { get; set; }
+		public string ToolTip { get; set; }
+		public string ImageName { get; set; }
+		public string ConfirmationMessage { get; set; }
+		public string Category { get; set; }
 	}
 }
