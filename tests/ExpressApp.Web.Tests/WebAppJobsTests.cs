@@ -102,8 +102,9 @@ namespace ExpressApp.Web.Tests {
 			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
 			client.PostBack("PopupActionsSite$DialogOK", "", "Title_Edit", title);
 			Assert.Contains("xafClosePopup();", client.Html);
-			client.Get("Default.aspx?ViewID=Department_ListView");
-			Assert.Contains(title, client.Text);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Assert.Contains(">" + title + "</option>", client.Html);
 		}
 		[Fact]
 		public void NextAndPreviousRecordMoveBetweenObjects() {
@@ -119,6 +120,42 @@ namespace ExpressApp.Web.Tests {
 			Assert.NotEqual(opened, next);
 			client.PostBack("PreviousObject", "");
 			Assert.Contains("value=\"" + opened + "\" name=\"Name_Edit\"", client.Html);
+		}
+		Client DepartmentsGrid(params string[] titles) {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			foreach(string title in titles) {
+				client.ClickMenuItem("New_Menu", "Department");
+				client.PostBack("Save", "", "Title_Edit", title);
+			}
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			return client;
+		}
+		[Fact]
+		public void GridSelectionEnablesTheSelectionActionsAndARowClickOpensTheObject() {
+			string title = Unique("Sel");
+			Client client = DepartmentsGrid(title);
+			Assert.Matches("<button id=\"Delete_B\"[^>]*disabled", client.Html);
+			string key = Regex.Match(client.Html, "name=\"Grid\\$Sel\" value=\"([^\"]*)\"").Groups[1].Value;
+			client.PostBack("", "", "Grid$Sel", key);
+			Assert.DoesNotMatch("<button id=\"Delete_B\"[^>]*disabled", client.Html);
+			Assert.Matches("name=\"Grid\\$Sel\" value=\"" + key + "\"[^>]*checked", client.Html);
+			client.PostBack("Grid", "ROWCLICK|0");
+			Assert.Contains("name=\"Title_Edit\"", client.Html);
+		}
+		[Fact]
+		public void GridPagesSortsAndAPagePastTheEndShowsTheLastPage() {
+			Client client = DepartmentsGrid(Unique("P"), Unique("Q"), Unique("R"));
+			int rows = Regex.Matches(client.Html, "class=\"dxgvDataRow").Count;
+			Assert.Equal(2, rows);
+			client.PostBack("Grid", "PAGE|999");
+			int current = int.Parse(Regex.Match(client.Html, "dxgvCurrentPage\">(\\d+)<").Groups[1].Value);
+			foreach(Match page in Regex.Matches(client.Html, "&#39;PAGE\\|(\\d+)&#39;\\)\">\\d+<"))
+				Assert.True(int.Parse(page.Groups[1].Value) + 1 < current, "the current page is the last one");
+			Assert.True(Regex.Matches(client.Html, "class=\"dxgvDataRow").Count > 0, "the last page has rows");
+			client.PostBack("Grid", "SORT|Title");
+			client.PostBack("Grid", "SORT|Title");
+			Assert.Contains("&#9660;", client.Html);
 		}
 	}
 	public class EmptySiteTests : IClassFixture<SiteHost> {

@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.NodeWrappers;
+using DevExpress.ExpressApp.Web.TestScripts;
+
+namespace DevExpress.ExpressApp.Web.Editors.ASPx {
+	/// <summary>
+	/// A list view's grid on the suite's grid control: a column per shown model column (with the
+	/// data item templates of the member's type), sorting and paging by the grid, a check box per
+	/// row to select it, and a row click that opens the object.
+	/// </summary>
+	public class ASPxGridListEditor : ListEditor, IComplexListEditor, ITestable {
+		CollectionSourceBase collectionSource;
+		ASPxGridControl grid;
+		object focusedObject;
+		public ASPxGridListEditor(DictionaryNode info) : base(info) { }
+		public void Setup(CollectionSourceBase collectionSource, XafApplication application) {
+			this.collectionSource = collectionSource;
+		}
+		public ASPxGridControl Grid {
+			get { return grid; }
+		}
+		protected override object CreateControlsCore() {
+			grid = new ASPxGridControl();
+			grid.ID = "Grid";
+			grid.ShowSelectCheckbox = true;
+			grid.SettingsPager.PageSize = Info.GetAttributeIntValue("PageSize", 10);
+			if(collectionSource.ObjectTypeInfo.KeyMember != null) {
+				grid.KeyFieldName = collectionSource.ObjectTypeInfo.KeyMember.Name;
+			}
+			foreach(ColumnInfoNodeWrapper columnInfo in Model.Columns.SortedItems) {
+				GridViewDataTextColumnWithInfo column = new GridViewDataTextColumnWithInfo(columnInfo, new ASPxGridViewDefaultColumnTemplatesFactory(columnInfo, collectionSource));
+				grid.Columns.Add(column);
+				column.ApplyInfo();
+			}
+			grid.ClientSideEvents.RowClick = "function(s, e) { e.processOnServer = true; }";
+			grid.SelectionChanged += Grid_SelectionChanged;
+			grid.RowClick += Grid_RowClick;
+			return grid;
+		}
+		void Grid_SelectionChanged(object sender, EventArgs e) {
+			OnSelectionChanged();
+		}
+		void Grid_RowClick(object sender, RowClickEventArgs e) {
+			string argument = e.Args ?? string.Empty;
+			if(argument.StartsWith("ROWCLICK|", StringComparison.Ordinal)) {
+				FocusedObject = grid.GetRow(Int32.Parse(argument.Substring(9), System.Globalization.CultureInfo.InvariantCulture));
+				OnProcessSelectedItem();
+				e.Handled = true;
+			}
+		}
+		protected override void AssignDataSourceToControl(IList dataSource) {
+			if(grid != null) {
+				grid.DataSource = dataSource;
+			}
+		}
+		public override object FocusedObject {
+			get { return focusedObject; }
+			set {
+				if(focusedObject != value) {
+					focusedObject = value;
+					OnFocusedObjectChanged();
+				}
+			}
+		}
+		public override IList GetSelectedObjects() {
+			List<object> result = new List<object>();
+			if(grid != null) {
+				for(int i = 0; i < grid.VisibleRowCount; i++) {
+					if(grid.Selection.IsRowSelected(i)) {
+						result.Add(grid.GetRow(i));
+					}
+				}
+			}
+			return result;
+		}
+		public override void Refresh() {
+			if(grid != null) {
+				grid.DataBind();
+			}
+		}
+		public override void BreakLinksToControls() {
+			if(grid != null) {
+				grid.SelectionChanged -= Grid_SelectionChanged;
+				grid.RowClick -= Grid_RowClick;
+				grid = null;
+			}
+			base.BreakLinksToControls();
+		}
+		public string TestCaption {
+			get { return Name; }
+		}
+		public string ClientId {
+			get { return grid != null ? grid.ClientID : null; }
+		}
+		public IJScriptTestControl TestControl {
+			get { return new JSGridEditorTestControl(); }
+		}
+	}
+}
