@@ -16,6 +16,8 @@
 		<xaf:WebActionContainer ContainerId="RecordsNavigation" />
 		<xaf:WebActionContainer ContainerId="OpenObject" />
 		<xaf:WebActionContainer ContainerId="View" />
+		<xaf:WebActionContainer ContainerId="Search" />
+		<xaf:WebActionContainer ContainerId="Filters" />
 		<xaf:WebActionContainer ContainerId="Tools" />
 	</xaf:ActionContainerHolder>
 	<asp:PlaceHolder ID="ViewSite" runat="server" />

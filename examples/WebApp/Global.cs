@@ -21,6 +21,7 @@ namespace WebApp {
 			application.ApplicationName = "WebApp";
 			application.Modules.Add(new SystemAspNetModule());
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
+			application.Modules.Add(new WebAppModule());
 			application.DataStore = dataStore;
 			string diffsFile = Path.Combine(siteFolder, "Model.xafml");
 			if(File.Exists(diffsFile)) {

@@ -157,6 +157,22 @@ namespace ExpressApp.Web.Tests {
 			client.PostBack("Grid", "SORT|Title");
 			Assert.Contains("&#9660;", client.Html);
 		}
+		[Fact]
+		public void ParametrizedBoxAndChoiceComboRunTheirActions() {
+			string person = Unique("Pers"), company = Unique("Comp");
+			Client client;
+			NewContact(out client, "Name_Edit", person, "Kind_Edit", "Person");
+			NewContact(out client, "Name_Edit", company, "Kind_Edit", "Company");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.PostBack("ParametrizedActionControl_FindContact$Button", "", "ParametrizedActionControl_FindContact$Editor", company);
+			Assert.Contains(company, client.Text);
+			Assert.DoesNotContain(person, client.Text);
+			client.PostBack("ParametrizedActionControl_FindContact$Button", "", "ParametrizedActionControl_FindContact$Editor", "");
+			string personIndex = Regex.Match(client.Html, "<option value=\"(\\d+)\"[^>]*>\\s*Person\\s*</option>").Groups[1].Value;
+			client.PostBack("ContactKind", "", "ContactKind", personIndex);
+			Assert.Contains(person, client.Text);
+			Assert.DoesNotContain(company, client.Text);
+		}
 	}
 	public class EmptySiteTests : IClassFixture<SiteHost> {
 		readonly SiteHost host;
