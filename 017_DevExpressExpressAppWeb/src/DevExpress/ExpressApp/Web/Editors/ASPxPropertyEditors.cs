@@ -289,6 +289,7 @@ namespace DevExpress.ExpressApp.Web {
 			frame = application.CreateNestedFrame(TemplateContext.NestedFrame);
 			frame.SetView(listView);
 			NestedFrameTemplate template = new NestedFrameTemplate(frame);
+			template.ID = "Frame";
 			frame.SetTemplate(template);
 			result.Controls.Add(template);
 			return result;
