@@ -173,6 +173,24 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains(person, client.Text);
 			Assert.DoesNotContain(company, client.Text);
 		}
+		[Fact]
+		public void LinkAddsAnExistingObjectToTheNestedListThroughItsPopup() {
+			string name = Unique("L"), title = Unique("Link");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.ClickMenuItem("New_Menu", "Department");
+			client.PostBack("Save", "", "Title_Edit", title);
+			client.PostBack("Frame$Link", "");
+			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)").Groups[1].Value);
+			Match row = Regex.Match(client.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
+			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
+			client.PostBack("PopupActionsSite$DialogOK", "");
+			Assert.Contains("xafClosePopup();", client.Html);
+			client.Get("Default.aspx");
+			Assert.Contains(title, client.Text);
+			Assert.Contains(name, client.Text);
+		}
 	}
 	public class EmptySiteTests : IClassFixture<SiteHost> {
 		readonly SiteHost host;

@@ -25,6 +25,14 @@ namespace DevExpress.ExpressApp.Web {
 			viewSite.ID = "View";
 			Controls.Add(viewSite);
 		}
+		/// <summary>
+		/// The toolbar's controls are made when the frame's controls are, so that a postback finds
+		/// its buttons.
+		/// </summary>
+		protected override void OnInit(EventArgs e) {
+			base.OnInit(e);
+			holder.FindControl("ContainerControl");
+		}
 		public IActionContainer DefaultContainer {
 			get { return toolbar; }
 		}
