@@ -1,6 +1,5 @@
 <%@ Page Language="C#" Inherits="WebApp.DialogPage" EnableEventValidation="false" %>
 <%@ Register Assembly="DevExpress.ExpressApp.Web.v9.1" Namespace="DevExpress.ExpressApp.Web.Templates.ActionContainers" TagPrefix="xaf" %>
-<%@ Register Assembly="WebApp" Namespace="WebApp" TagPrefix="app" %>
 <!DOCTYPE html>
 <html>
 <head><title>WebApp</title></head>
@@ -15,11 +14,7 @@
 		<xaf:WebActionContainer ContainerId="Tools" />
 	</xaf:ActionContainerHolder>
 	<asp:PlaceHolder ID="ViewSite" runat="server" />
-	<app:ContainerSite ID="PopupActionsSite" runat="server">
-		<xaf:ActionContainerHolder ID="PopupActions" runat="server" ContainerStyle="Buttons" Orientation="Horizontal">
-			<xaf:WebActionContainer ContainerId="PopupActions" />
-		</xaf:ActionContainerHolder>
-	</app:ContainerSite>
+	<xaf:WebActionContainer ID="PopupActions" runat="server" ContainerId="PopupActions" ContainerStyle="Buttons" Orientation="Horizontal" />
 </form>
 </body>
 </html>

@@ -96,7 +96,7 @@ namespace WebApp {
 	/// </summary>
 	public class DialogPage : WindowPage {
 		protected ActionContainerHolder Toolbar;
-		protected ActionContainerHolder PopupActions;
+		protected WebActionContainer PopupActions;
 		PopupWindow window;
 		protected override WebWindow GetWindow() {
 			WebApplication application = WebApplication.Instance;
@@ -127,13 +127,5 @@ namespace WebApp {
 				PopupActions.Visible = false;
 			}
 		}
-	}
-}
-namespace WebApp {
-	/// <summary>
-	/// A panel that is a naming container, so that two action container holders of one page
-	/// keep their inner controls' IDs apart.
-	/// </summary>
-	public class ContainerSite : Panel, INamingContainer {
 	}
 }

@@ -100,7 +100,8 @@ namespace ExpressApp.Web.Tests {
 			string dialog = Regex.Match(client.Html, "xafShowPopup\\(&#39;([^&]*)&#39;").Groups[1].Value;
 			client.Get(dialog);
 			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
-			client.PostBack("PopupActionsSite$DialogOK", "", "Title_Edit", title);
+			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", client.Html);
+			client.PostBack("PopupActions$DialogOK", "", "Title_Edit", title);
 			Assert.Contains("xafClosePopup();", client.Html);
 			client.Get("Default.aspx?ViewID=Contact_ListView");
 			client.ClickMenuItem("New_Menu", "Contact");
@@ -185,7 +186,7 @@ namespace ExpressApp.Web.Tests {
 			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)").Groups[1].Value);
 			Match row = Regex.Match(client.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
 			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
-			client.PostBack("PopupActionsSite$DialogOK", "");
+			client.PostBack("PopupActions$DialogOK", "");
 			Assert.Contains("xafClosePopup();", client.Html);
 			client.Get("Default.aspx");
 			Assert.Contains(title, client.Text);

@@ -185,6 +185,8 @@ namespace DevExpress.ExpressApp.Web {
 			List<Controller> controllers = application.CreateControllers();
 			controllers.RemoveAll(delegate(Controller controller) { return controller is DialogController; });
 			if(dialog != null) {
+				dialog.AcceptAction.ActionMeaning = ActionMeaning.Accept;
+				dialog.CancelAction.ActionMeaning = ActionMeaning.Cancel;
 				dialog.PopupAction = action;
 				if(action != null) {
 					if(!string.IsNullOrEmpty(action.AcceptButtonCaption)) {
