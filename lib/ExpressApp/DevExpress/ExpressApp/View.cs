@@ -26,7 +26,7 @@ namespace DevExpress.ExpressApp {
 		public event EventHandler ControlsCreated;
 		public event EventHandler CurrentObjectChanged;
 		public event EventHandler SelectionChanged;
-		public event EventHandler Disposing;
+		public event System.ComponentModel.CancelEventHandler Disposing;
 		public event EventHandler CaptionChanged;
 		protected abstract object CreateControlsCore();
 		public void CreateControls() {
@@ -110,7 +110,7 @@ namespace DevExpress.ExpressApp {
 				return;
 			}
 			if(Disposing != null) {
-				Disposing(this, EventArgs.Empty);
+				Disposing(this, new System.ComponentModel.CancelEventArgs());
 			}
 			isDisposed = true;
 			DisposeCore();

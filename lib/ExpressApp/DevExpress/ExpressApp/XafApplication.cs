@@ -182,7 +182,7 @@ namespace DevExpress.ExpressApp {
 			return result;
 		}
 		public Window CreateWindow(TemplateContext context, ICollection<Controller> controllers, bool isMain) {
-			return new Window(this, context, controllers != null ? controllers : CreateControllers(), isMain);
+			return CreateWindowCore(context, controllers != null ? controllers : CreateControllers(), isMain);
 		}
 		public Frame CreateNestedFrame(TemplateContext context) {
 			return new Frame(this, context, CreateControllers().ToArray());
@@ -283,6 +283,7 @@ namespace DevExpress.ExpressApp {
 		public ListView CreateListView(DictionaryNode info, CollectionSourceBase collectionSource, bool isRoot) {
 			ListView result = new ListView(collectionSource, CreateListEditorCore(info, collectionSource.ObjectTypeInfo.Type), isRoot, info);
 			result.Application = this;
+			SetupComplexListEditor(result);
 			return result;
 		}
 		public ListView CreateListView(ObjectSpace objectSpace, Type objectType, bool isRoot) {
@@ -306,6 +307,7 @@ namespace DevExpress.ExpressApp {
 			}
 			DetailView result = new DetailView(info, objectSpace, obj, typeInfo, items, CreateLayoutManager(), isRoot);
 			result.Application = this;
+			SetupComplexEditors(result, objectSpace);
 			return result;
 		}
 		// A class outside the model (a diagnostic or other non-persistent object) gets its nodes

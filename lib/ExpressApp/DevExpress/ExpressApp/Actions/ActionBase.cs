@@ -41,7 +41,7 @@ namespace DevExpress.ExpressApp.Actions {
 	// An action: its owner controller registers it, a window's action containers show it while
 	// both its Active and Enabled lists say so, and a click runs its Execute handlers.
 	[ToolboxItem(false), DesignTimeVisible(false)]
-	public abstract class ActionBase : Component {
+	public abstract partial class ActionBase : Component {
 		public const string ControllerActiveKey = "Controller active";
 		private string id;
 		private string caption;
@@ -197,7 +197,8 @@ namespace DevExpress.ExpressApp.Actions {
 			internal set { controller = value; }
 		}
 		public XafApplication Application {
-			get { return controller != null ? controller.Application : null; }
+			get { return application != null ? application : controller != null ? controller.Application : null; }
+			set { application = value; }
 		}
 		// Takes the caption, category, image and tool tip the model gives this action.
 		public virtual void SetInfo(DictionaryNode info) {

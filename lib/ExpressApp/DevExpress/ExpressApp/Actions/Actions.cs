@@ -79,7 +79,7 @@ namespace DevExpress.ExpressApp.Actions {
 			});
 		}
 	}
-	public class ChoiceActionItem {
+	public partial class ChoiceActionItem {
 		private string id;
 		private string caption;
 		private object data;

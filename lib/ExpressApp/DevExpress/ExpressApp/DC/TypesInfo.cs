@@ -24,6 +24,7 @@ namespace DevExpress.ExpressApp.DC {
 		bool IsAggregated { get; }
 		bool IsList { get; }
 		Type ListElementType { get; }
+		bool IsManyToMany { get; }
 		object GetValue(object obj);
 		void SetValue(object obj, object value);
 		T FindAttribute<T>() where T : Attribute;
@@ -169,7 +170,7 @@ namespace DevExpress.ExpressApp.DC {
 			return owner.Name + "." + Name;
 		}
 	}
-	public class TypeInfo : ITypeInfo {
+	public partial class TypeInfo : ITypeInfo {
 		private readonly XafTypesInfo typesInfo;
 		private readonly Type type;
 		private readonly List<Attribute> attributes;
@@ -275,6 +276,9 @@ namespace DevExpress.ExpressApp.DC {
 			}
 		}
 		public IMemberInfo FindMember(string name) {
+			if(name != null && name.IndexOf('.') >= 0) {
+				return FindMemberPath(name);
+			}
 			foreach(IMemberInfo member in Members) {
 				if(member.Name == name) {
 					return member;

@@ -86,7 +86,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return GetChildWrappers<DetailViewInfoNodeWrapper>(DetailViewInfoNodeWrapper.NodeName); }
 		}
 	}
-	public abstract class ViewInfoNodeWrapper : NodeWrapper {
+	public abstract class ViewInfoNodeWrapper : BaseViewInfoNodeWrapper {
 		protected ViewInfoNodeWrapper(DictionaryNode node) : base(node) { }
 		public string Id {
 			get { return Node.GetAttributeValue("ID"); }
@@ -105,7 +105,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			get { return new ColumnsInfoNodeWrapper(Node.GetChildNode(ColumnsInfoNodeWrapper.NodeName)); }
 		}
 	}
-	public class ColumnsInfoNodeWrapper : NodeWrapper {
+	public partial class ColumnsInfoNodeWrapper : NodeWrapper {
 		public const string NodeName = "Columns";
 		public ColumnsInfoNodeWrapper(DictionaryNode node) : base(node) { }
 		public IList<ColumnInfoNodeWrapper> Items {
@@ -116,7 +116,7 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 			return node != null ? new ColumnInfoNodeWrapper(node) : null;
 		}
 	}
-	public class ColumnInfoNodeWrapper : NodeWrapper {
+	public partial class ColumnInfoNodeWrapper : NodeWrapper {
 		public const string NodeName = "ColumnInfo";
 		public ColumnInfoNodeWrapper(DictionaryNode node) : base(node) { }
 		public string PropertyName {

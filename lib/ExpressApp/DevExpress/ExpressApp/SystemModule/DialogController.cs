@@ -35,7 +35,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 		protected override void OnActivated() {
 			base.OnActivated();
-			Active["PopupWindow"] = Window.Context == Templates.TemplateContext.PopupWindow || Window.Context == Templates.TemplateContext.LookupWindow;
+			Active["PopupWindow"] = Window.Context == TemplateContext.PopupWindow || Window.Context == TemplateContext.LookupWindow;
 		}
 		public void Accept() {
 			CancelEventArgs args = new CancelEventArgs();

@@ -186,7 +186,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 	}
 }
-namespace DevExpress.ExpressApp.Security {
+namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
 	// The logon window's accept and cancel actions; accepting closes the logon window, cancelling
 	// exits the application.

@@ -30,6 +30,8 @@ namespace DevExpress.ExpressApp.Templates {
 	public interface ISupportViewControlAdding {
 		event EventHandler ViewControlAdding;
 	}
+}
+namespace DevExpress.ExpressApp {
 	public struct TemplateContext {
 		public static readonly TemplateContext Undefined = new TemplateContext(string.Empty);
 		public static readonly TemplateContext ApplicationWindow = new TemplateContext("ApplicationWindowContext");
@@ -65,6 +67,8 @@ namespace DevExpress.ExpressApp.Templates {
 			return Name;
 		}
 	}
+}
+namespace DevExpress.ExpressApp.Templates {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;

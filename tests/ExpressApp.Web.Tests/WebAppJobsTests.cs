@@ -1,0 +1,211 @@
+using System;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ExpressApp.Web.Tests {
+	public class WebAppJobsTests : IClassFixture<SiteHost> {
+		readonly SiteHost host;
+		public WebAppJobsTests(SiteHost host) {
+			this.host = host;
+		}
+		static string Unique(string prefix) {
+			return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
+		}
+		Client NewContact(out Client client, params string[] fieldValues) {
+			client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			client.PostBack("Save", "", fieldValues);
+			return client;
+		}
+		[Fact]
+		public void ListViewShowsTheObjectsSortsThemAndOpensARow() {
+			string first = Unique("A"), second = Unique("B");
+			Client client;
+			NewContact(out client, "Name_Edit", second);
+			NewContact(out client, "Name_Edit", first);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Contains(first, client.Text);
+			Assert.Contains(second, client.Text);
+			Match header = Regex.Match(client.Html, "testaction=\"Name\" href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;");
+			client.PostBack(header.Groups[1].Value, "");
+			client.PostBack(Regex.Match(client.Html, "testaction=\"Name\" href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value, "");
+			Assert.True(client.Text.IndexOf(second, StringComparison.Ordinal) < client.Text.IndexOf(first, StringComparison.Ordinal), "descending after the second click");
+			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\)");
+			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
+			Assert.Contains("Save", client.Text);
+			Assert.Contains("name=\"Name_Edit\"", client.Html);
+		}
+		[Fact]
+		public void DetailViewEditsEachKindOfProperty() {
+			string name = Unique("C");
+			Client client;
+			NewContact(out client, "Name_Edit", name, "Birthday_Edit", "1/2/1990", "Rank_Edit", "7", "Salary_Edit", "1200.5",
+				"WorkTime_Edit", "08:30:00", "Active_Edit", "on", "Kind_Edit", "Company", "Password_Edit", "secret", "Notes_Edit", "hello");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			string text = client.Text;
+			Assert.Matches(name + " 01/02/1990 00:00:00 7 1200.5 08:30:00 True Company \\*+ ", text);
+			Assert.DoesNotContain("secret", client.Html);
+		}
+		[Fact]
+		public void EditRejectedByAConversionKeepsTheValue() {
+			string name = Unique("D");
+			Client client;
+			NewContact(out client, "Name_Edit", name, "Rank_Edit", "3");
+			client.PostBack("Save", "", "Rank_Edit", "abc");
+			Assert.Contains("The value of 'Rank' is not valid", client.Text);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + " \\S* ?3 ", client.Text);
+		}
+		[Fact]
+		public void LookupPicksARelatedObjectFromTheDropDown() {
+			string title = Unique("Dept");
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.ClickMenuItem("New_Menu", "Department");
+			client.PostBack("Save", "", "Title_Edit", title);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Match option = Regex.Match(client.Html, "<option value=\"(\\d+)\">" + title + "</option>");
+			Assert.True(option.Success);
+			string name = Unique("E");
+			client.PostBack("Save", "", "Name_Edit", name, "Department_Edit$Select", option.Groups[1].Value);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + ".*" + title, client.Text);
+		}
+		[Fact]
+		public void NavigationShowsTheStartupViewAndSwitchesViews() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx");
+			Assert.Contains("<span id=\"ViewCaption\">Contact</span>", client.Html);
+			client.ClickMenuItem("Navigation", "Department");
+			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
+		}
+		[Fact]
+		public void DeleteInADetailViewIsSavedAtOnce() {
+			string name = Unique("F");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.PostBack("Delete", "");
+			client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.DoesNotContain(name, client.Text);
+		}
+		[Fact]
+		public void PopupWindowOfTheLookupCreatesAnObject() {
+			string title = Unique("Popup");
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			string dialog = Regex.Match(client.Html, "xafShowPopup\\(&#39;([^&]*)&#39;").Groups[1].Value;
+			client.Get(dialog);
+			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
+			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", client.Html);
+			client.PostBack("PopupActions$DialogOK", "", "Title_Edit", title);
+			Assert.Contains("xafClosePopup();", client.Html);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Assert.Contains(">" + title + "</option>", client.Html);
+		}
+		[Fact]
+		public void NextAndPreviousRecordMoveBetweenObjects() {
+			Client client;
+			NewContact(out client, "Name_Edit", Unique("G"));
+			NewContact(out client, "Name_Edit", Unique("H"));
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;0&#39;\\)");
+			client.PostBack(row.Groups[1].Value, "0");
+			string opened = Regex.Match(client.Html, "value=\"([^\"]*)\" name=\"Name_Edit\"").Groups[1].Value;
+			client.PostBack("NextObject", "");
+			string next = Regex.Match(client.Html, "value=\"([^\"]*)\" name=\"Name_Edit\"").Groups[1].Value;
+			Assert.NotEqual(opened, next);
+			client.PostBack("PreviousObject", "");
+			Assert.Contains("value=\"" + opened + "\" name=\"Name_Edit\"", client.Html);
+		}
+		Client DepartmentsGrid(params string[] titles) {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			foreach(string title in titles) {
+				client.ClickMenuItem("New_Menu", "Department");
+				client.PostBack("Save", "", "Title_Edit", title);
+			}
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			return client;
+		}
+		[Fact]
+		public void GridSelectionEnablesTheSelectionActionsAndARowClickOpensTheObject() {
+			string title = Unique("Sel");
+			Client client = DepartmentsGrid(title);
+			Assert.Matches("<button id=\"Delete_B\"[^>]*disabled", client.Html);
+			string key = Regex.Match(client.Html, "name=\"Grid\\$Sel\" value=\"([^\"]*)\"").Groups[1].Value;
+			client.PostBack("", "", "Grid$Sel", key);
+			Assert.DoesNotMatch("<button id=\"Delete_B\"[^>]*disabled", client.Html);
+			Assert.Matches("name=\"Grid\\$Sel\" value=\"" + key + "\"[^>]*checked", client.Html);
+			client.PostBack("Grid", "ROWCLICK|0");
+			Assert.Contains("name=\"Title_Edit\"", client.Html);
+		}
+		[Fact]
+		public void GridPagesSortsAndAPagePastTheEndShowsTheLastPage() {
+			Client client = DepartmentsGrid(Unique("P"), Unique("Q"), Unique("R"));
+			int rows = Regex.Matches(client.Html, "class=\"dxgvDataRow").Count;
+			Assert.Equal(2, rows);
+			client.PostBack("Grid", "PAGE|999");
+			int current = int.Parse(Regex.Match(client.Html, "dxgvCurrentPage\">(\\d+)<").Groups[1].Value);
+			foreach(Match page in Regex.Matches(client.Html, "&#39;PAGE\\|(\\d+)&#39;\\)\">\\d+<"))
+				Assert.True(int.Parse(page.Groups[1].Value) + 1 < current, "the current page is the last one");
+			Assert.True(Regex.Matches(client.Html, "class=\"dxgvDataRow").Count > 0, "the last page has rows");
+			client.PostBack("Grid", "SORT|Title");
+			client.PostBack("Grid", "SORT|Title");
+			Assert.Contains("&#9660;", client.Html);
+		}
+		[Fact]
+		public void ParametrizedBoxAndChoiceComboRunTheirActions() {
+			string person = Unique("Pers"), company = Unique("Comp");
+			Client client;
+			NewContact(out client, "Name_Edit", person, "Kind_Edit", "Person");
+			NewContact(out client, "Name_Edit", company, "Kind_Edit", "Company");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.PostBack("ParametrizedActionControl_FindContact$Button", "", "ParametrizedActionControl_FindContact$Editor", company);
+			Assert.Contains(company, client.Text);
+			Assert.DoesNotContain(person, client.Text);
+			client.PostBack("ParametrizedActionControl_FindContact$Button", "", "ParametrizedActionControl_FindContact$Editor", "");
+			string personIndex = Regex.Match(client.Html, "<option value=\"(\\d+)\"[^>]*>\\s*Person\\s*</option>").Groups[1].Value;
+			client.PostBack("ContactKind", "", "ContactKind", personIndex);
+			Assert.Contains(person, client.Text);
+			Assert.DoesNotContain(company, client.Text);
+		}
+		[Fact]
+		public void LinkAddsAnExistingObjectToTheNestedListThroughItsPopup() {
+			string name = Unique("L"), title = Unique("Link");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.ClickMenuItem("New_Menu", "Department");
+			client.PostBack("Save", "", "Title_Edit", title);
+			client.PostBack("Frame$Link", "");
+			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)").Groups[1].Value);
+			Match row = Regex.Match(client.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
+			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
+			client.PostBack("PopupActions$DialogOK", "");
+			Assert.Contains("xafClosePopup();", client.Html);
+			client.Get("Default.aspx");
+			Assert.Contains(title, client.Text);
+			Assert.Contains(name, client.Text);
+		}
+	}
+	public class EmptySiteTests : IClassFixture<SiteHost> {
+		readonly SiteHost host;
+		public EmptySiteTests(SiteHost host) {
+			this.host = host;
+		}
+		[Fact]
+		public void LookupWithNoObjectsOffersOnlyTheEmptyValue() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Match select = Regex.Match(client.Html, "<select name=\"Department_Edit\\$Select\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
+			Assert.Single(Regex.Matches(select.Groups[1].Value, "<option"));
+			Assert.Contains(">N/A</option>", select.Groups[1].Value);
+		}
+	}
+}
