@@ -13,7 +13,6 @@ using DevExpress.ExpressApp.Validation;
 using DevExpress.ExpressApp.Validation.Serialization;
 using DevExpress.ExpressApp.Validation.DiagnosticViews;
 using DevExpress.Persistent.Base;
-using DevExpress.Persistent.Base.General;
 using DevExpress.Persistent.Validation;
 using System.Collections;
 using System.Reflection;

@@ -4,6 +4,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 using DevExpress.Xpo.Metadata.Helpers;
 using DevExpress.ExpressApp.Utils;
+using DevExpress.ExpressApp.DC;
 using System.Collections.Generic;
 
 namespace DevExpress.ExpressApp.Validation {
