@@ -12,6 +12,7 @@ namespace WinApp {
 			WinApplication application = new WinApplication();
 			application.ApplicationName = "WinApp";
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
+			application.Modules.Add(ValidationSupport.CreateModule(application));
 			application.DataStore = new InMemoryDataStore();
 			application.Setup();
 			return application;
