@@ -76,7 +76,7 @@ namespace ExpressApp.Tests {
 			foreach(DevExpress.XtraNavBar.NavBarItem link in form.NavigationBar.Groups[0].ItemLinks) {
 				captions.Add(link.Caption);
 			}
-			Assert.Equal(new string[] { "Department", "Contact" }, captions.ToArray());
+			Assert.Equal(new string[] { "Department", "Contact", "Project", "Project Task" }, captions.ToArray());
 			Assert.Equal("Department_ListView", main.View.Id);
 		}
 		[Fact]
