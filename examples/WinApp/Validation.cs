@@ -5,6 +5,7 @@ using System.ComponentModel;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Validation;
+using DevExpress.ExpressApp.Validation.DiagnosticViews;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
@@ -83,7 +84,8 @@ namespace WinApp.BusinessObjects {
 namespace WinApp {
 	// The host's part of validation (the module brings no controllers for it): the rule set is
 	// built when the application is set up; Save checks the objects the save context selects, and
-	// Delete the selected objects in the delete context; a broken rule cancels the action.
+	// Delete the selected objects in the delete context; a broken rule cancels the action. The
+	// Rules Info diagnostic shows its XML.
 	public static class ValidationSupport {
 		public static Action<string> ShowMessage = delegate(string message) {
 			System.Windows.Forms.MessageBox.Show(message, "Validation");
@@ -91,24 +93,39 @@ namespace WinApp {
 		public static RuleSetValidationResult LastResult { get; private set; }
 		public static ValidationModule CreateModule(XafApplication application) {
 			ValidationModule module = new ValidationModule();
-			List<Controller> attached = new List<Controller>();
+			List<object> attached = new List<object>();
 			application.SetupComplete += delegate { module.InitializeRuleSet(); };
+			// A window's start-up view is shown while its controllers are still being added, so the
+			// window is looked at again once it has its template.
 			application.ViewShown += delegate(object sender, ViewShownEventArgs e) {
-				DetailViewController detailViewController = e.TargetFrame.GetController<DetailViewController>();
-				if(detailViewController != null && !attached.Contains(detailViewController)) {
-					attached.Add(detailViewController);
-					detailViewController.SaveAction.Executing += delegate(object s, CancelEventArgs args) { args.Cancel = !ValidateSave(detailViewController.View); };
-					detailViewController.SaveAndCloseAction.Executing += delegate(object s, CancelEventArgs args) { args.Cancel = !ValidateSave(detailViewController.View); };
-				}
-				DeleteObjectsViewController deleteController = e.TargetFrame.GetController<DeleteObjectsViewController>();
-				if(deleteController != null && !attached.Contains(deleteController)) {
-					attached.Add(deleteController);
-					deleteController.DeleteAction.Executing += delegate(object s, CancelEventArgs args) {
-						args.Cancel = !Validate(new ArrayList(deleteController.View.SelectedObjects), "Delete");
-					};
+				Frame frame = e.TargetFrame;
+				Attach(frame, attached);
+				if(!attached.Contains(frame)) {
+					attached.Add(frame);
+					frame.TemplateChanged += delegate { Attach(frame, attached); };
 				}
 			};
 			return module;
+		}
+		private static void Attach(Frame frame, List<object> attached) {
+			DetailViewController detailViewController = frame.GetController<DetailViewController>();
+			if(detailViewController != null && !attached.Contains(detailViewController)) {
+				attached.Add(detailViewController);
+				detailViewController.SaveAction.Executing += delegate(object s, CancelEventArgs args) { args.Cancel = !ValidateSave(detailViewController.View); };
+				detailViewController.SaveAndCloseAction.Executing += delegate(object s, CancelEventArgs args) { args.Cancel = !ValidateSave(detailViewController.View); };
+			}
+			ShowRulesController rulesController = frame.GetController<ShowRulesController>();
+			if(rulesController != null && !attached.Contains(rulesController)) {
+				attached.Add(rulesController);
+				rulesController.DiagnosticInfoCreated += delegate { ShowMessage(rulesController.LastDiagnosticInfo.GetXml()); };
+			}
+			DeleteObjectsViewController deleteController = frame.GetController<DeleteObjectsViewController>();
+			if(deleteController != null && !attached.Contains(deleteController)) {
+				attached.Add(deleteController);
+				deleteController.DeleteAction.Executing += delegate(object s, CancelEventArgs args) {
+					args.Cancel = !Validate(new ArrayList(deleteController.View.SelectedObjects), "Delete");
+				};
+			}
 		}
 		private static bool ValidateSave(View view) {
 			return Validate(new SaveContextTargetObjectSelector().GetObjectsToValidate(view.ObjectSpace.Session, view.CurrentObject), "Save");

@@ -63,6 +63,13 @@ namespace Validation.Tests {
 			Assert.Equal("AB-1", ((Project)application.CreateObjectSpace().CreateCollection(typeof(Project))[0]).Code);
 		}
 		[Fact]
+		public void RulesInfoShowsTheRulesXml() {
+			Window main = application.ShowMainWindow();
+			((BarSubItem)((IBarManagerHolder)main.Template).BarManager.Items.FindByName("ShowRulesController_DiagnosticInfo")).ItemLinks[0].Item.PerformClick();
+			Assert.Equal(1, messages.Count);
+			Assert.StartsWith("<Rules>", messages[0]);
+		}
+		[Fact]
 		public void DeleteIsRefusedWhileATaskPointsAtTheProject() {
 			ObjectSpace objectSpace = application.CreateObjectSpace();
 			Project project = ProjectsTests.CreateValidProject(objectSpace, "AB-1");
