@@ -8,7 +8,6 @@ namespace DevExpress.ExpressApp.Templates {
 		string ContainerId { get; }
 		ReadOnlyCollection<ActionBase> Actions { get; }
 		void Register(ActionBase action);
-		void Clear();
 	}
 	public interface IFrameTemplate {
 		IActionContainer DefaultContainer { get; }
@@ -31,10 +30,6 @@ namespace DevExpress.ExpressApp.Templates {
 	public interface ISupportViewControlAdding {
 		event EventHandler ViewControlAdding;
 	}
-	public interface ISupportUpdate {
-		void BeginUpdate();
-		void EndUpdate();
-	}
 	public struct TemplateContext {
 		public static readonly TemplateContext Undefined = new TemplateContext(string.Empty);
 		public static readonly TemplateContext ApplicationWindow = new TemplateContext("ApplicationWindowContext");
@@ -43,6 +38,7 @@ namespace DevExpress.ExpressApp.Templates {
 		public static readonly TemplateContext LookupWindow = new TemplateContext("LookupWindowContext");
 		public static readonly TemplateContext LookupControl = new TemplateContext("LookupControlContext");
 		public static readonly TemplateContext NestedFrame = new TemplateContext("NestedFrameContext");
+		public static readonly TemplateContext LogonWindow = new TemplateContext("LogonWindowContext");
 		private readonly string name;
 		public TemplateContext(string name) {
 			this.name = name;
@@ -72,6 +68,10 @@ namespace DevExpress.ExpressApp.Templates {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
+	public interface ISupportUpdate {
+		void BeginUpdate();
+		void EndUpdate();
+	}
 	public class ViewChangingEventArgs : EventArgs {
 		private readonly View view;
 		public ViewChangingEventArgs(View view) {
@@ -169,9 +169,6 @@ namespace DevExpress.ExpressApp {
 				return;
 			}
 			ICollection<IActionContainer> containers = template.GetContainers();
-			foreach(IActionContainer container in containers) {
-				container.Clear();
-			}
 			DictionaryNode containersNode = application != null && application.Model != null
 				? application.Model.RootNode.FindChildNodeByPath(@"ActionDesign\ActionContainers") as DictionaryNode : null;
 			foreach(ActionBase action in Actions) {

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using DevExpress.ExpressApp.DC;
 
 namespace DevExpress.Persistent.Base {
-	// Types by name (full, assembly-qualified or the short name of a loaded business type) and
-	// objects of them.
 	public static class ReflectionHelper {
+		// A type by its full or assembly-qualified name, among the loaded assemblies.
 		public static Type FindType(string typeName) {
 			if(string.IsNullOrEmpty(typeName)) {
 				return null;
@@ -14,17 +13,14 @@ namespace DevExpress.Persistent.Base {
 			if(result != null) {
 				return result;
 			}
-			ITypeInfo typeInfo = XafTypesInfo.Instance.FindTypeInfo(typeName);
-			if(typeInfo != null) {
-				return typeInfo.Type;
-			}
 			foreach(System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
 				result = assembly.GetType(typeName, false);
 				if(result != null) {
 					return result;
 				}
 			}
-			return null;
+			ITypeInfo typeInfo = XafTypesInfo.Instance.FindTypeInfo(typeName);
+			return typeInfo != null ? typeInfo.Type : null;
 		}
 		public static Type GetType(string typeName) {
 			Type result = FindType(typeName);
@@ -46,11 +42,28 @@ namespace DevExpress.Persistent.Base {
 			return typeInfo.Descendants;
 		}
 		public static IEnumerable<ITypeInfo> FindTypeDescendants(IAssemblyInfo assemblyInfo, ITypeInfo typeInfo) {
+			XafTypesInfo.Instance.LoadTypes(assemblyInfo.Assembly);
 			List<ITypeInfo> result = new List<ITypeInfo>();
 			foreach(ITypeInfo descendant in typeInfo.Descendants) {
 				if(descendant.Type.Assembly == assemblyInfo.Assembly) {
 					result.Add(descendant);
 				}
+			}
+			return result;
+		}
+		// The member of a property path ("Department.Title") shown for a type.
+		public static IMemberInfo FindDisplayableMemberDescriptor(ITypeInfo typeInfo, string memberName) {
+			ITypeInfo current = typeInfo;
+			IMemberInfo result = null;
+			foreach(string part in memberName.Split('.')) {
+				if(current == null) {
+					return null;
+				}
+				result = current.FindMember(part);
+				if(result == null) {
+					return null;
+				}
+				current = result.MemberTypeInfo;
 			}
 			return result;
 		}
