@@ -19,6 +19,9 @@ namespace Validation.Tests {
 	// The validation module's jobs, in the example application as its Main starts it.
 	public class ValidationJobsTests : IDisposable {
 		readonly WinApplication application = WinApp.Program.CreateApplication();
+		public ValidationJobsTests() {
+			WinApp.ValidationSupport.ShowMessage = delegate { };
+		}
 		public void Dispose() {
 			application.Dispose();
 		}
@@ -103,9 +106,22 @@ namespace Validation.Tests {
 			Assert.Equal(new object[] { added }, new SaveContextTargetObjectSelector().GetObjectsToValidate(objectSpace.Session, added).ToArray());
 			Assert.Equal(new object[] { stored }, new DeleteContextTargetObjectSelector().GetObjectsToValidate(objectSpace.Session, null).ToArray());
 			NestedUnitOfWork nested = new NestedUnitOfWork(objectSpace.Session);
-			Project first = new Project(nested);
-			new Project(nested);
-			Assert.Equal(new object[] { first }, new SaveContextTargetObjectSelector().GetObjectsToValidate(nested, first).ToArray());
+			Invoice first = new Invoice(nested);
+			first.Address = new InvoiceAddress(nested);
+			new Invoice(nested);
+			Assert.Equal(new object[] { first, first.Address }, new SaveContextTargetObjectSelector().GetObjectsToValidate(nested, first).ToArray());
+		}
+		public class InvoiceAddress : XPObject {
+			public InvoiceAddress(Session session) : base(session) { }
+		}
+		public class Invoice : XPObject {
+			private InvoiceAddress address;
+			public Invoice(Session session) : base(session) { }
+			[Aggregated]
+			public InvoiceAddress Address {
+				get { return address; }
+				set { SetPropertyValue("Address", ref address, value); }
+			}
 		}
 		[Fact]
 		public void RulesInfoGivesTheXmlOfAllRules() {
