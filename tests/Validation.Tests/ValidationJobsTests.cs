@@ -73,13 +73,19 @@ namespace Validation.Tests {
 			};
 			Module.RuleSetInitialized += delegate(object sender, RuleSetInitializedEventArgs e) { raised.Add("initialized"); };
 			RuleNode("Project_Budget_Range").SetAttribute("MaximumValue", "10");
+			DictionaryNode added = RuleNode("Project_Budget_Range").Parent.AddChildNode("RuleRequiredField");
+			added.SetAttribute("ID", "Project_Title_Required");
+			added.SetAttribute("TargetType", typeof(Project).FullName);
+			added.SetAttribute("TargetPropertyName", "Title");
+			added.SetAttribute("TargetContextIDs", "Save");
 			Module.InitializeRuleSet();
-			Assert.Equal(new string[] { "runtime 9", "initialized" }, raised.ToArray());
+			Assert.Equal(new string[] { "runtime 10", "initialized" }, raised.ToArray());
 			ObjectSpace objectSpace = application.CreateObjectSpace();
 			Project project = ProjectsTests.CreateValidProject(objectSpace, "AB-1");
 			project.Budget = 50;
+			project.Title = null;
 			RuleSetValidationResult result = Validator.RuleSet.ValidateTarget(project, (ContextIdentifiers)"Save");
-			Assert.Equal(new string[] { "Project_Budget_Range" }, ProjectsTests.Broken(result));
+			Assert.Equal(new string[] { "Project_Budget_Range", "Project_Title_Required" }, ProjectsTests.Broken(result));
 			Assert.Equal("\"Budget\" must be from 0 to 10.", result.Results.Find(delegate(RuleSetValidationResultItem item) { return item.State == ValidationState.Invalid; }).ErrorMessage);
 		}
 		[Fact]
