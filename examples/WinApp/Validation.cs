@@ -5,7 +5,6 @@ using System.ComponentModel;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Validation;
-using DevExpress.ExpressApp.Validation.DiagnosticViews;
 using DevExpress.Persistent.Base;
 using DevExpress.Persistent.Validation;
 using DevExpress.Xpo;
@@ -84,8 +83,7 @@ namespace WinApp.BusinessObjects {
 namespace WinApp {
 	// The host's part of validation (the module brings no controllers for it): the rule set is
 	// built when the application is set up; Save checks the objects the save context selects, and
-	// Delete the selected objects in the delete context; a broken rule cancels the action. The
-	// Rules Info diagnostic shows its XML.
+	// Delete the selected objects in the delete context; a broken rule cancels the action.
 	public static class ValidationSupport {
 		public static Action<string> ShowMessage = delegate(string message) {
 			System.Windows.Forms.MessageBox.Show(message, "Validation");
@@ -113,11 +111,6 @@ namespace WinApp {
 				attached.Add(detailViewController);
 				detailViewController.SaveAction.Executing += delegate(object s, CancelEventArgs args) { args.Cancel = !ValidateSave(detailViewController.View); };
 				detailViewController.SaveAndCloseAction.Executing += delegate(object s, CancelEventArgs args) { args.Cancel = !ValidateSave(detailViewController.View); };
-			}
-			ShowRulesController rulesController = frame.GetController<ShowRulesController>();
-			if(rulesController != null && !attached.Contains(rulesController)) {
-				attached.Add(rulesController);
-				rulesController.DiagnosticInfoCreated += delegate { ShowMessage(rulesController.LastDiagnosticInfo.GetXml()); };
 			}
 			DeleteObjectsViewController deleteController = frame.GetController<DeleteObjectsViewController>();
 			if(deleteController != null && !attached.Contains(deleteController)) {

@@ -5,6 +5,7 @@ using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.Localization;
+using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Validation;
 using DevExpress.ExpressApp.Validation.DiagnosticViews;
 using DevExpress.ExpressApp.Win;
@@ -134,8 +135,8 @@ namespace Validation.Tests {
 			Window main = application.ShowMainWindow();
 			try {
 				ShowRulesController controller = main.GetController<ShowRulesController>();
-				controller.DiagnosticInfoAction.DoExecute(controller.DiagnosticInfoAction.Items[0]);
-				string xml = controller.LastDiagnosticInfo.GetXml();
+				Assert.Contains(main.GetController<DiagnosticInfoController>().DiagnosticInfoAction.Items, delegate(ChoiceActionItem item) { return item.Caption == "Rules Info" && item.Data == controller; });
+				string xml = controller.CreateDiagnosticInfoObject().DiagnosticInfo;
 				Assert.Contains("<RuleRange MinimumValue=\"0\" MaximumValue=\"100000\" TargetPropertyName=\"Budget\" ID=\"Project_Budget_Range\"", xml);
 				Assert.Equal(9, xml.Split(new string[] { " ID=" }, StringSplitOptions.None).Length - 1);
 			}

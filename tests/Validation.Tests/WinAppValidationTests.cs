@@ -49,25 +49,18 @@ namespace Validation.Tests {
 			((BarSubItem)((IBarManagerHolder)main.Template).BarManager.Items.FindByName("New")).ItemLinks[0].Item.PerformClick();
 			Frame detail = shown[shown.Count - 1];
 			Control layout = (Control)detail.View.Control;
-			layout.Controls["Title"].Text = "Website";
+			layout.Controls.Find("Title", true)[0].Text = "Website";
 			Click(detail, "Save");
 			Assert.True(detail.View.ObjectSpace.IsModified);
 			Assert.Equal(1, messages.Count);
 			Assert.Contains("\"Code\" must not be empty.", messages[0]);
 			Assert.Contains("\"Priority\" must satisfy: GreaterThan 0.", messages[0]);
-			layout.Controls["Code"].Text = "AB-1";
-			layout.Controls["Priority"].Text = "2";
+			layout.Controls.Find("Code", true)[0].Text = "AB-1";
+			layout.Controls.Find("Priority", true)[0].Text = "2";
 			Click(detail, "Save");
 			Assert.False(detail.View.ObjectSpace.IsModified);
 			Assert.Equal(1, messages.Count);
 			Assert.Equal("AB-1", ((Project)application.CreateObjectSpace().CreateCollection(typeof(Project))[0]).Code);
-		}
-		[Fact]
-		public void RulesInfoShowsTheRulesXml() {
-			Window main = application.ShowMainWindow();
-			((BarSubItem)((IBarManagerHolder)main.Template).BarManager.Items.FindByName("ShowRulesController_DiagnosticInfo")).ItemLinks[0].Item.PerformClick();
-			Assert.Equal(1, messages.Count);
-			Assert.StartsWith("<Rules>", messages[0]);
 		}
 		[Fact]
 		public void DeleteIsRefusedWhileATaskPointsAtTheProject() {

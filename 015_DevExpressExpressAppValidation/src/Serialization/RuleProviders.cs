@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Reflection;
 using DevExpress.ExpressApp.Core.DictionaryHelpers;
 using DevExpress.ExpressApp.DC;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 using DevExpress.ExpressApp.NodeWrappers;
 using DevExpress.ExpressApp.Utils;
 using DevExpress.ExpressApp.Validation.RulesModel;

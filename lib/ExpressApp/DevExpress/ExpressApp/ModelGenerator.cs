@@ -5,7 +5,7 @@ using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.Persistent.Base;
 
-namespace DevExpress.ExpressApp {
+namespace DevExpress.ExpressApp.Model.NodeGenerators {
 	// Builds the application model: the schema of every module, the nodes generated from the
 	// business classes and controllers, each module's UpdateModel, then the diffs laid over it.
 	public class ModelGenerator {
@@ -111,13 +111,33 @@ namespace DevExpress.ExpressApp {
 			DictionaryNode items = detailView.GetChildNode("Items");
 			foreach(IMemberInfo member in members) {
 				VisibleInDetailViewAttribute visible = member.FindAttribute<VisibleInDetailViewAttribute>();
-				if(member.IsList || (visible != null && !visible.Value)) {
+				if(visible != null && !visible.Value) {
 					continue;
 				}
 				DictionaryNode item = items.GetChildNode("PropertyEditor", "ID", member.Name);
 				item.SetAttribute("PropertyName", member.Name);
 				item.SetAttribute("Caption", GetCaption(member));
 			}
+			// One main group with the simple items, then a group per list.
+			DictionaryNode layout = detailView.GetChildNode("Layout");
+			DictionaryNode mainGroup = layout.GetChildNode("LayoutGroup", "ID", "Main");
+			int itemIndex = 0;
+			int groupIndex = 1;
+			foreach(DictionaryNode item in items.ChildNodes) {
+				IMemberInfo member = typeInfo.FindMember(item.GetAttributeValue("PropertyName"));
+				if(member != null && member.IsList) {
+					DictionaryNode group = layout.GetChildNode("LayoutGroup", "ID", item.GetAttributeValue("ID") + "_Group");
+					group.SetAttribute("Index", groupIndex++);
+					group.SetAttribute("Caption", item.GetAttributeValue("Caption"));
+					group.SetAttribute("ShowCaption", true);
+					DictionaryNode listItem = group.GetChildNode("LayoutItem", "ID", item.GetAttributeValue("ID"));
+					listItem.SetAttribute("ShowCaption", false);
+				}
+				else {
+					mainGroup.GetChildNode("LayoutItem", "ID", item.GetAttributeValue("ID")).SetAttribute("Index", itemIndex++);
+				}
+			}
+			mainGroup.SetAttribute("Index", 0);
 			NavigationItemAttribute navigationItem = typeInfo.FindAttribute<NavigationItemAttribute>();
 			if(typeInfo.FindAttribute<DefaultClassOptionsAttribute>() != null || (navigationItem != null && navigationItem.IsNavigationItem)) {
 				DictionaryNode item = navigationItems.GetChildNode("Items").GetChildNode("Item", "ID", type.Name);
@@ -127,6 +147,10 @@ namespace DevExpress.ExpressApp {
 					item.SetAttribute("ImageName", imageName.ImageName);
 				}
 			}
+		}
+		public void AddClass(Dictionary model, ITypeInfo typeInfo) {
+			DictionaryNode root = model.RootNode;
+			GenerateClass(root.GetChildNode("BOModel"), root.GetChildNode("Views"), root.GetChildNode("NavigationItems"), typeInfo);
 		}
 		private void GenerateActions(DictionaryNode actionDesign, Dictionary model) {
 			DictionaryNode actionsNode = actionDesign.GetChildNode("Actions");

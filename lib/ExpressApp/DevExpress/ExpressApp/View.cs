@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 
 namespace DevExpress.ExpressApp {
 	// What a frame shows: a list of objects or one object, described by its model node.
@@ -114,6 +115,9 @@ namespace DevExpress.ExpressApp {
 			isDisposed = true;
 			DisposeCore();
 			control = null;
+			if(isRoot && objectSpace != null) {
+				objectSpace.Dispose();
+			}
 		}
 		public override string ToString() {
 			return Id;
@@ -225,12 +229,20 @@ namespace DevExpress.ExpressApp {
 				item.View = this;
 			}
 			CurrentObject = obj;
+			if(objectSpace != null) {
+				objectSpace.ObjectChanged += delegate(object sender, ObjectChangedEventArgs e) {
+					if(e.Object == currentObject) {
+						OnCaptionChanged();
+					}
+				};
+			}
 		}
 		protected override object CreateControlsCore() {
 			foreach(DetailViewItem item in items) {
 				item.CreateControl();
 			}
-			return layoutManager.LayoutControls(Info, items);
+			layoutManager.LayoutControls(Info.FindChildNode("Layout"), new DetailViewItemsCollection(items));
+			return layoutManager.Container;
 		}
 		public IList<T> GetItems<T>() {
 			List<T> result = new List<T>();
@@ -259,6 +271,7 @@ namespace DevExpress.ExpressApp {
 						item.CurrentObject = value;
 					}
 					OnCurrentObjectChanged();
+					OnCaptionChanged();
 				}
 			}
 		}
@@ -292,6 +305,7 @@ namespace DevExpress.ExpressApp {
 				item.Dispose();
 			}
 			base.DisposeCore();
+			layoutManager.Dispose();
 		}
 	}
 }

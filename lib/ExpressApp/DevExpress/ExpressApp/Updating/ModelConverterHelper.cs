@@ -2,52 +2,51 @@ using System;
 using System.Collections.Generic;
 
 namespace DevExpress.ExpressApp.Updating {
-	// Old member names mapped to new ones.
 	public class NameMap : Dictionary<string, string> {
-		public NameMap() { }
+		public new void Add(string oldName, string newName) {
+			base[oldName] = newName;
+		}
 	}
-	public class TypedNameMap {
-		private readonly Dictionary<Type, NameMap> maps = new Dictionary<Type, NameMap>();
+	public class TypedNameMap : Dictionary<Type, NameMap> {
 		public TypedNameMap() { }
-		public NameMap this[Type type] {
+		public new NameMap this[Type type] {
 			get {
 				NameMap result;
-				if(!maps.TryGetValue(type, out result)) {
+				if(!TryGetValue(type, out result)) {
 					result = new NameMap();
-					maps.Add(type, result);
+					base[type] = result;
 				}
 				return result;
 			}
 		}
-		public IEnumerable<Type> Types {
-			get { return maps.Keys; }
-		}
 	}
-	// Helpers that bring model diffs of older versions up to date.
+	// Moves old model diffs to the names of the current version.
 	public static class ModelConverterHelper {
-		// Renames the attribute on each child node of the node at the path.
-		public static void RenameAttribute(Dictionary diffs, string nodePath, string oldName, string newName) {
-			DictionaryNode parent = diffs.RootNode.FindChildNodeByPath(nodePath) as DictionaryNode;
-			if(parent == null) {
-				return;
+		private static void RenameAttribute(DictionaryNode node, string oldName, string newName) {
+			DictionaryAttribute attribute = node.FindAttribute(oldName);
+			if(attribute != null && node.FindAttribute(newName) == null) {
+				attribute.Rename(newName);
 			}
-			foreach(DictionaryNode node in parent.ChildNodes) {
-				DictionaryAttribute attribute = node.FindAttribute(oldName);
-				if(attribute != null && node.FindAttribute(newName) == null) {
-					attribute.Rename(newName);
-				}
+			foreach(DictionaryNode child in node.ChildNodes) {
+				RenameAttribute(child, oldName, newName);
 			}
 		}
-		// Renames the members of each class in BOModel and the properties its views show.
+		// Renames the attribute in the node at the path and in all nodes under it.
+		public static void RenameAttribute(Dictionary diffs, string nodePath, string oldName, string newName) {
+			DictionaryNode node = diffs.RootNode.FindChildNodeByPath(nodePath) as DictionaryNode;
+			if(node != null) {
+				RenameAttribute(node, oldName, newName);
+			}
+		}
+		// Renames the members of the mapped classes and the properties that their views show.
 		public static void UpdateBOClassPropertyNames(DictionaryNode rootNode, TypedNameMap map) {
-			foreach(Type type in map.Types) {
-				NameMap names = map[type];
+			foreach(KeyValuePair<Type, NameMap> pair in map) {
 				DictionaryNode boModel = rootNode.FindChildNode("BOModel");
-				DictionaryNode classNode = boModel != null ? boModel.FindChildNode("Class", "Name", type.FullName) : null;
+				DictionaryNode classNode = boModel != null ? boModel.FindChildNode("Class", "Name", pair.Key.FullName) : null;
 				if(classNode != null) {
 					foreach(DictionaryNode member in classNode.ChildNodes) {
 						string newName;
-						if(member.Name == "Member" && names.TryGetValue(member.GetAttributeValue("Name"), out newName)) {
+						if(pair.Value.TryGetValue(member.GetAttributeValue("Name"), out newName)) {
 							member.SetAttribute("Name", newName);
 						}
 					}
@@ -57,13 +56,13 @@ namespace DevExpress.ExpressApp.Updating {
 					continue;
 				}
 				foreach(DictionaryNode view in views.ChildNodes) {
-					if(view.GetAttributeValue("ClassName") != type.FullName) {
+					if(view.GetAttributeValue("ClassName") != pair.Key.FullName) {
 						continue;
 					}
 					foreach(DictionaryNode items in view.ChildNodes) {
 						foreach(DictionaryNode item in items.ChildNodes) {
 							string newName;
-							if(names.TryGetValue(item.GetAttributeValue("PropertyName"), out newName)) {
+							if(pair.Value.TryGetValue(item.GetAttributeValue("PropertyName"), out newName)) {
 								item.SetAttribute("PropertyName", newName);
 							}
 						}
