@@ -17,6 +17,7 @@ namespace WinApp {
 			application.Modules.Add(new DevExpress.ExpressApp.ConditionalFormatting.ConditionalFormattingModule());
 			application.Modules.AddRange(modules);
 			application.ApplicationDiffs = new DevExpress.ExpressApp.Dictionary(new DevExpress.ExpressApp.DictionaryXmlReader().ReadFromResource(typeof(Program).Assembly, "Model.xml"));
+			application.Modules.Add(ValidationSupport.CreateModule(application));
 			application.DataStore = new InMemoryDataStore();
 			application.Setup();
 			return application;

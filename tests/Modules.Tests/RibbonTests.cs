@@ -50,7 +50,7 @@ namespace Modules.Tests {
 				Assert.Equal("Records: 1", form.StatusBar.ItemLinks[0].Item.Caption);
 				Assert.Equal("TestField=Records", form.StatusBar.ItemLinks[0].Item.Tag);
 				// The navigation action went to the navigation bar.
-				Assert.Equal(2, form.NavBar.Groups[0].ItemLinks.Count);
+				Assert.Equal(4, form.NavBar.Groups[0].ItemLinks.Count);
 				application.MainWindow.GetController<ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute();
 				RibbonDetailViewForm detailForm = Assert.IsType<RibbonDetailViewForm>(detailWindow.Template);
 				Assert.IsType<DetailView>(detailForm.View);

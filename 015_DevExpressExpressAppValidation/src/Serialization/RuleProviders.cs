@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
-using DevExpress.ExpressApp.Attributes;
 using DevExpress.ExpressApp.Core.DictionaryHelpers;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Model.NodeGenerators;
