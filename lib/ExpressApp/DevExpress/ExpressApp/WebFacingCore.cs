@@ -76,12 +76,6 @@ namespace DevExpress.Persistent.Base {
 }
 namespace DevExpress.ExpressApp.Security {
 	/// <summary>
-	/// The security of the running application: whether a user may log off.
-	/// </summary>
-	public static class SecuritySystem {
-		public static bool IsLogoffEnabled { get; set; }
-	}
-	/// <summary>
 	/// Whether the current user may create or read objects; with no security system every
 	/// operation is allowed.
 	/// </summary>
