@@ -43,6 +43,7 @@ namespace DevExpress.ExpressApp.Templates {
 		public static readonly TemplateContext LookupWindow = new TemplateContext("LookupWindowContext");
 		public static readonly TemplateContext LookupControl = new TemplateContext("LookupControlContext");
 		public static readonly TemplateContext NestedFrame = new TemplateContext("NestedFrameContext");
+		public static readonly TemplateContext LogonWindow = new TemplateContext("LogonWindowContext");
 		private readonly string name;
 		public TemplateContext(string name) {
 			this.name = name;

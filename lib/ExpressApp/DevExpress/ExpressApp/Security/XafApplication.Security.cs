@@ -1,0 +1,39 @@
+using System;
+using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Security;
+using DevExpress.ExpressApp.Templates;
+
+namespace DevExpress.ExpressApp {
+	public abstract partial class XafApplication {
+		private ISecurity security;
+		public event EventHandler LoggedOn;
+		// The security the application runs with; it becomes the security system's instance, which
+		// each web session keeps for itself.
+		public ISecurity Security {
+			get { return security; }
+			set {
+				security = value;
+				SecuritySystem.SetInstance(value);
+			}
+		}
+		public bool IsLogonNeeded {
+			get { return security != null && security.NeedLogonParameters && !security.IsAuthenticated; }
+		}
+		// The logon window shows the logon parameters; its accept action ("Logon") logs on before
+		// it runs, so a refused logon leaves the window open.
+		public Window CreateLogonWindow() {
+			ObjectSpace objectSpace = CreateObjectSpace();
+			Window window = CreateWindow(TemplateContext.LogonWindow, null, false);
+			window.SetView(CreateDetailView(objectSpace, security.LogonParameters, true));
+			ActionBase acceptAction = window.FindAction("Logon");
+			acceptAction.Executing += delegate { Logon(objectSpace); };
+			return window;
+		}
+		public void Logon(ObjectSpace objectSpace) {
+			security.Logon(objectSpace);
+			if(LoggedOn != null) {
+				LoggedOn(this, EventArgs.Empty);
+			}
+		}
+	}
+}
