@@ -121,7 +121,7 @@ namespace DevExpress.ExpressApp.PivotChart.Web {
             using (MemoryStream stream = new MemoryStream())
             {
                 ((AnalysisControlWeb)analysisEditor.Control).UpdateChartDataSource();
-                analysisEditor.Control.Chart.ExportToImage(stream, ImageFormat.Png);
+                analysisEditor.Control.Chart.ExportToImage(stream, ImageFormat.Gif);
                 this.WriteToResponse(stream, "image/gif", "Chart.gif");
             }
         }

@@ -81,6 +81,13 @@ namespace ExpressApp.Web2.Tests {
 			Assert.Contains("<tr><td>South</td><td>0</td><td>7</td></tr>", html);
 		}
 		[Fact]
+		public void ChartImageIsTheGifItIsNamed() {
+			ResponseCapture response = Export(ShowAnalysis(true).ExportChartAction, "Image");
+			Assert.Equal("image/gif", response.Headers["Content-Type"]);
+			Assert.Equal("attachment; filename=Chart.gif", response.Headers["Content-Disposition"]);
+			Assert.Equal("GIF8", Encoding.ASCII.GetString(response.Body.ToArray(), 0, 4));
+		}
+		[Fact]
 		public void ExportActionsDisabledWithoutAnalysisEditor() {
 			WebAnalysisExportController controller = ShowAnalysis(false);
 			Assert.False(controller.ExportPivotGridAction.Enabled);
