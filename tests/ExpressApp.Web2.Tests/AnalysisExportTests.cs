@@ -5,6 +5,7 @@ using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.PivotChart.Web;
+using DevExpress.ExpressApp.Templates;
 using DevExpress.Web.ASPxPivotGrid;
 using DevExpress.XtraPivotGrid;
 using Xunit;
@@ -40,7 +41,7 @@ namespace ExpressApp.Web2.Tests {
 			}
 			DetailView view = new DetailView(info, null, analysis, XafTypesInfo.Instance.FindTypeInfo(typeof(SalesAnalysis)), items, new TableLayout(), true);
 			WebAnalysisExportController controller = new WebAnalysisExportController();
-			new Frame(null, DevExpress.ExpressApp.Templates.TemplateContext.View, controller).SetView(view);
+			new Frame(null, TemplateContext.View, controller).SetView(view);
 			foreach(AnalysisEditorWeb editor in view.GetItems<AnalysisEditorWeb>()) {
 				editor.Control.PivotGrid.Fields.Add(new PivotGridField("Region", PivotArea.RowArea));
 				editor.Control.PivotGrid.Fields.Add(new PivotGridField("Year", PivotArea.ColumnArea));
