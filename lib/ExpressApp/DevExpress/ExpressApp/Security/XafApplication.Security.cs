@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Templates;
@@ -19,11 +20,21 @@ namespace DevExpress.ExpressApp {
 		public bool IsLogonNeeded {
 			get { return security != null && security.NeedLogonParameters && !security.IsAuthenticated; }
 		}
+		// The platform's logon controller: the most derived of those the modules register.
+		private List<Controller> CreateLogonControllers() {
+			List<Controller> all = CreateControllers();
+			List<Controller> result = all.FindAll(delegate(Controller controller) {
+				return controller is LogonController && !all.Exists(delegate(Controller other) {
+					return other.GetType() != controller.GetType() && controller.GetType().IsAssignableFrom(other.GetType());
+				});
+			});
+			return result;
+		}
 		// The logon window shows the logon parameters; its accept action ("Logon") logs on before
 		// it runs, so a refused logon leaves the window open.
 		public Window CreateLogonWindow() {
 			ObjectSpace objectSpace = CreateObjectSpace();
-			Window window = CreateWindow(TemplateContext.LogonWindow, null, false);
+			Window window = CreateWindow(TemplateContext.LogonWindow, CreateLogonControllers(), false);
 			window.SetView(CreateDetailView(objectSpace, security.LogonParameters, true));
 			ActionBase acceptAction = window.FindAction("Logon");
 			acceptAction.Executing += delegate { Logon(objectSpace); };
