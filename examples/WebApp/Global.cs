@@ -21,6 +21,9 @@ namespace WebApp {
 			application.ApplicationName = "WebApp";
 			application.Modules.Add(new SystemAspNetModule());
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
+			application.Modules.Add(new DevExpress.ExpressApp.Reports.Web.ReportsAspNetModule());
+			application.Modules.Add(new DevExpress.ExpressApp.PivotChart.Web.PivotChartAspNetModule());
+			application.Modules.Add(new LogonModule());
 			application.DataStore = dataStore;
 			string diffsFile = Path.Combine(siteFolder, "Model.xafml");
 			if(File.Exists(diffsFile)) {

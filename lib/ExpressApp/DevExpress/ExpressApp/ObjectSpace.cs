@@ -97,7 +97,7 @@ namespace DevExpress.ExpressApp {
 			SetIsModified(false);
 		}
 		public bool IsNewObject(object obj) {
-			return session.IsNewObject(obj);
+			return obj != null && session.IsNewObject(obj);
 		}
 		public bool IsDeletedObject(object obj) {
 			return session.IsObjectMarkedDeleted(obj);

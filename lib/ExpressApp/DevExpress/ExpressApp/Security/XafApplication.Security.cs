@@ -30,14 +30,14 @@ namespace DevExpress.ExpressApp {
 			});
 			return result;
 		}
-		// The logon window shows the logon parameters; its accept action ("Logon") logs on before
-		// it runs, so a refused logon leaves the window open.
+		// The logon window shows the logon parameters; its accept action ("Logon") logs on, and a
+		// refused logon goes to the action's exception handling.
 		public Window CreateLogonWindow() {
 			ObjectSpace objectSpace = CreateObjectSpace();
 			Window window = CreateWindow(TemplateContext.LogonWindow, CreateLogonControllers(), false);
 			window.SetView(CreateDetailView(objectSpace, security.LogonParameters, true));
-			ActionBase acceptAction = window.FindAction("Logon");
-			acceptAction.Executing += delegate { Logon(objectSpace); };
+			SimpleAction acceptAction = (SimpleAction)window.FindAction("Logon");
+			acceptAction.Execute += delegate { Logon(objectSpace); };
 			return window;
 		}
 		public void Logon(ObjectSpace objectSpace) {
