@@ -3,14 +3,18 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Web;
+using System.Web.SessionState;
 
 namespace ExpressApp.Web2.Tests {
 	// A request whose response headers and body are kept, made the current HTTP context.
 	class ResponseCapture : HttpWorkerRequest, IDisposable {
 		public readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		public readonly MemoryStream Body = new MemoryStream();
+		// A request in a new session.
 		public ResponseCapture() {
 			HttpContext.Current = new HttpContext(this);
+			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer(Guid.NewGuid().ToString("N"),
+				new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
 		}
 		public void Dispose() {
 			HttpContext.Current = null;
