@@ -112,6 +112,9 @@ namespace DevExpress.ExpressApp {
 			modulesManager = CreateModulesManager();
 			foreach(ModuleBase module in modulesManager.Modules) {
 				module.Setup(this);
+				foreach(Type localizerType in module.GetXafResourceLocalizerTypes()) {
+					Localization.ExceptionLocalizer.Register(localizerType);
+				}
 			}
 			modulesManager.Load(TypesInfo);
 			model = new ModelGenerator(modulesManager, TypesInfo).GenerateModel(Title);
