@@ -64,7 +64,7 @@ namespace WebApp {
 					TurnOnSecurity(application);
 				}
 				if(application.IsLogonNeeded && !context.Request.Path.EndsWith("/Logon.aspx", StringComparison.OrdinalIgnoreCase)) {
-					context.Response.Redirect("Logon.aspx", false);
+					context.Response.Redirect("Logon.aspx?ReturnUrl=" + HttpUtility.UrlEncode(context.Request.RawUrl), false);
 					context.CompleteRequest();
 				}
 			};
@@ -84,7 +84,7 @@ namespace WebApp {
 	}
 	/// <summary>
 	/// The logon window: the user name and password, and the Log On button; once the user is
-	/// logged on, the main page.
+	/// logged on, the page asked for (ReturnUrl), else the main page.
 	/// </summary>
 	public class LogonPage : WindowPage {
 		const string WindowKey = "LogonWindow";
@@ -108,7 +108,8 @@ namespace WebApp {
 			WebApplication application = WebApplication.Instance;
 			if(application != null && !application.IsLogonNeeded) {
 				Session.Remove(WindowKey);
-				Response.Redirect("Default.aspx", false);
+				string returnUrl = Request.QueryString["ReturnUrl"];
+				Response.Redirect(!string.IsNullOrEmpty(returnUrl) && returnUrl.StartsWith("/", StringComparison.Ordinal) ? returnUrl : "Default.aspx", false);
 				Context.ApplicationInstance.CompleteRequest();
 			}
 			base.OnPreRender(e);

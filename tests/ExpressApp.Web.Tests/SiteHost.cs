@@ -64,7 +64,11 @@ namespace ExpressApp.Web.Tests {
 			return Html;
 		}
 		public string Get(string path) {
-			return Send(new HttpRequestMessage(HttpMethod.Get, path));
+			Send(new HttpRequestMessage(HttpMethod.Get, path));
+			// The site asks a new session to log on first (its user is Admin), then shows the page.
+			if(url.Contains("/Logon.aspx?"))
+				PostBack("Logon", "", "UserName_Edit", "Admin", "Password_Edit", "admin");
+			return Html;
 		}
 		public Dictionary<string, string> Fields() {
 			Dictionary<string, string> result = new Dictionary<string, string>();
