@@ -5,6 +5,9 @@ using DevExpress.ExpressApp.Web.SystemModule;
 using DevExpress.Web.ASPxGridView.Localization;
 using Xunit;
 
+// The applications set up by the tests share the framework's static localizers and security instance.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ExpressApp.Web2.Tests {
 	// The web module's localizers give the grid the texts of the application model.
 	public class LocalizationTests {
