@@ -32,6 +32,7 @@ namespace DevExpress.ExpressApp.PivotChart.Web {
 			chart.DataSource = pivotGrid.ChartDataSource;
 		}
 	}
+	// Shows the analysed objects in a pivot grid with a chart.
 	public class AnalysisEditorWeb : AnalysisEditorBase {
 		public AnalysisEditorWeb(Type objectType, DictionaryNode info) : base(objectType, info) { }
 		public new AnalysisControlWeb Control {
@@ -40,8 +41,10 @@ namespace DevExpress.ExpressApp.PivotChart.Web {
 		protected override object CreateControlCore() {
 			return new AnalysisControlWeb();
 		}
+		// The analysed objects: the property's list, or all objects of the class it names.
 		protected override void ReadValueCore() {
-			Control.PivotGrid.DataSource = PropertyValue;
+			object value = PropertyValue;
+			Control.PivotGrid.DataSource = value is Type && View != null ? View.ObjectSpace.CreateCollection((Type)value) : value;
 			Control.UpdateChartDataSource();
 		}
 	}

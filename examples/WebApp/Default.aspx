@@ -17,6 +17,7 @@
 		<xaf:WebActionContainer ContainerId="OpenObject" />
 		<xaf:WebActionContainer ContainerId="View" />
 		<xaf:WebActionContainer ContainerId="Tools" />
+		<xaf:WebActionContainer ContainerId="Export" />
 	</xaf:ActionContainerHolder>
 	<asp:PlaceHolder ID="ViewSite" runat="server" />
 </form>

@@ -88,7 +88,9 @@ namespace WebHost {
 			return null;
 		}
 		public override string GetHttpVerbName() { return request.Verb; }
-		public override string GetHttpVersion() { return request.Protocol; }
+		// HTTP/1.0 to the page: the host sends each response whole, so the page must not frame an
+		// unbuffered response in chunks.
+		public override string GetHttpVersion() { return "HTTP/1.0"; }
 		public override string GetUriPath() { return request.Path; }
 		public override string GetQueryString() { return request.Query; }
 		public override string GetRawUrl() { return request.RawUrl; }
@@ -145,8 +147,12 @@ namespace WebHost {
 			response.HeaderNames.Add(name);
 			response.HeaderValues.Add(value);
 		}
+		// Output after the final flush (a page that ended its response early goes on rendering) is
+		// not sent, as IIS sends none.
+		bool completed;
 		public override void SendResponseFromMemory(byte[] data, int length) {
-			output.Write(data, 0, length);
+			if(!completed)
+				output.Write(data, 0, length);
 		}
 		public override void SendResponseFromFile(string filename, long offset, long length) {
 			using(FileStream stream = File.OpenRead(filename)) {
@@ -162,6 +168,8 @@ namespace WebHost {
 			throw new NotSupportedException();
 		}
 		public override void FlushResponse(bool finalFlush) {
+			if(finalFlush)
+				completed = true;
 		}
 		public override void EndOfRequest() {
 			ended.Set();
