@@ -37,8 +37,15 @@ namespace ExpressApp.Web2.Tests {
 		public CookieContainer Cookies { get; private set; }
 		public string Url { get; private set; }
 		public string Html { get; private set; }
+		// The last response's content headers (type, disposition).
+		public string ContentHeader(string name) {
+			System.Collections.Generic.IEnumerable<string> values;
+			return Response.Content.Headers.TryGetValues(name, out values) ? string.Join(",", values) : null;
+		}
+		public HttpResponseMessage Response { get; private set; }
 		void Read(HttpResponseMessage response) {
-			Url = response.RequestMessage.RequestUri.AbsolutePath;
+			Response = response;
+			Url = response.RequestMessage.RequestUri.PathAndQuery;
 			Html = response.Content.ReadAsStringAsync().Result;
 			if(!response.IsSuccessStatusCode) {
 				throw new InvalidOperationException(response.StatusCode + ": " + Html);
@@ -50,11 +57,21 @@ namespace ExpressApp.Web2.Tests {
 		}
 		// Posts the current page back: target is the control raising the event, fields the inputs typed.
 		public string PostBack(string target, params string[] fields) {
+			return PostBack(target, "", fields);
+		}
+		public string PostBack(string target, string argument, string[] fields) {
 			Dictionary<string, string> data = new Dictionary<string, string>();
-			foreach(Match input in Regex.Matches(Html, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\"")) {
-				data[input.Groups[1].Value] = WebUtility.HtmlDecode(input.Groups[2].Value);
+			foreach(Match input in Regex.Matches(Html, "<input type=\"(hidden|text)\" name=\"([^\"]*)\"[^>]*?( value=\"([^\"]*)\")?[^>]*>")) {
+				data[WebUtility.HtmlDecode(input.Groups[2].Value)] = WebUtility.HtmlDecode(input.Groups[4].Value);
+			}
+			foreach(Match select in Regex.Matches(Html, "<select [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline)) {
+				Match selected = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+				if(selected.Success) {
+					data[WebUtility.HtmlDecode(select.Groups[1].Value)] = WebUtility.HtmlDecode(selected.Groups[1].Value);
+				}
 			}
 			data["__EVENTTARGET"] = target;
+			data["__EVENTARGUMENT"] = argument;
 			for(int i = 0; i < fields.Length; i += 2) {
 				data[fields[i]] = fields[i + 1];
 			}

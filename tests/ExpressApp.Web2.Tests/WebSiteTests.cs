@@ -12,14 +12,14 @@ namespace ExpressApp.Web2.Tests {
 		static Browser LogOn(WebSite site, string password) {
 			Browser browser = new Browser(site);
 			browser.Get("Default.aspx");
-			Assert.Equal("/Logon.aspx", browser.Url);
+			Assert.StartsWith("/Logon.aspx", browser.Url);
 			browser.PostBack("Logon", "UserName_Edit", "Admin", "Password_Edit", password);
 			return browser;
 		}
 		[Fact]
 		public void LogOnWithTheSiteUserThenLogOff() {
 			using(Browser browser = LogOn(site, "wrong")) {
-				Assert.Equal("/Logon.aspx", browser.Url);
+				Assert.StartsWith("/Logon.aspx", browser.Url);
 				Assert.Contains("Login failed for", browser.Html);
 				Assert.Contains("type=\"password\"", browser.Html);
 				browser.PostBack("Logon", "UserName_Edit", "Admin", "Password_Edit", "admin");
@@ -27,7 +27,22 @@ namespace ExpressApp.Web2.Tests {
 				Assert.Contains("<span id=\"ViewCaption\">Contact</span>", browser.Html);
 				browser.PostBack("Logoff");
 				browser.Get("Default.aspx");
-				Assert.Equal("/Logon.aspx", browser.Url);
+				Assert.StartsWith("/Logon.aspx", browser.Url);
+			}
+		}
+		[Fact]
+		public void PivotGridOfTheContactsDownloadsAsText() {
+			using(Browser browser = LogOn(site, "admin")) {
+				foreach(string[] contact in new string[][] { new string[] { "Person", "3", "100" }, new string[] { "Company", "3", "40" }, new string[] { "Person", "3", "5" } }) {
+					browser.Get("Default.aspx?ViewID=Contact_DetailView");
+					browser.PostBack("Save", "Name_Edit", "C", "Kind_Edit", contact[0], "Tabs_pg$C0$Rank_Edit", contact[1], "Tabs_pg$C0$Salary_Edit", contact[2]);
+				}
+				browser.Get("Default.aspx?ViewID=ContactAnalysis_DetailView");
+				Match txt = Regex.Match(browser.Html, "aspxMIClick\\(&#39;ExportPivotGrid_Menu&#39;,&#39;([^&]*)&#39;,event\\);return false;\">Txt<");
+				string text = browser.PostBack("ExportPivotGrid$Menu", "CLICK|" + txt.Groups[1].Value, new string[0]);
+				Assert.Equal("text/plain", browser.ContentHeader("Content-Type"));
+				Assert.Equal("attachment; filename=PivotGrid.txt", browser.ContentHeader("Content-Disposition"));
+				Assert.Contains("Person\t105\t105\r\nCompany\t40\t40\r\nGrand Total\t145\t145\r\n", text);
 			}
 		}
 	}
