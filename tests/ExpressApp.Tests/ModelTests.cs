@@ -21,7 +21,8 @@ namespace ExpressApp.Tests {
 		public void SchemaMergeAddsElementsAndKeysDiffs() {
 			Schema schema = new SystemModule().GetSchema();
 			schema.CombineWith(new Schema(new DictionaryXmlReader().ReadFromString(
-				"<Element Name=\"Application\"><Element Name=\"Views\"><Element Name=\"ListView\"><Element Name=\"Variants\"><Element Name=\"Variant\" KeyAttribute=\"ViewID\" Multiple=\"True\" /></Element></Element></Element></Element>")));
+				"<Element Name=\"Application\"><Element Name=\"Views\"><Element Name=\"ListView\"><Element Name=\"Variants\"><Attribute Name=\"Current\" DefaultValueExpr=\"SourceNode=Views\\ListView; SourceAttribute=@ID\" />"
+				+ "<Element Name=\"Variant\" KeyAttribute=\"ViewID\" Multiple=\"True\"><Attribute Name=\"Caption\" DefaultValue=\"Default\" /></Element></Element></Element></Element></Element>")));
 			NodeSchema listView = schema.FindNodeSchema("Application/Views/ListView");
 			Assert.Equal("ID", listView.KeyAttribute);
 			Assert.NotNull(listView.GetChildNodeSchema("Columns"));
@@ -32,7 +33,12 @@ namespace ExpressApp.Tests {
 			Dictionary diffs = new Dictionary(new DictionaryXmlReader().ReadFromString(
 				"<Application><Views><ListView ID=\"L\"><Variants><Variant ID=\"X\" ViewID=\"V2\" /></Variants></ListView></Views></Application>"), schema);
 			model.CombineWith(diffs);
-			Assert.Equal(2, model.GetNode(@"Views\ListView\Variants").ChildNodeCount);
+			DictionaryNode variants = model.GetNode(@"Views\ListView\Variants");
+			Assert.Equal(2, variants.ChildNodeCount);
+			// Missing attributes take the schema's defaults.
+			Assert.Equal("Default", variants.ChildNodes[1].GetAttributeValue("Caption"));
+			Assert.Equal("L", variants.GetAttributeValue("Current"));
+			Assert.Equal("", variants.ChildNodes[1].GetAttributeValue("Other"));
 		}
 	}
 	public class BoolListTests {
@@ -60,6 +66,35 @@ namespace ExpressApp.Tests {
 			or["c"] = true;
 			or.EndUpdate();
 			Assert.True(or.ResultValue);
+		}
+	}
+}
+namespace ExpressApp.Tests {
+	using DevExpress.ExpressApp.Win.Core;
+	using DevExpress.XtraBars;
+	public class SettingsTests {
+		static BarManager CreateBars() {
+			BarManager manager = new BarManager();
+			Bar bar = new Bar(manager, "Tools");
+			bar.AddItem(new BarButtonItem(manager, "Save") { Name = "Save" });
+			bar.AddItem(new BarButtonItem(manager, "Close") { Name = "Close" });
+			return manager;
+		}
+		[Fact]
+		public void BarsCustomizationKeepsOnlyChangesAndAppliesThem() {
+			BarManager manager = CreateBars();
+			DictionaryNode initial = XtraBarsHelper.Serialize(manager);
+			manager.Bars[0].Visible = false;
+			manager.Bars[0].ItemLinks[1].BeginGroup = true;
+			DictionaryNode stored = new DictionaryNode("XtraBarsCustomization");
+			XtraBarsHelper.WriteCustomization(initial, XtraBarsHelper.Serialize(manager), stored);
+			DictionaryNode bar = stored.FindChildNode("Bar");
+			Assert.Null(bar.FindChildNode("Link", "Name", "Save"));
+			BarManager again = CreateBars();
+			XtraBarsHelper.ApplyCustomization(again, stored);
+			Assert.False(again.Bars[0].Visible);
+			Assert.True(again.Bars[0].ItemLinks[1].BeginGroup);
+			Assert.False(again.Bars[0].ItemLinks[0].BeginGroup);
 		}
 	}
 }

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
+using DevExpress.ExpressApp.Localization;
 using DevExpress.ExpressApp.Objects;
 using DevExpress.ExpressApp.SystemModule;
+using DevExpress.ExpressApp.Utils;
 using DevExpress.ExpressApp.Win;
 using DevExpress.ExpressApp.Win.Editors;
 using DevExpress.ExpressApp.Win.Templates;
@@ -60,6 +62,9 @@ namespace ExpressApp.Tests {
 			Application.DoEvents();
 			return main;
 		}
+		static Control Editor(Frame frame, string id) {
+			return WinLayoutManager.FindItemControl((Control)frame.View.Control, id);
+		}
 		static DataGridView Grid(Frame frame) {
 			return ((GridListEditor)((ListView)frame.View).Editor).Grid;
 		}
@@ -93,6 +98,10 @@ namespace ExpressApp.Tests {
 			Assert.IsType<DetailViewForm>(detail.Template);
 			Assert.Equal("Bob", ((Contact)detail.View.CurrentObject).Name);
 			Assert.Equal("Contact - Bob", ((Form)detail.Template).Text);
+			Assert.False(Item(detail, "NextObject").Enabled);
+			Click(detail, "PreviousObject");
+			Assert.Equal("Ann", Editor(detail, "Name").Text);
+			Assert.False(Item(detail, "PreviousObject").Enabled);
 		}
 		[Fact]
 		public void DetailViewEditsEachKindSavesAndListShowsIt() {
@@ -100,14 +109,14 @@ namespace ExpressApp.Tests {
 			Window main = ShowContacts();
 			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
 			Frame detail = shown[shown.Count - 1];
-			Control layout = (Control)detail.View.Control;
 			Assert.False(Item(detail, "Save").Enabled);
-			layout.Controls["Name"].Text = "Annie";
-			layout.Controls["Rank"].Text = "7";
-			((DateTimePicker)layout.Controls["Birthday"]).Value = new DateTime(1990, 5, 17);
-			((CheckBox)layout.Controls["Active"]).Checked = true;
-			((ComboBox)layout.Controls["Kind"]).SelectedItem = ContactKind.Company;
-			ComboBox department = (ComboBox)layout.Controls["Department"];
+			Editor(detail, "Name").Text = "Annie";
+			Assert.Equal("Contact - Annie", ((Form)detail.Template).Text);
+			Editor(detail, "Rank").Text = "7";
+			((DateTimePicker)Editor(detail, "Birthday")).Value = new DateTime(1990, 5, 17);
+			((CheckBox)Editor(detail, "Active")).Checked = true;
+			((ComboBox)Editor(detail, "Kind")).SelectedItem = "Company";
+			ComboBox department = (ComboBox)Editor(detail, "Department");
 			department.SelectedIndex = 1;
 			Assert.True(Item(detail, "Save").Enabled);
 			Click(detail, "Save");
@@ -122,6 +131,25 @@ namespace ExpressApp.Tests {
 			Assert.Equal("Annie", Grid(main).Rows[0].Cells["Name"].Value);
 		}
 		[Fact]
+		public void DetailViewLaidOutByTheModelsGroupsAndTabs() {
+			AddContacts("Ann");
+			DictionaryNode layout = application.FindViewInfo("Contact_DetailView").FindChildNode("Layout");
+			DictionaryNode main = layout.FindChildNode("LayoutGroup", "ID", "Main");
+			main.RemoveChildNode(main.FindChildNode("LayoutItem", "ID", "Rank"));
+			main.RemoveChildNode(main.FindChildNode("LayoutItem", "ID", "Kind"));
+			DictionaryNode tabs = layout.AddChildNode("TabbedGroup");
+			tabs.SetAttribute("ID", "Tabs");
+			DictionaryNode page = tabs.AddChildNode("LayoutGroup");
+			page.SetAttribute("Caption", "More");
+			page.AddChildNode("LayoutItem").SetAttribute("ID", "Rank");
+			Window list = ShowContacts();
+			list.GetController<ListViewProcessCurrentObjectController>().ShowObject(list.View.CurrentObject);
+			Frame detail = shown[shown.Count - 1];
+			Assert.Equal("More", Editor(detail, "Rank").Parent.Parent.Text);
+			Assert.Equal("layout", Editor(detail, "Kind").Parent.Name);
+			Assert.Equal("Main", Editor(detail, "Name").Parent.Name);
+		}
+		[Fact]
 		public void NewAndDeleteFromTheirActions() {
 			AddContacts("Ann", "Bob");
 			Window main = ShowContacts();
@@ -129,7 +157,7 @@ namespace ExpressApp.Tests {
 			BarSubItem newItem = (BarSubItem)Item(main, "New");
 			newItem.ItemLinks[0].Item.PerformClick();
 			Frame detail = shown[shown.Count - 1];
-			((Control)detail.View.Control).Controls["Name"].Text = "Cid";
+			Editor(detail, "Name").Text = "Cid";
 			Click(detail, "SaveAndClose");
 			Assert.True(detail.IsDisposed);
 			Assert.Equal(3, Grid(main).Rows.Count);
@@ -142,6 +170,27 @@ namespace ExpressApp.Tests {
 			Assert.Equal(2, application.CreateObjectSpace().CreateCollection(typeof(Contact)).Count);
 		}
 		[Fact]
+		public void NestedListOfADetailViewAddsToTheMastersCollection() {
+			AddContacts("Ann");
+			Window main = application.ShowMainWindow();
+			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
+			Frame departmentFrame = shown[shown.Count - 1];
+			Frame nested = ((ListPropertyEditor)((DetailView)departmentFrame.View).FindItem("Contacts")).Frame;
+			Assert.Equal(0, Grid(nested).Rows.Count);
+			Assert.False(nested.GetController<DetailViewController>().Active);
+			((BarSubItem)Item(nested, "New")).ItemLinks[0].Item.PerformClick();
+			Frame contact = shown[shown.Count - 1];
+			Editor(contact, "Name").Text = "Dan";
+			Assert.Equal(1, Grid(nested).Rows.Count);
+			Click(departmentFrame, "Save");
+			Contact saved = (Contact)application.CreateObjectSpace().FindObject(typeof(Contact), DevExpress.Data.Filtering.CriteriaOperator.Parse("Name = 'Dan'"));
+			Assert.Equal("Sales", saved.Department.Title);
+			Grid(nested).Rows[0].Selected = true;
+			Click(nested, "Unlink");
+			Assert.Equal(0, Grid(nested).Rows.Count);
+			Assert.True(departmentFrame.View.ObjectSpace.IsModified);
+		}
+		[Fact]
 		public void ContainersOfferOnlyActiveEnabledActionsAndControllersFollowViewType() {
 			AddContacts("Ann");
 			Window main = ShowContacts();
@@ -149,6 +198,12 @@ namespace ExpressApp.Tests {
 			Assert.False(main.GetController<DetailViewController>().Active);
 			Assert.False(Item(main, "Save").IsVisible);
 			Assert.True(Item(main, "ListViewShowObject").IsVisible);
+			ContextMenuStrip menu = Grid(main).ContextMenuStrip;
+			menu.Show(Grid(main), System.Drawing.Point.Empty);
+			Assert.NotNull(menu.Items["ListViewShowObject"]);
+			Assert.NotNull(menu.Items["Delete"]);
+			Assert.Null(menu.Items["Save"]);
+			menu.Close();
 			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
 			Frame detail = shown[shown.Count - 1];
 			Assert.True(detail.GetController<DetailViewController>().Active);
@@ -162,6 +217,44 @@ namespace ExpressApp.Tests {
 			save.PerformClick();
 			Assert.False(executed);
 			Assert.False(Item(detail, "ListViewShowObject").IsVisible);
+		}
+		[Fact]
+		public void PopupWindowActionRunsOnOkOfItsModalWindow() {
+			AddContacts("Ann");
+			Window main = ShowContacts();
+			PopupWindowShowAction action = new PopupWindowShowAction(main.GetController<ShowNavigationItemController>(), "PickDepartment", "Tools");
+			action.CustomizePopupWindowParams += delegate(object sender, CustomizePopupWindowParamsEventArgs e) {
+				e.View = application.CreateListView(application.CreateObjectSpace(), typeof(Department), true);
+			};
+			object picked = null;
+			action.Execute += delegate(object sender, PopupWindowShowActionExecuteEventArgs e) { picked = e.PopupWindowView.CurrentObject; };
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate {
+				timer.Stop();
+				Click(shown[shown.Count - 1], "DialogOK");
+			};
+			application.ViewShown += delegate(object sender, ViewShownEventArgs e) { timer.Start(); };
+			action.ShowPopupWindow();
+			Assert.Equal("Sales", ((Department)picked).Title);
+			Assert.True(shown[shown.Count - 1].IsDisposed);
+		}
+		[Fact]
+		public void FormStateKeptInUserModelDiffsBetweenRuns() {
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.Delete(file);
+			WinApplication first = WinApp.Program.CreateApplication(file);
+			Form form = (Form)first.ShowMainWindow().Template;
+			form.Bounds = new System.Drawing.Rectangle(40, 30, 700, 500);
+			form.Close();
+			first.SaveModelChanges();
+			DictionaryNode saved = new DictionaryXmlReader().ReadFromFile(file);
+			Assert.Null(saved.FindChildNode("BOModel"));
+			WinApplication second = WinApp.Program.CreateApplication(file);
+			Form again = (Form)second.ShowMainWindow().Template;
+			Assert.Equal(new System.Drawing.Rectangle(40, 30, 700, 500), again.Bounds);
+			again.Close();
+			System.IO.File.Delete(file);
 		}
 		[Fact]
 		public void BusinessClassLibraryModuleAddsItsAssemblyOrNothing() {
@@ -182,6 +275,9 @@ namespace ExpressApp.Tests {
 			Dictionary diffs = application.Model.GetDiffs(original);
 			Assert.Null(diffs.RootNode.FindChildNode("BOModel"));
 			Assert.Equal(2, diffs.GetNode(@"Views\ListView[@ID='Contact_ListView']").Attributes.Count);
+			diffs.RootNode.AddChildNode(new DictionaryXmlReader().ReadFromString("<Localization><LocalizationGroup Name='Enums'><LocalizationGroup Name='WinApp.BusinessObjects.ContactKind'>"
+				+ "<LocalizationItem Name='Company' Value='Firm' /></LocalizationGroup></LocalizationGroup><LocalizationGroup Name='Exceptions'><LocalizationGroup Name='SystemExceptions'>"
+				+ "<LocalizationItem Name='ViewNodeIsNull' Value='No view {0}' /></LocalizationGroup></LocalizationGroup></Localization>"));
 			WinApplication next = new WinApplication();
 			next.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
 			next.ApplicationDiffs = new Dictionary(new DictionaryXmlReader().ReadFromString(diffs.RootNode.ToXml()));
@@ -189,6 +285,8 @@ namespace ExpressApp.Tests {
 			Assert.Equal("People", next.FindViewInfo("Contact_ListView").GetAttributeValue("Caption"));
 			Assert.Equal("Name", next.FindViewInfo("Contact_ListView").FindChildNode("Columns").ChildNodes[0].GetAttributeValue("ID"));
 			Assert.NotNull(next.FindViewInfo("Contact_ListView_Short"));
+			Assert.Equal(new string[] { "Person", "Firm" }, new EnumDescriptor(typeof(ContactKind)).Captions);
+			Assert.Equal("No view X", ExceptionLocalizerTemplate<SystemExceptionResourceLocalizer, ExceptionId>.GetExceptionMessage(ExceptionId.ViewNodeIsNull, "X"));
 		}
 	}
 }

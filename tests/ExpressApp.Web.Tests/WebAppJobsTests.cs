@@ -107,14 +107,18 @@ namespace ExpressApp.Web.Tests {
 		}
 		[Fact]
 		public void NextAndPreviousRecordMoveBetweenObjects() {
-			string first = Unique("G"), second = Unique("H");
 			Client client;
-			NewContact(out client, "Name_Edit", first);
-			NewContact(out client, "Name_Edit", second);
-			client.PostBack("PreviousObject", "");
-			Assert.Contains("value=\"" + first + "\"", client.Html);
+			NewContact(out client, "Name_Edit", Unique("G"));
+			NewContact(out client, "Name_Edit", Unique("H"));
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;0&#39;\\)");
+			client.PostBack(row.Groups[1].Value, "0");
+			string opened = Regex.Match(client.Html, "value=\"([^\"]*)\" name=\"Name_Edit\"").Groups[1].Value;
 			client.PostBack("NextObject", "");
-			Assert.Contains("value=\"" + second + "\"", client.Html);
+			string next = Regex.Match(client.Html, "value=\"([^\"]*)\" name=\"Name_Edit\"").Groups[1].Value;
+			Assert.NotEqual(opened, next);
+			client.PostBack("PreviousObject", "");
+			Assert.Contains("value=\"" + opened + "\" name=\"Name_Edit\"", client.Html);
 		}
 	}
 	public class EmptySiteTests : IClassFixture<SiteHost> {

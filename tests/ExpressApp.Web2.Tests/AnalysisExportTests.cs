@@ -21,7 +21,6 @@ namespace ExpressApp.Web2.Tests {
 	}
 	// The export controller in a frame with the analysis view; the downloads go to the response.
 	public class AnalysisExportTests {
-		class TableLayout : LayoutManager { }
 		static WebAnalysisExportController ShowAnalysis(bool withEditor) {
 			SalesAnalysis analysis = new SalesAnalysis();
 			analysis.Sales = new List<Sale> {
@@ -39,7 +38,7 @@ namespace ExpressApp.Web2.Tests {
 			if(withEditor) {
 				items.Add(new AnalysisEditorWeb(typeof(SalesAnalysis), item));
 			}
-			DetailView view = new DetailView(info, null, analysis, XafTypesInfo.Instance.FindTypeInfo(typeof(SalesAnalysis)), items, new TableLayout(), true);
+			DetailView view = new DetailView(info, null, analysis, XafTypesInfo.Instance.FindTypeInfo(typeof(SalesAnalysis)), items, new DevExpress.ExpressApp.Web.Layout.WebLayoutManagerOld(), true);
 			WebAnalysisExportController controller = new WebAnalysisExportController();
 			new Frame(null, TemplateContext.View, controller).SetView(view);
 			foreach(AnalysisEditorWeb editor in view.GetItems<AnalysisEditorWeb>()) {

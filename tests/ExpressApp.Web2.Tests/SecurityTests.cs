@@ -40,7 +40,7 @@ namespace ExpressApp.Web2.Tests {
 			Assert.False(SecuritySystem.IsLogoffEnabled);
 			Logon("Sam", "secret");
 			Assert.True(SecuritySystem.IsLogoffEnabled);
-			Assert.Equal("Sam", SecuritySystem.CurrentUserName);
+			Assert.Equal("Sam", ((TestUser)security.User).UserName);
 			security.Logoff();
 			Assert.False(SecuritySystem.IsLogoffEnabled);
 			Assert.Null(((AuthenticationStandardLogonParameters)SecuritySystem.LogonParameters).Password);

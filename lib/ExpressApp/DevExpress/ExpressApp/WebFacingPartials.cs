@@ -57,13 +57,6 @@ namespace DevExpress.ExpressApp {
 		public string FindListViewId(Type type) {
 			return GetListViewId(type);
 		}
-		public T CreateController<T>() where T : Controller, new() {
-			T result = new T();
-			return result;
-		}
-		public Frame CreateFrame(TemplateContext context) {
-			return CreateNestedFrame(context);
-		}
 	}
 	public abstract partial class View {
 		/// <summary>
@@ -177,9 +170,6 @@ namespace DevExpress.ExpressApp.DC {
 		}
 	}
 	public partial class XafTypesInfo {
-		public static ITypeInfo CastTypeToTypeInfo(Type type) {
-			return Instance.FindTypeInfo(type);
-		}
 	}
 }
 namespace DevExpress.ExpressApp.Editors {
@@ -199,21 +189,6 @@ namespace DevExpress.ExpressApp.Editors {
 	}
 }
 namespace DevExpress.ExpressApp {
-	public partial class ViewShortcut {
-		public override bool Equals(object obj) {
-			ViewShortcut other = obj as ViewShortcut;
-			return !ReferenceEquals(other, null) && string.Equals(ViewId ?? "", other.ViewId ?? "") && string.Equals(ObjectKey ?? "", other.ObjectKey ?? "");
-		}
-		public override int GetHashCode() {
-			return (ViewId ?? "").GetHashCode() ^ (ObjectKey ?? "").GetHashCode();
-		}
-		public static bool operator ==(ViewShortcut a, ViewShortcut b) {
-			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
-		}
-		public static bool operator !=(ViewShortcut a, ViewShortcut b) {
-			return !(a == b);
-		}
-	}
 	public abstract partial class XafApplication {
 		protected virtual Window CreateWindowCore(TemplateContext context, ICollection<Controller> controllers, bool isMain) {
 			return new Window(this, context, controllers, isMain);
@@ -242,12 +217,6 @@ namespace DevExpress.ExpressApp {
 }
 namespace DevExpress.ExpressApp.Editors {
 	public abstract partial class DetailViewItem {
-		/// <summary>
-		/// Whether the layout shows the item's caption (the model's ShowCaption, true by default).
-		/// </summary>
-		public virtual bool IsCaptionVisible {
-			get { return Info.GetAttributeBoolValue("ShowCaption", true); }
-		}
 	}
 }
 namespace DevExpress.ExpressApp.DC {

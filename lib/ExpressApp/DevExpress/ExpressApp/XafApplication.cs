@@ -4,10 +4,12 @@ using System.ComponentModel;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Updating;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
+using DevExpress.ExpressApp.Model.NodeGenerators;
 
 namespace DevExpress.ExpressApp {
 	public partial class ViewShortcut {
@@ -24,6 +26,19 @@ namespace DevExpress.ExpressApp {
 		public string ObjectClassName { get; set; }
 		public override string ToString() {
 			return ViewId + (string.IsNullOrEmpty(ObjectKey) ? string.Empty : ":" + ObjectKey);
+		}
+		public override bool Equals(object obj) {
+			ViewShortcut shortcut = obj as ViewShortcut;
+			return shortcut != null && (shortcut.ViewId ?? string.Empty) == (ViewId ?? string.Empty) && (shortcut.ObjectKey ?? string.Empty) == (ObjectKey ?? string.Empty);
+		}
+		public override int GetHashCode() {
+			return ToString().GetHashCode();
+		}
+		public static bool operator ==(ViewShortcut a, ViewShortcut b) {
+			return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+		}
+		public static bool operator !=(ViewShortcut a, ViewShortcut b) {
+			return !(a == b);
 		}
 	}
 	public class ShowViewParameters {
@@ -60,6 +75,7 @@ namespace DevExpress.ExpressApp {
 		private readonly List<Type> ignoredExceptions = new List<Type>();
 		private ApplicationModulesManager modulesManager;
 		private Dictionary model;
+		private Dictionary modelWithoutUserDiffs;
 		private IDataLayer dataLayer;
 		private Window mainWindow;
 		private string title;
@@ -93,6 +109,16 @@ namespace DevExpress.ExpressApp {
 		public Version DiffsVersion { get; set; }
 		public Dictionary Model {
 			get { return model; }
+		}
+		// The file that keeps the user's model changes (form states, layouts) between runs; none
+		// when empty.
+		public string UserModelDiffsFileName { get; set; }
+		// Writes what the user changed in the model since Setup to UserModelDiffsFileName.
+		public void SaveModelChanges() {
+			if(string.IsNullOrEmpty(UserModelDiffsFileName) || model == null) {
+				return;
+			}
+			new DictionaryXmlWriter().WriteToFile(model.GetDiffs(modelWithoutUserDiffs).RootNode, UserModelDiffsFileName);
 		}
 		public DictionaryNode Info {
 			get { return model != null ? model.RootNode : null; }
@@ -128,7 +154,12 @@ namespace DevExpress.ExpressApp {
 				}
 				model.CombineWith(ApplicationDiffs);
 			}
+			modelWithoutUserDiffs = model.Clone();
+			if(!string.IsNullOrEmpty(UserModelDiffsFileName) && System.IO.File.Exists(UserModelDiffsFileName)) {
+				model.CombineWith(new Dictionary(new DictionaryXmlReader().ReadFromFile(UserModelDiffsFileName), model.Schema));
+			}
 			Localization.ExceptionLocalizer.SetModel(model);
+			Utils.CaptionHelper.ApplicationModel = model;
 			dataLayer = new SimpleDataLayer(DataStore != null ? DataStore : new InMemoryDataStore());
 			if(SetupComplete != null) {
 				SetupComplete(this, EventArgs.Empty);
@@ -158,6 +189,14 @@ namespace DevExpress.ExpressApp {
 		}
 		public Frame CreateNestedFrame(TemplateContext context) {
 			return new Frame(this, context, CreateControllers().ToArray());
+		}
+		public Frame CreateFrame(TemplateContext context) {
+			return CreateNestedFrame(context);
+		}
+		public T CreateController<T>() where T : Controller, new() {
+			T result = new T();
+			result.Application = this;
+			return result;
 		}
 		protected abstract IFrameTemplate CreateTemplate(TemplateContext context, bool isMain);
 		protected abstract void ShowWindow(Window window, bool isModal);
@@ -193,10 +232,24 @@ namespace DevExpress.ExpressApp {
 				ViewShown(this, new ViewShownEventArgs(target));
 			}
 		}
-		public virtual void ShowPopupWindow(PopupWindowShowAction action, View view) {
-			Window window = CreateWindow(TemplateContext.PopupWindow, CreateControllers(), false);
-			window.SetView(view);
+		// A modal window with the action's view; its dialog controller runs the action on OK.
+		public virtual void ShowPopupWindow(PopupWindowShowAction action, CustomizePopupWindowParamsEventArgs args) {
+			List<Controller> controllers = CreateControllers();
+			SystemModule.DialogController dialogController = args.DialogController;
+			if(dialogController == null) {
+				dialogController = controllers.Find(delegate(Controller c) { return c.GetType() == typeof(SystemModule.DialogController); }) as SystemModule.DialogController;
+			}
+			else {
+				controllers.RemoveAll(delegate(Controller c) { return c.GetType() == typeof(SystemModule.DialogController); });
+				controllers.Add(dialogController);
+			}
+			dialogController.PopupAction = action;
+			Window window = CreateWindow(TemplateContext.PopupWindow, controllers, false);
+			window.SetView(args.View);
 			window.SetTemplate(CreateTemplate(TemplateContext.PopupWindow, false));
+			if(ViewShown != null) {
+				ViewShown(this, new ViewShownEventArgs(window));
+			}
 			ShowWindow(window, true);
 		}
 		#endregion
@@ -260,7 +313,12 @@ namespace DevExpress.ExpressApp {
 			SetupComplexEditors(result, objectSpace);
 			return result;
 		}
+		// A class outside the model (a diagnostic or other non-persistent object) gets its nodes
+		// when first shown.
 		public DetailView CreateDetailView(ObjectSpace objectSpace, object obj, bool isRoot) {
+			if(FindClassInfo(obj.GetType()) == null) {
+				new ModelGenerator(modulesManager, TypesInfo).AddClass(model, TypesInfo.FindTypeInfo(obj.GetType()));
+			}
 			return CreateDetailView(objectSpace, FindViewInfo(GetDetailViewId(obj.GetType())), obj, isRoot);
 		}
 		// The view a shortcut names, in a new object space: a list view, or a detail view of the

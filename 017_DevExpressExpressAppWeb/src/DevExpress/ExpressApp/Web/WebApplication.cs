@@ -7,6 +7,7 @@ using System.Web.UI;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.DC;
 using DevExpress.ExpressApp.Editors;
+using DevExpress.ExpressApp.Layout;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Utils;
@@ -156,8 +157,8 @@ namespace DevExpress.ExpressApp.Web {
 			}
 			RaiseViewShown(new ViewShownEventArgs(target));
 		}
-		public override void ShowPopupWindow(PopupWindowShowAction action, View view) {
-			PopupWindow popup = popupWindowManager.CreatePopupWindow(view, action, new DialogController());
+		public override void ShowPopupWindow(PopupWindowShowAction action, CustomizePopupWindowParamsEventArgs args) {
+			PopupWindow popup = popupWindowManager.CreatePopupWindow(args.View, action, args.DialogController ?? new DialogController());
 			popupWindowManager.ShowPopup(popup);
 		}
 		/// <summary>

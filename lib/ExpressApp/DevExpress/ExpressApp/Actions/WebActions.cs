@@ -18,7 +18,6 @@ namespace DevExpress.ExpressApp.Actions {
 	public interface IActionSource {
 		System.Collections.Generic.IList<ActionBase> Actions { get; }
 	}
-	public enum ChoiceActionItemHierarchyType { Flat, Tree }
 	public class ChoiceActionItemChangedEventArgs : EventArgs {
 		public ChoiceActionItemChangedEventArgs(ChoiceActionItemType changedPropertyType) {
 			ChangedPropertyType = changedPropertyType;
@@ -98,47 +97,6 @@ namespace DevExpress.ExpressApp.Actions {
 				changed(this, new ChoiceActionItemChangedEventArgs(type));
 			}
 		}
-	}
-	public partial class SingleChoiceAction {
-		EventHandler itemsChanged;
-		public ChoiceActionItemHierarchyType ItemHierarchyType { get; set; }
-		/// <summary>
-		/// Raised when items are added to or removed from Items.
-		/// </summary>
-		public event EventHandler ItemsChanged {
-			add {
-				if(itemsChanged == null) {
-					Items.CollectionChanged += delegate { if(itemsChanged != null) itemsChanged(this, EventArgs.Empty); };
-				}
-				itemsChanged += value;
-			}
-			remove { itemsChanged -= value; }
-		}
-	}
-	public partial class ParametrizedAction {
-		EventHandler valueChanged;
-		public string ShortCaption { get; set; }
-		/// <summary>
-		/// Raised when Value is set.
-		/// </summary>
-		public event EventHandler ValueChanged {
-			add {
-				if(valueChanged == null) {
-					Changed += delegate(object sender, ActionChangedEventArgs e) {
-						if(e.ChangedPropertyType == ActionChangedType.Value && valueChanged != null) valueChanged(this, EventArgs.Empty);
-					};
-				}
-				valueChanged += value;
-			}
-			remove { valueChanged -= value; }
-		}
-	}
-	public partial class PopupWindowShowAction {
-		public string AcceptButtonCaption { get; set; }
-		public string CancelButtonCaption { get; set; }
-	}
-	public partial class CustomizePopupWindowParamsEventArgs {
-		public DevExpress.ExpressApp.SystemModule.DialogController DialogController { get; set; }
 	}
 }
 namespace DevExpress.ExpressApp.NodeWrappers {

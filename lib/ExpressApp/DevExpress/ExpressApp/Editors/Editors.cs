@@ -38,7 +38,6 @@ namespace DevExpress.ExpressApp.Editors {
 		public object CreateControls() {
 			Control = CreateControlsCore();
 			AssignDataSourceToControl(dataSource);
-			OnControlsCreated();
 			return Control;
 		}
 		public object Control { get; private set; }
@@ -105,6 +104,9 @@ namespace DevExpress.ExpressApp.Editors {
 		}
 		public virtual string Caption {
 			get { return info.GetAttributeValue("Caption", Id); }
+		}
+		public virtual bool IsCaptionVisible {
+			get { return info.GetAttributeBoolValue("ShowCaption", true); }
 		}
 		public object Control {
 			get { return control; }
@@ -201,10 +203,27 @@ namespace DevExpress.ExpressApp.Editors {
 			}
 		}
 	}
-	// Places a detail view's item controls; returns the control that holds them.
-	public abstract partial class LayoutManager {
-		public virtual object LayoutControls(DictionaryNode viewInfo, IList<DetailViewItem> items) {
-			return LayoutItems(viewInfo, items);
+	// A detail view's items, by index or by ID.
+	public class DetailViewItemsCollection : List<DetailViewItem> {
+		public DetailViewItemsCollection() { }
+		public DetailViewItemsCollection(IEnumerable<DetailViewItem> items) : base(items) { }
+		public DetailViewItem this[string id] {
+			get { return Find(delegate(DetailViewItem item) { return item.Id == id; }); }
 		}
+	}
+}
+namespace DevExpress.ExpressApp.Layout {
+	using DevExpress.ExpressApp.Editors;
+	// Places a detail view's item controls by the view's Layout node (groups, tabbed groups and
+	// items); Container holds them.
+	public abstract partial class LayoutManager : IDisposable {
+		protected LayoutManager() { }
+		protected abstract object GetContainerCore();
+		public virtual void LayoutControls(DictionaryNode layoutInfo, DetailViewItemsCollection detailViewItems) { }
+		public object Container {
+			get { return GetContainerCore(); }
+		}
+		public virtual void BreakLinksToControls() { }
+		public virtual void Dispose() { }
 	}
 }

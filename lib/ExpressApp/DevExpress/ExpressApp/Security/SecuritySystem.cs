@@ -7,7 +7,6 @@ namespace DevExpress.ExpressApp.Security {
 	// The security an application runs with: who the user is, how the user logs on and off.
 	public interface ISecurity {
 		object User { get; }
-		string UserName { get; }
 		// The object the logon window edits (user name and password); null when none is asked.
 		object LogonParameters { get; }
 		bool NeedLogonParameters { get; }
@@ -24,12 +23,6 @@ namespace DevExpress.ExpressApp.Security {
 		public static void SetInstance(ISecurity security) {
 			instance.Value = security;
 		}
-		public static object CurrentUser {
-			get { return Instance != null ? Instance.User : null; }
-		}
-		public static string CurrentUserName {
-			get { return Instance != null ? Instance.UserName : string.Empty; }
-		}
 		public static object LogonParameters {
 			get { return Instance != null ? Instance.LogonParameters : null; }
 		}
@@ -40,15 +33,12 @@ namespace DevExpress.ExpressApp.Security {
 		}
 	}
 	public class AuthenticationException : Exception {
-		public AuthenticationException(string userName, string message)
+		public AuthenticationException(string message)
 			: base(message) {
-			UserName = userName;
 		}
-		public string UserName { get; private set; }
 	}
 	// A user that logs on with a name and a password.
 	public interface IAuthenticationStandardUser {
-		string UserName { get; }
 		bool ComparePassword(string password);
 	}
 	// What the logon window asks.
@@ -74,9 +64,6 @@ namespace DevExpress.ExpressApp.Security {
 			this.userType = userType;
 			this.logonParametersType = logonParametersType;
 		}
-		public Type UserType {
-			get { return userType; }
-		}
 		public override object LogonParameters {
 			get {
 				if(logonParameters == null) {
@@ -98,7 +85,7 @@ namespace DevExpress.ExpressApp.Security {
 			// Wrong name and wrong password give one message, so the reply tells nothing of which
 			// users exist.
 			if(user == null || !user.ComparePassword(parameters.Password)) {
-				throw new AuthenticationException(userName, "Login failed for '" + userName + "'. Make sure your user name is correct and retype the password in the correct case.");
+				throw new AuthenticationException("Login failed for '" + userName + "'. Make sure your user name is correct and retype the password in the correct case.");
 			}
 			return user;
 		}
@@ -119,12 +106,6 @@ namespace DevExpress.ExpressApp.Security {
 		}
 		public object User {
 			get { return user; }
-		}
-		public string UserName {
-			get {
-				IAuthenticationStandardUser standardUser = user as IAuthenticationStandardUser;
-				return standardUser != null ? standardUser.UserName : (user != null ? user.ToString() : string.Empty);
-			}
 		}
 		public object LogonParameters {
 			get { return authentication.LogonParameters; }

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Security;
 using DevExpress.ExpressApp.Templates;
 
 namespace DevExpress.ExpressApp {
 	public abstract partial class XafApplication {
 		private ISecurity security;
-		public event EventHandler LoggedOn;
 		// The security the application runs with; it becomes the security system's instance, which
 		// each web session keeps for itself.
 		public ISecurity Security {
@@ -30,21 +28,15 @@ namespace DevExpress.ExpressApp {
 			});
 			return result;
 		}
-		// The logon window shows the logon parameters; its accept action ("Logon") logs on, and a
-		// refused logon goes to the action's exception handling.
+		// The logon window shows the logon parameters; its logon controller's accept action logs on.
 		public Window CreateLogonWindow() {
-			ObjectSpace objectSpace = CreateObjectSpace();
 			Window window = CreateWindow(TemplateContext.LogonWindow, CreateLogonControllers(), false);
-			window.SetView(CreateDetailView(objectSpace, security.LogonParameters, true));
-			SimpleAction acceptAction = (SimpleAction)window.FindAction("Logon");
-			acceptAction.Execute += delegate { Logon(objectSpace); };
+			window.SetView(CreateDetailView(CreateObjectSpace(), security.LogonParameters, true));
 			return window;
 		}
+		// Logs on with the logon parameters; a refused logon throws and leaves the user logged off.
 		public void Logon(ObjectSpace objectSpace) {
 			security.Logon(objectSpace);
-			if(LoggedOn != null) {
-				LoggedOn(this, EventArgs.Empty);
-			}
 		}
 	}
 }

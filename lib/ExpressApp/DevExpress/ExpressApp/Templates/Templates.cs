@@ -9,10 +9,6 @@ namespace DevExpress.ExpressApp.Templates {
 		ReadOnlyCollection<ActionBase> Actions { get; }
 		void Register(ActionBase action);
 	}
-	// A container that keeps its actions between registrations and so is emptied first.
-	public interface ISupportClearActions {
-		void Clear();
-	}
 	public interface IFrameTemplate {
 		IActionContainer DefaultContainer { get; }
 		ICollection<IActionContainer> GetContainers();
@@ -33,10 +29,6 @@ namespace DevExpress.ExpressApp.Templates {
 	}
 	public interface ISupportViewControlAdding {
 		event EventHandler ViewControlAdding;
-	}
-	public interface ISupportUpdate {
-		void BeginUpdate();
-		void EndUpdate();
 	}
 }
 namespace DevExpress.ExpressApp {
@@ -80,6 +72,10 @@ namespace DevExpress.ExpressApp.Templates {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
+	public interface ISupportUpdate {
+		void BeginUpdate();
+		void EndUpdate();
+	}
 	public class ViewChangingEventArgs : EventArgs {
 		private readonly View view;
 		public ViewChangingEventArgs(View view) {
@@ -177,11 +173,6 @@ namespace DevExpress.ExpressApp {
 				return;
 			}
 			ICollection<IActionContainer> containers = template.GetContainers();
-			foreach(IActionContainer container in containers) {
-				if(container is ISupportClearActions) {
-					((ISupportClearActions)container).Clear();
-				}
-			}
 			DictionaryNode containersNode = application != null && application.Model != null
 				? application.Model.RootNode.FindChildNodeByPath(@"ActionDesign\ActionContainers") as DictionaryNode : null;
 			foreach(ActionBase action in Actions) {

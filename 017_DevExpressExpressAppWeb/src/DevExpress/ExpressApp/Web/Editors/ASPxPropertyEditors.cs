@@ -150,7 +150,7 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 		}
 		protected override WebControl CreateEditModeControlCoreInternal() {
 			ASPxComboBox result = RenderHelper.CreateASPxComboBox();
-			foreach(object value in Descriptor.Values) {
+			foreach(object value in Enum.GetValues(Descriptor.EnumType)) {
 				result.Items.Add(Descriptor.GetCaption(value), value);
 			}
 			return result;
