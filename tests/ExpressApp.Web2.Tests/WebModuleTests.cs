@@ -13,6 +13,13 @@ using DevExpress.ExpressApp.Web.TestScripts;
 using Xunit;
 
 namespace ExpressApp.Web2.Tests {
+	public class SavedFilter : DevExpress.Xpo.XPObject {
+		public SavedFilter(DevExpress.Xpo.Session session) : base(session) { }
+		public string Name { get; set; }
+		public Type DataType { get; set; }
+		[DevExpress.ExpressApp.Editors.CriteriaObjectTypeMember("DataType")]
+		public string Criteria { get; set; }
+	}
 	// The web module's jobs done through its own calls: test scripts, model upgrade, images, error mail.
 	public class WebModuleTests {
 		// Runs a script in Node and gives back what it prints.
@@ -75,6 +82,17 @@ var missing = new ASPxTextBox('Form$Other', 'Other'); missing.SetText('x'); cons
 			module.ConvertDiffs(null, diffs, new Version("7.1.1.0"));
 			Assert.Equal(typeof(GridListEditor).FullName, listView.GetAttributeValue("EditorType"));
 			Assert.Equal(typeof(StringPropertyEditor).FullName, item.GetAttributeValue("PropertyEditorType"));
+		}
+		[Fact]
+		public void ModuleGivesCriteriaMembersThePopupCriteriaEditor() {
+			using(WebApplication application = new WebApplication()) {
+				application.Modules.Add(new SystemAspNetModule());
+				application.Modules.Add(new LogonTestModule());
+				application.Setup();
+				DictionaryNode filterClass = application.FindClassInfo(typeof(SavedFilter));
+				Assert.Equal(typeof(ASPxPopupCriteriaPropertyEditor).FullName, filterClass.FindChildNode("Member", "Name", "Criteria").GetAttributeValue("PropertyEditorType"));
+				Assert.Equal("", filterClass.FindChildNode("Member", "Name", "Name").GetAttributeValue("PropertyEditorType"));
+			}
 		}
 		[Fact]
 		public void ImageWithoutEncoderIsConvertedToBmp() {
