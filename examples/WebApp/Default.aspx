@@ -16,6 +16,8 @@
 		<xaf:WebActionContainer ContainerId="RecordsNavigation" />
 		<xaf:WebActionContainer ContainerId="OpenObject" />
 		<xaf:WebActionContainer ContainerId="View" />
+		<xaf:WebActionContainer ContainerId="Search" />
+		<xaf:WebActionContainer ContainerId="Filters" />
 		<xaf:WebActionContainer ContainerId="Tools" />
 		<xaf:WebActionContainer ContainerId="Export" />
 	</xaf:ActionContainerHolder>

@@ -21,6 +21,7 @@ namespace WebApp {
 			application.ApplicationName = "WebApp";
 			application.Modules.Add(new SystemAspNetModule());
 			application.Modules.Add(new BusinessClassLibraryCustomizationModule(typeof(Contact).Assembly));
+			application.Modules.Add(new WebAppModule());
 			application.Modules.Add(new DevExpress.ExpressApp.Reports.Web.ReportsAspNetModule());
 			application.Modules.Add(new DevExpress.ExpressApp.PivotChart.Web.PivotChartAspNetModule());
 			application.Modules.Add(new LogonModule());

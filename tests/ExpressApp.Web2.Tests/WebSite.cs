@@ -72,8 +72,10 @@ namespace ExpressApp.Web2.Tests {
 			}
 			data["__EVENTTARGET"] = target;
 			data["__EVENTARGUMENT"] = argument;
+			// A field is named by the end of its name (inside naming containers, as "Tabs$Rank_Edit").
 			for(int i = 0; i < fields.Length; i += 2) {
-				data[fields[i]] = fields[i + 1];
+				Match named = Regex.Match(Html, "name=\"((?:[^\"]*\\$)?" + Regex.Escape(fields[i]) + ")\"");
+				data[named.Success ? WebUtility.HtmlDecode(named.Groups[1].Value) : fields[i]] = fields[i + 1];
 			}
 			Read(client.PostAsync(address + Url.TrimStart('/'), new FormUrlEncodedContent(data)).Result);
 			return Html;

@@ -35,7 +35,7 @@ namespace ExpressApp.Web2.Tests {
 			using(Browser browser = LogOn(site, "admin")) {
 				foreach(string[] contact in new string[][] { new string[] { "Person", "3", "100" }, new string[] { "Company", "3", "40" }, new string[] { "Person", "3", "5" } }) {
 					browser.Get("Default.aspx?ViewID=Contact_DetailView");
-					browser.PostBack("Save", "Name_Edit", "C", "Kind_Edit", contact[0], "Tabs_pg$C0$Rank_Edit", contact[1], "Tabs_pg$C0$Salary_Edit", contact[2]);
+					browser.PostBack("Save", "Name_Edit", "C", "Kind_Edit", contact[0], "Rank_Edit", contact[1], "Salary_Edit", contact[2]);
 				}
 				browser.Get("Default.aspx?ViewID=ContactAnalysis_DetailView");
 				Match txt = Regex.Match(browser.Html, "aspxMIClick\\(&#39;ExportPivotGrid_Menu&#39;,&#39;([^&]*)&#39;,event\\);return false;\">Txt<");
