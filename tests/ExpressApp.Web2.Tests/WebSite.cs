@@ -61,8 +61,12 @@ namespace ExpressApp.Web2.Tests {
 		}
 		public string PostBack(string target, string argument, string[] fields) {
 			Dictionary<string, string> data = new Dictionary<string, string>();
-			foreach(Match input in Regex.Matches(Html, "<input type=\"(hidden|text)\" name=\"([^\"]*)\"[^>]*?( value=\"([^\"]*)\")?[^>]*>")) {
-				data[WebUtility.HtmlDecode(input.Groups[2].Value)] = WebUtility.HtmlDecode(input.Groups[4].Value);
+			foreach(Match input in Regex.Matches(Html, "<input type=\"(hidden|text|password)\" ([^>]*)>")) {
+				Match name = Regex.Match(input.Groups[2].Value, "name=\"([^\"]*)\"");
+				Match value = Regex.Match(input.Groups[2].Value, "value=\"([^\"]*)\"");
+				if(name.Success) {
+					data[WebUtility.HtmlDecode(name.Groups[1].Value)] = WebUtility.HtmlDecode(value.Groups[1].Value);
+				}
 			}
 			foreach(Match select in Regex.Matches(Html, "<select [^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline)) {
 				Match selected = Regex.Match(select.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");

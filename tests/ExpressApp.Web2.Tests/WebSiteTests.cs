@@ -45,5 +45,21 @@ namespace ExpressApp.Web2.Tests {
 				Assert.Contains("Person\t105\t105\r\nCompany\t40\t40\r\nGrand Total\t145\t145\r\n", text);
 			}
 		}
+		[Fact]
+		public void GridSortingKeptForTheUsersNextRequests() {
+			using(Browser browser = LogOn(site, "admin")) {
+				foreach(string title in new string[] { "Alpha", "Beta" }) {
+					browser.Get("Default.aspx?ViewID=Department_DetailView");
+					browser.PostBack("Save", "Title_Edit", title);
+				}
+				browser.Get("Default.aspx?ViewID=Department_ListView");
+				browser.PostBack("Grid", "SORT|Title", new string[0]);
+				browser.PostBack("Grid", "SORT|Title", new string[0]);
+				browser.Get("Default.aspx?ViewID=Contact_ListView");
+				string html = browser.Get("Default.aspx?ViewID=Department_ListView");
+				Assert.Contains("&#9660;", html);
+				Assert.True(html.IndexOf(">Beta<") < html.IndexOf(">Alpha<"), "sorted descending");
+			}
+		}
 	}
 }

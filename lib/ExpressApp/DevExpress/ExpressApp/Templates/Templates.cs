@@ -150,7 +150,11 @@ namespace DevExpress.ExpressApp {
 			if(ViewChanging != null) {
 				ViewChanging(this, new ViewChangingEventArgs(view));
 			}
-			View oldView = this.view;
+			// The old view is disposed while the controllers still serve it, so they can save its
+			// state before they take the new one.
+			if(this.view != null) {
+				this.view.Dispose();
+			}
 			this.view = view;
 			if(view != null && application != null) {
 				view.Application = application;
@@ -160,9 +164,6 @@ namespace DevExpress.ExpressApp {
 			}
 			if(template != null) {
 				template.SetView(view);
-			}
-			if(oldView != null && oldView != view) {
-				oldView.Dispose();
 			}
 			return true;
 		}

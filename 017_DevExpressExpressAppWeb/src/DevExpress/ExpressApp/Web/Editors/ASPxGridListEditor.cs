@@ -12,7 +12,7 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 	/// data item templates of the member's type), sorting and paging by the grid, a check box per
 	/// row to select it, and a row click that opens the object.
 	/// </summary>
-	public class ASPxGridListEditor : ListEditor, IComplexListEditor, ITestable {
+	public partial class ASPxGridListEditor : ListEditor, IComplexListEditor, ITestable {
 		CollectionSourceBase collectionSource;
 		ASPxGridControl grid;
 		object focusedObject;
@@ -31,7 +31,7 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 			if(collectionSource.ObjectTypeInfo.KeyMember != null) {
 				grid.KeyFieldName = collectionSource.ObjectTypeInfo.KeyMember.Name;
 			}
-			foreach(ColumnInfoNodeWrapper columnInfo in Model.Columns.SortedItems) {
+			foreach(ColumnInfoNodeWrapper columnInfo in UserModel.Columns.SortedItems) {
 				GridViewDataTextColumnWithInfo column = new GridViewDataTextColumnWithInfo(columnInfo, new ASPxGridViewDefaultColumnTemplatesFactory(columnInfo, collectionSource));
 				grid.Columns.Add(column);
 				column.ApplyInfo();
