@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -9,8 +10,11 @@ namespace ExpressApp.Web2.Tests {
 		public WebSiteTests(WebSite site) {
 			this.site = site;
 		}
-		static Browser LogOn(WebSite site, string password) {
+		static Browser LogOn(WebSite site, string password, params Cookie[] cookies) {
 			Browser browser = new Browser(site);
+			foreach(Cookie cookie in cookies) {
+				browser.Cookies.Add(new Uri(site.Address), new Cookie(cookie.Name, cookie.Value));
+			}
 			browser.Get("Default.aspx");
 			Assert.StartsWith("/Logon.aspx", browser.Url);
 			browser.PostBack("Logon", "UserName_Edit", "Admin", "Password_Edit", password);
@@ -59,6 +63,12 @@ namespace ExpressApp.Web2.Tests {
 				string html = browser.Get("Default.aspx?ViewID=Department_ListView");
 				Assert.Contains("&#9660;", html);
 				Assert.True(html.IndexOf(">Beta<") < html.IndexOf(">Alpha<"), "sorted descending");
+				// The settings are also kept for 30 days in a cookie, which a new session reads.
+				Cookie cookie = browser.Cookies.GetCookies(new Uri(site.Address))["Department_ListView_Settings"];
+				Assert.InRange(cookie.Expires, DateTime.Now.AddDays(30).AddMinutes(-5), DateTime.Now.AddDays(30).AddMinutes(5));
+				using(Browser next = LogOn(site, "admin", cookie)) {
+					Assert.Contains("&#9660;", next.Get("Default.aspx?ViewID=Department_ListView"));
+				}
 			}
 		}
 	}
