@@ -71,5 +71,14 @@ namespace ExpressApp.Web2.Tests {
 				}
 			}
 		}
+		[Fact]
+		public void StoredSettingsOfAColumnNoLongerInTheModelAreIgnored() {
+			Cookie cookie = new Cookie("Department_ListView_Settings", WebUtility.UrlEncode("<ListView ID=\"Department_ListView\"><Columns><ColumnInfo ID=\"Gone\" SortIndex=\"0\" SortOrder=\"Descending\" /></Columns></ListView>"));
+			using(Browser browser = LogOn(site, "admin", cookie)) {
+				string html = browser.Get("Default.aspx?ViewID=Department_ListView");
+				Assert.Contains("SORT|Title", html);
+				Assert.DoesNotContain("Gone", html);
+			}
+		}
 	}
 }

@@ -11,7 +11,17 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 		ListViewInfoNodeWrapper UserModel {
 			get { return userModel != null ? new ListViewInfoNodeWrapper(userModel) : Model; }
 		}
+		// A column the view's model no longer has (its settings were stored before) is left out.
 		public void SetModelWithUserDiffs(DictionaryNode model) {
+			DictionaryNode columns = model.FindChildNode("Columns");
+			DictionaryNode modelColumns = Info.FindChildNode("Columns");
+			if(columns != null) {
+				foreach(DictionaryNode column in new System.Collections.Generic.List<DictionaryNode>(columns.ChildNodes)) {
+					if(modelColumns == null || modelColumns.FindChildNode("ColumnInfo", "ID", column.GetAttributeValue("ID")) == null) {
+						columns.RemoveChildNode(column);
+					}
+				}
+			}
 			userModel = model;
 		}
 		// Each column's sort index and order as they are in the grid.
