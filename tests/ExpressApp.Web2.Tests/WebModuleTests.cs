@@ -102,6 +102,21 @@ var missing = new ASPxTextBox('Form$Other', 'Other'); missing.SetText('x'); cons
 				Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(bytes, 0, 2));
 			}
 		}
+		[Fact]
+		public void ImagePropertiesTakeTheImageAndItemsTheDisabledOne() {
+			using(Bitmap image = new Bitmap(16, 12))
+			using(Bitmap disabled = new Bitmap(16, 12)) {
+				DevExpress.Web.ASPxClasses.ItemImageProperties item = new DevExpress.Web.ASPxClasses.ItemImageProperties();
+				ASPxImageHelper.SetImageProperties(item, new DevExpress.ExpressApp.Utils.ImageInfo("Save", image), new DevExpress.ExpressApp.Utils.ImageInfo("Save_Disabled", disabled));
+				Assert.Equal("ImageResource.axd?name=Save", item.Url);
+				Assert.Equal(16, (int)item.Width.Value);
+				Assert.Equal("ImageResource.axd?name=Save_Disabled", item.UrlDisabled);
+				DevExpress.Web.ASPxClasses.ImageProperties plain = new DevExpress.Web.ASPxClasses.ImageProperties();
+				plain.Url = "kept.png";
+				ASPxImageHelper.SetImageProperties(plain, DevExpress.ExpressApp.Utils.ImageInfo.Empty);
+				Assert.Equal("kept.png", plain.Url);
+			}
+		}
 		class ErrorMailHandler : SendMailErrorHandlerBase {
 			public override string ApplicationName { get { return "Shop"; } }
 			public override string MailTo { get { return "admin@example.org"; } }
