@@ -19,6 +19,7 @@
 		<xaf:WebActionContainer ContainerId="Search" />
 		<xaf:WebActionContainer ContainerId="Filters" />
 		<xaf:WebActionContainer ContainerId="Tools" />
+		<xaf:WebActionContainer ContainerId="Export" />
 	</xaf:ActionContainerHolder>
 	<asp:PlaceHolder ID="ViewSite" runat="server" />
 </form>

@@ -93,14 +93,6 @@ namespace DevExpress.Persistent.Base {
 		}
 	}
 }
-namespace DevExpress.ExpressApp.Security {
-	/// <summary>
-	/// The security of the running application: whether a user may log off.
-	/// </summary>
-	public static class SecuritySystem {
-		public static bool IsLogoffEnabled { get; set; }
-	}
-}
 namespace DevExpress.ExpressApp.Core.Design {
 	/// <summary>
 	/// Edits an action container's ID in a property grid as plain text.

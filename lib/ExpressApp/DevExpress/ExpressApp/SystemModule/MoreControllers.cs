@@ -188,8 +188,8 @@ namespace DevExpress.ExpressApp.SystemModule {
 }
 namespace DevExpress.ExpressApp {
 	using DevExpress.ExpressApp.Templates;
-	// The logon window's accept and cancel actions; accepting closes the logon window, cancelling
-	// exits the application.
+	// The logon window's accept and cancel actions; accepting logs on with the parameters shown and
+	// closes the logon window (a refused logon keeps it), cancelling exits the application.
 	public class LogonController : WindowController {
 		private readonly SimpleAction acceptAction;
 		private readonly SimpleAction cancelAction;
@@ -197,7 +197,10 @@ namespace DevExpress.ExpressApp {
 			TargetWindowType = WindowType.Child;
 			acceptAction = new SimpleAction(this, "Logon", PredefinedCategory.PopupActions);
 			acceptAction.Caption = "Log On";
-			acceptAction.Execute += delegate { Window.Close(); };
+			acceptAction.Execute += delegate {
+				Application.Logon(Window.View.ObjectSpace);
+				Window.Close();
+			};
 			cancelAction = new SimpleAction(this, "Cancel", PredefinedCategory.PopupActions);
 			cancelAction.Caption = "Cancel";
 			cancelAction.Execute += delegate { Application.Exit(); };
