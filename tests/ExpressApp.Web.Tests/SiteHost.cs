@@ -22,7 +22,13 @@ namespace ExpressApp.Web.Tests {
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 			Address = "http://127.0.0.1:" + port + "/";
-			process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(site, "bin", "WebHost.exe") + "\" \"" + site + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(site, "bin", "WebHost.exe") + "\" \"" + site + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+			// A temp folder of its own: ASP.NET compiles the site under the temp folder, keyed by the site's path,
+			// and another test run may serve the same site at the same time.
+			string temp = Path.Combine(Path.GetTempPath(), "webhost-" + port);
+			Directory.CreateDirectory(temp);
+			start.EnvironmentVariables["TMPDIR"] = temp;
+			process = Process.Start(start);
 			for(int i = 0; i < 120; i++) {
 				try {
 					new Client(Address).Get("Default.aspx");
