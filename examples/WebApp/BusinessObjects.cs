@@ -4,7 +4,7 @@ using DevExpress.Xpo;
 
 namespace WebApp.BusinessObjects {
 	public enum ContactKind { Person, Company }
-	[DefaultClassOptions]
+	[DefaultClassOptions, NavigationItem("Directory")]
 	public class Department : XPObject {
 		private string title;
 		private int office;
@@ -22,7 +22,7 @@ namespace WebApp.BusinessObjects {
 			get { return GetCollection<Contact>("Contacts"); }
 		}
 	}
-	[DefaultClassOptions]
+	[DefaultClassOptions, NavigationItem("Directory")]
 	public class Contact : XPObject {
 		private string name;
 		private DateTime birthday;

@@ -6,6 +6,7 @@
 <body>
 <form id="MainForm" runat="server">
 	<xaf:NavigationMenuActionContainer ID="Navigation" runat="server" ContainerId="ViewsNavigation" />
+	<xaf:NavigationLinksActionContainer ID="NavigationLinks" runat="server" ContainerId="ViewsNavigation" />
 	<h2><asp:Label ID="ViewCaption" runat="server" /></h2>
 	<asp:Label ID="ErrorInfo" runat="server" ForeColor="Red" EnableViewState="false" />
 	<xaf:ActionContainerHolder ID="Toolbar" runat="server" ContainerStyle="Buttons" Orientation="Horizontal">

@@ -81,13 +81,14 @@ namespace WebApp {
 	/// </summary>
 	public class DefaultPage : WindowPage {
 		protected NavigationMenuActionContainer Navigation;
+		protected NavigationLinksActionContainer NavigationLinks;
 		protected ActionContainerHolder Toolbar;
 		protected override WebWindow GetWindow() {
 			WebApplication application = WebApplication.Instance;
 			return application != null ? application.GetMainWindow() : null;
 		}
 		protected override IEnumerable<Control> GetContainerControls() {
-			return new Control[] { Navigation, Toolbar };
+			return new Control[] { Navigation, NavigationLinks, Toolbar };
 		}
 	}
 	/// <summary>

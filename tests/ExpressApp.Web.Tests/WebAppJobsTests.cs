@@ -82,6 +82,15 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
 		}
 		[Fact]
+		public void NavigationLinksShowTheItemsOfTheModelsGroups() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx");
+			Assert.Contains(">Directory<", client.Html);
+			Match link = Regex.Match(client.Html, "<span id=\"NavigationLinks\">.*?__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Department</a>");
+			client.PostBack(link.Groups[1].Value, "");
+			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
+		}
+		[Fact]
 		public void DeleteInADetailViewIsSavedAtOnce() {
 			string name = Unique("F");
 			Client client;

@@ -140,7 +140,8 @@ namespace DevExpress.ExpressApp.Model.NodeGenerators {
 			mainGroup.SetAttribute("Index", 0);
 			NavigationItemAttribute navigationItem = typeInfo.FindAttribute<NavigationItemAttribute>();
 			if(typeInfo.FindAttribute<DefaultClassOptionsAttribute>() != null || (navigationItem != null && navigationItem.IsNavigationItem)) {
-				DictionaryNode item = navigationItems.GetChildNode("Items").GetChildNode("Item", "ID", type.Name);
+				DictionaryNode group = navigationItem != null && !string.IsNullOrEmpty(navigationItem.GroupName) ? navigationItems.GetChildNode("Items").GetChildNode("Item", "ID", navigationItem.GroupName) : navigationItems;
+				DictionaryNode item = group.GetChildNode("Items").GetChildNode("Item", "ID", type.Name);
 				item.SetAttribute("ViewID", GetListViewId(type));
 				item.SetAttribute("Caption", SplitCamelCase(type.Name));
 				if(imageName != null) {

@@ -29,20 +29,35 @@ namespace DevExpress.ExpressApp.SystemModule {
 		protected override void OnActivated() {
 			base.OnActivated();
 			showNavigationItemAction.Items.Clear();
-			DictionaryNode items = NavigationItemsNode != null ? NavigationItemsNode.FindChildNode("Items") : null;
-			if(items != null) {
-				foreach(DictionaryNode item in items.ChildNodes) {
-					showNavigationItemAction.Items.Add(new ChoiceActionItem(item, item.GetAttributeValue("ViewID")));
-				}
-			}
+			AddItems(showNavigationItemAction.Items, NavigationItemsNode);
 			if(ItemsInitialized != null) {
 				ItemsInitialized(this, EventArgs.Empty);
 			}
 		}
-		// The model's StartupNavigationItem, else the first item.
+		// A group of the model (an item with items of its own) becomes a group item holding its items.
+		private static void AddItems(ChoiceActionItemCollection target, DictionaryNode node) {
+			DictionaryNode items = node != null ? node.FindChildNode("Items") : null;
+			if(items != null) {
+				foreach(DictionaryNode item in items.ChildNodes) {
+					ChoiceActionItem choiceItem = new ChoiceActionItem(item, item.GetAttributeValue("ViewID"));
+					AddItems(choiceItem.Items, item);
+					target.Add(choiceItem);
+				}
+			}
+		}
+		private static ChoiceActionItem FindItem(ChoiceActionItemCollection items, string id) {
+			foreach(ChoiceActionItem item in items) {
+				ChoiceActionItem result = item.Items.Count > 0 ? FindItem(item.Items, id) : (id == null || item.Id == id ? item : null);
+				if(result != null) {
+					return result;
+				}
+			}
+			return null;
+		}
+		// The model's StartupNavigationItem (in any group), else the first item that shows a view.
 		public ChoiceActionItem GetStartupNavigationItem() {
-			ChoiceActionItem result = NavigationItemsNode != null ? showNavigationItemAction.Items.FindItemByID(NavigationItemsNode.GetAttributeValue("StartupNavigationItem")) : null;
-			return result != null ? result : (showNavigationItemAction.Items.Count > 0 ? showNavigationItemAction.Items[0] : null);
+			ChoiceActionItem result = NavigationItemsNode != null ? FindItem(showNavigationItemAction.Items, NavigationItemsNode.GetAttributeValue("StartupNavigationItem")) : null;
+			return result != null ? result : FindItem(showNavigationItemAction.Items, null);
 		}
 		public SingleChoiceAction ShowNavigationItemAction {
 			get { return showNavigationItemAction; }

@@ -75,6 +75,14 @@ namespace DevExpress.ExpressApp.SystemModule {
 				<Attribute Name=""ViewID"" Required=""True"" />
 				<Attribute Name=""Caption"" IsLocalized=""True"" />
 				<Attribute Name=""ImageName"" />
+				<Element Name=""Items"">
+					<Element Name=""Item"" KeyAttribute=""ID"" DisplayAttribute=""Caption"" Multiple=""True"">
+						<Attribute Name=""ID"" Required=""True"" />
+						<Attribute Name=""ViewID"" Required=""True"" />
+						<Attribute Name=""Caption"" IsLocalized=""True"" />
+						<Attribute Name=""ImageName"" />
+					</Element>
+				</Element>
 			</Element>
 		</Element>
 	</Element>
