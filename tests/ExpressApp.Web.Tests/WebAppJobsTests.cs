@@ -91,6 +91,19 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
 		}
 		[Fact]
+		public void RowActionOfTheListRunsOnItsRow() {
+			string name = Unique("R");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Match row = Regex.Match(client.Html, "<tr[^>]*>((?!</tr>).)*" + name, RegexOptions.Singleline);
+			Match delete = Regex.Match(row.Value, "testaction=\"Delete\"[^>]*href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Delete</a>");
+			client.PostBack(delete.Groups[1].Value, "");
+			Assert.DoesNotContain(name, client.Text);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.DoesNotContain(name, client.Text);
+		}
+		[Fact]
 		public void DeleteInADetailViewIsSavedAtOnce() {
 			string name = Unique("F");
 			Client client;

@@ -38,6 +38,7 @@ namespace DevExpress.ExpressApp.Editors {
 		public object CreateControls() {
 			Control = CreateControlsCore();
 			AssignDataSourceToControl(dataSource);
+			OnControlsCreated();
 			return Control;
 		}
 		public object Control { get; private set; }

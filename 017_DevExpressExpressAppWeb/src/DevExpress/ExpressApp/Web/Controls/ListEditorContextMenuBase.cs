@@ -32,7 +32,8 @@ namespace DevExpress.ExpressApp.Web.Controls {
 					if(action.Id == ProcessSelectedItemActionId) {
 						ProcessSelectedItemAction = action;
 					}
-					else {
+					// The containers of one holder share their actions, so each comes once.
+					else if(!container.Actions.Contains(action)) {
 						container.Register(action);
 					}
 				}
@@ -45,8 +46,10 @@ namespace DevExpress.ExpressApp.Web.Controls {
 		protected bool IsActionVisibleInContextMenu(ActionBase processSelectedItemAction, ActionBase action) {
 			return action != processSelectedItemAction && action.Active.ResultValue;
 		}
+		// The row is the selection a row action runs on, so an action that waits for a selection
+		// is shown on each row while it is active.
 		protected bool GetRowActionActivity(ActionBase action, object obj) {
-			return action.Active.ResultValue && action.Enabled.ResultValue;
+			return action.Active.ResultValue && (action.SelectionDependencyType != SelectionDependencyType.Independent || action.Enabled.ResultValue);
 		}
 		public virtual void Dispose() {
 			containers.Clear();
