@@ -8,7 +8,12 @@ namespace WebApp.BusinessObjects {
 	public class Department : XPObject {
 		private string title;
 		private int office;
+		private Contact head;
 		public Department(Session session) : base(session) { }
+		public Contact Head {
+			get { return head; }
+			set { SetPropertyValue("Head", ref head, value); }
+		}
 		public string Title {
 			get { return title; }
 			set { SetPropertyValue("Title", ref title, value); }

@@ -104,6 +104,19 @@ namespace ExpressApp.Web.Tests {
 			Assert.DoesNotContain(name, client.Text);
 		}
 		[Fact]
+		public void ASPxLookupPicksTheHeadOfADepartment() {
+			string name = Unique("H"), title = Unique("Head");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.ClickMenuItem("New_Menu", "Department");
+			string index = Regex.Match(client.Html, "<option value=\"(\\d+)\"[^>]*>\\s*" + name + "\\s*</option>").Groups[1].Value;
+			client.PostBack("Save", "", "Title_Edit", title, "Head_Edit$DropDown", index);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.PostBack("Grid", "PAGE|999");
+			Assert.Contains(name + " " + title, client.Text);
+		}
+		[Fact]
 		public void DeleteInADetailViewIsSavedAtOnce() {
 			string name = Unique("F");
 			Client client;
@@ -205,7 +218,7 @@ namespace ExpressApp.Web.Tests {
 			client.ClickMenuItem("New_Menu", "Department");
 			client.PostBack("Save", "", "Title_Edit", title);
 			client.PostBack("Frame$Link", "");
-			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)").Groups[1].Value);
+			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)., \\d+, \\d+, null\\)").Groups[1].Value);
 			Match row = Regex.Match(client.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
 			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
 			client.PostBack("PopupActions$DialogOK", "");
