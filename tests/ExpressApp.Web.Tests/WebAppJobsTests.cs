@@ -86,6 +86,8 @@ namespace ExpressApp.Web.Tests {
 			Client client = new Client(host.Address);
 			client.Get("Default.aspx");
 			Assert.Contains(">Directory<", client.Html);
+			client.ClickMenuItem("Navigation", "Directory");
+			Assert.Contains("<span id=\"ViewCaption\">Contact</span>", client.Html);
 			Match link = Regex.Match(client.Html, "<span id=\"NavigationLinks\">.*?__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Department</a>");
 			client.PostBack(link.Groups[1].Value, "");
 			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);

@@ -20,6 +20,10 @@ namespace DevExpress.ExpressApp.SystemModule {
 		}
 		public event EventHandler<EventArgs> ItemsInitialized;
 		private void ShowNavigationItemAction_Execute(object sender, SingleChoiceActionExecuteEventArgs e) {
+			// A group shows no view of its own.
+			if(e.SelectedChoiceActionItem.Items.Count > 0) {
+				return;
+			}
 			View view = Application.ProcessShortcut(new ViewShortcut((string)e.SelectedChoiceActionItem.Data, null));
 			Application.ShowView(new ShowViewParameters(view) { TargetWindow = TargetWindow.Current }, Frame);
 		}
