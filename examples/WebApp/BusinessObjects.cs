@@ -4,11 +4,16 @@ using DevExpress.Xpo;
 
 namespace WebApp.BusinessObjects {
 	public enum ContactKind { Person, Company }
-	[DefaultClassOptions]
+	[DefaultClassOptions, NavigationItem("Directory")]
 	public class Department : XPObject {
 		private string title;
 		private int office;
+		private Contact head;
 		public Department(Session session) : base(session) { }
+		public Contact Head {
+			get { return head; }
+			set { SetPropertyValue("Head", ref head, value); }
+		}
 		public string Title {
 			get { return title; }
 			set { SetPropertyValue("Title", ref title, value); }
@@ -22,7 +27,7 @@ namespace WebApp.BusinessObjects {
 			get { return GetCollection<Contact>("Contacts"); }
 		}
 	}
-	[DefaultClassOptions]
+	[DefaultClassOptions, NavigationItem("Directory")]
 	public class Contact : XPObject {
 		private string name;
 		private DateTime birthday;

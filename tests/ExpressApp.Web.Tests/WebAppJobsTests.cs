@@ -82,6 +82,43 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
 		}
 		[Fact]
+		public void NavigationLinksShowTheItemsOfTheModelsGroups() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx");
+			Assert.Contains(">Directory<", client.Html);
+			client.ClickMenuItem("Navigation", "Directory");
+			Assert.Contains("<span id=\"ViewCaption\">Contact</span>", client.Html);
+			Match link = Regex.Match(client.Html, "<span id=\"NavigationLinks\">.*?__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Department</a>");
+			client.PostBack(link.Groups[1].Value, "");
+			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
+		}
+		[Fact]
+		public void RowActionOfTheListRunsOnItsRow() {
+			string name = Unique("R");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Match row = Regex.Match(client.Html, "<tr[^>]*>((?!</tr>).)*" + name, RegexOptions.Singleline);
+			Match delete = Regex.Match(row.Value, "testaction=\"Delete\"[^>]*href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Delete</a>");
+			client.PostBack(delete.Groups[1].Value, "");
+			Assert.DoesNotContain(name, client.Text);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.DoesNotContain(name, client.Text);
+		}
+		[Fact]
+		public void ASPxLookupPicksTheHeadOfADepartment() {
+			string name = Unique("H"), title = Unique("Head");
+			Client client;
+			NewContact(out client, "Name_Edit", name);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.ClickMenuItem("New_Menu", "Department");
+			string index = Regex.Match(client.Html, "<option value=\"(\\d+)\"[^>]*>\\s*" + name + "\\s*</option>").Groups[1].Value;
+			client.PostBack("Save", "", "Title_Edit", title, "Head_Edit$DropDown", index);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.PostBack("Grid", "PAGE|999");
+			Assert.Contains(name + " " + title, client.Text);
+		}
+		[Fact]
 		public void DeleteInADetailViewIsSavedAtOnce() {
 			string name = Unique("F");
 			Client client;
@@ -183,7 +220,7 @@ namespace ExpressApp.Web.Tests {
 			client.ClickMenuItem("New_Menu", "Department");
 			client.PostBack("Save", "", "Title_Edit", title);
 			client.PostBack("Frame$Link", "");
-			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)").Groups[1].Value);
+			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)., \\d+, \\d+, null\\)").Groups[1].Value);
 			Match row = Regex.Match(client.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
 			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
 			client.PostBack("PopupActions$DialogOK", "");
