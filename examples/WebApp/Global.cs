@@ -35,6 +35,7 @@ namespace WebApp {
 		}
 		protected void Application_Start(object sender, EventArgs e) {
 			dataStore = new InMemoryDataStore();
+			WebApplication.EnableTestScripts = System.Web.Configuration.WebConfigurationManager.AppSettings["EnableTestScripts"] == "true";
 		}
 		protected void Session_Start(object sender, EventArgs e) {
 			WebApplication.SetInstance(Session, CreateApplication(Server.MapPath("~")));

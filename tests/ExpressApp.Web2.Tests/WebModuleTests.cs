@@ -149,5 +149,23 @@ var missing = new ASPxTextBox('Form$Other', 'Other'); missing.SetText('x'); cons
 				Directory.Delete(folder, true);
 			}
 		}
+		[Fact]
+		public void ActionErrorOfAPageRequestIsMailed() {
+			ErrorMailHandler handler = new ErrorMailHandler();
+			string subject = null;
+			handler.CustomSendErrorNotification += delegate(object sender, CustomSendErrorNotificationEventArgs e) { subject = e.MessageSubject + ": " + e.Exception.Message; e.Handled = true; };
+			// The trace reads its settings before the request's context stands, as in a started site.
+			System.Diagnostics.Trace.WriteLine("");
+			System.Web.HttpContext.Current = new System.Web.HttpContext(new System.Web.HttpRequest("Default.aspx", "http://localhost/Default.aspx", ""), new System.Web.HttpResponse(new StringWriter()));
+			ErrorHandling.SendMailErrorHandler = handler;
+			try {
+				DevExpress.ExpressApp.Web.Templates.ActionContainers.ActionExceptionHandler.HandleException(new DevExpress.ExpressApp.Actions.HandleExceptionEventArgs(new InvalidOperationException("No stock")));
+				Assert.Equal("\"Shop\" error: No stock", subject);
+			}
+			finally {
+				ErrorHandling.SendMailErrorHandler = null;
+				System.Web.HttpContext.Current = null;
+			}
+		}
 	}
 }

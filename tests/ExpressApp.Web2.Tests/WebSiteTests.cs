@@ -35,6 +35,14 @@ namespace ExpressApp.Web2.Tests {
 			}
 		}
 		[Fact]
+		public void PageCarriesTheTestScriptsOfItsControlsInTestMode() {
+			using(Browser browser = LogOn(site, "admin")) {
+				string html = browser.Get("Default.aspx?ViewID=Department_DetailView");
+				Assert.Contains("function ASPxSimpleLookup(id, caption", html);
+				Assert.Contains("function DefaultControl(id, caption", html);
+			}
+		}
+		[Fact]
 		public void PivotGridOfTheContactsDownloadsAsText() {
 			using(Browser browser = LogOn(site, "admin")) {
 				foreach(string[] contact in new string[][] { new string[] { "Person", "3", "100" }, new string[] { "Company", "3", "40" }, new string[] { "Person", "3", "5" } }) {

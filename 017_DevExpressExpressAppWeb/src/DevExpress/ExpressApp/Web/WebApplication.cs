@@ -47,6 +47,8 @@ namespace DevExpress.ExpressApp.Web {
 			get { return oldStyleLayout; }
 			set { oldStyleLayout = value; }
 		}
+		// The functional-test mode: pages carry the test scripts of their controls.
+		public static bool EnableTestScripts { get; set; }
 		public event EventHandler<ControlsCreatingEventArgs> ControlsCreating;
 		public PopupWindowManager PopupWindowManager {
 			get { return popupWindowManager; }

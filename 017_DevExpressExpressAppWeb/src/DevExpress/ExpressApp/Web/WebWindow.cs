@@ -7,6 +7,7 @@ using System.Web.UI;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.SystemModule;
 using DevExpress.ExpressApp.Templates;
+using DevExpress.ExpressApp.Web.TestScripts;
 using DevExpress.Web.ASPxClasses.Internal;
 
 namespace DevExpress.ExpressApp.Web {
@@ -95,6 +96,34 @@ namespace DevExpress.ExpressApp.Web {
 			Exception error = ErrorHandling.GetPageError();
 			if(error != null) {
 				page.ClientScript.RegisterStartupScript(typeof(WebWindow), "error", "xafShowError(" + RenderUtils.ToJSString(error.Message) + ");", true);
+			}
+			if(WebApplication.EnableTestScripts) {
+				List<ITestable> testables = new List<ITestable>();
+				if(View is DetailView) {
+					testables.AddRange(((DetailView)View).GetItems<ITestable>());
+				}
+				if(View is ListView && ((ListView)View).Editor is ITestable) {
+					testables.Add((ITestable)((ListView)View).Editor);
+				}
+				CollectTestables(page, testables);
+				foreach(ITestable testable in testables) {
+					IJScriptTestControl testControl = testable.TestControl;
+					if(testControl != null && !page.ClientScript.IsClientScriptBlockRegistered(typeof(IJScriptTestControl), testControl.JScriptClassName)) {
+						page.ClientScript.RegisterClientScriptBlock(typeof(IJScriptTestControl), testControl.JScriptClassName, testControl.ScriptsDeclaration.GetJScript(testControl.JScriptClassName), true);
+					}
+				}
+			}
+		}
+		// The page's testable controls and the items of its action containers.
+		static void CollectTestables(Control control, List<ITestable> testables) {
+			if(control is ITestable) {
+				testables.Add((ITestable)control);
+			}
+			if(control is ITestableContainer) {
+				testables.AddRange(((ITestableContainer)control).GetTestableControls());
+			}
+			foreach(Control child in control.Controls) {
+				CollectTestables(child, testables);
 			}
 		}
 	}
