@@ -82,4 +82,24 @@ namespace WebApp.BusinessObjects {
 			set { SetPropertyValue("Department", ref department, value); }
 		}
 	}
+	// A saved filter of the contacts, edited with the criteria editor.
+	[DefaultClassOptions, NavigationItem("Directory")]
+	public class ContactFilter : XPObject {
+		private string name;
+		private string criteria = "[Salary] > 0";
+		public ContactFilter(Session session) : base(session) { }
+		public string Name {
+			get { return name; }
+			set { SetPropertyValue("Name", ref name, value); }
+		}
+		[NonPersistent, System.ComponentModel.Browsable(false)]
+		public Type DataType {
+			get { return typeof(Contact); }
+		}
+		[DevExpress.ExpressApp.Editors.CriteriaObjectTypeMember("DataType")]
+		public string Criteria {
+			get { return criteria; }
+			set { SetPropertyValue("Criteria", ref criteria, value); }
+		}
+	}
 }

@@ -43,6 +43,22 @@ namespace ExpressApp.Web2.Tests {
 			}
 		}
 		[Fact]
+		public void CriteriaEditorTakesAParameterAndTheFilterIsSaved() {
+			using(Browser browser = LogOn(site, "admin")) {
+				string html = browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				// Salary's column is its property editor's: the value is shown in the editor's format.
+				Assert.Contains("<td>Salary</td><td>Greater</td><td><input type=\"text\" value=\"" + string.Format("{0:c}", 0m), html);
+				// The editor's callback, as aspxFCChangeValue sends it when a value is typed.
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "ChangeValue|0|0|@MinSalary" });
+				Assert.Contains("value=\"[Salary] > &#39;@MinSalary&#39;\"", browser.Html);
+				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				browser.PostBack("Save", "Name_Edit", "Rich");
+				html = browser.Get("Default.aspx?ViewID=ContactFilter_ListView");
+				Assert.Contains(">Rich</td>", html);
+				Assert.Contains(">[Salary] &gt; &#39;@MinSalary&#39;</td>", html);
+			}
+		}
+		[Fact]
 		public void PivotGridOfTheContactsDownloadsAsText() {
 			using(Browser browser = LogOn(site, "admin")) {
 				foreach(string[] contact in new string[][] { new string[] { "Person", "3", "100" }, new string[] { "Company", "3", "40" }, new string[] { "Person", "3", "5" } }) {

@@ -210,8 +210,37 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 	/// <summary>
 	/// A criteria member's editor: the criteria text, edited in a text box.
 	/// </summary>
-	public class ASPxPopupCriteriaPropertyEditor : ASPxStringPropertyEditor {
+	/// <summary>
+	/// Edits a criteria string with the criteria editor, whose columns are the members of the class
+	/// that the member named by CriteriaObjectTypeMemberAttribute holds.
+	/// </summary>
+	public class ASPxPopupCriteriaPropertyEditor : ASPxPropertyEditor, IComplexPropertyEditor {
+		ObjectSpace objectSpace;
+		XafApplication application;
 		public ASPxPopupCriteriaPropertyEditor(Type objectType, DictionaryNode info) : base(objectType, info) { }
+		public void Setup(ObjectSpace objectSpace, XafApplication application) {
+			this.objectSpace = objectSpace;
+			this.application = application;
+		}
+		ASPxCriteriaEdit CriteriaEdit {
+			get { return base.Editor as ASPxCriteriaEdit; }
+		}
+		protected override WebControl CreateEditModeControlCoreInternal() {
+			ASPxCriteriaEdit result = new ASPxCriteriaEdit();
+			result.FilterExpressionChanged += EditValueChangedHandler;
+			return result;
+		}
+		protected override object GetControlValueCore() {
+			return string.IsNullOrEmpty(CriteriaEdit.FilterExpression) ? null : CriteriaEdit.FilterExpression;
+		}
+		protected override void ReadEditModeValueCore() {
+			CriteriaObjectTypeMemberAttribute typeMember = MemberInfo.FindAttribute<CriteriaObjectTypeMemberAttribute>();
+			Type dataType = typeMember == null || CurrentObject == null ? null : XafTypesInfo.Instance.FindTypeInfo(ObjectType).FindMember(typeMember.MemberName).GetValue(CurrentObject) as Type;
+			if(dataType != null && application != null) {
+				CriteriaEdit.PopulateColumns(new CriteriaEditorHelper(application, objectSpace, XafTypesInfo.Instance.FindTypeInfo(dataType)));
+			}
+			CriteriaEdit.FilterExpression = (string)PropertyValue ?? "";
+		}
 	}
 	/// <summary>
 	/// Shows a colour as a swatch with its name.
