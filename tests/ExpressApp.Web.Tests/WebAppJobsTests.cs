@@ -182,6 +182,25 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains("name=\"Title_Edit\"", client.Html);
 		}
 		[Fact]
+		public void RowActionOfTheASPxGridRunsOnItsRow() {
+			string title = Unique("zz"), other = Unique("zz");
+			Client client = DepartmentsGrid(title, other);
+			SortDescending(client);
+			Match row = Regex.Match(client.Html, "<tr[^>]*>((?!</tr>).)*" + title, RegexOptions.Singleline);
+			Match delete = Regex.Match(row.Value, "testaction=\"Delete\"[^>]*href=\"javascript:__doPostBack\\(&#39;Grid&#39;,&#39;([^&]*)&#39;\\)\">Delete</a>");
+			client.PostBack("Grid", delete.Groups[1].Value);
+			Assert.DoesNotContain(title, client.Text);
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			SortDescending(client);
+			Assert.DoesNotContain(title, client.Text);
+			Assert.Contains(other, client.Text);
+		}
+		// The user's sorting is kept: sorted descending, the "zz" titles come first.
+		static void SortDescending(Client client) {
+			for(int i = 0; i < 2 && !client.Html.Contains("&#9660;"); i++)
+				client.PostBack("Grid", "SORT|Title");
+		}
+		[Fact]
 		public void GridPagesSortsAndAPagePastTheEndShowsTheLastPage() {
 			Client client = DepartmentsGrid(Unique("P"), Unique("Q"), Unique("R"));
 			int rows = Regex.Matches(client.Html, "class=\"dxgvDataRow").Count;

@@ -4,18 +4,20 @@ using System.Collections.Generic;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Editors;
 using DevExpress.ExpressApp.NodeWrappers;
+using DevExpress.ExpressApp.Templates;
 using DevExpress.ExpressApp.Web.TestScripts;
 
 namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 	/// <summary>
 	/// A list view's grid on the suite's grid control: a column per shown model column (with the
 	/// data item templates of the member's type), sorting and paging by the grid, a check box per
-	/// row to select it, and a row click that opens the object.
+	/// row to select it, a row click that opens the object, and the row actions (ASPxGridViewContextMenu).
 	/// </summary>
 	public partial class ASPxGridListEditor : ListEditor, IComplexListEditor, ITestable {
 		CollectionSourceBase collectionSource;
 		ASPxGridControl grid;
 		object focusedObject;
+		ASPxGridViewContextMenu contextMenu;
 		public ASPxGridListEditor(DictionaryNode info) : base(info) { }
 		public void Setup(CollectionSourceBase collectionSource, XafApplication application) {
 			this.collectionSource = collectionSource;
@@ -77,6 +79,14 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 			}
 			return result;
 		}
+		public override IContextMenuTemplate ContextMenuTemplate {
+			get {
+				if(contextMenu == null) {
+					contextMenu = new ASPxGridViewContextMenu(this);
+				}
+				return contextMenu;
+			}
+		}
 		public override void Refresh() {
 			if(grid != null) {
 				grid.DataBind();
@@ -87,6 +97,10 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 				grid.SelectionChanged -= Grid_SelectionChanged;
 				grid.RowClick -= Grid_RowClick;
 				grid = null;
+			}
+			if(contextMenu != null) {
+				contextMenu.Dispose();
+				contextMenu = null;
 			}
 			base.BreakLinksToControls();
 		}
