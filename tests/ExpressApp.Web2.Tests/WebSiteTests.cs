@@ -59,6 +59,25 @@ namespace ExpressApp.Web2.Tests {
 			}
 		}
 		[Fact]
+		public void SavedFilterWithAParameterIsAppliedToTheContacts() {
+			using(Browser browser = LogOn(site, "admin")) {
+				foreach(string[] contact in new string[][] { new string[] { "Poor", "10" }, new string[] { "Well", "60" } }) {
+					browser.Get("Default.aspx?ViewID=Contact_DetailView");
+					browser.PostBack("Save", "Name_Edit", contact[0], "Salary_Edit", contact[1]);
+				}
+				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "ChangeValue|0|0|@MinSalary" });
+				browser.PostBack("Save", "Name_Edit", "Paid");
+				string html = browser.Get("Default.aspx?ViewID=Contact_ListView");
+				Assert.Contains(">Poor<", html);
+				// The filter is applied from the list's Filter action; @MinSalary is the site's setting, 50.
+				Match item = Regex.Match(html, "aspxMIClick\\(&#39;ApplyContactFilter_Menu&#39;,&#39;([^&]*)&#39;,event\\);return false;\">Paid<");
+				html = browser.PostBack("ApplyContactFilter$Menu", "CLICK|" + item.Groups[1].Value, new string[0]);
+				Assert.Contains(">Well<", html);
+				Assert.DoesNotContain(">Poor<", html);
+			}
+		}
+		[Fact]
 		public void PivotGridOfTheContactsDownloadsAsText() {
 			using(Browser browser = LogOn(site, "admin")) {
 				foreach(string[] contact in new string[][] { new string[] { "Person", "3", "100" }, new string[] { "Company", "3", "40" }, new string[] { "Person", "3", "5" } }) {
