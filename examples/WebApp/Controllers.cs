@@ -34,7 +34,7 @@ namespace WebApp {
 	}
 	/// <summary>
 	/// The contacts list's filters: a text box finding contacts by name (a parametrized action)
-	/// and a choice of the kind shown (a mode single choice action).
+	/// , a choice of the kind shown (a mode single choice action) and a saved ContactFilter to apply.
 	/// </summary>
 	public class ContactFilterController : ViewController {
 		readonly ParametrizedAction findAction;
