@@ -90,7 +90,8 @@ namespace DevExpress.ExpressApp.SystemModule {
 					return listView.CollectionSource.Collection;
 				}
 				if(objects == null) {
-					objects = View.ObjectSpace.CreateCollection(View.ObjectType);
+					// A class with no table (a diagnostic info object) has no others to move to.
+					objects = XafTypesInfo.Instance.FindTypeInfo(View.ObjectType).IsPersistent ? View.ObjectSpace.CreateCollection(View.ObjectType) : new ArrayList();
 				}
 				return objects;
 			}
