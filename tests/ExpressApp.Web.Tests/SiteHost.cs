@@ -13,7 +13,7 @@ namespace ExpressApp.Web.Tests {
 	public sealed class SiteHost : IDisposable {
 		readonly Process process;
 		public SiteHost() {
-			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			string dir = Path.GetDirectoryName(typeof(SiteHost).Assembly.Location);
 			while(!File.Exists(Path.Combine(dir, "examples", "WebApp", "Default.aspx")))
 				dir = Path.GetDirectoryName(dir);
 			string site = Path.Combine(dir, "examples", "WebApp");

@@ -15,7 +15,7 @@ namespace ExpressApp.Web2.Tests {
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			server = new WebHost.Server(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "examples", "WebApp")), port);
+			server = new WebHost.Server(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WebSite).Assembly.Location), "..", "..", "..", "..", "..", "examples", "WebApp")), port);
 			server.Start();
 		}
 		public string Address {
