@@ -86,7 +86,7 @@ namespace WebApp.BusinessObjects {
 	[DefaultClassOptions, NavigationItem("Directory")]
 	public class ContactFilter : XPObject {
 		private string name;
-		private string criteria = "[Salary] > 0";
+		private string criteria;
 		public ContactFilter(Session session) : base(session) { }
 		public string Name {
 			get { return name; }

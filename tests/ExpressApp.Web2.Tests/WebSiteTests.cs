@@ -45,15 +45,18 @@ namespace ExpressApp.Web2.Tests {
 		[Fact]
 		public void CriteriaEditorTakesAParameterAndTheFilterIsSaved() {
 			using(Browser browser = LogOn(site, "admin")) {
-				string html = browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				// The editor's callbacks, as aspxFCAddCondition, aspxFCChangeValue and the Remove link send them.
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "AddCondition|-1|Name|Like" });
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "AddCondition|-1|Salary|Greater" });
 				// Salary's column is its property editor's: the value is shown in the editor's format.
-				Assert.Contains("<td>Salary</td><td>Greater</td><td><input type=\"text\" value=\"" + string.Format("{0:c}", 0m), html);
-				// The editor's callback, as aspxFCChangeValue sends it when a value is typed.
-				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "ChangeValue|0|0|@MinSalary" });
+				Assert.Contains("<td>Salary</td><td>Greater</td><td><input type=\"text\" value=\"" + string.Format("{0:c}", 0m), browser.Html);
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "ChangeValue|1|0|@MinSalary" });
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "Remove|0" });
 				Assert.Contains("value=\"[Salary] > &#39;@MinSalary&#39;\"", browser.Html);
 				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
 				browser.PostBack("Save", "Name_Edit", "Rich");
-				html = browser.Get("Default.aspx?ViewID=ContactFilter_ListView");
+				string html = browser.Get("Default.aspx?ViewID=ContactFilter_ListView");
 				Assert.Contains(">Rich</td>", html);
 				Assert.Contains(">[Salary] &gt; &#39;@MinSalary&#39;</td>", html);
 			}
@@ -66,6 +69,7 @@ namespace ExpressApp.Web2.Tests {
 					browser.PostBack("Save", "Name_Edit", contact[0], "Salary_Edit", contact[1]);
 				}
 				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "AddCondition|-1|Salary|Greater" });
 				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "ChangeValue|0|0|@MinSalary" });
 				browser.PostBack("Save", "Name_Edit", "Paid");
 				string html = browser.Get("Default.aspx?ViewID=Contact_ListView");

@@ -88,27 +88,27 @@ namespace DevExpress.Web.ASPxEditors {
 		}
 	}
 	public abstract class WebFilterOperationsBase {
-		readonly CriteriaOperator criteria;
+		CriteriaOperator criteria;
 		readonly List<WebFilterClauseNode> clauses = new List<WebFilterClauseNode>();
 		protected WebFilterOperationsBase(IFilterControlOwner owner, string criteria) {
 			Owner = owner;
 			this.criteria = String.IsNullOrEmpty(criteria) ? null : CriteriaOperator.Parse(criteria);
-			Collect(this.criteria);
+			Collect(this.criteria, null);
 		}
 		protected IFilterControlOwner Owner { get; private set; }
 		public IList<WebFilterClauseNode> Clauses {
 			get { return clauses; }
 		}
-		void Collect(CriteriaOperator node) {
+		void Collect(CriteriaOperator node, GroupOperator parent) {
 			GroupOperator group = node as GroupOperator;
 			if(!ReferenceEquals(group, null)) {
 				foreach(CriteriaOperator operand in group.Operands)
-					Collect(operand);
+					Collect(operand, group);
 				return;
 			}
 			BinaryOperator binary = node as BinaryOperator;
 			if(!ReferenceEquals(binary, null) && binary.LeftOperand is OperandProperty && binary.RightOperand is OperandValue) {
-				clauses.Add(new WebFilterClauseNode(binary, (OperandProperty)binary.LeftOperand, new List<OperandValue> { (OperandValue)binary.RightOperand }, binary.OperatorType.ToString()));
+				clauses.Add(new WebFilterClauseNode(binary, (OperandProperty)binary.LeftOperand, new List<OperandValue> { (OperandValue)binary.RightOperand }, binary.OperatorType.ToString()) { Parent = parent });
 				return;
 			}
 			InOperator inOperator = node as InOperator;
@@ -117,7 +117,7 @@ namespace DevExpress.Web.ASPxEditors {
 				foreach(CriteriaOperator operand in inOperator.Operands)
 					if(operand is OperandValue)
 						values.Add((OperandValue)operand);
-				clauses.Add(new WebFilterClauseNode(inOperator, (OperandProperty)inOperator.LeftOperand, values, "In"));
+				clauses.Add(new WebFilterClauseNode(inOperator, (OperandProperty)inOperator.LeftOperand, values, "In") { Parent = parent });
 			}
 		}
 		public IFilterColumn GetColumnByPropertyName(string propertyName) {
@@ -130,6 +130,33 @@ namespace DevExpress.Web.ASPxEditors {
 		internal void Execute(string operation, int clauseIndex, string[] parameters) {
 			if(operation == "ChangeValue" && clauseIndex >= 0 && clauseIndex < clauses.Count)
 				ChangeValue(clauses[clauseIndex], parameters);
+			if(operation == "Remove" && clauseIndex >= 0 && clauseIndex < clauses.Count)
+				Remove(clauses[clauseIndex]);
+			if(operation == "AddCondition" && parameters.Length == 2)
+				AddCondition(parameters[0], (BinaryOperatorType)Enum.Parse(typeof(BinaryOperatorType), parameters[1]));
+		}
+		/// <summary>
+		/// The new condition compares the property with its type's empty value; it is joined to the
+		/// filter with And.
+		/// </summary>
+		void AddCondition(string propertyName, BinaryOperatorType operatorType) {
+			Type type = GetTypeByPropertyName(propertyName);
+			object value = type == typeof(string) ? "" : type.IsValueType ? Activator.CreateInstance(type) : null;
+			BinaryOperator condition = new BinaryOperator(new OperandProperty(propertyName), new OperandValue(value), operatorType);
+			GroupOperator group = criteria as GroupOperator;
+			if(!ReferenceEquals(group, null) && group.OperatorType == GroupOperatorType.And)
+				group.Operands.Add(condition);
+			else
+				criteria = GroupOperator.Combine(GroupOperatorType.And, new CriteriaOperator[] { criteria, condition });
+		}
+		void Remove(WebFilterClauseNode node) {
+			if(ReferenceEquals(node.Parent, null))
+				criteria = null;
+			else
+				node.Parent.Operands.Remove(node.Criteria);
+			GroupOperator group = criteria as GroupOperator;
+			if(!ReferenceEquals(group, null) && group.Operands.Count < 2)
+				criteria = group.Operands.Count == 0 ? null : group.Operands[0];
 		}
 		/// <summary>
 		/// parameters[0] is the value index, parameters[1] the text typed for it.
@@ -152,8 +179,9 @@ namespace DevExpress.Web.ASPxEditors {
 	}
 	/// <summary>
 	/// A filter editor: shows the conditions of FilterExpression, one row per clause with an input
-	/// per value. Changing a value sends a callback "ChangeValue|clause|index|text" that the
-	/// operations object applies to the expression.
+	/// per value. Changing a value sends a callback "ChangeValue|clause|index|text", removing a
+	/// clause "Remove|clause" and adding one "AddCondition|-1|property|operation"; the operations
+	/// object applies it to the expression.
 	/// </summary>
 	public class ASPxFilterControl : ASPxWebControl, IFilterControlOwner {
 		public static class FilterControl {
@@ -237,13 +265,54 @@ namespace DevExpress.Web.ASPxEditors {
 					writer.RenderEndTag();
 					writer.RenderEndTag();
 				}
+				writer.RenderBeginTag(HtmlTextWriterTag.Td);
+				writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
+				writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "aspxFCCallback('" + ClientID + "','Remove|" + i.ToString(CultureInfo.InvariantCulture) + "');return false;");
+				writer.RenderBeginTag(HtmlTextWriterTag.A);
+				writer.Write("Remove");
+				writer.RenderEndTag();
+				writer.RenderEndTag();
 				writer.RenderEndTag();
 			}
+			RenderAddRow(writer);
 			writer.RenderEndTag();
 			writer.AddAttribute(HtmlTextWriterAttribute.Type, "hidden");
 			writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "_FE");
 			writer.AddAttribute(HtmlTextWriterAttribute.Value, FilterExpression);
 			writer.RenderBeginTag(HtmlTextWriterTag.Input);
+			writer.RenderEndTag();
+		}
+		// A new condition: a column and an operation chosen from lists.
+		void RenderAddRow(HtmlTextWriter writer) {
+			writer.RenderBeginTag(HtmlTextWriterTag.Tr);
+			writer.RenderBeginTag(HtmlTextWriterTag.Td);
+			writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "_AP");
+			writer.RenderBeginTag(HtmlTextWriterTag.Select);
+			foreach(FilterControlColumn column in columns) {
+				writer.AddAttribute(HtmlTextWriterAttribute.Value, column.PropertyName);
+				writer.RenderBeginTag(HtmlTextWriterTag.Option);
+				writer.WriteEncodedText(String.IsNullOrEmpty(column.DisplayName) ? column.PropertyName : column.DisplayName);
+				writer.RenderEndTag();
+			}
+			writer.RenderEndTag();
+			writer.RenderEndTag();
+			writer.RenderBeginTag(HtmlTextWriterTag.Td);
+			writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "_AO");
+			writer.RenderBeginTag(HtmlTextWriterTag.Select);
+			foreach(BinaryOperatorType operatorType in new BinaryOperatorType[] { BinaryOperatorType.Equal, BinaryOperatorType.NotEqual, BinaryOperatorType.Greater, BinaryOperatorType.GreaterOrEqual, BinaryOperatorType.Less, BinaryOperatorType.LessOrEqual, BinaryOperatorType.Like }) {
+				writer.RenderBeginTag(HtmlTextWriterTag.Option);
+				writer.Write(operatorType.ToString());
+				writer.RenderEndTag();
+			}
+			writer.RenderEndTag();
+			writer.RenderEndTag();
+			writer.RenderBeginTag(HtmlTextWriterTag.Td);
+			writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
+			writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "aspxFCAddCondition('" + ClientID + "');return false;");
+			writer.RenderBeginTag(HtmlTextWriterTag.A);
+			writer.Write("Add");
+			writer.RenderEndTag();
+			writer.RenderEndTag();
 			writer.RenderEndTag();
 		}
 		protected override void AddClientObjectProperties(System.Text.StringBuilder script) {
@@ -274,6 +343,10 @@ namespace DevExpress.Web.ASPxEditors.FilterControl {
 			get { return values.Count; }
 		}
 		public string OperationText { get; private set; }
+		internal CriteriaOperator Criteria {
+			get { return criteria; }
+		}
+		internal GroupOperator Parent { get; set; }
 		public object GetValue(int index) {
 			return values[index].Value;
 		}

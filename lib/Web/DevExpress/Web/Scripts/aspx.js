@@ -122,7 +122,9 @@ function aspxTCTabClick(name, index) {
 	var c = window[name];
 	if(c) c.RaiseEvent('ActiveTabChanged', { tab: { index: index } });
 }
-function aspxFCChangeValue(name, clause, index, text) { var c = window[name]; if(c && c.callback) c.callback('ChangeValue|' + clause + '|' + index + '|' + text); }
+function aspxFCCallback(name, arg) { var c = window[name]; if(c && c.callback) c.callback(arg); }
+function aspxFCChangeValue(name, clause, index, text) { aspxFCCallback(name, 'ChangeValue|' + clause + '|' + index + '|' + text); }
+function aspxFCAddCondition(name) { aspxFCCallback(name, 'AddCondition|-1|' + aspxGetElement(name + '_AP').value + '|' + aspxGetElement(name + '_AO').value); }
 function aspxCallbackResult(result, name) {
 	var el = aspxGetElement(name);
 	if(el) el.outerHTML = result;
