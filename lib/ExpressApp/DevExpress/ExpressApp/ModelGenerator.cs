@@ -55,7 +55,7 @@ namespace DevExpress.ExpressApp.Model.NodeGenerators {
 				node.SetAttribute(attribute.Name, attribute.Value);
 			}
 		}
-		private static IList<IMemberInfo> GetVisibleMembers(ITypeInfo typeInfo) {
+		internal static IList<IMemberInfo> GetVisibleMembers(ITypeInfo typeInfo) {
 			List<IMemberInfo> result = new List<IMemberInfo>();
 			foreach(IMemberInfo member in typeInfo.Members) {
 				if(member.IsVisible && !IsServiceMember(member)) {

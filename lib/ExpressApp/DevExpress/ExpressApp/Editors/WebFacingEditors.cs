@@ -220,8 +220,8 @@ namespace DevExpress.ExpressApp.Editors {
 		public ITypeInfo FilteredTypeInfo { get; private set; }
 		public IList<DataColumnInfo> GetDataColumnInfos() {
 			List<DataColumnInfo> result = new List<DataColumnInfo>();
-			foreach(IMemberInfo member in FilteredTypeInfo.Members) {
-				if(member.IsVisible && !member.IsList) {
+			foreach(IMemberInfo member in DevExpress.ExpressApp.Model.NodeGenerators.ModelGenerator.GetVisibleMembers(FilteredTypeInfo)) {
+				if(!member.IsList) {
 					result.Add(new DataColumnInfo(member.Name, member.MemberType));
 				}
 			}
