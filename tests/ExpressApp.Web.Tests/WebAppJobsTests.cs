@@ -64,8 +64,8 @@ namespace ExpressApp.Web.Tests {
 			client.Get("Default.aspx?ViewID=Department_ListView");
 			client.ClickMenuItem("New_Menu", "Department");
 			client.PostBack("Save", "", "Title_Edit", title);
-			client.Get("Default.aspx?ViewID=Contact_ListView");
-			client.ClickMenuItem("New_Menu", "Contact");
+			// The generated detail view keeps the default lookup editor (the tabbed one has the ASPx lookup).
+			client.Get("Default.aspx?ViewID=Contact_DetailView");
 			Match option = Regex.Match(client.Html, "<option value=\"(\\d+)\">" + title + "</option>");
 			Assert.True(option.Success);
 			string name = Unique("E");
@@ -132,16 +132,14 @@ namespace ExpressApp.Web.Tests {
 		public void PopupWindowOfTheLookupCreatesAnObject() {
 			string title = Unique("Popup");
 			Client client = new Client(host.Address);
-			client.Get("Default.aspx?ViewID=Contact_ListView");
-			client.ClickMenuItem("New_Menu", "Contact");
+			client.Get("Default.aspx?ViewID=Contact_DetailView");
 			string dialog = Regex.Match(client.Html, "xafShowPopup\\(&#39;([^&]*)&#39;").Groups[1].Value;
 			client.Get(dialog);
 			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
 			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", client.Html);
 			client.PostBack("PopupActions$DialogOK", "", "Title_Edit", title);
 			Assert.Contains("xafClosePopup();", client.Html);
-			client.Get("Default.aspx?ViewID=Contact_ListView");
-			client.ClickMenuItem("New_Menu", "Contact");
+			client.Get("Default.aspx?ViewID=Contact_DetailView");
 			Assert.Contains(">" + title + "</option>", client.Html);
 		}
 		[Fact]
@@ -257,8 +255,7 @@ namespace ExpressApp.Web.Tests {
 		[Fact]
 		public void LookupWithNoObjectsOffersOnlyTheEmptyValue() {
 			Client client = new Client(host.Address);
-			client.Get("Default.aspx?ViewID=Contact_ListView");
-			client.ClickMenuItem("New_Menu", "Contact");
+			client.Get("Default.aspx?ViewID=Contact_DetailView");
 			Match select = Regex.Match(client.Html, "<select name=\"Department_Edit\\$Select\"[^>]*>(.*?)</select>", RegexOptions.Singleline);
 			Assert.Single(Regex.Matches(select.Groups[1].Value, "<option"));
 			Assert.Contains(">N/A</option>", select.Groups[1].Value);

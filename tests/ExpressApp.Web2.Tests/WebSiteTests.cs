@@ -82,6 +82,30 @@ namespace ExpressApp.Web2.Tests {
 			}
 		}
 		[Fact]
+		public void ReferenceConditionKeepsTheChosenObjectsKey() {
+			using(Browser browser = LogOn(site, "admin")) {
+				browser.Get("Default.aspx?ViewID=Department_DetailView");
+				browser.PostBack("Save", "Title_Edit", "Audit");
+				foreach(string name in new string[] { "Auditor", "Outsider" }) {
+					string key = Regex.Match(browser.Get("Default.aspx?ViewID=Contact_DetailView"), "<option value=\"(\\d+)\">Audit<").Groups[1].Value;
+					browser.PostBack("Save", "Name_Edit", name, "Department_Edit$Select", name == "Auditor" ? key : "");
+				}
+				// The tabbed contact view has the ASPx lookup, so the filter's Department column offers the departments.
+				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "AddCondition|-1|Department|Equal" });
+				string audit = Regex.Match(browser.Html, "<option value=\"(\\d+)\">\\s*Audit\\s*<").Groups[1].Value;
+				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "ChangeValue|0|0|" + audit });
+				Assert.Contains("value=\"[Department] = " + audit + "\"", browser.Html);
+				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+				browser.PostBack("Save", "Name_Edit", "Audit only");
+				string html = browser.Get("Default.aspx?ViewID=Contact_ListView");
+				Match item = Regex.Match(html, "aspxMIClick\\(&#39;ApplyContactFilter_Menu&#39;,&#39;([^&]*)&#39;,event\\);return false;\">Audit only<");
+				html = browser.PostBack("ApplyContactFilter$Menu", "CLICK|" + item.Groups[1].Value, new string[0]);
+				Assert.Contains(">Auditor<", html);
+				Assert.DoesNotContain(">Outsider<", html);
+			}
+		}
+		[Fact]
 		public void PivotGridOfTheContactsDownloadsAsText() {
 			using(Browser browser = LogOn(site, "admin")) {
 				foreach(string[] contact in new string[][] { new string[] { "Person", "3", "100" }, new string[] { "Company", "3", "40" }, new string[] { "Person", "3", "5" } }) {

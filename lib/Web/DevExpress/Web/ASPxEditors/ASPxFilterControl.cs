@@ -36,6 +36,11 @@ namespace DevExpress.Web.ASPxEditors {
 		protected virtual EditPropertiesBase CreateEditProperties() {
 			return new TextBoxProperties();
 		}
+		// The choices of an editor that lists them (a lookup's objects by key), or null.
+		internal ListEditItemCollection GetItems() {
+			ASPxComboBox combo = PropertiesEdit.CreateEdit(new CreateEditorArgs(null)) as ASPxComboBox;
+			return combo == null ? null : combo.Items;
+		}
 	}
 	public class FilterControlTextColumn : FilterControlEditColumn {
 	}
@@ -120,6 +125,12 @@ namespace DevExpress.Web.ASPxEditors {
 				clauses.Add(new WebFilterClauseNode(inOperator, (OperandProperty)inOperator.LeftOperand, values, "In") { Parent = parent });
 			}
 		}
+		// A reference's column offers its objects; the condition keeps the chosen key.
+		internal ListEditItemCollection GetItems(string propertyName) {
+			FilterControlEditColumn column = GetColumnByPropertyName(propertyName) as FilterControlEditColumn;
+			Type type = GetTypeByPropertyName(propertyName);
+			return column != null && type.IsClass && type != typeof(string) ? column.GetItems() : null;
+		}
 		public IFilterColumn GetColumnByPropertyName(string propertyName) {
 			return Owner.GetColumnByPropertyName(propertyName);
 		}
@@ -165,7 +176,12 @@ namespace DevExpress.Web.ASPxEditors {
 			int index = Int32.Parse(parameters[0], CultureInfo.InvariantCulture);
 			Type type = GetTypeByPropertyName(node.FirstOperand.PropertyName);
 			object value = parameters[1];
-			if(type != typeof(string) && !String.IsNullOrEmpty(parameters[1]))
+			ListEditItemCollection items = GetItems(node.FirstOperand.PropertyName);
+			if(items != null) {
+				ListEditItem item = items.FindByValue(parameters[1]);
+				value = item == null ? null : item.Value;
+			}
+			else if(type != typeof(string) && !String.IsNullOrEmpty(parameters[1]))
 				value = type.IsEnum ? Enum.Parse(type, parameters[1]) : Convert.ChangeType(parameters[1], Nullable.GetUnderlyingType(type) ?? type, CultureInfo.CurrentCulture);
 			node.SetValue(index, value);
 		}
@@ -254,13 +270,20 @@ namespace DevExpress.Web.ASPxEditors {
 				writer.RenderBeginTag(HtmlTextWriterTag.Td);
 				writer.WriteEncodedText(clause.OperationText);
 				writer.RenderEndTag();
+				ListEditItemCollection items = operations.GetItems(clause.FirstOperand.PropertyName);
 				for(int j = 0; j < clause.ValueCount; j++) {
 					writer.RenderBeginTag(HtmlTextWriterTag.Td);
+					string change = "aspxFCChangeValue('" + ClientID + "'," + i.ToString(CultureInfo.InvariantCulture) + "," + j.ToString(CultureInfo.InvariantCulture) + ",this.value);";
+					if(items != null) {
+						RenderItems(writer, items, clause.GetValue(j), change);
+						writer.RenderEndTag();
+						continue;
+					}
 					string text;
 					GetValueDisplayText(column, clause.GetValue(j), out text);
 					writer.AddAttribute(HtmlTextWriterAttribute.Type, "text");
 					writer.AddAttribute(HtmlTextWriterAttribute.Value, HttpUtility.HtmlDecode(text ?? ""));
-					writer.AddAttribute("onchange", "aspxFCChangeValue('" + ClientID + "'," + i.ToString(CultureInfo.InvariantCulture) + "," + j.ToString(CultureInfo.InvariantCulture) + ",this.value);");
+					writer.AddAttribute("onchange", change);
 					writer.RenderBeginTag(HtmlTextWriterTag.Input);
 					writer.RenderEndTag();
 					writer.RenderEndTag();
@@ -280,6 +303,22 @@ namespace DevExpress.Web.ASPxEditors {
 			writer.AddAttribute(HtmlTextWriterAttribute.Id, ClientID + "_FE");
 			writer.AddAttribute(HtmlTextWriterAttribute.Value, FilterExpression);
 			writer.RenderBeginTag(HtmlTextWriterTag.Input);
+			writer.RenderEndTag();
+		}
+		static void RenderItems(HtmlTextWriter writer, ListEditItemCollection items, object value, string change) {
+			writer.AddAttribute("onchange", change);
+			writer.RenderBeginTag(HtmlTextWriterTag.Select);
+			writer.RenderBeginTag(HtmlTextWriterTag.Option);
+			writer.RenderEndTag();
+			int selected = value == null ? -1 : items.IndexOfValue(value);
+			foreach(ListEditItem item in items) {
+				if(item.Index == selected)
+					writer.AddAttribute(HtmlTextWriterAttribute.Selected, "selected");
+				writer.AddAttribute(HtmlTextWriterAttribute.Value, item.ValueText);
+				writer.RenderBeginTag(HtmlTextWriterTag.Option);
+				writer.WriteEncodedText(item.Text ?? "");
+				writer.RenderEndTag();
+			}
 			writer.RenderEndTag();
 		}
 		// A new condition: a column and an operation chosen from lists.
