@@ -134,9 +134,18 @@ namespace Validation.Tests {
 		public void RulesInfoGivesTheXmlOfAllRules() {
 			Window main = application.ShowMainWindow();
 			try {
-				ShowRulesController controller = main.GetController<ShowRulesController>();
-				Assert.Contains(main.GetController<DiagnosticInfoController>().DiagnosticInfoAction.Items, delegate(ChoiceActionItem item) { return item.Caption == "Rules Info" && item.Data == controller; });
-				string xml = controller.CreateDiagnosticInfoObject().DiagnosticInfo;
+				SingleChoiceAction action = main.GetController<DiagnosticInfoController>().DiagnosticInfoAction;
+				ChoiceActionItem rulesInfo = null;
+				foreach(ChoiceActionItem item in action.Items) {
+					if(item.Caption == "Rules Info")
+						rulesInfo = item;
+				}
+				Assert.Same(main.GetController<ShowRulesController>(), rulesInfo.Data);
+				Frame shown = null;
+				application.ViewShown += delegate(object sender, ViewShownEventArgs e) { shown = e.TargetFrame; };
+				action.DoExecute(rulesInfo);
+				string xml = ((DiagnosticInfoBase)shown.View.CurrentObject).DiagnosticInfo;
+				((Window)shown).Close();
 				Assert.Contains("<RuleRange MinimumValue=\"0\" MaximumValue=\"100000\" TargetPropertyName=\"Budget\" ID=\"Project_Budget_Range\"", xml);
 				Assert.Equal(9, xml.Split(new string[] { " ID=" }, StringSplitOptions.None).Length - 1);
 			}
