@@ -54,6 +54,13 @@ namespace ExpressApp.Web.Tests {
 		public Client(string address) {
 			http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(address) };
 		}
+		Client(HttpClient http) {
+			this.http = http;
+		}
+		// Another window of the same browser session (a popup), keeping this one's page.
+		public Client OpenWindow() {
+			return new Client(http);
+		}
 		public string Html { get; private set; }
 		public string Text {
 			get {

@@ -229,7 +229,7 @@ namespace ExpressApp.Web.Tests {
 			Assert.DoesNotContain(company, client.Text);
 		}
 		[Fact]
-		public void LinkAddsAnExistingObjectToTheNestedListThroughItsPopup() {
+		public void LinkAndUnlinkAnObjectInTheNestedList() {
 			string name = Unique("L"), title = Unique("Link");
 			Client client;
 			NewContact(out client, "Name_Edit", name);
@@ -237,14 +237,37 @@ namespace ExpressApp.Web.Tests {
 			client.ClickMenuItem("New_Menu", "Department");
 			client.PostBack("Save", "", "Title_Edit", title);
 			client.PostBack("Frame$Link", "");
-			client.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)., \\d+, \\d+, null\\)").Groups[1].Value);
-			Match row = Regex.Match(client.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
-			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
-			client.PostBack("PopupActions$DialogOK", "");
-			Assert.Contains("xafClosePopup();", client.Html);
-			client.Get("Default.aspx");
-			Assert.Contains(title, client.Text);
+			Client popup = client.OpenWindow();
+			popup.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?\\w+=\\w+)., \\d+, \\d+, null\\)").Groups[1].Value);
+			Match row = Regex.Match(popup.Html, "<td class=\"GridItem\"[^>]*onclick=\"if\\(xafClk\\(\\)\\) \\{itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\);\\}\"[^>]*>" + name + "<");
+			popup.PostBack(row.Groups[1].Value, row.Groups[2].Value);
+			popup.PostBack("PopupActions$DialogOK", "");
+			Assert.Contains("xafClosePopup();", popup.Html);
+			// The closed popup makes its opener post back: the contact's row in the nested list has its Unlink.
+			client.PostBack("", "xafPostBackForced");
+			Match unlink = Regex.Match(client.Html, "testaction=\"Unlink\" href=\"javascript:__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">Unlink</a></td><td class=\"GridItem\"[^>]*>" + name + "<");
+			Assert.True(unlink.Success);
+			client.PostBack(unlink.Groups[1].Value, "");
+			client.PostBack("Save", "");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
 			Assert.Contains(name, client.Text);
+			Assert.DoesNotContain(title, client.Text);
+		}
+		[Fact]
+		public void NewObjectOfANestedListClosesAfterSaveAndShowsInTheList() {
+			string title = Unique("Nest"), name = Unique("N");
+			Client client = DepartmentsGrid();
+			client.ClickMenuItem("New_Menu", "Department");
+			client.PostBack("Save", "", "Title_Edit", title);
+			// The nested list's object opens in a popup window, its department already set.
+			client.ClickMenuItem("Frame_New_Menu", "Contact");
+			Client popup = client.OpenWindow();
+			popup.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?Window=\\w+)").Groups[1].Value);
+			Assert.Contains(title, popup.Text);
+			popup.PostBack("PopupActions$Save", "", "Name_Edit", name);
+			Assert.Contains("xafClosePopup();", popup.Html);
+			client.PostBack("", "xafPostBackForced");
+			Assert.Matches(">Unlink</a></td><td class=\"GridItem\"[^>]*>" + name + "<", client.Html);
 		}
 	}
 	public class EmptySiteTests : IClassFixture<SiteHost> {

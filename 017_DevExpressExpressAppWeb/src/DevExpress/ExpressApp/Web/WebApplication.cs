@@ -137,14 +137,21 @@ namespace DevExpress.ExpressApp.Web {
 			return new WebWindow(this, context, controllers, isMain);
 		}
 		/// <summary>
-		/// A view goes to the window that asked for it (the main window for a nested frame); a
-		/// modal view opens in a popup window.
+		/// A view goes to the window that asked for it (the main window for a nested frame's list);
+		/// a modal view, and a nested frame's object, open in a popup window.
 		/// </summary>
 		public override void ShowView(ShowViewParameters parameters, Frame sourceFrame) {
 			View view = parameters.CreatedView;
 			if(parameters.TargetWindow == TargetWindow.NewModalWindow) {
 				PopupWindow popup = popupWindowManager.CreatePopupWindow(view, null, null);
 				popupWindowManager.ShowPopup(popup);
+				return;
+			}
+			if(sourceFrame != null && !(sourceFrame is Window) && view is DetailView) {
+				PopupWindow popup = popupWindowManager.CreatePopupWindow(view, null, null);
+				RaiseViewShowing(new ViewShowingEventArgs(sourceFrame, popup, view));
+				popupWindowManager.ShowPopup(popup);
+				RaiseViewShown(new ViewShownEventArgs(popup));
 				return;
 			}
 			Window target = sourceFrame as Window;

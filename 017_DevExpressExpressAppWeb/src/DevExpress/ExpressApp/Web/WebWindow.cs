@@ -86,6 +86,10 @@ namespace DevExpress.ExpressApp.Web {
 			page.PreRender += Page_PreRender;
 		}
 		void Page_PreRender(object sender, EventArgs e) {
+			// A closed popup makes its opener post back: the view shows what the popup changed.
+			if(PopupWindow.GetIsPostBackForced(page) && View != null) {
+				View.Refresh();
+			}
 			if(PagePreRender != null) {
 				PagePreRender(this, EventArgs.Empty);
 			}

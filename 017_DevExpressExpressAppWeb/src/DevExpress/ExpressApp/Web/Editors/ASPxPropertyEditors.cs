@@ -332,9 +332,14 @@ namespace DevExpress.ExpressApp.Web {
 		protected override object GetControlValueCore() {
 			return PropertyValue;
 		}
+		// The nested list shows its objects as they are now (a popup may have changed them).
 		protected override void ReadEditModeValueCore() {
+			if(ListView != null && ListView.Editor != null) {
+				ListView.Editor.Refresh();
+			}
 		}
 		protected override void ReadViewModeValueCore() {
+			ReadEditModeValueCore();
 		}
 		protected override bool IsMemberSetterRequired() {
 			return false;
