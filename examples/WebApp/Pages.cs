@@ -64,10 +64,6 @@ namespace WebApp {
 		public void SetView(View view) {
 			ViewSite.Controls.Clear();
 			if(view != null) {
-				ListView listView = view as ListView;
-				if(listView != null && listView.Editor != null && listView.Editor.ContextMenuTemplate != null) {
-					listView.Editor.ContextMenuTemplate.CreateActionItems(this, listView, GetContainers());
-				}
 				view.CreateControls();
 				ViewSite.Controls.Add((Control)view.Control);
 				if(ViewCaption != null) {

@@ -163,9 +163,18 @@ namespace DevExpress.ExpressApp {
 				ViewChanged(this, EventArgs.Empty);
 			}
 			if(template != null) {
-				template.SetView(view);
+				ShowViewInTemplate();
 			}
 			return true;
+		}
+		// A list's rows carry the frame's actions (its editor's context menu); then the template
+		// shows the view.
+		private void ShowViewInTemplate() {
+			ListView listView = view as ListView;
+			if(listView != null && listView.Editor != null && listView.Editor.ContextMenuTemplate != null) {
+				listView.Editor.ContextMenuTemplate.CreateActionItems(template, listView, template.GetContainers());
+			}
+			template.SetView(view);
 		}
 		// The containers take the actions of their category (or the model's links of a container);
 		// the rest go to the default container.
@@ -195,7 +204,7 @@ namespace DevExpress.ExpressApp {
 			this.template = template;
 			RegisterActionsInTemplate();
 			if(template != null && view != null) {
-				template.SetView(view);
+				ShowViewInTemplate();
 			}
 			if(TemplateChanged != null) {
 				TemplateChanged(this, EventArgs.Empty);

@@ -42,11 +42,6 @@ namespace DevExpress.ExpressApp.Web {
 		public void SetView(View view) {
 			viewSite.Controls.Clear();
 			if(view != null) {
-				// The list's rows carry the frame's actions, as in a window's template.
-				ListView listView = view as ListView;
-				if(listView != null && listView.Editor != null && listView.Editor.ContextMenuTemplate != null) {
-					listView.Editor.ContextMenuTemplate.CreateActionItems(this, listView, GetContainers());
-				}
 				view.CreateControls();
 				viewSite.Controls.Add((Control)view.Control);
 			}
