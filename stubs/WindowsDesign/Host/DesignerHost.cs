@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows;
 using Microsoft.Windows.Design;
 using Microsoft.Windows.Design.Features;
 using Microsoft.Windows.Design.Metadata;
@@ -28,8 +29,11 @@ namespace WindowsDesignStandIn {
 			}
 			return count;
 		}
-		// The toolbox lists the library's public controls unless the metadata says otherwise; the last word counts.
+		// The toolbox lists the library's public controls (framework elements and content elements) unless the
+		// metadata says otherwise; the last word counts.
 		public static bool IsToolboxBrowsable(Type type) {
+			if(!typeof(FrameworkElement).IsAssignableFrom(type) && !typeof(FrameworkContentElement).IsAssignableFrom(type))
+				return false;
 			ToolboxBrowsableAttribute attribute = MetadataStore.GetAttributes(type).OfType<ToolboxBrowsableAttribute>().LastOrDefault();
 			return attribute == null || attribute.Browsable;
 		}
