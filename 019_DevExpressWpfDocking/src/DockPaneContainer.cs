@@ -191,9 +191,9 @@ namespace DevExpress.Wpf.Docking {
 			presenter.SetBinding(FloatPanePresenter.FloatLocationProperty, new Binding("FloatLocation") { Source = group });
 			presenter.SetBinding(FloatPanePresenter.FloatSizeProperty, new Binding("FloatSize") { Source = group });
 			presenter.SetBinding(FloatPanePresenter.IsOpenedProperty, new Binding("IsOpened") { Source = group });
-			presenter.SetResourceReference(FloatPanePresenter.ContentTemplateProperty, new DockElementsThemeKeyExtension() { ResourceKey = DockElements.FloatPaneTemplate });
 			floatPanesCore.Children.Add(presenter);
 			presenter.Content = group;
+			presenter.SetResourceReference(FloatPanePresenter.ContentTemplateProperty, new DockElementsThemeKeyExtension() { ResourceKey = DockElements.FloatPaneTemplate });
 		}
 		protected virtual FloatPanePresenter CreateFloatPanePresenter() {
 			if(FloatingMode == FloatingMode.Adorner) return new FloatingAdornerPresenter();
