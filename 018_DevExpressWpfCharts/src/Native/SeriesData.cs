@@ -138,22 +138,42 @@ namespace DevExpress.Wpf.Charts.Native {
 				return stacked != null ? stacked.Transparency : ((AreaSeries2D)Series).Transparency;
 			}
 		}
+		static Point GetMiddle(Point[] line, int index, int neighbour) {
+			return neighbour < 0 || neighbour >= line.Length ? line[index] : new Point((line[index].X + line[neighbour].X) / 2, (line[index].Y + line[neighbour].Y) / 2);
+		}
+		// The area is drawn whole; over it, each point owns the part from the middle of its left segment to the middle of its right one, for the hit test.
 		public override void DrawSeries(XYDiagram2DDomain domain, SeriesInfo seriesInfo, DrawingVisual firstVisual, DrawingVisual lastVisual, bool isMirror) {
 			if (seriesInfo.Points.Count == 0)
 				return;
+			List<SeriesPointInfo> points = seriesInfo.Points;
+			Point[] high = new Point[points.Count], low = new Point[points.Count];
+			for (int i = 0; i < points.Count; i++) {
+				high[i] = domain.GetDiagramPoint(points[i].Argument, GetHighValue(points[i]), true);
+				low[i] = domain.GetDiagramPoint(points[i].Argument, GetLowValue(points[i]), true);
+			}
 			PathFigure figure = new PathFigure();
 			figure.IsClosed = true;
-			List<SeriesPointInfo> points = seriesInfo.Points;
-			figure.StartPoint = domain.GetDiagramPoint(points[0].Argument, GetLowValue(points[0]), true);
-			foreach (SeriesPointInfo pointInfo in points)
-				figure.Segments.Add(new LineSegment(domain.GetDiagramPoint(pointInfo.Argument, GetHighValue(pointInfo), true), true));
+			figure.StartPoint = low[0];
+			foreach (Point point in high)
+				figure.Segments.Add(new LineSegment(point, true));
 			for (int i = points.Count - 1; i >= 0; i--)
-				figure.Segments.Add(new LineSegment(domain.GetDiagramPoint(points[i].Argument, GetLowValue(points[i]), true), true));
+				figure.Segments.Add(new LineSegment(low[i], true));
 			SolidColorBrush brush = ColorUtils.GetTransparentBrush(Series.LegendBrush, Transparency);
 			DrawingVisual visual = new DrawingVisual();
 			using (DrawingContext context = visual.RenderOpen())
 				context.DrawGeometry(brush, new Pen(Series.LegendBrush, 1), new PathGeometry(new PathFigure[] { figure }));
 			firstVisual.Children.Add(visual);
+			if (isMirror)
+				return;
+			for (int i = 0; i < points.Count; i++) {
+				PathFigure part = new PathFigure(GetMiddle(high, i, i - 1), new PathSegment[] { new PolyLineSegment(new Point[] {
+					high[i], GetMiddle(high, i, i + 1), GetMiddle(low, i, i + 1), low[i], GetMiddle(low, i, i - 1) }, true) }, true);
+				DrawingVisual pointVisual = new DrawingVisual();
+				using (DrawingContext context = pointVisual.RenderOpen())
+					context.DrawGeometry(Brushes.Transparent, null, new PathGeometry(new PathFigure[] { part }));
+				firstVisual.Children.Add(pointVisual);
+				ChartControl.SetHitTestInfo(pointVisual, (SeriesPoint)points[i].SeriesPoint);
+			}
 		}
 	}
 	public class AreaStackedSeries2DData : AreaSeries2DData {
@@ -172,14 +192,16 @@ namespace DevExpress.Wpf.Charts.Native {
 		}
 		public override void DrawSeries(XYDiagram2DDomain domain, SeriesInfo seriesInfo, DrawingVisual firstVisual, DrawingVisual lastVisual, bool isMirror) {
 			MarkerSeries2D series = (MarkerSeries2D)Series;
-			DrawingVisual visual = new DrawingVisual();
-			using (DrawingContext context = visual.RenderOpen())
-				foreach (SeriesPointInfo pointInfo in seriesInfo.Points) {
-					double size = 10 * Math.Sqrt(Math.Abs(pointInfo.PointValues.Length > 1 ? pointInfo.PointValues[1] : 1));
-					Geometry geometry = series.ActualMarkerModel.CreateGeometry(domain.GetDiagramPoint(pointInfo.Argument, pointInfo.Values[0], false), size);
+			foreach (SeriesPointInfo pointInfo in seriesInfo.Points) {
+				double size = 10 * Math.Sqrt(Math.Abs(pointInfo.PointValues.Length > 1 ? pointInfo.PointValues[1] : 1));
+				Geometry geometry = series.ActualMarkerModel.CreateGeometry(domain.GetDiagramPoint(pointInfo.Argument, pointInfo.Values[0], false), size);
+				DrawingVisual visual = new DrawingVisual();
+				using (DrawingContext context = visual.RenderOpen())
 					context.DrawGeometry(((SeriesPoint)pointInfo.SeriesPoint).Brush, null, geometry);
-				}
-			firstVisual.Children.Add(visual);
+				firstVisual.Children.Add(visual);
+				if (!isMirror)
+					ChartControl.SetHitTestInfo(visual, (SeriesPoint)pointInfo.SeriesPoint);
+			}
 		}
 	}
 	// Slices clockwise from 12 o'clock, in the diagram cell's own coordinates.
@@ -207,17 +229,20 @@ namespace DevExpress.Wpf.Charts.Native {
 			DrawingVisual visual = new DrawingVisual();
 			visual.Transform = new TranslateTransform(domain.Viewport.X, domain.Viewport.Y);
 			visual.Clip = clipping;
-			using (DrawingContext context = visual.RenderOpen())
-				foreach (SeriesPointInfo pointInfo in seriesInfo.Points) {
-					double sweep = 360 * Math.Abs(pointInfo.Values[0]) / total;
-					PathFigure figure = new PathFigure();
-					figure.StartPoint = center;
-					figure.IsClosed = true;
-					figure.Segments.Add(new LineSegment(Pie2DCalulator.CalculatePoint(center, radius, angle), true));
-					figure.Segments.Add(new ArcSegment(Pie2DCalulator.CalculatePoint(center, radius, angle - sweep), new Size(radius, radius), 0, sweep > 180, SweepDirection.Clockwise, true));
+			foreach (SeriesPointInfo pointInfo in seriesInfo.Points) {
+				double sweep = 360 * Math.Abs(pointInfo.Values[0]) / total;
+				PathFigure figure = new PathFigure();
+				figure.StartPoint = center;
+				figure.IsClosed = true;
+				figure.Segments.Add(new LineSegment(Pie2DCalulator.CalculatePoint(center, radius, angle), true));
+				figure.Segments.Add(new ArcSegment(Pie2DCalulator.CalculatePoint(center, radius, angle - sweep), new Size(radius, radius), 0, sweep > 180, SweepDirection.Clockwise, true));
+				DrawingVisual sliceVisual = new DrawingVisual();
+				using (DrawingContext context = sliceVisual.RenderOpen())
 					context.DrawGeometry(((SeriesPoint)pointInfo.SeriesPoint).Brush, new Pen(Brushes.White, 1), new PathGeometry(new PathFigure[] { figure }));
-					angle -= sweep;
-				}
+				visual.Children.Add(sliceVisual);
+				ChartControl.SetHitTestInfo(sliceVisual, (SeriesPoint)pointInfo.SeriesPoint);
+				angle -= sweep;
+			}
 			visualHolder.Children.Add(visual);
 		}
 		public void DrawLabels(SimpleDiagram2DDomain domain, DrawingVisual visualHolder, SeriesInfo seriesInfo, SeriesInteractionData interactionData, Geometry clipping) {
