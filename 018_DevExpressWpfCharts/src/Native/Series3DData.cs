@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using DevExpress.Charts.Native;
@@ -70,6 +71,35 @@ namespace DevExpress.Wpf.Charts.Native {
 				point.ModelInfo = CreateSeriesPointModelInfo(pointInfo, domain);
 			}
 		}
+		// Each point's label shows the text of its 2-D label beyond the bar's top (below a negative bar), turned to face the
+		// viewer and scaled so that a pixel of the label stays a pixel on the screen; labels are transparent around the text.
+		public override void CreateLabelsModel(DiagramDomain domain, Model3DGroup modelHolder, List<LabelModelContainer> transparentLabelContainers, SeriesInfo seriesInfo, SeriesInteractionData interactionData) {
+			Diagram3DDomain domain3D = (Diagram3DDomain)domain;
+			if (!Series.ActualLabel.Visible)
+				return;
+			Matrix3D facing = domain3D.RotationOnlyTransform.Value;
+			facing.Invert();
+			foreach (SeriesPointInfo pointInfo in seriesInfo.Points) {
+				Model3DInfo info = ((SeriesPoint)pointInfo.SeriesPoint).ModelInfo;
+				BarLabelInfo labelInfo = info != null ? info.LabelInfo as BarLabelInfo : null;
+				if (labelInfo == null)
+					continue;
+				ContentPresenter presenter = CreateLabelPresenter(Series.ActualLabel, GetLabelText(interactionData, pointInfo.SeriesPoint));
+				Point3D top = labelInfo.GetPoint();
+				double scale = 1 / (domain3D.Project(top + facing.Transform(new Vector3D(1, 0, 0))) - domain3D.Project(top)).Length;
+				double width = presenter.DesiredSize.Width * scale, height = presenter.DesiredSize.Height * scale;
+				Point3D anchor = top + labelInfo.GetDirection() * Series.ActualLabel.Indent * scale;
+				double bottom = labelInfo.GetDirection().Y >= 0 ? 0 : -height;
+				MeshGeometry3D mesh = new MeshGeometry3D();
+				mesh.Positions = new Point3DCollection { new Point3D(-width / 2, bottom, 0), new Point3D(width / 2, bottom, 0), new Point3D(width / 2, bottom + height, 0), new Point3D(-width / 2, bottom + height, 0) };
+				mesh.TextureCoordinates = new PointCollection { new Point(0, 1), new Point(1, 1), new Point(1, 0), new Point(0, 0) };
+				mesh.TriangleIndices = new Int32Collection { 0, 1, 2, 0, 2, 3 };
+				Transform3DGroup transform = new Transform3DGroup();
+				transform.Children.Add(new MatrixTransform3D(facing));
+				transform.Children.Add(new TranslateTransform3D(anchor.X, anchor.Y, anchor.Z));
+				transparentLabelContainers.Add(new LabelModelContainer(new GeometryModel3D(mesh, new DiffuseMaterial(new VisualBrush(presenter))) { Transform = transform }));
+			}
+		}
 		public void AddModels(Model3DGroup modelHolder, SeriesInfo seriesInfo) {
 			foreach (SeriesPointInfo pointInfo in seriesInfo.Points) {
 				Model3DInfo info = ((SeriesPoint)pointInfo.SeriesPoint).ModelInfo;
@@ -116,6 +146,11 @@ namespace DevExpress.Wpf.Charts.Native {
 				if (barData != null)
 					barData.AddModels(modelHolder, GetSeriesInfo(seriesData));
 			}
+			// Transparent labels come after every opaque model, so that what is behind them shows through.
+			List<LabelModelContainer> transparentLabelContainers = new List<LabelModelContainer>();
+			CreateSeriesLabelsModel(domain, modelHolder, transparentLabelContainers);
+			foreach (LabelModelContainer container in transparentLabelContainers)
+				modelHolder.Children.Add(container.Model);
 		}
 		protected override void Create2DContent(DiagramDomain domain, DrawingVisual visualHolder) {
 		}
