@@ -26,10 +26,10 @@ namespace DevExpress.AgEditors {
       ContentVisibilityProperty = ContentVisibilityPropertyKey.DependencyProperty;
       // Shares ToggleButton's IsChecked with a false default, and every change goes through
       // BaseEdit.OnValueChanged.
-      IsCheckedProperty = ToggleButton.IsCheckedProperty.AddOwner(typeof(CheckEdit), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.None, new SLPropertyChangedCallback(BaseEdit.OnValueChanged)));
-      IsThreeStateProperty = ToggleButton.IsThreeStateProperty.AddOwner(typeof(CheckEdit));
-      ContentProperty = ContentControl.ContentProperty.AddOwner(typeof(CheckEdit));
-      ContentTemplateProperty = ContentControl.ContentTemplateProperty.AddOwner(typeof(CheckEdit));
+      IsCheckedProperty = DependencyPropertyExtensions.AddOwner(ToggleButton.IsCheckedProperty, typeof(CheckEdit), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.None, new SLPropertyChangedCallback(BaseEdit.OnValueChanged)));
+      IsThreeStateProperty = DependencyPropertyExtensions.AddOwner(ToggleButton.IsThreeStateProperty, typeof(CheckEdit));
+      ContentProperty = DependencyPropertyExtensions.AddOwner(ContentControl.ContentProperty, typeof(CheckEdit));
+      ContentTemplateProperty = DependencyPropertyExtensions.AddOwner(ContentControl.ContentTemplateProperty, typeof(CheckEdit));
     }
     #endregion
     #region inh

@@ -91,9 +91,9 @@ namespace DevExpress.AgEditors {
             // Text defaults to an empty string, and changing it runs OnValueChanged.
             TextProperty = DependencyPropertyManager.Register("Text", typeof(string), typeof(TextEdit),
 				new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.None, new SLPropertyChangedCallback(OnValueChanged)));
-            AcceptsReturnProperty = TextBox.AcceptsReturnProperty.AddOwner(typeof(TextEdit), new FrameworkPropertyMetadata(OnAcceptsReturnChanged));
-            TextWrappingProperty = TextBlock.TextWrappingProperty.AddOwner(typeof(TextEdit), new FrameworkPropertyMetadata(OnTextWrappingChanged));
-            TextAlignmentProperty = TextBlock.TextAlignmentProperty.AddOwner(typeof(TextEdit));
+            AcceptsReturnProperty = DependencyPropertyExtensions.AddOwner(TextBox.AcceptsReturnProperty, typeof(TextEdit), new FrameworkPropertyMetadata(OnAcceptsReturnChanged));
+            TextWrappingProperty = DependencyPropertyExtensions.AddOwner(TextBlock.TextWrappingProperty, typeof(TextEdit), new FrameworkPropertyMetadata(OnTextWrappingChanged));
+            TextAlignmentProperty = DependencyPropertyExtensions.AddOwner(TextBlock.TextAlignmentProperty, typeof(TextEdit));
             DisplayTextPropertyKey = DependencyPropertyManager.RegisterReadOnly("DisplayText", typeof(string), typeof(TextEdit),
 				new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.None, OnDisplayTextChanged));
 			DisplayTextProperty = DisplayTextPropertyKey.DependencyProperty;

@@ -75,13 +75,10 @@ namespace System.Windows {
         }
         /// <summary>
         /// The platform callback is static. It finds this instance through
-        /// DependencyPropertyManager, or, where the platform keeps metadata per owner type (WPF,
-        /// whose own DependencyProperty.AddOwner takes the place of the AddOwner extension), on the
-        /// property itself; otherwise it throws on first change.
+        /// DependencyPropertyManager, so metadata not registered there throws on first change.
         /// </summary>
         static void InternalPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-            SLPropertyMetadata metadata = e.Property.GetMetadata(d) as SLPropertyMetadata;
-            (metadata ?? DevExpress.WPFToSLUtils.DependencyPropertyManager.GetPropertyMetadata(e.Property)).InternalPropertyChanged(d, e);
+            DevExpress.WPFToSLUtils.DependencyPropertyManager.GetPropertyMetadata(e.Property).InternalPropertyChanged(d, e);
         }
     }
 }

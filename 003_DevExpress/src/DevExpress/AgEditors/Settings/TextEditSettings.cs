@@ -8,7 +8,7 @@ namespace DevExpress.AgEditors.Settings {
 		static TextEditSettings() {
 			// Shares the TextBlock property, and every change goes through
 			// OnSettingsPropertyChanged.
-			TextWrappingProperty = TextBlock.TextWrappingProperty.AddOwner(typeof(TextEditSettings),
+			TextWrappingProperty = DependencyPropertyExtensions.AddOwner(TextBlock.TextWrappingProperty, typeof(TextEditSettings),
 				new SLPropertyMetadata(OnSettingsPropertyChanged));
 			// Defaults to an empty string, not null.
 			EditFormatProperty = DependencyPropertyManager.Register("EditFormat", typeof(string), typeof(TextEditSettings),
