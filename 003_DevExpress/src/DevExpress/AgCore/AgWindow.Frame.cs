@@ -16,10 +16,11 @@ namespace DevExpress.AgCore {
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(AgAutoHideWindow), CreateFrameworkMetadata(typeof(ContentControl)));
 		}
 		/// <summary>
-		/// WPF's FrameworkPropertyMetadata, which this assembly's Silverlight shim of that name hides.
+		/// Of the metadata type the property has on the base class (WPF's FrameworkPropertyMetadata,
+		/// which this assembly's Silverlight shim of that name hides): an override must be of it.
 		/// </summary>
 		static PropertyMetadata CreateFrameworkMetadata(object defaultValue) {
-			return (PropertyMetadata)Activator.CreateInstance(DefaultStyleKeyProperty.DefaultMetadata.GetType(), defaultValue);
+			return (PropertyMetadata)Activator.CreateInstance(DefaultStyleKeyProperty.GetMetadata(typeof(ContentControl)).GetType(), defaultValue);
 		}
 		bool isSizable = true;
 		public string Title {
