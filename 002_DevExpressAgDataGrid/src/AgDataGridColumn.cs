@@ -249,10 +249,12 @@ namespace DevExpress.AgDataGrid {
                 Owner.FilterHelper.MergeColumnFilters(FilterHelper.CreateAutoFilterCriteria(FieldName, AutoFilterCondition, value));
         }
         /// <summary>
-        /// Shows the value of the column's part of the grid's filter, without filtering again.
+        /// Shows the value of the column's part of the grid's filter, without filtering again. The
+        /// filter of a Default condition is built as Like's, and read back so.
         /// </summary>
         protected internal void UpdateAutoFilterValue(BinaryOperator filter) {
-            this.SetValueNoCallback(AutoFilterValueProperty, FilterHelper.GetAutoFilterValue(filter, AutoFilterCondition));
+            AutoFilterCondition condition = AutoFilterCondition == AutoFilterCondition.Default ? AutoFilterCondition.Like : AutoFilterCondition;
+            this.SetValueNoCallback(AutoFilterValueProperty, FilterHelper.GetAutoFilterValue(filter, condition));
             if(headerControl != null) headerControl.UpdateFilterState();
         }
         #endregion
