@@ -6,8 +6,9 @@ using DevExpress.XtraSpellChecker;
 using Xunit;
 
 // SpellCheckCommand checks the document with the en-US dictionary it reads from the files embedded
-// in 005's assembly (word list, affix rules, alphabet). The command itself needs WPF; its dictionary
-// is built here the way it builds it.
+// in 005's assembly (word list, affix rules, alphabet). The command itself, and the window in which
+// the user answers each misspelling, need WPF (see the README); its dictionary is built here the way
+// it builds it.
 public class SpellCheckDictionaryTests {
 	static readonly Assembly extensions = typeof(AgColumnCountPickerAcceptEventArgs).Assembly;
 
@@ -17,12 +18,11 @@ public class SpellCheckDictionaryTests {
 		dic.LoadFromStream(extensions.GetEmbeddedResource("dictionaries/american.xlg"), extensions.GetEmbeddedResource("dictionaries/english.aff"), extensions.GetEmbeddedResource("dictionaries/englishalphabet.txt"));
 		dic.Culture = checker.Culture;
 		checker.Dictionaries.Add(dic);
-		checker.NotInDictionaryWordFound += (s, e) => e.Handled = true;
 		return checker;
 	}
 
 	[Fact]
-	public void EmbeddedDictionaryLoadsAndCorrectsText() {
+	public void EmbeddedDictionaryLoadsAndFindsAffixedWords() {
 		var checker = Checker();
 		var dic = (SpellCheckerISpellDictionary)checker.Dictionaries[0];
 		Assert.True(dic.Loaded);
@@ -30,6 +30,5 @@ public class SpellCheckDictionaryTests {
 		foreach(string word in new[] { "copies", "boxes", "saved", "printing", "user", "quickly", "unable", "redo", "days" })
 			Assert.True(dic.FindWord(word), word);
 		Assert.False(dic.FindWord("saveing"));
-		Assert.Equal("save the document", checker.Check("sve the documnet"));
 	}
 }

@@ -10,6 +10,7 @@ using DevExpress.XtraRichEdit.SpellChecker;
 using DevExpress.XtraSpellChecker;
 using DevExpress.XtraSpellChecker.Native;
 using System.IO;
+using System.Windows.Threading;
 
 namespace DevExpress.XtraRichEdit.Commands {
     public class SpellCheckCommand : RichEditMenuItemSimpleCommand {
@@ -29,6 +30,7 @@ namespace DevExpress.XtraRichEdit.Commands {
             spellChecker.Culture = new CultureInfo("en-US");
             RegisterDictionary(spellChecker, GetDefaultDictionary());
             RegisterDictionary(spellChecker, GetCustomDictionary());
+            spellChecker.NotInDictionaryWordFound += OnNotInDictionaryWordFound;
         }
 
         public SpellCheckCommand(RichEditControl control)
@@ -46,6 +48,23 @@ namespace DevExpress.XtraRichEdit.Commands {
 
         protected override void ExecuteCore() {
 			spellChecker.Check(Control);
+        }
+        /// <summary>
+        /// Each word not in the dictionaries is answered by the user in a window; the check goes on
+        /// (the dispatcher runs here) once it closes. Closing it without an answer cancels the check.
+        /// </summary>
+        static void OnNotInDictionaryWordFound(object sender, NotInDictionaryWordFoundEventArgs e) {
+            SpellingControl spelling = new SpellingControl(e);
+            AgWindow window = new AgWindow { Title = "Spelling", Content = spelling, IsSizable = false };
+            DispatcherFrame frame = new DispatcherFrame();
+            spelling.Answered += (s, a) => window.Hide();
+            window.Closed += (s, a) => frame.Continue = false;
+            window.ShowDialog();
+            Dispatcher.PushFrame(frame);
+            if (!e.Handled) {
+                e.Result = SpellCheckOperation.Cancel;
+                e.Handled = true;
+            }
         }
         static SpellCheckerDictionaryBase GetDefaultDictionary() {
             SpellCheckerISpellDictionary dic = new SpellCheckerISpellDictionary();
