@@ -1,10 +1,12 @@
 // Stand-in for the Silverlight rich-text editor's host control (RichEdit): two toolbars over a
 // RichEditControl. Picking a font, size or style in a toolbar combo box (an item tagged
-// FontFamilyName, FontSize or StyleName) applies it to the selection, unless the UI state
-// elements are locked while the combo boxes are being brought up to date.
+// FontFamilyName, FontSize or StyleName), or typing a size and pressing Enter, applies it to the
+// selection, unless the UI state elements are locked while the combo boxes are being brought up
+// to date.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using DevExpress.AgCore;
 using DevExpress.AgMenu;
 using DevExpress.AgMenu.Utils;
@@ -27,6 +29,7 @@ namespace DevExpress.XtraRichEdit {
 			panel.Children.Add(RichControl);
 			Content = panel;
 			AddHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler(OnToolBarSelectionChanged));
+			AddHandler(Keyboard.KeyDownEvent, new KeyEventHandler(OnToolBarKeyDown), true);
 		}
 		public RichEditControl RichControl { get; private set; }
 		public AgMenu.AgMenu ToolBarMenu { get; private set; }
@@ -41,15 +44,26 @@ namespace DevExpress.XtraRichEdit {
 		public void LockUIStateElements(bool lockElements) {
 			uiStateLockCount += lockElements ? 1 : -1;
 		}
+		/// <summary>
+		/// Enter in the size box's text (EditableComboBox has taken the typed value by then).
+		/// </summary>
+		void OnToolBarKeyDown(object sender, KeyEventArgs e) {
+			FrameworkElement textBox = e.OriginalSource as FrameworkElement;
+			EditableComboBox comboBox = textBox != null ? textBox.TemplatedParent as EditableComboBox : null;
+			if(e.Key == Key.Enter && comboBox != null && uiStateLockCount == 0)
+				Apply(comboBox, comboBox.Text);
+		}
 		void OnToolBarSelectionChanged(object sender, SelectionChangedEventArgs e) {
 			ComboBox comboBox = e.OriginalSource as ComboBox;
 			if(uiStateLockCount > 0 || comboBox == null || comboBox.SelectedItem == null)
 				return;
+			object selected = comboBox.SelectedItem;
+			Apply(comboBox, selected is TextBlock ? ((TextBlock)selected).Text : selected.ToString());
+		}
+		void Apply(ComboBox comboBox, string text) {
 			AgMenuItem item = comboBox.FindParent(typeof(AgMenuItem)) as AgMenuItem;
 			if(item == null)
 				return;
-			object selected = comboBox.SelectedItem;
-			string text = selected is TextBlock ? ((TextBlock)selected).Text : selected.ToString();
 			Command command = null;
 			switch(item.Tag as string) {
 				case "FontFamilyName":
