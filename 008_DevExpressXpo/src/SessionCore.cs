@@ -315,11 +315,47 @@ namespace DevExpress.Xpo {
 			public object Key;
 		}
 		/// <summary>
-		/// Runs the queries in one select batch. Objects already in the session are returned as
-		/// they are (unless the query forces a reload); references are loaded afterwards, each
-		/// referenced class in one query.
+		/// Runs the queries in one select batch. A query on a class also reads the tables of its
+		/// stored subclasses that keep their own tables; their objects join the class's objects
+		/// in the query's order.
 		/// </summary>
 		public virtual ICollection[] GetObjects(ObjectsQuery[] queries) {
+			List<ObjectsQuery> tableQueries = new List<ObjectsQuery>();
+			List<int> owners = new List<int>();
+			for(int i = 0; i < queries.Length; i++) {
+				ObjectsQuery query = queries[i];
+				List<XPClassInfo> tables = GetStoredSubclassTables(query.ClassInfo);
+				tables.Insert(0, query.ClassInfo);
+				foreach(XPClassInfo ci in tables) {
+					tableQueries.Add(new ObjectsQuery(ci, query.Criteria, query.Sorting, query.TopSelectedRecords, query.CollectionCriteriaPatcher, query.Force));
+					owners.Add(i);
+				}
+			}
+			ICollection[] tableResults = LoadObjects(tableQueries.ToArray());
+			ICollection[] results = new ICollection[queries.Length];
+			for(int i = 0; i < queries.Length; i++) {
+				ObjectsQuery query = queries[i];
+				List<object> result = new List<object>();
+				int tables = 0;
+				for(int t = 0; t < owners.Count; t++)
+					if(owners[t] == i) {
+						result.AddRange((List<object>)tableResults[t]);
+						tables++;
+					}
+				if(tables > 1 && query.Sorting != null && query.Sorting.Count > 0)
+					result.Sort(XPCollectionCompare.CreateComparer(query.Sorting, false, new EvaluatorContextDescriptorXpo(query.ClassInfo), new CriteriaTypeResolver(query.ClassInfo)).Compare);
+				if(query.TopSelectedRecords > 0 && result.Count > query.TopSelectedRecords)
+					result.RemoveRange(query.TopSelectedRecords, result.Count - query.TopSelectedRecords);
+				results[i] = result;
+			}
+			return results;
+		}
+		/// <summary>
+		/// Runs the queries in one select batch, each on its class's table. Objects already in the
+		/// session are returned as they are (unless the query forces a reload); references are
+		/// loaded afterwards, each referenced class in one query.
+		/// </summary>
+		ICollection[] LoadObjects(ObjectsQuery[] queries) {
 			List<ReferenceToLoad> references = new List<ReferenceToLoad>();
 			List<object> loaded = new List<object>();
 			ICollection[] results = new ICollection[queries.Length];
@@ -358,6 +394,14 @@ namespace DevExpress.Xpo {
 					xpObject.OnLoaded();
 			}
 			return results;
+		}
+		List<XPClassInfo> GetStoredSubclassTables(XPClassInfo ci) {
+			List<XPClassInfo> tables = new List<XPClassInfo>();
+			if(ci.IsTypedObject)
+				foreach(XPObjectType type in TypesManager.AllTypes.Values)
+					if(type.IsValidType && type.TypeClassInfo.IsAssignableTo(ci) && type.TypeClassInfo.TableClass != ci.TableClass && !tables.Contains(type.TypeClassInfo.TableClass))
+						tables.Add(type.TypeClassInfo.TableClass);
+			return tables;
 		}
 		CriteriaOperator GetStoredTypesCriteria(XPClassInfo ci) {
 			List<XPObjectType> types = new List<XPObjectType>();

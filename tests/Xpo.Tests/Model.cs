@@ -57,6 +57,9 @@ namespace Xpo.Tests {
 			set { SetPropertyValue("Customer", ref customer, value); }
 		}
 	}
+	public class ReturnOrder : Order {
+		public ReturnOrder(Session session) : base(session) { }
+	}
 	[Persistent]
 	public class Tag {
 		[Key(true)]

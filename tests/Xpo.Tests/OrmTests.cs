@@ -116,6 +116,24 @@ namespace Xpo.Tests {
 			}
 		}
 		[Fact]
+		public void SubclassInItsOwnTableLoadsAndDeletesWithItsBaseClass() {
+			using(UnitOfWork uow = new UnitOfWork(layer)) {
+				Customer c = new Customer(uow) { Name = "Ann" };
+				c.Orders.Add(new Order(uow) { Amount = 30 });
+				c.Orders.Add(new ReturnOrder(uow) { Amount = 20 });
+				uow.CommitChanges();
+			}
+			using(UnitOfWork uow = new UnitOfWork(layer)) {
+				Assert.Equal(new[] { 20m, 30m }, new XPCollection<Order>(uow, null, new SortProperty("Amount", SortingDirection.Ascending)).Select(o => o.Amount));
+				Customer ann = uow.FindObject<Customer>(null);
+				Assert.IsType<ReturnOrder>(ann.Orders.Single(o => o.Amount == 20));
+				uow.Delete(ann);
+				uow.CommitChanges();
+			}
+			using(Session session = new Session(layer))
+				Assert.Empty(new XPCollection<ReturnOrder>(session));
+		}
+		[Fact]
 		public void LoadsOneObjectPerKeyAndDelayedMembersOnDemand() {
 			Customer saved;
 			using(UnitOfWork uow = new UnitOfWork(layer)) {
