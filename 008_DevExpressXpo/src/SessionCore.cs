@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using DevExpress.Data.Filtering;
+using DevExpress.Data.Filtering.Helpers;
 using DevExpress.Xpo.DB;
 using DevExpress.Xpo.Exceptions;
 using DevExpress.Xpo.Generators;
@@ -317,13 +318,19 @@ namespace DevExpress.Xpo {
 		/// <summary>
 		/// Runs the queries in one select batch. A query on a class also reads the tables of its
 		/// stored subclasses that keep their own tables; their objects join the class's objects
-		/// in the query's order.
+		/// in the query's order. Criteria with aggregates are evaluated in memory on the loaded
+		/// objects.
 		/// </summary>
 		public virtual ICollection[] GetObjects(ObjectsQuery[] queries) {
 			List<ObjectsQuery> tableQueries = new List<ObjectsQuery>();
 			List<int> owners = new List<int>();
+			CriteriaOperator[] inMemory = new CriteriaOperator[queries.Length];
 			for(int i = 0; i < queries.Length; i++) {
 				ObjectsQuery query = queries[i];
+				if(IsEvaluatedInMemory(query.ClassInfo, query.Criteria)) {
+					inMemory[i] = query.Criteria;
+					query = new ObjectsQuery(query.ClassInfo, null, query.Sorting, 0, query.CollectionCriteriaPatcher, query.Force);
+				}
 				List<XPClassInfo> tables = GetStoredSubclassTables(query.ClassInfo);
 				tables.Insert(0, query.ClassInfo);
 				foreach(XPClassInfo ci in tables) {
@@ -342,6 +349,8 @@ namespace DevExpress.Xpo {
 						result.AddRange((List<object>)tableResults[t]);
 						tables++;
 					}
+				if(!ReferenceEquals(inMemory[i], null))
+					result = result.FindAll(new ExpressionEvaluator(new EvaluatorContextDescriptorXpo(query.ClassInfo), inMemory[i]).Fit);
 				if(tables > 1 && query.Sorting != null && query.Sorting.Count > 0)
 					result.Sort(XPCollectionCompare.CreateComparer(query.Sorting, false, new EvaluatorContextDescriptorXpo(query.ClassInfo), new CriteriaTypeResolver(query.ClassInfo)).Compare);
 				if(query.TopSelectedRecords > 0 && result.Count > query.TopSelectedRecords)
@@ -394,6 +403,14 @@ namespace DevExpress.Xpo {
 					xpObject.OnLoaded();
 			}
 			return results;
+		}
+		static bool IsEvaluatedInMemory(XPClassInfo ci, CriteriaOperator criteria) {
+			try {
+				BaseObjectQueryGenerator.TranslateCriteria(ci, criteria);
+				return false;
+			} catch(NotSupportedException) {
+				return true;
+			}
 		}
 		List<XPClassInfo> GetStoredSubclassTables(XPClassInfo ci) {
 			List<XPClassInfo> tables = new List<XPClassInfo>();

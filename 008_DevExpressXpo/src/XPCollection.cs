@@ -184,8 +184,8 @@ namespace DevExpress.Xpo.Helpers {
 		}
 		public override object GetPropertyValue(object source, string propertyPath) {
 			object current = source;
-			XPClassInfo ci = classInfo;
-			foreach(XPMemberInfo mi in new MemberInfoCollection(classInfo, propertyPath, true)) {
+			XPClassInfo ci = source == null ? classInfo : classInfo.Dictionary.GetClassInfo(source);
+			foreach(XPMemberInfo mi in new MemberInfoCollection(ci, propertyPath, true)) {
 				if(current == null)
 					return null;
 				current = mi.GetValue(current);

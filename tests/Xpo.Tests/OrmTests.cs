@@ -134,6 +134,13 @@ namespace Xpo.Tests {
 				Assert.Empty(new XPCollection<ReturnOrder>(session));
 		}
 		[Fact]
+		public void CriteriaWithAggregatesAreEvaluatedInMemory() {
+			AddCustomer("Ann", 30, 10, 20);
+			AddCustomer("Cid", 40);
+			using(Session session = new Session(layer))
+				Assert.Equal("Ann", new XPCollection<Customer>(session, CriteriaOperator.Parse("[Orders][[Amount] > 15].Count() > 1")).Single().Name);
+		}
+		[Fact]
 		public void LoadsOneObjectPerKeyAndDelayedMembersOnDemand() {
 			Customer saved;
 			using(UnitOfWork uow = new UnitOfWork(layer)) {
