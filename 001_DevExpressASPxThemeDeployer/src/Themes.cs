@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace DevExpress.ASPxThemeDeployer
 {
@@ -21,13 +22,21 @@ namespace DevExpress.ASPxThemeDeployer
 		}
 	}
 
+	/// <summary>
+	/// The themes that a themes source holds: one per folder, by name.
+	/// </summary>
 	public static class Themes
 	{
-		public static Theme[] GetList()
+		public static Theme[] GetList(string sourcePath)
 		{
-			return new Theme[] {
-				new Theme("Aqua", true)
-			};
+			if(!Directory.Exists(sourcePath))
+				return new Theme[0];
+			string[] folders = Directory.GetDirectories(sourcePath);
+			Array.Sort(folders);
+			Theme[] list = new Theme[folders.Length];
+			for(int i = 0; i < folders.Length; i++)
+				list[i] = new Theme(Path.GetFileName(folders[i]), true);
+			return list;
 		}
 	}
 }

@@ -215,7 +215,7 @@ namespace DevExpress.ASPxThemeDeployer
 		{
 			cblThemes.Items.Add("All");
 			cblThemes.SetItemChecked(0, true);
-			Theme[] list = Themes.GetList();
+			Theme[] list = Themes.GetList(ThemesSourcePath);
 			for (int i = 0; i < list.Length; i++)
 				if (!UseOnlyPablicProductsAndThemes || list[i].Public)
 				{

@@ -83,6 +83,18 @@ namespace Tools.Tests {
 		}
 
 		[Fact]
+		public void ListsAndCopiesTheThemesThatTheSourceHolds() {
+			Directory.CreateDirectory(Path.Combine(form.ThemesSourcePath, "Glass"));
+			File.WriteAllText(Path.Combine(form.ThemesSourcePath, "Glass", "ASPxGridView.skin"), "glass");
+			form.Dispose();
+			Start();
+			CheckedListBox themes = Get<CheckedListBox>(form, "cblThemes");
+			Assert.Equal("All Aqua Glass", string.Join(" ", new object[] { themes.Items[0], themes.Items[1], themes.Items[2] }));
+			CopyTo(site);
+			Assert.Equal("glass", File.ReadAllText(Path.Combine(site, "App_Themes", "Glass", "ASPxGridView.skin")));
+		}
+
+		[Fact]
 		public void GlobalModeCopiesIntoTheIisThemesFolderAndIsNotRemembered() {
 			string global = Path.Combine(iisRoot, "aspnet_client\\system_web\\2_0_50727");
 			Directory.CreateDirectory(global);
