@@ -116,6 +116,31 @@ namespace Xpo.Tests {
 			}
 		}
 		[Fact]
+		public void SubclassInItsOwnTableLoadsAndDeletesWithItsBaseClass() {
+			using(UnitOfWork uow = new UnitOfWork(layer)) {
+				Customer c = new Customer(uow) { Name = "Ann" };
+				c.Orders.Add(new Order(uow) { Amount = 30 });
+				c.Orders.Add(new ReturnOrder(uow) { Amount = 20 });
+				uow.CommitChanges();
+			}
+			using(UnitOfWork uow = new UnitOfWork(layer)) {
+				Assert.Equal(new[] { 20m, 30m }, new XPCollection<Order>(uow, null, new SortProperty("Amount", SortingDirection.Ascending)).Select(o => o.Amount));
+				Customer ann = uow.FindObject<Customer>(null);
+				Assert.IsType<ReturnOrder>(ann.Orders.Single(o => o.Amount == 20));
+				uow.Delete(ann);
+				uow.CommitChanges();
+			}
+			using(Session session = new Session(layer))
+				Assert.Empty(new XPCollection<ReturnOrder>(session));
+		}
+		[Fact]
+		public void CriteriaWithAggregatesAreEvaluatedInMemory() {
+			AddCustomer("Ann", 30, 10, 20);
+			AddCustomer("Cid", 40);
+			using(Session session = new Session(layer))
+				Assert.Equal("Ann", new XPCollection<Customer>(session, CriteriaOperator.Parse("[Orders][[Amount] > 15].Count() > 1")).Single().Name);
+		}
+		[Fact]
 		public void LoadsOneObjectPerKeyAndDelayedMembersOnDemand() {
 			Customer saved;
 			using(UnitOfWork uow = new UnitOfWork(layer)) {
