@@ -48,6 +48,27 @@ namespace ExpressApp.Web.Tests {
 			Assert.DoesNotContain("secret", client.Html);
 		}
 		[Fact]
+		public void SavingAnotherFieldKeepsThePassword() {
+			string name = Unique("W");
+			Client client;
+			NewContact(out client, "Name_Edit", name, "Password_Edit", "secret");
+			client.PostBack("Save", "", "Rank_Edit", "4");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + " 4 0 00:00:00 False Person \\*+ ", client.Text);
+		}
+		[Fact]
+		public void SaveAndCloseInTheMainWindowShowsTheViewBefore() {
+			string name = Unique("S");
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			client.PostBack("SaveAndClose", "", "Name_Edit", name);
+			Assert.DoesNotContain("name=\"Name_Edit\"", client.Html);
+			Assert.Contains(name, client.Text);
+			client.ClickMenuItem("Navigation", "Department");
+			Assert.Contains("<span id=\"ViewCaption\">Department</span>", client.Html);
+		}
+		[Fact]
 		public void EditRejectedByAConversionKeepsTheValue() {
 			string name = Unique("D");
 			Client client;

@@ -10,12 +10,15 @@ namespace ExpressApp.Web2.Tests {
 	// The example site served by the web host on a free port of 127.0.0.1, once for all tests.
 	public class WebSite : IDisposable {
 		readonly WebHost.Server server;
-		public WebSite() {
+		public static readonly string ExampleFolder = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WebSite).Assembly.Location), "..", "..", "..", "..", "..", "examples", "WebApp"));
+		public WebSite() : this(ExampleFolder) {
+		}
+		internal WebSite(string folder) {
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			server = new WebHost.Server(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(WebSite).Assembly.Location), "..", "..", "..", "..", "..", "examples", "WebApp")), port);
+			server = new WebHost.Server(folder, port);
 			server.Start();
 		}
 		public string Address {

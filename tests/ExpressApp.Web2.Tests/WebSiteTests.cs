@@ -112,12 +112,15 @@ namespace ExpressApp.Web2.Tests {
 					browser.Get("Default.aspx?ViewID=Contact_DetailView");
 					browser.PostBack("Save", "Name_Edit", "C", "Kind_Edit", contact[0], "Rank_Edit", contact[1], "Salary_Edit", contact[2]);
 				}
-				browser.Get("Default.aspx?ViewID=ContactAnalysis_DetailView");
-				Match txt = Regex.Match(browser.Html, "aspxMIClick\\(&#39;ExportPivotGrid_Menu&#39;,&#39;([^&]*)&#39;,event\\);return false;\">Txt<");
-				string text = browser.PostBack("ExportPivotGrid$Menu", "CLICK|" + txt.Groups[1].Value, new string[0]);
-				Assert.Equal("text/plain", browser.ContentHeader("Content-Type"));
-				Assert.Equal("attachment; filename=PivotGrid.txt", browser.ContentHeader("Content-Disposition"));
-				Assert.Contains("Person\t105\t105\r\nCompany\t40\t40\r\nGrand Total\t145\t145\r\n", text);
+				// Each download is the file alone, never followed by the page.
+				for(int i = 0; i < 20; i++) {
+					browser.Get("Default.aspx?ViewID=ContactAnalysis_DetailView");
+					Match txt = Regex.Match(browser.Html, "aspxMIClick\\(&#39;ExportPivotGrid_Menu&#39;,&#39;([^&]*)&#39;,event\\);return false;\">Txt<");
+					string text = browser.PostBack("ExportPivotGrid$Menu", "CLICK|" + txt.Groups[1].Value, new string[0]);
+					Assert.Equal("text/plain", browser.ContentHeader("Content-Type"));
+					Assert.Equal("attachment; filename=PivotGrid.txt", browser.ContentHeader("Content-Disposition"));
+					Assert.EndsWith("Person\t105\t105\r\nCompany\t40\t40\r\nGrand Total\t145\t145\r\n", text);
+				}
 			}
 		}
 		[Fact]

@@ -122,10 +122,11 @@ namespace DevExpress.ExpressApp.Web {
 			get { return MainWindow as WebWindow; }
 		}
 		/// <summary>
-		/// The main window of the session; made (with the start-up view) on the first request.
+		/// The main window of the session; made (with the start-up view) on the first request and
+		/// after the main window closed.
 		/// </summary>
 		public WebWindow GetMainWindow() {
-			if(MainWindow == null) {
+			if(MainWindow == null || MainWindow.IsDisposed) {
 				ShowMainWindow();
 			}
 			return MainWebWindow;

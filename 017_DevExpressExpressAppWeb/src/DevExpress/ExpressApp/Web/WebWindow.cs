@@ -20,8 +20,20 @@ namespace DevExpress.ExpressApp.Web {
 		public const string ViewIdParameter = "ViewID";
 		public const string ObjectKeyParameter = "ObjectKey";
 		Page page;
+		ViewShortcut previousShortcut = ViewShortcut.Empty;
+		/// <summary>
+		/// A closed main window (Save and Close) sends its page to the view shown before (or the
+		/// start-up view), which the session's next main window shows.
+		/// </summary>
 		public WebWindow(XafApplication application, TemplateContext context, ICollection<Controller> controllers, bool isMain)
 			: base(application, context, controllers, isMain) {
+			ViewChanging += delegate { previousShortcut = CurrentShortcut; };
+			Closed += delegate {
+				if(IsMain && page != null) {
+					page.Response.Redirect(GetShortcutUrl(page.Request.Path, previousShortcut), false);
+					HttpContext.Current.ApplicationInstance.CompleteRequest();
+				}
+			};
 		}
 		public event EventHandler ControlsCreating;
 		public event EventHandler PagePreRender;
@@ -53,7 +65,9 @@ namespace DevExpress.ExpressApp.Web {
 			}
 		}
 		public string GetShortcutUrl(string pagePath) {
-			ViewShortcut shortcut = CurrentShortcut;
+			return GetShortcutUrl(pagePath, CurrentShortcut);
+		}
+		static string GetShortcutUrl(string pagePath, ViewShortcut shortcut) {
 			if(shortcut == ViewShortcut.Empty) {
 				return pagePath;
 			}

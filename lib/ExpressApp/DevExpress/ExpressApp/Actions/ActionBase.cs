@@ -120,6 +120,10 @@ namespace DevExpress.ExpressApp.Actions {
 			try {
 				execute();
 			}
+			catch(System.Threading.ThreadAbortException) {
+				// Response.End ends the request (a download): not an error of the action.
+				throw;
+			}
 			catch(Exception e) {
 				HandleExceptionEventArgs args = new HandleExceptionEventArgs(e);
 				if(HandleException != null) {

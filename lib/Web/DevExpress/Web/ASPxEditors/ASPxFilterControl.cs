@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using DevExpress.Data.Filtering;
 using DevExpress.Web.ASPxClasses;
 using DevExpress.Web.ASPxEditors.FilterControl;
+using DevExpress.Web.ASPxEditors.Localization;
 using IFilterColumn = DevExpress.Web.ASPxEditors.ASPxFilterControl.FilterControl.IFilterColumn;
 
 namespace DevExpress.Web.ASPxEditors {
@@ -292,7 +293,7 @@ namespace DevExpress.Web.ASPxEditors {
 				writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
 				writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "aspxFCCallback('" + ClientID + "','Remove|" + i.ToString(CultureInfo.InvariantCulture) + "');return false;");
 				writer.RenderBeginTag(HtmlTextWriterTag.A);
-				writer.Write("Remove");
+				writer.WriteEncodedText(ASPxEditorsLocalizer.GetString(ASPxEditorsStringId.FilterControl_Remove));
 				writer.RenderEndTag();
 				writer.RenderEndTag();
 				writer.RenderEndTag();
@@ -349,7 +350,7 @@ namespace DevExpress.Web.ASPxEditors {
 			writer.AddAttribute(HtmlTextWriterAttribute.Href, "#");
 			writer.AddAttribute(HtmlTextWriterAttribute.Onclick, "aspxFCAddCondition('" + ClientID + "');return false;");
 			writer.RenderBeginTag(HtmlTextWriterTag.A);
-			writer.Write("Add");
+			writer.WriteEncodedText(ASPxEditorsLocalizer.GetString(ASPxEditorsStringId.FilterControl_AddCondition));
 			writer.RenderEndTag();
 			writer.RenderEndTag();
 			writer.RenderEndTag();

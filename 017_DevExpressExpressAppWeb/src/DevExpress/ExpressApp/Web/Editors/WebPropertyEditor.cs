@@ -178,6 +178,10 @@ namespace DevExpress.ExpressApp.Web.Editors {
 		}
 		protected virtual void WriteValueCore() {
 			object value = GetControlValueCore();
+			// The browser posts a password box empty: an empty password keeps the stored one.
+			if(IsPassword && string.IsNullOrEmpty(value as string)) {
+				return;
+			}
 			OnValueStoring(value);
 			if(IsMemberSetterRequired()) {
 				PropertyValue = value;
