@@ -61,6 +61,50 @@ namespace Modules.Tests {
 				application.Exit();
 			}
 		}
+		// Whether the control lies whole inside the tab page that shows it.
+		static bool ShownWhole(Control control) {
+			Control page = control;
+			while(!(page is TabPage)) {
+				page = page.Parent;
+			}
+			return page.RectangleToScreen(page.ClientRectangle).Contains(control.RectangleToScreen(control.ClientRectangle));
+		}
+		[Fact]
+		public void DetailFormRibbonShowsTheGroupsOfItsPageWithinTheForm() {
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			ObjectSpace objectSpace = application.CreateObjectSpace();
+			objectSpace.CreateObject<Contact>().Name = "Ann";
+			objectSpace.CommitChanges();
+			Frame detailWindow = null;
+			application.ViewShown += delegate(object sender, ViewShownEventArgs e) { detailWindow = e.TargetFrame; };
+			try {
+				Show(application, "Contact_ListView");
+				application.MainWindow.GetController<ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute();
+				RibbonControl ribbon = ((RibbonDetailViewForm)detailWindow.Template).RibbonControl;
+				Assert.True(ShownWhole(ribbon.Controls.Find("Objects", true)[0]));
+				Assert.True(ShownWhole(ribbon.Controls.Find("Close", true)[0]));
+			}
+			finally {
+				application.Exit();
+			}
+		}
+		[Fact]
+		public void GroupWidensWhenAnItemShowsLater() {
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			try {
+				RibbonMainForm form = Show(application, "Contact_ListView");
+				ActionBase next = application.MainWindow.FindAction("NextObject");
+				next.Active["Test"] = false;
+				next.Active["Test"] = true;
+				Control strip = form.RibbonControl.Controls.Find("RecordsNavigation", true)[0].Controls[0];
+				ToolStripItem item = ((ToolStrip)strip).Items["NextObject"];
+				Assert.True(item.Available);
+				Assert.True(item.Placement == ToolStripItemPlacement.Main && strip.ClientRectangle.Contains(item.Bounds) && ShownWhole(strip));
+			}
+			finally {
+				application.Exit();
+			}
+		}
 		[Fact]
 		public void ModelGetsRibbonTemplatesAndSchema() {
 			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());

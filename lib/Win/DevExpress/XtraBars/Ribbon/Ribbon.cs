@@ -64,6 +64,7 @@ namespace DevExpress.XtraBars.Ribbon {
 			tabs.SelectedIndexChanged += delegate {
 				if(!rebuilding && tabs.SelectedTab != null) {
 					selectedPage = tabPages[tabs.SelectedTab];
+					UpdateHeight();
 				}
 			};
 			Controls.Add(tabs);
@@ -79,6 +80,15 @@ namespace DevExpress.XtraBars.Ribbon {
 			string skinName = DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName;
 			BackColor = string.IsNullOrEmpty(skinName) ? SystemColors.Control : DevExpress.LookAndFeel.SkinPalette.GetPalette(skinName).Panel;
 			toolbarStrip.BackColor = BackColor;
+		}
+		// The ribbon's height: the quick access toolbar, the tabs and the groups of the selected
+		// page as they wrap in its width.
+		internal void UpdateHeight() {
+			if(tabs.SelectedTab != null) {
+				Rectangle page = tabs.DisplayRectangle;
+				Size groups = tabs.SelectedTab.Controls[0].GetPreferredSize(new Size(Width - tabs.Width + page.Width, 0));
+				Height = toolbarStrip.Height + tabs.Height - page.Height + groups.Height;
+			}
 		}
 		public RibbonBarManager Manager {
 			get { return manager; }
@@ -134,6 +144,10 @@ namespace DevExpress.XtraBars.Ribbon {
 			}
 			return null;
 		}
+		protected override void OnLayout(LayoutEventArgs levent) {
+			UpdateHeight();
+			base.OnLayout(levent);
+		}
 		protected override void OnHandleCreated(EventArgs e) {
 			base.OnHandleCreated(e);
 			Rebuild();
@@ -179,7 +193,7 @@ namespace DevExpress.XtraBars.Ribbon {
 						tab.Name = page.Name;
 						FlowLayoutPanel panel = new FlowLayoutPanel();
 						panel.Dock = DockStyle.Fill;
-						panel.WrapContents = false;
+						panel.WrapContents = true;
 						foreach(RibbonPageGroup group in page.Groups) {
 							if(group.Visible) {
 								panel.Controls.Add(group.CreateControl());
@@ -307,6 +321,13 @@ namespace DevExpress.XtraBars.Ribbon {
 			ToolStrip strip = new ToolStrip();
 			strip.GripStyle = ToolStripGripStyle.Hidden;
 			strip.Dock = DockStyle.Fill;
+			// The group fits its shown items, again when one shows or hides.
+			EventHandler fit = delegate {
+				box.Size = new Size(Math.Max(strip.PreferredSize.Width, TextRenderer.MeasureText(Text ?? string.Empty, box.Font).Width + 8) + 12, 80);
+				if(Ribbon != null) {
+					Ribbon.UpdateHeight();
+				}
+			};
 			foreach(BarItemLink link in itemLinks) {
 				if(link.BeginGroup && strip.Items.Count > 0) {
 					strip.Items.Add(new ToolStripSeparator());
@@ -318,10 +339,11 @@ namespace DevExpress.XtraBars.Ribbon {
 						item.Image = link.Item.LargeGlyph;
 					}
 				}
+				item.AvailableChanged += fit;
 				strip.Items.Add(item);
 			}
 			box.Controls.Add(strip);
-			box.Size = new Size(Math.Max(strip.PreferredSize.Width, TextRenderer.MeasureText(Text ?? string.Empty, box.Font).Width + 8) + 12, 80);
+			fit(box, EventArgs.Empty);
 			return box;
 		}
 	}
