@@ -179,6 +179,14 @@ namespace Modules.Tests {
 				application.Exit();
 			}
 		}
+		static int ScreenPixel(Control control, Point point) {
+			using(Bitmap pixel = new Bitmap(1, 1)) {
+				using(Graphics graphics = Graphics.FromImage(pixel)) {
+					graphics.CopyFromScreen(control.PointToScreen(point), Point.Empty, pixel.Size);
+				}
+				return pixel.GetPixel(0, 0).ToArgb();
+			}
+		}
 		[Fact]
 		public void SkinGalleryShowsPreviewsAndChoosesASkin() {
 			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
@@ -200,6 +208,11 @@ namespace Modules.Tests {
 				button.DropDownItems[1].PerformClick();
 				Assert.Equal("Black", application.Info.FindChildNode("Options").GetAttributeValue("Skin"));
 				Assert.Equal(Color.FromArgb(83, 83, 83), form.RibbonControl.BackColor);
+				// The screen shows it on the page and in its groups' tool strips.
+				Application.DoEvents();
+				Control strip = form.RibbonControl.Controls.Find("Objects", true)[0].Controls[0];
+				Assert.Equal(Color.FromArgb(83, 83, 83).ToArgb(), ScreenPixel(strip.Parent.Parent, new Point(strip.Parent.Parent.Width - 3, strip.Parent.Parent.Height - 3)));
+				Assert.Equal(Color.FromArgb(83, 83, 83).ToArgb(), ScreenPixel(strip, new Point(2, strip.Height - 3)));
 				ItemInfoNodeWrapper info = new ItemInfoNodeWrapper();
 				info.ItemBuilderTypeName = typeof(object).FullName;
 				Exception error = Assert.ThrowsAny<Exception>(() => new CustomRibbonActionItem(application.MainWindow.FindAction("ChooseSkin"), form.BarManager, info).Control);

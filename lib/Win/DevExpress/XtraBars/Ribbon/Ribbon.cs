@@ -58,6 +58,7 @@ namespace DevExpress.XtraBars.Ribbon {
 			Height = 124;
 			toolbarStrip.Name = "quickAccessToolbar";
 			toolbarStrip.GripStyle = ToolStripGripStyle.Hidden;
+			toolbarStrip.RenderMode = ToolStripRenderMode.System;
 			toolbarStrip.Dock = DockStyle.Top;
 			tabs.Name = "pages";
 			tabs.Dock = DockStyle.Fill;
@@ -75,11 +76,19 @@ namespace DevExpress.XtraBars.Ribbon {
 		private void LookAndFeel_StyleChanged(object sender, EventArgs e) {
 			ApplySkin();
 		}
-		// The ribbon takes the panel colour of the application's skin.
+		// The ribbon takes the panel colour of the application's skin; its tab pages and the tool
+		// strips of their groups show it.
 		private void ApplySkin() {
 			string skinName = DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName;
 			BackColor = string.IsNullOrEmpty(skinName) ? SystemColors.Control : DevExpress.LookAndFeel.SkinPalette.GetPalette(skinName).Panel;
 			toolbarStrip.BackColor = BackColor;
+			foreach(TabPage tab in tabPages.Keys) {
+				tab.BackColor = BackColor;
+				foreach(Control group in tab.Controls[0].Controls) {
+					((ToolStrip)group.Controls[0]).BackColor = BackColor;
+				}
+			}
+			Invalidate(true);
 		}
 		// The ribbon's height: the quick access toolbar, the tabs and the groups of the selected
 		// page as they wrap in its width.
@@ -205,6 +214,7 @@ namespace DevExpress.XtraBars.Ribbon {
 					}
 				}
 				SelectTab();
+				ApplySkin();
 			}
 			finally {
 				ResumeLayout();
@@ -320,6 +330,7 @@ namespace DevExpress.XtraBars.Ribbon {
 			box.Name = Name;
 			ToolStrip strip = new ToolStrip();
 			strip.GripStyle = ToolStripGripStyle.Hidden;
+			strip.RenderMode = ToolStripRenderMode.System;
 			strip.Dock = DockStyle.Fill;
 			// The group fits its shown items, again when one shows or hides.
 			EventHandler fit = delegate {
