@@ -61,6 +61,50 @@ namespace Modules.Tests {
 				application.Exit();
 			}
 		}
+		// Whether the control lies whole inside the tab page that shows it.
+		static bool ShownWhole(Control control) {
+			Control page = control;
+			while(!(page is TabPage)) {
+				page = page.Parent;
+			}
+			return page.RectangleToScreen(page.ClientRectangle).Contains(control.RectangleToScreen(control.ClientRectangle));
+		}
+		[Fact]
+		public void DetailFormRibbonShowsTheGroupsOfItsPageWithinTheForm() {
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			ObjectSpace objectSpace = application.CreateObjectSpace();
+			objectSpace.CreateObject<Contact>().Name = "Ann";
+			objectSpace.CommitChanges();
+			Frame detailWindow = null;
+			application.ViewShown += delegate(object sender, ViewShownEventArgs e) { detailWindow = e.TargetFrame; };
+			try {
+				Show(application, "Contact_ListView");
+				application.MainWindow.GetController<ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute();
+				RibbonControl ribbon = ((RibbonDetailViewForm)detailWindow.Template).RibbonControl;
+				Assert.True(ShownWhole(ribbon.Controls.Find("Objects", true)[0]));
+				Assert.True(ShownWhole(ribbon.Controls.Find("Close", true)[0]));
+			}
+			finally {
+				application.Exit();
+			}
+		}
+		[Fact]
+		public void GroupWidensWhenAnItemShowsLater() {
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			try {
+				RibbonMainForm form = Show(application, "Contact_ListView");
+				ActionBase next = application.MainWindow.FindAction("NextObject");
+				next.Active["Test"] = false;
+				next.Active["Test"] = true;
+				Control strip = form.RibbonControl.Controls.Find("RecordsNavigation", true)[0].Controls[0];
+				ToolStripItem item = ((ToolStrip)strip).Items["NextObject"];
+				Assert.True(item.Available);
+				Assert.True(item.Placement == ToolStripItemPlacement.Main && strip.ClientRectangle.Contains(item.Bounds) && ShownWhole(strip));
+			}
+			finally {
+				application.Exit();
+			}
+		}
 		[Fact]
 		public void ModelGetsRibbonTemplatesAndSchema() {
 			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
@@ -135,6 +179,14 @@ namespace Modules.Tests {
 				application.Exit();
 			}
 		}
+		static int ScreenPixel(Control control, Point point) {
+			using(Bitmap pixel = new Bitmap(1, 1)) {
+				using(Graphics graphics = Graphics.FromImage(pixel)) {
+					graphics.CopyFromScreen(control.PointToScreen(point), Point.Empty, pixel.Size);
+				}
+				return pixel.GetPixel(0, 0).ToArgb();
+			}
+		}
 		[Fact]
 		public void SkinGalleryShowsPreviewsAndChoosesASkin() {
 			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
@@ -156,6 +208,11 @@ namespace Modules.Tests {
 				button.DropDownItems[1].PerformClick();
 				Assert.Equal("Black", application.Info.FindChildNode("Options").GetAttributeValue("Skin"));
 				Assert.Equal(Color.FromArgb(83, 83, 83), form.RibbonControl.BackColor);
+				// The screen shows it on the page and in its groups' tool strips.
+				Application.DoEvents();
+				Control strip = form.RibbonControl.Controls.Find("Objects", true)[0].Controls[0];
+				Assert.Equal(Color.FromArgb(83, 83, 83).ToArgb(), ScreenPixel(strip.Parent.Parent, new Point(strip.Parent.Parent.Width - 3, strip.Parent.Parent.Height - 3)));
+				Assert.Equal(Color.FromArgb(83, 83, 83).ToArgb(), ScreenPixel(strip, new Point(2, strip.Height - 3)));
 				ItemInfoNodeWrapper info = new ItemInfoNodeWrapper();
 				info.ItemBuilderTypeName = typeof(object).FullName;
 				Exception error = Assert.ThrowsAny<Exception>(() => new CustomRibbonActionItem(application.MainWindow.FindAction("ChooseSkin"), form.BarManager, info).Control);

@@ -58,12 +58,14 @@ namespace DevExpress.XtraBars.Ribbon {
 			Height = 124;
 			toolbarStrip.Name = "quickAccessToolbar";
 			toolbarStrip.GripStyle = ToolStripGripStyle.Hidden;
+			toolbarStrip.RenderMode = ToolStripRenderMode.System;
 			toolbarStrip.Dock = DockStyle.Top;
 			tabs.Name = "pages";
 			tabs.Dock = DockStyle.Fill;
 			tabs.SelectedIndexChanged += delegate {
 				if(!rebuilding && tabs.SelectedTab != null) {
 					selectedPage = tabPages[tabs.SelectedTab];
+					UpdateHeight();
 				}
 			};
 			Controls.Add(tabs);
@@ -74,11 +76,28 @@ namespace DevExpress.XtraBars.Ribbon {
 		private void LookAndFeel_StyleChanged(object sender, EventArgs e) {
 			ApplySkin();
 		}
-		// The ribbon takes the panel colour of the application's skin.
+		// The ribbon takes the panel colour of the application's skin; its tab pages and the tool
+		// strips of their groups show it.
 		private void ApplySkin() {
 			string skinName = DevExpress.LookAndFeel.UserLookAndFeel.Default.SkinName;
 			BackColor = string.IsNullOrEmpty(skinName) ? SystemColors.Control : DevExpress.LookAndFeel.SkinPalette.GetPalette(skinName).Panel;
 			toolbarStrip.BackColor = BackColor;
+			foreach(TabPage tab in tabPages.Keys) {
+				tab.BackColor = BackColor;
+				foreach(Control group in tab.Controls[0].Controls) {
+					((ToolStrip)group.Controls[0]).BackColor = BackColor;
+				}
+			}
+			Invalidate(true);
+		}
+		// The ribbon's height: the quick access toolbar, the tabs and the groups of the selected
+		// page as they wrap in its width.
+		internal void UpdateHeight() {
+			if(tabs.SelectedTab != null) {
+				Rectangle page = tabs.DisplayRectangle;
+				Size groups = tabs.SelectedTab.Controls[0].GetPreferredSize(new Size(Width - tabs.Width + page.Width, 0));
+				Height = toolbarStrip.Height + tabs.Height - page.Height + groups.Height;
+			}
 		}
 		public RibbonBarManager Manager {
 			get { return manager; }
@@ -134,6 +153,10 @@ namespace DevExpress.XtraBars.Ribbon {
 			}
 			return null;
 		}
+		protected override void OnLayout(LayoutEventArgs levent) {
+			UpdateHeight();
+			base.OnLayout(levent);
+		}
 		protected override void OnHandleCreated(EventArgs e) {
 			base.OnHandleCreated(e);
 			Rebuild();
@@ -179,7 +202,7 @@ namespace DevExpress.XtraBars.Ribbon {
 						tab.Name = page.Name;
 						FlowLayoutPanel panel = new FlowLayoutPanel();
 						panel.Dock = DockStyle.Fill;
-						panel.WrapContents = false;
+						panel.WrapContents = true;
 						foreach(RibbonPageGroup group in page.Groups) {
 							if(group.Visible) {
 								panel.Controls.Add(group.CreateControl());
@@ -191,6 +214,7 @@ namespace DevExpress.XtraBars.Ribbon {
 					}
 				}
 				SelectTab();
+				ApplySkin();
 			}
 			finally {
 				ResumeLayout();
@@ -306,7 +330,15 @@ namespace DevExpress.XtraBars.Ribbon {
 			box.Name = Name;
 			ToolStrip strip = new ToolStrip();
 			strip.GripStyle = ToolStripGripStyle.Hidden;
+			strip.RenderMode = ToolStripRenderMode.System;
 			strip.Dock = DockStyle.Fill;
+			// The group fits its shown items, again when one shows or hides.
+			EventHandler fit = delegate {
+				box.Size = new Size(Math.Max(strip.PreferredSize.Width, TextRenderer.MeasureText(Text ?? string.Empty, box.Font).Width + 8) + 12, 80);
+				if(Ribbon != null) {
+					Ribbon.UpdateHeight();
+				}
+			};
 			foreach(BarItemLink link in itemLinks) {
 				if(link.BeginGroup && strip.Items.Count > 0) {
 					strip.Items.Add(new ToolStripSeparator());
@@ -318,10 +350,11 @@ namespace DevExpress.XtraBars.Ribbon {
 						item.Image = link.Item.LargeGlyph;
 					}
 				}
+				item.AvailableChanged += fit;
 				strip.Items.Add(item);
 			}
 			box.Controls.Add(strip);
-			box.Size = new Size(Math.Max(strip.PreferredSize.Width, TextRenderer.MeasureText(Text ?? string.Empty, box.Font).Width + 8) + 12, 80);
+			fit(box, EventArgs.Empty);
 			return box;
 		}
 	}
