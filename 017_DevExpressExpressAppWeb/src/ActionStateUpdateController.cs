@@ -64,7 +64,7 @@ namespace DevExpress.ExpressApp.Web {
             }
         }
         private static string GetFormattedUpdateScript(ISupportCallbackUpdate supportCallbackUpdate) {
-            return supportCallbackUpdate.GetUpdateScript(ControlUpdateReason.SelectionChange) + Environment.NewLine;
+            return supportCallbackUpdate.GetUpdateScript(ControlUpdateReason.SelectionChanged) + Environment.NewLine;
         }
         protected override void OnDeactivating() {
             if (Frame.View is ListView) {

@@ -115,6 +115,13 @@ namespace ExpressApp.Web.Tests {
 			}
 			return Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(fields) });
 		}
+		// Calls a control back as WebForm_DoCallback does (the page's fields as loaded); the page stays.
+		public string Callback(string target, string argument) {
+			Dictionary<string, string> fields = Fields();
+			fields["__CALLBACKID"] = target;
+			fields["__CALLBACKPARAM"] = argument;
+			return http.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
+		}
 		// Clicks a menu item (navigation, New) by its caption.
 		public string ClickMenuItem(string menuId, string caption) {
 			Match item = Regex.Match(Html, "aspxMIClick\\(&#39;" + menuId + "&#39;,&#39;([^&]*)&#39;,event\\);return false;\">" + Regex.Escape(caption) + "<");

@@ -173,9 +173,10 @@ namespace ExpressApp.Web.Tests {
 			Client client = DepartmentsGrid(title);
 			Assert.Matches("<button id=\"Delete_B\"[^>]*disabled", client.Html);
 			string key = Regex.Match(client.Html, "name=\"Grid\\$Sel\" value=\"([^\"]*)\"").Groups[1].Value;
-			client.PostBack("", "", "Grid$Sel", key);
-			Assert.DoesNotMatch("<button id=\"Delete_B\"[^>]*disabled", client.Html);
-			Assert.Matches("name=\"Grid\\$Sel\" value=\"" + key + "\"[^>]*checked", client.Html);
+			// Ticking the row calls the grid back; the grid comes back with the actions' update script.
+			string result = client.Callback("Grid", "SELECTION|" + key);
+			Assert.Contains("Delete.SetEnabled(true)", result);
+			Assert.Matches("name=\"Grid\\$Sel\" value=\"" + key + "\"[^>]*checked", result);
 			client.PostBack("Grid", "ROWCLICK|0");
 			Assert.Contains("name=\"Title_Edit\"", client.Html);
 		}

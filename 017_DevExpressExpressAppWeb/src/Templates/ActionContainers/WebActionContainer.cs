@@ -209,8 +209,8 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
         public string GetUpdateScript(ControlUpdateReason reason) {
             // Inside a holder, the holder builds the script and picks this container's part by
             // ContainerId; otherwise the implementation builds it alone.
-            if(Parent is ActionContainerHolder) {
-                ActionContainerHolder controlWithActionContainerHolder = (ActionContainerHolder)Parent;
+            if(Owner != null) {
+                ActionContainerHolder controlWithActionContainerHolder = Owner;
                 return controlWithActionContainerHolder.GetUpdateScript(reason, ContainerId);
             } else {
                 return Impl.GetUpdateScript(reason);

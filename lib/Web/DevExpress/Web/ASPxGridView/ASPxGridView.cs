@@ -67,7 +67,7 @@ namespace DevExpress.Web.ASPxGridView {
 	/// A data grid rendered as an HTML table: header links sort, a pager pages, a check box per row
 	/// selects, and cells come from the columns' templates. Postback arguments: SORT|column,
 	/// PAGE|index, SELECT|visibleIndex, ROWCLICK|visibleIndex, CUSTOM|parameters (CustomCallback),
-	/// SelectAll, UnselectAll.
+	/// SelectAll, UnselectAll; a callback SELECTION|key,key (the ticked rows' keys, URI-escaped).
 	/// </summary>
 	[ParseChildren(true), PersistChildren(false)]
 	public class ASPxGridView : ASPxWebControl, IPostBackEventHandler, IPostBackDataHandler, INamingContainer {
@@ -380,9 +380,13 @@ namespace DevExpress.Web.ASPxGridView {
 			string[] renderedKeys = ViewState["RenderedKeys"] as string[];
 			if(renderedKeys == null || postCollection[UniqueID + "$Rows"] == null)
 				return false;
-			List<string> posted = new List<string>((postCollection.GetValues(UniqueID + "$Sel") ?? new string[0]));
+			selectionPosted = SetRenderedSelection(postCollection.GetValues(UniqueID + "$Sel") ?? new string[0]);
+			return selectionPosted;
+		}
+		// Selects the rendered rows whose keys are given and unselects the other rendered rows.
+		bool SetRenderedSelection(ICollection<string> posted) {
 			bool changed = false;
-			foreach(string key in renderedKeys) {
+			foreach(string key in (string[])ViewState["RenderedKeys"]) {
 				bool selected = posted.Contains(key);
 				if(selected != selectedKeys.Contains(key)) {
 					changed = true;
@@ -392,7 +396,6 @@ namespace DevExpress.Web.ASPxGridView {
 						selectedKeys.Remove(key);
 				}
 			}
-			selectionPosted = changed;
 			return changed;
 		}
 		void IPostBackDataHandler.RaisePostDataChangedEvent() {
@@ -434,6 +437,14 @@ namespace DevExpress.Web.ASPxGridView {
 					break;
 				case "UnselectAll":
 					selection.UnselectAll();
+					break;
+				case "SELECTION":
+					List<string> keys = new List<string>();
+					foreach(string key in argument.Split(','))
+						if(key.Length > 0)
+							keys.Add(Uri.UnescapeDataString(key));
+					SetRenderedSelection(keys);
+					RaiseSelectionChanged();
 					break;
 				case "CUSTOM":
 					OnCustomCallback(new ASPxGridViewCustomCallbackEventArgs(argument));
@@ -656,6 +667,8 @@ namespace DevExpress.Web.ASPxGridView {
 		}
 		protected override void AddClientObjectProperties(StringBuilder script) {
 			script.Append("window['" + ClientID + "'].postBack=function(arg){" + (Page == null ? "" : Page.ClientScript.GetPostBackEventReference(this, "ARG").Replace("'ARG'", "arg")) + ";};");
+			if(Page != null)
+				script.Append("window['" + ClientID + "'].callback=function(arg){" + GetCallbackReference("arg") + ";};");
 		}
 	}
 }

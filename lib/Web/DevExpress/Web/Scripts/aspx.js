@@ -106,7 +106,13 @@ function aspxGVRowClick(name, index, htmlEvent) {
 }
 function aspxGVSelectionChanged(name, index, selected, htmlEvent) {
 	var grid = window[name];
-	if(grid) grid.RaiseEvent('SelectionChanged', { visibleIndex: index, isSelected: selected, processOnServer: false });
+	var e = { visibleIndex: index, isSelected: selected, processOnServer: false };
+	if(grid) grid.RaiseEvent('SelectionChanged', e);
+	if(e.processOnServer && grid.callback) {
+		var keys = [], boxes = document.getElementsByName(grid.uniqueID + '$Sel');
+		for(var i = 0; i < boxes.length; i++) if(boxes[i].checked) keys.push(encodeURIComponent(boxes[i].value));
+		grid.callback('SELECTION|' + keys.join(','));
+	}
 	if(htmlEvent.stopPropagation) htmlEvent.stopPropagation();
 }
 function aspxTCTabClick(name, index) {
@@ -128,4 +134,8 @@ function aspxFCAddCondition(name) { aspxFCCallback(name, 'AddCondition|-1|' + as
 function aspxCallbackResult(result, name) {
 	var el = aspxGetElement(name);
 	if(el) el.outerHTML = result;
+	var scripts = result.match(/<script[^>]*>[\s\S]*?<\/script>/gi) || [];
+	for(var i = 0; i < scripts.length; i++) window.eval(scripts[i].replace(/^<script[^>]*>|<\/script>$/gi, ''));
+	var c = window[name];
+	if(c) c.RaiseEvent('EndCallback', {});
 }

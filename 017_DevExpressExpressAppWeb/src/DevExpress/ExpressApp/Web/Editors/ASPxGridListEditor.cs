@@ -11,9 +11,10 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 	/// <summary>
 	/// A list view's grid on the suite's grid control: a column per shown model column (with the
 	/// data item templates of the member's type), sorting and paging by the grid, a check box per
-	/// row to select it, a row click that opens the object, and the row actions (ASPxGridViewContextMenu).
+	/// row to select it (a tick calls back, and the callback brings the scripts that update the actions),
+	/// a row click that opens the object, and the row actions (ASPxGridViewContextMenu).
 	/// </summary>
-	public partial class ASPxGridListEditor : ListEditor, IComplexListEditor, ITestable {
+	public partial class ASPxGridListEditor : ListEditor, IComplexListEditor, ITestable, ISupportSelectionChangedCallback {
 		CollectionSourceBase collectionSource;
 		ASPxGridControl grid;
 		object focusedObject;
@@ -39,12 +40,19 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 				column.ApplyInfo();
 			}
 			grid.ClientSideEvents.RowClick = "function(s, e) { e.processOnServer = true; }";
+			grid.ClientSideEvents.SelectionChanged = "function(s, e) { e.processOnServer = true; }";
+			grid.ClientSideEvents.EndCallback = "function(s, e) { if(s.cpSelectionChangedScript) eval(s.cpSelectionChangedScript); }";
 			grid.SelectionChanged += Grid_SelectionChanged;
 			grid.RowClick += Grid_RowClick;
 			return grid;
 		}
 		void Grid_SelectionChanged(object sender, EventArgs e) {
 			OnSelectionChanged();
+			if(grid.Page != null && grid.Page.IsCallback && SelectionChangedCallback != null) {
+				SelectionChangedCallbackEventArgs args = new SelectionChangedCallbackEventArgs();
+				SelectionChangedCallback(this, args);
+				grid.JSProperties["cpSelectionChangedScript"] = args.ResultScript;
+			}
 		}
 		void Grid_RowClick(object sender, RowClickEventArgs e) {
 			string argument = e.Args ?? string.Empty;
@@ -113,5 +121,6 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 		public IJScriptTestControl TestControl {
 			get { return new JSGridEditorTestControl(); }
 		}
+		public event EventHandler<SelectionChangedCallbackEventArgs> SelectionChangedCallback;
 	}
 }

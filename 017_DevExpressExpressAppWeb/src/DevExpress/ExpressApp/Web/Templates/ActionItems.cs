@@ -17,7 +17,7 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
 	/// <summary>
 	/// An action shown as a button: caption, image, tool tip and state follow the action.
 	/// </summary>
-	public class ButtonActionItem : ControlActionItem {
+	public class ButtonActionItem : ControlActionItem, ISupportCallbackUpdate {
 		ASPxButton button;
 		public ButtonActionItem(ActionBase action) : base(action) {
 			button = RenderHelper.CreateASPxButton();
@@ -58,6 +58,9 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
 		}
 		public override IJScriptTestControl TestControl {
 			get { return new ASPxButtonTestControlScriptsDeclaration(); }
+		}
+		public string GetUpdateScript(ControlUpdateReason reason) {
+			return JSUpdateScriptHelper.GetControlUpdateScript(button, Action, reason);
 		}
 		public override void Dispose() {
 			if(button != null) {
