@@ -37,6 +37,15 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains("name=\"Name_Edit\"", client.Html);
 		}
 		[Fact]
+		public void FirstRowClickAfterAViewChangeOpensTheObject() {
+			Client client;
+			NewContact(out client, "Name_Edit", Unique("V"));
+			client.ClickMenuItem("Navigation", "Contact");
+			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\)");
+			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
+			Assert.Contains("name=\"Name_Edit\"", client.Html);
+		}
+		[Fact]
 		public void DetailViewEditsEachKindOfProperty() {
 			string name = Unique("C");
 			Client client;

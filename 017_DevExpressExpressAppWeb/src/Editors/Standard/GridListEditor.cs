@@ -313,6 +313,7 @@ namespace DevExpress.ExpressApp.Web.Editors.Standard {
         /// </summary>
         protected override object CreateControlsCore() {
             grid = new GridControl();
+            grid.ID = "Grid";
             grid.ShowHeader = true;
             grid.ShowFooter = false;
             cellsError.Clear();
