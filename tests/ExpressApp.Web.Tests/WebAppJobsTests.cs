@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,6 +8,17 @@ namespace ExpressApp.Web.Tests {
 		readonly SiteHost host;
 		public WebAppJobsTests(SiteHost host) {
 			this.host = host;
+		}
+		static string RunNode(string script) {
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, script);
+			ProcessStartInfo start = new ProcessStartInfo("node", file) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+			using(Process process = Process.Start(start)) {
+				string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+				process.WaitForExit();
+				System.IO.File.Delete(file);
+				return output.Trim();
+			}
 		}
 		static string Unique(string prefix) {
 			return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -139,17 +151,30 @@ namespace ExpressApp.Web.Tests {
 		}
 		[Fact]
 		public void PopupWindowOfTheLookupCreatesAnObject() {
-			string title = Unique("Popup");
-			Client client = new Client(host.Address);
-			client.Get("Default.aspx?ViewID=Contact_DetailView");
-			string dialog = Regex.Match(client.Html, "xafShowPopup\\(&#39;([^&]*)&#39;").Groups[1].Value;
-			client.Get(dialog);
-			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
-			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", client.Html);
-			client.PostBack("PopupActions$DialogOK", "", "Title_Edit", title);
-			Assert.Contains("xafClosePopup();", client.Html);
-			client.Get("Default.aspx?ViewID=Contact_DetailView");
-			Assert.Contains(">" + title + "</option>", client.Html);
+			string name = Unique("Popup"), title = Unique("Dept");
+			Client client = DepartmentsGrid();
+			client.ClickMenuItem("New_Menu", "Department");
+			Match add = Regex.Match(client.Html, "xafShowPopup\\('([^']*)'[^{]*\\{ (xafDropDownLookupProcessNewObject\\([^)]*\\))");
+			Client popup = client.OpenWindow();
+			popup.Get(add.Groups[1].Value);
+			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", popup.Html);
+			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", popup.Html);
+			popup.PostBack("PopupActions$DialogOK", "", "Name_Edit", name);
+			Assert.Contains("xafClosePopup();", popup.Html);
+			// The closed popup leaves the new object's key to the opener, whose script (xaf.js, run here in Node with
+			// the page's WebForm_DoCallback printing its call) hands it to the lookup's callback.
+			Assert.Contains("WebForm_InitCallback", client.Html);
+			string key = Regex.Match(popup.Html, "ddLookupResult = '([^']*)'").Groups[1].Value;
+			string xaf = Regex.Match(client.Html, "// The framework's client functions.*?function itemClick[^\n]*", RegexOptions.Singleline).Value;
+			string[] callback = RunNode("var window = globalThis; function WebForm_DoCallback(id, arg) { console.log(id + '|' + arg); }\n" +
+				xaf + "\nwindow.ddLookupResult = '" + key + "';\n" + add.Groups[2].Value).Split('|');
+			string[] items = client.Callback(callback[0], callback[1]).Split(new[] { "><" }, StringSplitOptions.None)[1].Split('|');
+			int chosen = Array.FindIndex(items, item => item.Split('<').Length > 2);
+			Assert.Equal(name + "<" + key + "<", items[chosen]);
+			client.PostBack("Save", "", "Title_Edit", title, "Head_Edit$DropDown", chosen.ToString());
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.PostBack("Grid", "PAGE|999");
+			Assert.Contains(name + " " + title, client.Text);
 		}
 		[Fact]
 		public void NextAndPreviousRecordMoveBetweenObjects() {

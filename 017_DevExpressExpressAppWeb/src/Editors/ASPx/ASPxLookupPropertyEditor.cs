@@ -127,6 +127,8 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 				application.PopupWindowManager.GenerateModalOpeningScript(editor, newObjectWindowAction, WindowWidth, WindowHeight, false, editor.GetProcessNewObjFunction())
 			);
 			PopupWindow.RegisterMaintenanceScripts(editor.Page);
+			// The new object's key comes back through the drop-down's callback (its client script).
+			editor.Page.ClientScript.GetCallbackEventReference(editor, "null", "null", "null");
 		}
 		private void findLookup_Callback(object sender, CallbackEventArgs e) {
 			// The argument is either "clear" or "found" followed by a key. Substring(5) strips the

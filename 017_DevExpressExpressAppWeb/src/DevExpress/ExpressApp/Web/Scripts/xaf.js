@@ -36,8 +36,22 @@ function xafFindLookupProcessFindObject(uniqueId, hiddenId, autoPostBack, key) {
 	if(hidden) hidden.value = key;
 	__doPostBack(uniqueId, 'found' + key);
 }
-function xafDropDownLookupProcessNewObject(uniqueId, key) {
+// After the Add... popup: the new object's key (window.ddLookupResult) goes to the drop-down lookup's
+// callback, whose result ("comboId><text<value|...", the chosen item ending in "<") refills the combo.
+function xafDropDownLookupProcessNewObject(uniqueId, autoPostBack) {
+	var key = window.ddLookupResult;
+	window.ddLookupResult = null;
 	if(key == null) return;
-	__doPostBack(uniqueId, 'new' + key);
+	WebForm_DoCallback(uniqueId, key, function(result) {
+		var parts = result.split('><'), items = parts[1].split('|'), select = document.getElementById(parts[0] + '_I');
+		select.options.length = 0;
+		for(var i = 0; i < items.length; i++) {
+			var item = items[i].split('<');
+			select.options[i] = new Option(xafHtmlDecode(item[0]), i);
+			select.options[i].setAttribute('data-value', item[1]);
+			if(item.length > 2) select.selectedIndex = i;
+		}
+		if(autoPostBack && select.onchange) select.onchange();
+	}, null, null, false);
 }
 function itemClick(id, index) { __doPostBack(id, index); }
