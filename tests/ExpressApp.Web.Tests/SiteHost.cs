@@ -91,7 +91,7 @@ namespace ExpressApp.Web.Tests {
 				Match value = Regex.Match(attributes, "value=\"([^\"]*)\"");
 				Match type = Regex.Match(attributes, "type=\"([^\"]*)\"");
 				string kind = type.Success ? type.Groups[1].Value : "text";
-				if(!name.Success || kind == "submit" || kind == "button" || (kind == "checkbox" && !attributes.Contains("checked")))
+				if(!name.Success || kind == "submit" || kind == "button" || (kind == "checkbox" && !attributes.Contains("checked=\"checked\"")))
 					continue;
 				result[WebUtility.HtmlDecode(name.Groups[1].Value)] = value.Success ? WebUtility.HtmlDecode(value.Groups[1].Value) : "";
 			}

@@ -177,6 +177,35 @@ namespace ExpressApp.Web.Tests {
 			Assert.Contains(name + " " + title, client.Text);
 		}
 		[Fact]
+		public void FindDialogOfASearchLookupAcceptsTheClickedOrTickedRow() {
+			string title = Unique("Find"), name = Unique("S");
+			Client client = DepartmentsGrid(title);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Match find = Regex.Match(client.Html, "xafShowPopup\\('([^']*)'[^{]*\\{ xafFindLookupProcessFindObject\\('([^']*)'");
+			string key = null;
+			foreach(bool click in new[] { true, false }) {
+				Client popup = client.OpenWindow();
+				popup.Get(find.Groups[1].Value);
+				popup.PostBack("Grid", "PAGE|999");
+				Match row = Regex.Match(popup.Html, "aspxGVRowClick\\(&#39;Grid&#39;,(\\d+),event\\);\">\\s*<td><input type=\"checkbox\" name=\"Grid\\$Sel\" value=\"([^\"]*)\"((?!</tr>).)*" + title, RegexOptions.Singleline);
+				key = row.Groups[2].Value;
+				if(click) {
+					popup.PostBack("Grid", "ROWCLICK|" + row.Groups[1].Value);
+					Assert.DoesNotContain("name=\"Title_Edit\"", popup.Html);
+					popup.PostBack("PopupActions$DialogOK", "");
+				}
+				else
+					popup.PostBack("PopupActions$DialogOK", "", "Grid$Sel", key);
+				Assert.Equal(key, Regex.Match(popup.Html, "findLookupResult = '([^']*)'").Groups[1].Value);
+			}
+			// As xafFindLookupProcessFindObject does when the dialog has closed: the key in the hidden field, "found" + key.
+			client.PostBack(find.Groups[2].Value, "found" + key, "Department_Edit$Key", key, "Name_Edit", name);
+			client.PostBack("Save", "");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + ".*" + title, client.Text);
+		}
+		[Fact]
 		public void NextAndPreviousRecordMoveBetweenObjects() {
 			Client client;
 			NewContact(out client, "Name_Edit", Unique("G"));
@@ -298,7 +327,7 @@ namespace ExpressApp.Web.Tests {
 			client.ClickMenuItem("Frame_New_Menu", "Contact");
 			Client popup = client.OpenWindow();
 			popup.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?Window=\\w+)").Groups[1].Value);
-			Assert.Contains(title, popup.Text);
+			Assert.Contains("value=\"" + title + "\"", popup.Html);
 			popup.PostBack("PopupActions$Save", "", "Name_Edit", name);
 			Assert.Contains("xafClosePopup();", popup.Html);
 			client.PostBack("", "xafPostBackForced");

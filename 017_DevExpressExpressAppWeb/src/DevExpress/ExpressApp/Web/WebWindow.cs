@@ -231,7 +231,8 @@ namespace DevExpress.ExpressApp.Web {
 				}
 				controllers.Add(dialog);
 			}
-			PopupWindow result = (PopupWindow)application.CreateWindow(TemplateContext.PopupWindow, controllers, false);
+			// A lookup's find dialog is a lookup window: the row chosen in its list is what OK accepts.
+			PopupWindow result = (PopupWindow)application.CreateWindow(dialog is FindLookupDialogController ? TemplateContext.LookupWindow : TemplateContext.PopupWindow, controllers, false);
 			result.Id = "w" + (++lastId).ToString(CultureInfo.InvariantCulture);
 			result.Action = action;
 			result.SetView(view);

@@ -67,7 +67,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 			get { return showNavigationItemAction; }
 		}
 	}
-	// Opens the detail view of the object chosen in a list view, in its own object space.
+	// Opens the detail view of the object chosen in a list view, in its own object space (not in a lookup window).
 	public class ListViewProcessCurrentObjectController : ViewController {
 		private readonly SimpleAction processCurrentObjectAction;
 		public ListViewProcessCurrentObjectController() {
@@ -95,6 +95,10 @@ namespace DevExpress.ExpressApp.SystemModule {
 			processCurrentObjectAction.Enabled["Has current object"] = View.CurrentObject != null;
 		}
 		private void ListView_ProcessSelectedItem(object sender, ListViewProcessSelectedItemEventArgs e) {
+			// In a lookup window the clicked row stays the view's current object, which OK accepts.
+			if(Frame.Context == TemplateContext.LookupWindow) {
+				return;
+			}
 			e.Handled = true;
 			ShowObject(e.Object);
 		}

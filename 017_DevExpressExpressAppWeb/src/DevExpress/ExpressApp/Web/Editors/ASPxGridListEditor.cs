@@ -47,6 +47,9 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 			return grid;
 		}
 		void Grid_SelectionChanged(object sender, EventArgs e) {
+			// The first ticked row is the view's current object (what a lookup window's OK accepts).
+			IList selected = GetSelectedObjects();
+			FocusedObject = selected.Count > 0 ? selected[0] : null;
 			OnSelectionChanged();
 			if(grid.Page != null && grid.Page.IsCallback && SelectionChangedCallback != null) {
 				SelectionChangedCallbackEventArgs args = new SelectionChangedCallbackEventArgs();
