@@ -91,7 +91,7 @@ namespace ExpressApp.Web.Tests {
 				Match value = Regex.Match(attributes, "value=\"([^\"]*)\"");
 				Match type = Regex.Match(attributes, "type=\"([^\"]*)\"");
 				string kind = type.Success ? type.Groups[1].Value : "text";
-				if(!name.Success || kind == "submit" || kind == "button" || (kind == "checkbox" && !attributes.Contains("checked")))
+				if(!name.Success || kind == "submit" || kind == "button" || (kind == "checkbox" && !attributes.Contains("checked=\"checked\"")))
 					continue;
 				result[WebUtility.HtmlDecode(name.Groups[1].Value)] = value.Success ? WebUtility.HtmlDecode(value.Groups[1].Value) : "";
 			}
@@ -114,6 +114,13 @@ namespace ExpressApp.Web.Tests {
 				fields[name] = fieldValues[i + 1];
 			}
 			return Send(new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(fields) });
+		}
+		// Calls a control back as WebForm_DoCallback does (the page's fields as loaded); the page stays.
+		public string Callback(string target, string argument) {
+			Dictionary<string, string> fields = Fields();
+			fields["__CALLBACKID"] = target;
+			fields["__CALLBACKPARAM"] = argument;
+			return http.PostAsync(url, new FormUrlEncodedContent(fields)).Result.Content.ReadAsStringAsync().Result;
 		}
 		// Clicks a menu item (navigation, New) by its caption.
 		public string ClickMenuItem(string menuId, string caption) {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -7,6 +8,17 @@ namespace ExpressApp.Web.Tests {
 		readonly SiteHost host;
 		public WebAppJobsTests(SiteHost host) {
 			this.host = host;
+		}
+		static string RunNode(string script) {
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, script);
+			ProcessStartInfo start = new ProcessStartInfo("node", file) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+			using(Process process = Process.Start(start)) {
+				string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+				process.WaitForExit();
+				System.IO.File.Delete(file);
+				return output.Trim();
+			}
 		}
 		static string Unique(string prefix) {
 			return prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -34,6 +46,15 @@ namespace ExpressApp.Web.Tests {
 			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\)");
 			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
 			Assert.Contains("Save", client.Text);
+			Assert.Contains("name=\"Name_Edit\"", client.Html);
+		}
+		[Fact]
+		public void FirstRowClickAfterAViewChangeOpensTheObject() {
+			Client client;
+			NewContact(out client, "Name_Edit", Unique("V"));
+			client.ClickMenuItem("Navigation", "Contact");
+			Match row = Regex.Match(client.Html, "itemClick\\(&#39;([^&]*)&#39;, &#39;(\\d+)&#39;\\)");
+			client.PostBack(row.Groups[1].Value, row.Groups[2].Value);
 			Assert.Contains("name=\"Name_Edit\"", client.Html);
 		}
 		[Fact]
@@ -151,17 +172,59 @@ namespace ExpressApp.Web.Tests {
 		}
 		[Fact]
 		public void PopupWindowOfTheLookupCreatesAnObject() {
-			string title = Unique("Popup");
-			Client client = new Client(host.Address);
-			client.Get("Default.aspx?ViewID=Contact_DetailView");
-			string dialog = Regex.Match(client.Html, "xafShowPopup\\(&#39;([^&]*)&#39;").Groups[1].Value;
-			client.Get(dialog);
-			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", client.Html);
-			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", client.Html);
-			client.PostBack("PopupActions$DialogOK", "", "Title_Edit", title);
-			Assert.Contains("xafClosePopup();", client.Html);
-			client.Get("Default.aspx?ViewID=Contact_DetailView");
-			Assert.Contains(">" + title + "</option>", client.Html);
+			string name = Unique("Popup"), title = Unique("Dept");
+			Client client = DepartmentsGrid();
+			client.ClickMenuItem("New_Menu", "Department");
+			Match add = Regex.Match(client.Html, "xafShowPopup\\('([^']*)'[^{]*\\{ (xafDropDownLookupProcessNewObject\\([^)]*\\))");
+			Client popup = client.OpenWindow();
+			popup.Get(add.Groups[1].Value);
+			Assert.DoesNotContain("aspxMIClick(&#39;New_Menu&#39;", popup.Html);
+			Assert.Contains("window.xafAcceptClientButtonId = 'PopupActions_DialogOK'", popup.Html);
+			popup.PostBack("PopupActions$DialogOK", "", "Name_Edit", name);
+			Assert.Contains("xafClosePopup();", popup.Html);
+			// The closed popup leaves the new object's key to the opener, whose script (xaf.js, run here in Node with
+			// the page's WebForm_DoCallback printing its call) hands it to the lookup's callback.
+			Assert.Contains("WebForm_InitCallback", client.Html);
+			string key = Regex.Match(popup.Html, "ddLookupResult = '([^']*)'").Groups[1].Value;
+			string xaf = Regex.Match(client.Html, "// The framework's client functions.*?function itemClick[^\n]*", RegexOptions.Singleline).Value;
+			string[] callback = RunNode("var window = globalThis; function WebForm_DoCallback(id, arg) { console.log(id + '|' + arg); }\n" +
+				xaf + "\nwindow.ddLookupResult = '" + key + "';\n" + add.Groups[2].Value).Split('|');
+			string[] items = client.Callback(callback[0], callback[1]).Split(new[] { "><" }, StringSplitOptions.None)[1].Split('|');
+			int chosen = Array.FindIndex(items, item => item.Split('<').Length > 2);
+			Assert.Equal(name + "<" + key + "<", items[chosen]);
+			client.PostBack("Save", "", "Title_Edit", title, "Head_Edit$DropDown", chosen.ToString());
+			client.Get("Default.aspx?ViewID=Department_ListView");
+			client.PostBack("Grid", "PAGE|999");
+			Assert.Contains(name + " " + title, client.Text);
+		}
+		[Fact]
+		public void FindDialogOfASearchLookupAcceptsTheClickedOrTickedRow() {
+			string title = Unique("Find"), name = Unique("S");
+			Client client = DepartmentsGrid(title);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			client.ClickMenuItem("New_Menu", "Contact");
+			Match find = Regex.Match(client.Html, "xafShowPopup\\('([^']*)'[^{]*\\{ xafFindLookupProcessFindObject\\('([^']*)'");
+			string key = null;
+			foreach(bool click in new[] { true, false }) {
+				Client popup = client.OpenWindow();
+				popup.Get(find.Groups[1].Value);
+				popup.PostBack("Grid", "PAGE|999");
+				Match row = Regex.Match(popup.Html, "aspxGVRowClick\\(&#39;Grid&#39;,(\\d+),event\\);\">\\s*<td><input type=\"checkbox\" name=\"Grid\\$Sel\" value=\"([^\"]*)\"((?!</tr>).)*" + title, RegexOptions.Singleline);
+				key = row.Groups[2].Value;
+				if(click) {
+					popup.PostBack("Grid", "ROWCLICK|" + row.Groups[1].Value);
+					Assert.DoesNotContain("name=\"Title_Edit\"", popup.Html);
+					popup.PostBack("PopupActions$DialogOK", "");
+				}
+				else
+					popup.PostBack("PopupActions$DialogOK", "", "Grid$Sel", key);
+				Assert.Equal(key, Regex.Match(popup.Html, "findLookupResult = '([^']*)'").Groups[1].Value);
+			}
+			// As xafFindLookupProcessFindObject does when the dialog has closed: the key in the hidden field, "found" + key.
+			client.PostBack(find.Groups[2].Value, "found" + key, "Department_Edit$Key", key, "Name_Edit", name);
+			client.PostBack("Save", "");
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			Assert.Matches(name + ".*" + title, client.Text);
 		}
 		[Fact]
 		public void NextAndPreviousRecordMoveBetweenObjects() {
@@ -194,9 +257,10 @@ namespace ExpressApp.Web.Tests {
 			Client client = DepartmentsGrid(title);
 			Assert.Matches("<button id=\"Delete_B\"[^>]*disabled", client.Html);
 			string key = Regex.Match(client.Html, "name=\"Grid\\$Sel\" value=\"([^\"]*)\"").Groups[1].Value;
-			client.PostBack("", "", "Grid$Sel", key);
-			Assert.DoesNotMatch("<button id=\"Delete_B\"[^>]*disabled", client.Html);
-			Assert.Matches("name=\"Grid\\$Sel\" value=\"" + key + "\"[^>]*checked", client.Html);
+			// Ticking the row calls the grid back; the grid comes back with the actions' update script.
+			string result = client.Callback("Grid", "SELECTION|" + key);
+			Assert.Contains("Delete.SetEnabled(true)", result);
+			Assert.Matches("name=\"Grid\\$Sel\" value=\"" + key + "\"[^>]*checked", result);
 			client.PostBack("Grid", "ROWCLICK|0");
 			Assert.Contains("name=\"Title_Edit\"", client.Html);
 		}
@@ -284,7 +348,7 @@ namespace ExpressApp.Web.Tests {
 			client.ClickMenuItem("Frame_New_Menu", "Contact");
 			Client popup = client.OpenWindow();
 			popup.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?Window=\\w+)").Groups[1].Value);
-			Assert.Contains(title, popup.Text);
+			Assert.Contains("value=\"" + title + "\"", popup.Html);
 			popup.PostBack("PopupActions$Save", "", "Name_Edit", name);
 			Assert.Contains("xafClosePopup();", popup.Html);
 			client.PostBack("", "xafPostBackForced");
