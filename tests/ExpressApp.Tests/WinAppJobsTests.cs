@@ -170,6 +170,16 @@ namespace ExpressApp.Tests {
 			Assert.Equal(2, application.CreateObjectSpace().CreateCollection(typeof(Contact)).Count);
 		}
 		[Fact]
+		public void DeletingTheLastRowLeavesTheRowAbove() {
+			AddContacts("Ann", "Bob");
+			Window main = ShowContacts();
+			DataGridView grid = Grid(main);
+			grid.CurrentCell = grid.Rows[1].Cells[0];
+			main.GetController<DeleteObjectsViewController>().DeleteAction.DoExecute();
+			Assert.Equal(1, grid.Rows.Count);
+			Assert.Equal("Ann", ((Contact)main.View.CurrentObject).Name);
+		}
+		[Fact]
 		public void NestedListOfADetailViewAddsToTheMastersCollection() {
 			AddContacts("Ann");
 			Window main = application.ShowMainWindow();

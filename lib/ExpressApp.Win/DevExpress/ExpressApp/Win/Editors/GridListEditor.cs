@@ -86,7 +86,9 @@ namespace DevExpress.ExpressApp.Win.Editors {
 				e.FormattingApplied = true;
 			}
 		}
+		// The current cell moves to the first row first: its row may be gone from the new data.
 		protected override void AssignDataSourceToControl(IList dataSource) {
+			bindingSource.Position = 0;
 			bindingSource.DataSource = dataSource != null ? (object)dataSource : typeof(object);
 			bindingSource.ResetBindings(false);
 		}
