@@ -180,6 +180,35 @@ namespace ExpressApp.Tests {
 			Assert.Equal("Ann", ((Contact)main.View.CurrentObject).Name);
 		}
 		[Fact]
+		public void DeleteAsksAndNoKeepsTheObject() {
+			AddContacts("Ann");
+			Window main = ShowContacts();
+			string asked = null;
+			string answer = "No";
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate {
+				foreach(Form form in GetOpenForms()) {
+					if(form.Modal) {
+						asked = form.Text;
+						foreach(Control control in form.Controls) {
+							if(control.Text == answer) {
+								((Button)control).PerformClick();
+							}
+						}
+					}
+				}
+			};
+			timer.Start();
+			Click(main, "Delete");
+			Assert.Equal("WinApp", asked);
+			Assert.Equal(1, Grid(main).Rows.Count);
+			answer = "Yes";
+			Click(main, "Delete");
+			timer.Dispose();
+			Assert.Equal(0, Grid(main).Rows.Count);
+		}
+		[Fact]
 		public void NestedListOfADetailViewAddsToTheMastersCollection() {
 			AddContacts("Ann");
 			Window main = application.ShowMainWindow();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Forms;
 using DevExpress.ExpressApp.Actions;
 using DevExpress.ExpressApp.Win.Templates.ActionContainers.Items;
 using DevExpress.XtraBars;
@@ -28,8 +29,15 @@ namespace DevExpress.ExpressApp.Win.Templates.ActionContainers.Items {
 			control.Enabled = action.Enabled;
 			control.Visibility = action.Active ? BarItemVisibility.Always : BarItemVisibility.Never;
 		}
-		// Runs the action; its exception goes to the application.
+		// An action with a confirmation message runs only when the user answers Yes.
+		public static bool Confirm(ActionBase action) {
+			return string.IsNullOrEmpty(action.ConfirmationMessage) || MessageBox.Show(action.ConfirmationMessage, action.Application != null ? action.Application.Title : string.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+		}
+		// Runs the action once confirmed; its exception goes to the application.
 		protected void Execute(System.Action execute) {
+			if(!Confirm(action)) {
+				return;
+			}
 			try {
 				execute();
 			}

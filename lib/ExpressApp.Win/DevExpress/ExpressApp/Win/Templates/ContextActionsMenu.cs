@@ -42,6 +42,9 @@ namespace DevExpress.ExpressApp.Win.Templates {
 			};
 		}
 		private static void Run(ActionBase action, System.Action execute) {
+			if(!ActionContainers.Items.ItemBase.Confirm(action)) {
+				return;
+			}
 			try {
 				execute();
 			}
