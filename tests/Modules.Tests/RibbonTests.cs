@@ -167,6 +167,37 @@ namespace Modules.Tests {
 			}
 		}
 		[Fact]
+		public void ActionErrorIsShownByTheApplicationAndTheWindowStays() {
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			string shown = null;
+			bool stays = false;
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate {
+				foreach(Form form in Application.OpenForms) {
+					if(form.Modal) {
+						shown = form.Text;
+						form.Close();
+						return;
+					}
+				}
+			};
+			EventHandler run = null;
+			run = delegate {
+				Application.Idle -= run;
+				application.MainWindow.SetView(application.ProcessShortcut(new ViewShortcut("Contact_ListView", null)));
+				application.MainWindow.GetController<DevExpress.ExpressApp.ViewVariantsModule.ChangeVariantController>().ChangeVariantAction.DoExecute(new ChoiceActionItem("Gone", "Gone", "Gone_ListView"));
+				stays = application.MainForm.Visible;
+				application.MainForm.Close();
+			};
+			Application.Idle += run;
+			timer.Start();
+			application.Start();
+			timer.Dispose();
+			Assert.Equal("WinApp", shown);
+			Assert.True(stays);
+		}
+		[Fact]
 		public void SettingsAreSavedToTheModelAndReadBack() {
 			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			try {

@@ -57,11 +57,15 @@ namespace DevExpress.ExpressApp.Win {
 		public Form MainForm {
 			get { return MainWindow != null ? (Form)MainWindow.Template : null; }
 		}
-		// Opens the main window and runs the message loop until it closes.
+		// Opens the main window and runs the message loop until it closes; an exception handed to the
+		// loop (the ribbon hands on an action's) is handled by the application.
 		public void Start() {
 			ShowMainWindow();
 			MainForm.FormClosed += delegate { SaveModelChanges(); };
+			System.Threading.ThreadExceptionEventHandler handler = delegate(object sender, System.Threading.ThreadExceptionEventArgs e) { HandleException(e.Exception); };
+			System.Windows.Forms.Application.ThreadException += handler;
 			System.Windows.Forms.Application.Run(MainForm);
+			System.Windows.Forms.Application.ThreadException -= handler;
 		}
 		protected override ListEditor CreateListEditorCore(DictionaryNode info, Type objectType) {
 			return new GridListEditor(info);
