@@ -198,6 +198,22 @@ namespace Modules.Tests {
 			Assert.True(stays);
 		}
 		[Fact]
+		public void RecordsCountFollowsSavesAndDeletes() {
+			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
+			try {
+				RibbonMainForm form = Show(application, "Contact_ListView");
+				ObjectSpace objectSpace = application.CreateObjectSpace();
+				objectSpace.CreateObject<Contact>().Name = "Ann";
+				objectSpace.CommitChanges();
+				Assert.Equal("Records: 1", form.StatusBar.ItemLinks[0].Item.Caption);
+				application.MainWindow.GetController<DeleteObjectsViewController>().DeleteAction.DoExecute();
+				Assert.Equal("Records: 0", form.StatusBar.ItemLinks[0].Item.Caption);
+			}
+			finally {
+				application.Exit();
+			}
+		}
+		[Fact]
 		public void SettingsAreSavedToTheModelAndReadBack() {
 			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
 			try {

@@ -21,12 +21,19 @@ namespace DevExpress.ExpressApp.SystemModule {
 			template.SetStatus(status);
 		}
 		private void SetView(View newView) {
+			if(view is ListView) {
+				((ListView)view).CollectionSource.CollectionChanged -= View_CaptionChanged;
+			}
 			if(view != null) {
 				view.CaptionChanged -= View_CaptionChanged;
 			}
 			view = newView;
 			if(view != null) {
 				view.CaptionChanged += View_CaptionChanged;
+			}
+			// The count follows the list's objects (reloaded after a save or a delete).
+			if(view is ListView) {
+				((ListView)view).CollectionSource.CollectionChanged += View_CaptionChanged;
 			}
 			UpdateTemplate();
 		}
