@@ -93,15 +93,8 @@ namespace WinApp {
 			ValidationModule module = new ValidationModule();
 			List<object> attached = new List<object>();
 			application.SetupComplete += delegate { module.InitializeRuleSet(); };
-			// A window's start-up view is shown while its controllers are still being added, so the
-			// window is looked at again once it has its template.
 			application.ViewShown += delegate(object sender, ViewShownEventArgs e) {
-				Frame frame = e.TargetFrame;
-				Attach(frame, attached);
-				if(!attached.Contains(frame)) {
-					attached.Add(frame);
-					frame.TemplateChanged += delegate { Attach(frame, attached); };
-				}
+				Attach(e.TargetFrame, attached);
 			};
 			return module;
 		}

@@ -46,6 +46,21 @@ namespace Modules.Tests {
 			}
 		}
 		[Fact]
+		public void StartupListOffersItsVariants() {
+			WinApplication application = WinApp.Program.CreateApplication();
+			application.Info.FindChildNode("NavigationItems").SetAttribute("StartupNavigationItem", "Contact");
+			Window window = application.ShowMainWindow();
+			try {
+				Assert.Equal("Contact_ListView", window.View.Id);
+				SingleChoiceAction action = window.GetController<ChangeVariantController>().ChangeVariantAction;
+				Assert.True(action.Active);
+				Assert.Equal(2, action.Items.Count);
+			}
+			finally {
+				application.Exit();
+			}
+		}
+		[Fact]
 		public void VariantOfAMissingViewFails() {
 			WinApplication application = WinApp.Program.CreateApplication();
 			Window window = application.ShowMainWindow();

@@ -11,7 +11,8 @@ namespace DevExpress.ExpressApp.Win.SystemModule {
 namespace DevExpress.ExpressApp.Win.SystemModule {
 	using DevExpress.ExpressApp.Actions;
 	using DevExpress.ExpressApp.SystemModule;
-	// The main window opens with the start-up navigation item's view.
+	// The main window opens with the start-up navigation item's view, once it has its template:
+	// by then every controller of the window is active.
 	public class WinShowStartupNavigationItemController : WindowController {
 		private ShowNavigationItemController controller;
 		public WinShowStartupNavigationItemController() {
@@ -26,6 +27,9 @@ namespace DevExpress.ExpressApp.Win.SystemModule {
 		private void Controller_ItemsInitialized(object sender, EventArgs e) {
 			ShowStartupItem();
 		}
+		private void Window_TemplateChanged(object sender, EventArgs e) {
+			ShowStartupItem();
+		}
 		protected override void OnActivated() {
 			base.OnActivated();
 			controller = Window.GetController<ShowNavigationItemController>();
@@ -34,9 +38,10 @@ namespace DevExpress.ExpressApp.Win.SystemModule {
 				return;
 			}
 			controller.ItemsInitialized += Controller_ItemsInitialized;
-			ShowStartupItem();
+			Window.TemplateChanged += Window_TemplateChanged;
 		}
 		protected override void OnDeactivating() {
+			Window.TemplateChanged -= Window_TemplateChanged;
 			if(controller != null) {
 				controller.ItemsInitialized -= Controller_ItemsInitialized;
 			}
