@@ -44,13 +44,17 @@ namespace ExpressApp.Web2.Tests {
 				@"<Localization><LocalizationGroup Name=""ASPxControls""><LocalizationGroup Name=""ASPxEditors"">
 					<LocalizationItem Name=""FilterControl_AddCondition"" Value=""Neue Bedingung"" /><LocalizationItem Name=""FilterControl_Remove"" Value=""Entfernen"" />
 				</LocalizationGroup></LocalizationGroup></Localization></Application>"));
-			using(WebSite site = new WebSite(folder))
-			using(Browser browser = new Browser(site)) {
-				browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
-				browser.PostBack("Logon", "UserName_Edit", "Admin", "Password_Edit", "admin");
-				browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "AddCondition|-1|Name|Like" });
-				Assert.Contains("return false;\">Entfernen</a>", browser.Html);
-				Assert.Contains("return false;\">Neue Bedingung</a>", browser.Html);
+			try {
+				using(WebSite site = new WebSite(folder))
+				using(Browser browser = new Browser(site)) {
+					browser.Get("Default.aspx?ViewID=ContactFilter_DetailView");
+					browser.PostBack("Logon", "UserName_Edit", "Admin", "Password_Edit", "admin");
+					browser.PostBack("", "", new string[] { "__CALLBACKID", "Criteria_Edit", "__CALLBACKPARAM", "AddCondition|-1|Name|Like" });
+					Assert.Contains("return false;\">Entfernen</a>", browser.Html);
+					Assert.Contains("return false;\">Neue Bedingung</a>", browser.Html);
+				}
+			} finally {
+				Directory.Delete(folder, true);
 			}
 		}
 	}
