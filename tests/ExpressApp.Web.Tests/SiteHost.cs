@@ -105,6 +105,8 @@ namespace ExpressApp.Web.Tests {
 		// Posts the form with the fields given by name (or by the end of a name inside a naming
 		// container, as "Rank_Edit" for "Tabs_pg$C0$Rank_Edit").
 		public string PostBack(string target, string argument, params string[] fieldValues) {
+			if(Regex.IsMatch(Html, "<button id=\"" + Regex.Escape(target) + "_B\"[^>]*disabled"))
+				throw new InvalidOperationException("The button " + target + " is disabled");
 			Dictionary<string, string> fields = Fields();
 			fields["__EVENTTARGET"] = target;
 			fields["__EVENTARGUMENT"] = argument;

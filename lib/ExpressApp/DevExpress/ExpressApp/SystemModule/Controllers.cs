@@ -246,7 +246,7 @@ namespace DevExpress.ExpressApp.SystemModule {
 		private void ObjectSpace_ModifiedChanged(object sender, EventArgs e) {
 			UpdateEnabled();
 		}
-		private void UpdateEnabled() {
+		protected virtual void UpdateEnabled() {
 			saveAction.Enabled["Modified"] = View.ObjectSpace.IsModified;
 			saveAndCloseAction.Enabled["Modified"] = View.ObjectSpace.IsModified;
 		}

@@ -13,6 +13,10 @@ namespace DevExpress.ExpressApp.Web.SystemModule {
 			SaveAction.Executed += SaveAction_Executed;
 		}
 		public bool CloseAfterSave { get; set; }
+		// A browser sends its edits with the postback that saves them: Save doesn't wait for changes
+		// that the server can't see before then.
+		protected override void UpdateEnabled() {
+		}
 		void SaveAction_Executed(object sender, ActionBaseEventArgs e) {
 			Window window = Frame as Window;
 			if(CloseAfterSave && window != null && !window.IsMain) {
