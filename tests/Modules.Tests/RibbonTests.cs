@@ -55,6 +55,9 @@ namespace Modules.Tests {
 				RibbonDetailViewForm detailForm = Assert.IsType<RibbonDetailViewForm>(detailWindow.Template);
 				Assert.IsType<DetailView>(detailForm.View);
 				Assert.True(detailForm.RibbonControl.GetGroupByName("Close").Visible);
+				// The detail form's ribbon shows the groups of its page within the form.
+				Assert.True(ShownWhole(detailForm.RibbonControl.Controls.Find("Objects", true)[0]));
+				Assert.True(ShownWhole(detailForm.RibbonControl.Controls.Find("Close", true)[0]));
 				((Window)detailWindow).Close();
 			}
 			finally {
@@ -68,25 +71,6 @@ namespace Modules.Tests {
 				page = page.Parent;
 			}
 			return page.RectangleToScreen(page.ClientRectangle).Contains(control.RectangleToScreen(control.ClientRectangle));
-		}
-		[Fact]
-		public void DetailFormRibbonShowsTheGroupsOfItsPageWithinTheForm() {
-			WinApplication application = WinApp.Program.CreateApplication(null, new RibbonUIWindowsFormsModule());
-			ObjectSpace objectSpace = application.CreateObjectSpace();
-			objectSpace.CreateObject<Contact>().Name = "Ann";
-			objectSpace.CommitChanges();
-			Frame detailWindow = null;
-			application.ViewShown += delegate(object sender, ViewShownEventArgs e) { detailWindow = e.TargetFrame; };
-			try {
-				Show(application, "Contact_ListView");
-				application.MainWindow.GetController<ListViewProcessCurrentObjectController>().ProcessCurrentObjectAction.DoExecute();
-				RibbonControl ribbon = ((RibbonDetailViewForm)detailWindow.Template).RibbonControl;
-				Assert.True(ShownWhole(ribbon.Controls.Find("Objects", true)[0]));
-				Assert.True(ShownWhole(ribbon.Controls.Find("Close", true)[0]));
-			}
-			finally {
-				application.Exit();
-			}
 		}
 		[Fact]
 		public void GroupWidensWhenAnItemShowsLater() {
