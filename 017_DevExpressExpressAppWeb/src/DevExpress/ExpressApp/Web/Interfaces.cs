@@ -3,7 +3,7 @@ using System.Web.UI;
 using DevExpress.ExpressApp.Templates;
 
 namespace DevExpress.ExpressApp.Web {
-	public enum ControlUpdateReason { Any, SelectionChanged }
+	public enum ControlUpdateReason { Any, SelectionChanged, SelectionChange = SelectionChanged }
 	/// <summary>
 	/// A control that gives the client script updating it after a callback.
 	/// </summary>
