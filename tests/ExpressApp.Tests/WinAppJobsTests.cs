@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.ExpressApp;
 using DevExpress.ExpressApp.Actions;
@@ -129,6 +130,19 @@ namespace ExpressApp.Tests {
 			Assert.Equal(ContactKind.Company, saved.Kind);
 			Assert.Equal("Sales", saved.Department.Title);
 			Assert.Equal("Annie", Grid(main).Rows[0].Cells["Name"].Value);
+		}
+		[Fact]
+		public void EmptyDateShowsBlankAndTheCalendarsFirstDayIsSaved() {
+			AddContacts("Ann");
+			Window main = ShowContacts();
+			main.GetController<ListViewProcessCurrentObjectController>().ShowObject(main.View.CurrentObject);
+			Frame detail = shown[shown.Count - 1];
+			DateTimePicker birthday = (DateTimePicker)Editor(detail, "Birthday");
+			Assert.Equal(string.Empty, birthday.Text.Trim());
+			typeof(DateTimePicker).GetMethod("OnDropDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(birthday, new object[] { EventArgs.Empty });
+			Assert.Equal(DateTime.Today.ToShortDateString(), birthday.Text);
+			Click(detail, "Save");
+			Assert.Equal(DateTime.Today, ((Contact)application.CreateObjectSpace().CreateCollection(typeof(Contact))[0]).Birthday);
 		}
 		[Fact]
 		public void DetailViewLaidOutByTheModelsGroupsAndTabs() {

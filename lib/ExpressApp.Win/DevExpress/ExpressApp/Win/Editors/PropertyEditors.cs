@@ -68,12 +68,24 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			Control.Text = value != null ? Convert.ToString(value, CultureInfo.CurrentCulture) : string.Empty;
 		}
 	}
+	// An empty date (below the picker's range) shows blank; opening the calendar on it enters the day
+	// that the calendar starts on (today), as a pick of the day already shown raises no ValueChanged.
 	public class DatePropertyEditor : WinPropertyEditor {
 		public DatePropertyEditor(Type objectType, DictionaryNode info) : base(objectType, info) { }
 		protected override object CreateControlCore() {
 			DateTimePicker result = new DateTimePicker();
 			result.Format = DateTimePickerFormat.Short;
-			result.ValueChanged += delegate { OnControlValueChanged(); };
+			result.CustomFormat = " ";
+			result.ValueChanged += delegate {
+				result.Format = DateTimePickerFormat.Short;
+				OnControlValueChanged();
+			};
+			result.DropDown += delegate {
+				if(result.Format == DateTimePickerFormat.Custom) {
+					result.Format = DateTimePickerFormat.Short;
+					OnControlValueChanged();
+				}
+			};
 			return result;
 		}
 		protected override object ControlValue {
@@ -84,6 +96,7 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			DateTime date = value is DateTime ? (DateTime)value : DateTime.MinValue;
 			DateTimePicker picker = (DateTimePicker)Control;
 			picker.Value = date < picker.MinDate ? DateTime.Today : date;
+			picker.Format = date < picker.MinDate ? DateTimePickerFormat.Custom : DateTimePickerFormat.Short;
 		}
 	}
 	public class BooleanPropertyEditor : WinPropertyEditor {
