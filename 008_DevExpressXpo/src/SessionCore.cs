@@ -133,9 +133,10 @@ namespace DevExpress.Xpo {
 			}
 		}
 		/// <summary>
-		/// Deletes the object and the objects of its aggregated members. A new object is only
-		/// forgotten; a stored one is marked deleted (when its class has a deletion mark) or its row
-		/// is deleted.
+		/// Deletes the object and the objects of its aggregated members; the objects of its other
+		/// association collections lose their reference to it (saved with the delete). A new object
+		/// is only forgotten; a stored one is marked deleted (when its class has a deletion mark) or
+		/// its row is deleted.
 		/// </summary>
 		public virtual void Delete(object theObject) {
 			DeleteCore(theObject);
@@ -157,6 +158,11 @@ namespace DevExpress.Xpo {
 			}
 			XPClassInfo ci = GetClassInfo(theObject);
 			foreach(XPMemberInfo mi in ci.Members) {
+				if(mi.IsCollection && !mi.IsAggregated && mi.GetAssociatedMember() != null)
+					foreach(object item in ListHelper.FromCollection((ICollection)mi.GetValue(theObject))) {
+						((XPBaseCollection)mi.GetValue(theObject)).BaseRemove(item);
+						MarkToSave(item);
+					}
 				if(!mi.IsAggregated)
 					continue;
 				if(mi.IsCollection) {

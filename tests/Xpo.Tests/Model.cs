@@ -17,6 +17,7 @@ namespace Xpo.Tests {
 			set { SetPropertyValue("Kind", ref kind, value); }
 		}
 		Customer partner;
+		[Association("Customer-Partners")]
 		public Customer Partner {
 			get { return partner; }
 			set { SetPropertyValue("Partner", ref partner, value); }
@@ -33,6 +34,13 @@ namespace Xpo.Tests {
 		}
 		[Association("Customer-Orders"), Aggregated]
 		public XPCollection<Order> Orders { get { return GetCollection<Order>("Orders"); } }
+		[Association("Customer-Partners")]
+		public XPCollection<Customer> Partners { get { return GetCollection<Customer>("Partners"); } }
+		Order lastOrder;
+		public Order LastOrder {
+			get { return lastOrder; }
+			set { SetPropertyValue("LastOrder", ref lastOrder, value); }
+		}
 	}
 	[MapInheritance(MapInheritanceType.ParentTable)]
 	public class VipCustomer : Customer {

@@ -134,6 +134,30 @@ namespace Xpo.Tests {
 				Assert.Empty(new XPCollection<ReturnOrder>(session));
 		}
 		[Fact]
+		public void ReferenceToASubclassInItsOwnTableLoadsThatObject() {
+			using(UnitOfWork uow = new UnitOfWork(layer)) {
+				new Order(uow) { Amount = 10 };
+				new Customer(uow) { Name = "Ann", LastOrder = new ReturnOrder(uow) { Amount = 20 } };
+				uow.CommitChanges();
+			}
+			using(Session session = new Session(layer))
+				Assert.Equal(20m, session.FindObject<Customer>(null).LastOrder.Amount);
+		}
+		[Fact]
+		public void DeletingAnObjectClearsTheReferencesOfItsAssociationCollections() {
+			Customer bob;
+			using(UnitOfWork uow = new UnitOfWork(layer)) {
+				Customer ann = new Customer(uow) { Name = "Ann" };
+				bob = new Customer(uow) { Name = "Bob", Partner = ann };
+				uow.CommitChanges();
+				uow.Delete(ann);
+				uow.CommitChanges();
+				Assert.Null(bob.Partner);
+			}
+			using(Session session = new Session(layer))
+				Assert.Null(session.GetObjectByKey<Customer>(bob.Oid).Partner);
+		}
+		[Fact]
 		public void CriteriaWithAggregatesAreEvaluatedInMemory() {
 			AddCustomer("Ann", 30, 10, 20);
 			AddCustomer("Cid", 40);

@@ -14,6 +14,7 @@ namespace DevExpress.Xpo.DB {
 	public class InMemoryDataStore : IDataStore {
 		readonly Dictionary<string, InMemoryTable> tables = new Dictionary<string, InMemoryTable>(StringComparer.OrdinalIgnoreCase);
 		readonly AutoCreateOption autoCreateOption;
+		int nextIdentity = 1;
 		public InMemoryDataStore() : this(AutoCreateOption.DatabaseAndSchema) { }
 		public InMemoryDataStore(AutoCreateOption autoCreateOption) {
 			this.autoCreateOption = autoCreateOption;
@@ -158,7 +159,7 @@ namespace DevExpress.Xpo.DB {
 			SetValues(table, values, statement);
 			if(!ReferenceEquals(statement.IdentityParameter, null)) {
 				int index = table.GetColumnIndex(statement.IdentityColumn);
-				object identity = Convert.ChangeType(table.NextIdentity++, table.Schema.Columns[index].ColumnType);
+				object identity = Convert.ChangeType(nextIdentity++, table.Schema.Columns[index].ColumnType);
 				values[index] = identity;
 				statement.IdentityParameter.Value = identity;
 				identities.Add(statement.IdentityParameter);
@@ -172,7 +173,6 @@ namespace DevExpress.Xpo.DB.Helpers {
 	internal class InMemoryTable {
 		public readonly DBTable Schema;
 		public List<object[]> Rows = new List<object[]>();
-		public int NextIdentity = 1;
 		public InMemoryTable(DBTable schema) {
 			Schema = new DBTable(schema.Name);
 			Schema.PrimaryKey = schema.PrimaryKey;

@@ -83,9 +83,10 @@ namespace DevExpress.Xpo.Metadata {
 		/// </summary>
 		public XPClassInfo TableClass { get { return tableMapType == MapInheritanceType.ParentTable ? baseClass.TableClass : this; } }
 		/// <summary>
-		/// Classes stored in one table share their keys, so they share one identity map.
+		/// The classes of one hierarchy share their keys (one key across the tables that store
+		/// them), so they share one identity map.
 		/// </summary>
-		public XPClassInfo IdClass { get { return TableClass; } }
+		public XPClassInfo IdClass { get { return baseClass != null ? baseClass.IdClass : this; } }
 		public XPMemberInfo KeyProperty { get { return keyProperty; } }
 		public IList<XPMemberInfo> Members { get { return members.AsReadOnly(); } }
 		public XPMemberInfo GetMember(string name) {
