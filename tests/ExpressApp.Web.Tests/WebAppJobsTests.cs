@@ -354,6 +354,43 @@ namespace ExpressApp.Web.Tests {
 			client.PostBack("", "xafPostBackForced");
 			Assert.Matches(">Unlink</a></td><td class=\"GridItem\"[^>]*>" + name + "<", client.Html);
 		}
+		[Fact]
+		public void FindFiltersANestedListAndTheListOfTheNextRequest() {
+			string name = Unique("N");
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Department_DetailView");
+			client.PostBack("Save", "", "Title_Edit", Unique("Find"));
+			client.ClickMenuItem("Frame_New_Menu", "Contact");
+			Client popup = client.OpenWindow();
+			popup.Get(Regex.Match(client.Html, "xafShowPopup\\(.(Dialog\\.aspx\\?Window=\\w+)").Groups[1].Value);
+			popup.PostBack("PopupActions$Save", "", "Name_Edit", name);
+			client.PostBack("", "xafPostBackForced");
+			Assert.Contains(name, client.Text);
+			client.PostBack("Frame$ParametrizedActionControl_FindContact$Button", "", "ParametrizedActionControl_FindContact$Editor", "zzz");
+			Assert.DoesNotContain(name, client.Text);
+			client.PostBack("", "");
+			Assert.DoesNotContain(name, client.Text);
+		}
+		[Fact]
+		public void LinkButtonsClickHandlerIsAScriptNameOnEveryPageLoad() {
+			// Its name holds the button's hash code, which is negative on about half of the page loads.
+			Client client = new Client(host.Address);
+			for(int i = 0; i < 12; i++) {
+				client.Get("Default.aspx?ViewID=Department_DetailView");
+				Assert.Matches("'Frame_Link',[^\n]*\\{Click:function [A-Za-z_$][\\w$]*\\(", client.Html);
+			}
+		}
+		[Fact]
+		public void FindBoxHasItsClientObjectWhichEnablesItsButtonAndEditor() {
+			Client client = new Client(host.Address);
+			client.Get("Default.aspx?ViewID=Contact_ListView");
+			string xaf = Regex.Match(client.Html, "// The framework's client functions.*?function itemClick[^\n]*", RegexOptions.Singleline).Value;
+			string box = Regex.Match(client.Html, "window\\.ParametrizedActionControl_FindContact = .*").Value;
+			// The page's script makes the box's object, which an action's update script (JSUpdateScriptHelper) enables.
+			Assert.Equal("Button false|Editor false", RunNode("var window = globalThis; function Control(name) { return { SetEnabled: function(on) { console.log(name + ' ' + on); } }; }\n" +
+				"window.ParametrizedActionControl_FindContact_Button = Control('Button'); window.ParametrizedActionControl_FindContact_Editor = Control('Editor');\n" +
+				xaf + "\n" + box + "\nif(window.ParametrizedActionControl_FindContact) ParametrizedActionControl_FindContact.SetEnabled(false);").Replace("\n", "|"));
+		}
 	}
 	public class EmptySiteTests : IClassFixture<SiteHost> {
 		readonly SiteHost host;

@@ -38,9 +38,9 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
 			// built only on the first PreRender. Any confirmation set after that no longer reaches
 			// the client.
 			Button.PreRender -= Button_PreRender;
-			// The hash code gives each button its own function name. The server round trip happens
-			// only when the confirmation expression evaluates to true.
-			Button.ClientSideEvents.Click = "function button" + ((object)Button).GetHashCode() + "click(sender, e) {e.processOnServer=false;if(" + confirmationScript + ") {e.processOnServer=true;}}";
+			// The hash code, unsigned, gives each button its own function name (a script name). The
+			// server round trip happens only when the confirmation expression evaluates to true.
+			Button.ClientSideEvents.Click = "function button" + (uint)((object)Button).GetHashCode() + "click(sender, e) {e.processOnServer=false;if(" + confirmationScript + ") {e.processOnServer=true;}}";
 		}
 		protected override void SetConfirmationMessage(string message) {
 			confirmationScript = ConfirmationsHelper.IsConfirmationsEnabled && !string.IsNullOrEmpty(message) ? ConfirmationsHelper.GetConfirmationScript(message) : "true";

@@ -218,12 +218,12 @@ namespace DevExpress.ExpressApp {
 				return collection;
 			}
 		}
-		public void Add(object obj) {
+		public virtual void Add(object obj) {
 			if(!Collection.Contains(obj)) {
 				Collection.Add(obj);
 			}
 		}
-		public void Remove(object obj) {
+		public virtual void Remove(object obj) {
 			Collection.Remove(obj);
 		}
 		public virtual void Dispose() { }
@@ -267,9 +267,31 @@ namespace DevExpress.ExpressApp {
 				Reload();
 			}
 		}
+		private IList MasterCollection {
+			get { return memberInfo.GetValue(masterObject) as IList ?? new ArrayList(); }
+		}
+		// With criteria (Find on the list), the master's objects that fit them.
 		protected override IList RecreateCollection(CriteriaOperator criteria, SortingCollection sorting) {
-			IList result = masterObject != null ? memberInfo.GetValue(masterObject) as IList : null;
-			return result != null ? result : new ArrayList();
+			if(ReferenceEquals(criteria, null)) {
+				return MasterCollection;
+			}
+			ExpressionEvaluator evaluator = new ExpressionEvaluator(ObjectSpace.GetEvaluatorContextDescriptor(ObjectTypeInfo.Type), criteria);
+			ArrayList result = new ArrayList();
+			foreach(object obj in MasterCollection) {
+				if(evaluator.Fit(obj)) {
+					result.Add(obj);
+				}
+			}
+			return result;
+		}
+		// A filtered list holds a copy: what is linked into it or unlinked from it goes to the master's collection too.
+		public override void Add(object obj) {
+			base.Add(obj);
+			MasterCollection.Add(obj);
+		}
+		public override void Remove(object obj) {
+			base.Remove(obj);
+			MasterCollection.Remove(obj);
 		}
 	}
 }

@@ -314,6 +314,12 @@ namespace DevExpress.ExpressApp.Web {
 				return result;
 			}
 			PropertyCollectionSource collectionSource = application.CreatePropertyCollectionSource(objectSpace, ObjectType, CurrentObject, MemberInfo, null);
+			// The page makes the list again on every request; the new list keeps the old one's filters (Find).
+			if(ListView != null) {
+				foreach(string key in ListView.CollectionSource.Criteria.Keys) {
+					collectionSource.Criteria[key] = ListView.CollectionSource.Criteria[key];
+				}
+			}
 			ListView listView = application.CreateListView(application.FindViewInfo(application.GetListViewId(MemberInfo.ListElementType)), collectionSource, false);
 			frame = application.CreateNestedFrame(TemplateContext.NestedFrame);
 			frame.SetView(listView);

@@ -54,4 +54,10 @@ function xafDropDownLookupProcessNewObject(uniqueId, autoPostBack) {
 		if(autoPostBack && select.onchange) select.onchange();
 	}, null, null, false);
 }
+// The client object of a parametrized action's box (window.<id>, as the box's script makes it):
+// SetEnabled enables or disables the box's button and editor, the controls <id>_Button and <id>_Editor.
+function ParametrizedActionClientControl(id) { this.id = id; }
+ParametrizedActionClientControl.prototype = {
+	SetEnabled: function(enabled) { window[this.id + '_Button'].SetEnabled(enabled); window[this.id + '_Editor'].SetEnabled(enabled); }
+};
 function itemClick(id, index) { __doPostBack(id, index); }
