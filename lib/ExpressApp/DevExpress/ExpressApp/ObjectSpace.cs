@@ -268,7 +268,10 @@ namespace DevExpress.ExpressApp {
 			}
 		}
 		private IList MasterCollection {
-			get { return memberInfo.GetValue(masterObject) as IList ?? new ArrayList(); }
+			get {
+				IList result = masterObject != null ? memberInfo.GetValue(masterObject) as IList : null;
+				return result != null ? result : new ArrayList();
+			}
 		}
 		// With criteria (Find on the list), the master's objects that fit them.
 		protected override IList RecreateCollection(CriteriaOperator criteria, SortingCollection sorting) {
@@ -287,7 +290,9 @@ namespace DevExpress.ExpressApp {
 		// A filtered list holds a copy: what is linked into it or unlinked from it goes to the master's collection too.
 		public override void Add(object obj) {
 			base.Add(obj);
-			MasterCollection.Add(obj);
+			if(!MasterCollection.Contains(obj)) {
+				MasterCollection.Add(obj);
+			}
 		}
 		public override void Remove(object obj) {
 			base.Remove(obj);
