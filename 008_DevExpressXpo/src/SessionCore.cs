@@ -158,11 +158,13 @@ namespace DevExpress.Xpo {
 			}
 			XPClassInfo ci = GetClassInfo(theObject);
 			foreach(XPMemberInfo mi in ci.Members) {
-				if(mi.IsCollection && !mi.IsAggregated && mi.GetAssociatedMember() != null)
-					foreach(object item in ListHelper.FromCollection((ICollection)mi.GetValue(theObject))) {
-						((XPBaseCollection)mi.GetValue(theObject)).BaseRemove(item);
+				if(mi.IsCollection && !mi.IsAggregated && mi.GetAssociatedMember() != null) {
+					XPBaseCollection collection = (XPBaseCollection)mi.GetValue(theObject);
+					foreach(object item in ListHelper.FromCollection(collection)) {
+						collection.BaseRemove(item);
 						MarkToSave(item);
 					}
+				}
 				if(!mi.IsAggregated)
 					continue;
 				if(mi.IsCollection) {

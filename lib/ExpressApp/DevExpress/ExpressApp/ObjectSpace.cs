@@ -290,8 +290,9 @@ namespace DevExpress.ExpressApp {
 		// A filtered list holds a copy: what is linked into it or unlinked from it goes to the master's collection too.
 		public override void Add(object obj) {
 			base.Add(obj);
-			if(!MasterCollection.Contains(obj)) {
-				MasterCollection.Add(obj);
+			IList masterCollection = MasterCollection;
+			if(!masterCollection.Contains(obj)) {
+				masterCollection.Add(obj);
 			}
 		}
 		public override void Remove(object obj) {

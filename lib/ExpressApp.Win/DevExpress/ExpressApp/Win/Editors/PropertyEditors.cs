@@ -95,8 +95,9 @@ namespace DevExpress.ExpressApp.Win.Editors {
 			object value = PropertyValue;
 			DateTime date = value is DateTime ? (DateTime)value : DateTime.MinValue;
 			DateTimePicker picker = (DateTimePicker)Control;
-			picker.Value = date < picker.MinDate ? DateTime.Today : date;
-			picker.Format = date < picker.MinDate ? DateTimePickerFormat.Custom : DateTimePickerFormat.Short;
+			bool empty = date < picker.MinDate;
+			picker.Value = empty ? DateTime.Today : date;
+			picker.Format = empty ? DateTimePickerFormat.Custom : DateTimePickerFormat.Short;
 		}
 	}
 	public class BooleanPropertyEditor : WinPropertyEditor {
