@@ -78,9 +78,8 @@ namespace DevExpress.AgDataGrid {
                 UIElement root = Parent as UIElement;
                 // A cell without a UIElement parent reports Rect.Empty instead of throwing.
                 if(root == null) return Rect.Empty;
-                // The second Point is taken as the opposite corner, so Width and Height act as
-                // coordinates rather than as a size added to the offset.
-                return new Rect(TransformToVisual(root).Transform(new Point(0, 0)), new Point(Width, Height));
+                // Width and Height are taken as a size added to the offset.
+                return new Rect(TransformToVisual(root).Transform(new Point(0, 0)), new Size(Width, Height));
             }
         }
         public void UpdateContent() {
