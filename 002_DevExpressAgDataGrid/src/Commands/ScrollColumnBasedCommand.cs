@@ -10,15 +10,15 @@ namespace DevExpress.AgDataGrid.Commands {
         protected abstract int Value { get; set; }
         protected abstract int Maximum { get; }
         /// <summary>
-        /// Values below 0 become 0 and values above Maximum become Maximum; the lower bound is
-        /// checked first.
+        /// Values below 0 become 0 and values above Maximum become Maximum; the upper bound is
+        /// checked first, so a negative Maximum yields 0.
         /// </summary>
         protected virtual int Validate(int value) {
+            if(Maximum < value) {
+                value = Maximum;
+            }
             if(value < 0) {
                 return 0;
-            }
-            if(Maximum < value) {
-                return Maximum;
             }
             return value;
         }
