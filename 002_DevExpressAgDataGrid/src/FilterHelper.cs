@@ -24,7 +24,8 @@ namespace DevExpress.AgDataGrid {
             return GetColumnFilterCriteria(column.FieldName);
         }
         public string GetColumnFilterString(string fieldName) {
-            return GetColumnFilterCriteria(fieldName).ToString();
+            CriteriaOperator criteria = GetColumnFilterCriteria(fieldName);
+            return ReferenceEquals(criteria, null) ? null : criteria.ToString();
         }
         public string GetColumnFilterString(AgDataGridColumn column) {
             return GetColumnFilterString(column.FieldName);
@@ -131,7 +132,7 @@ namespace DevExpress.AgDataGrid {
                 if(strValue[0] != '%' ||
                     strValue[strValue.Length - 1] != '%')
                     return null;
-                return strValue.Substring(1, strValue.Length - 2);
+                return strValue.Length == 1 ? string.Empty : strValue.Substring(1, strValue.Length - 2);
             }
             if(condition == AutoFilterCondition.Like || condition == AutoFilterCondition.StartsWith) {
                 if(strValue[strValue.Length - 1] != '%')
