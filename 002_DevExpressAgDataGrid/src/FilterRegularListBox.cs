@@ -175,6 +175,7 @@ namespace DevExpress.AgDataGrid
         }
         protected virtual void FilterItemsBoxWithUsedItems_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (FilterItemsBoxWithUsedItems.SelectedIndex < 0) return;
             // Assigned through the property, so both lists are rebuilt before the event is raised.
             FilterCriteria = GetPreviouslySelectedListValuesBasedFilterCriteria();
             RaiseSelectedItemsChangedEvent();
@@ -302,7 +303,7 @@ namespace DevExpress.AgDataGrid
                 if (FilterItemsBoxWithUsedItems.Items.Count <= PreviouslyUsedItemsCount) continue;
 
                 PreviouslyUsedItem item = new PreviouslyUsedItem(Owner, FilterItemsBoxWithUsedItems.Items[PreviouslyUsedItemsCount]);
-                PreviouslyUsedItems.Remove(item);
+                if (PreviouslyUsedItems.Remove(item)) i--;
                 FilterItemsBoxWithUsedItems.Items.RemoveAt(PreviouslyUsedItemsCount);
             }  
         }
