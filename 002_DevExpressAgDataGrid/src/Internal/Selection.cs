@@ -169,7 +169,7 @@ namespace DevExpress.AgDataGrid.Internal {
     internal void RestoreState(Dictionary<int, RowSelectionInfo> rowsState) {
       if(rowsState == null) return;
       foreach(var pair in rowsState) {
-        int rowHandle = pair.Key;
+        int rowHandle = owner.GetControllerRowHandle(pair.Key);
         notificator.BeginUpdate();
         if(pair.Value != null) {
           SelectionController.SetSelected(rowHandle, true, pair.Value);
