@@ -39,6 +39,7 @@ namespace DevExpress.AgEditors.Settings {
 				return;
 			DisplayFormat = sourceSettings.DisplayFormat;
 			EditFormat = sourceSettings.EditFormat;
+			TextWrapping = sourceSettings.TextWrapping;
 		}
 	}
 	public class DateEditSettings : TextEditSettings {
