@@ -3,7 +3,7 @@ using DevExpress.AgEditors.Validation;
 using DevExpress.XtraEditors.DXErrorProvider;
 using Xunit;
 
-// 003 (validation events): only a non-empty text makes a value invalid.
+// 003 (validation events): only null or an empty text leaves a value valid.
 public class EditorValidationTests {
 	[Fact]
 	public void ValidatingSetsAndClearsTheError() {
@@ -18,12 +18,13 @@ public class EditorValidationTests {
 		Assert.Equal(ErrorType.None, e.ErrorType);
 	}
 	[Fact]
-	public void EmptyOrNonTextContentIsNoErrorButAGivenTypeStays() {
+	public void OnlyEmptyTextIsNoErrorAndAGivenTypeStays() {
 		var e = new ValidationEventArgs(1, CultureInfo.InvariantCulture);
 		e.SetError("");
 		Assert.True(e.IsValid);
 		e.SetError(42);
-		Assert.True(e.IsValid);
+		Assert.False(e.IsValid);
+		Assert.Equal(ErrorType.Default, e.ErrorType);
 		e.SetError("Too big", ErrorType.Warning);
 		Assert.False(e.IsValid);
 		Assert.Equal(ErrorType.Warning, e.ErrorType);

@@ -37,9 +37,9 @@ namespace DevExpress.AgEditors.Validation
 
         void SetErrorCore(object errorContent) {
             ErrorContent = errorContent;
-            // Only a non-empty string counts as an error: null, an empty string or any non-string
-            // content leaves IsValid true.
-            IsValid = !(ErrorContent != null && !string.IsNullOrEmpty(errorContent as string));
+            // Only null or an empty string leaves IsValid true; any other content, string or not,
+            // counts as an error.
+            IsValid = errorContent == null || (errorContent as string) == string.Empty;
         }
     }
 
