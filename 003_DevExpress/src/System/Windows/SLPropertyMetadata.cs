@@ -63,7 +63,11 @@ namespace System.Windows {
                 isValueCoercion = true;
                 try {
                     oldPropertyValueBeforeCoercion = e.OldValue;
-                    d.SetValue(e.Property, CoerceValueCallback(d, e.NewValue));
+                    object coercedValue = CoerceValueCallback(d, e.NewValue);
+                    if (Equals(coercedValue, e.NewValue))
+                        PropertyChanged(d, new SLDependencyPropertyChangedEventArgs(e.Property, e.OldValue, e.NewValue));
+                    else
+                        d.SetValue(e.Property, coercedValue);
                 } finally {
                     isValueCoercion = false;
                 }
