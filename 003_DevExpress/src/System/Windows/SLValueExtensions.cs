@@ -51,10 +51,10 @@ namespace System.Windows
         {
             List<Delegate> eventHandlerStorage = GetStorageForRoutedEventHandlers(e.RoutedEvent, element, false);
             if(eventHandlerStorage == null) return;
-            // Handlers run in registration order through DynamicInvoke with (element, e). The list
-            // is enumerated directly, so adding or removing a handler for this element and event
-            // from inside a handler throws.
-            foreach(Delegate handler in eventHandlerStorage)
+            // Handlers run in registration order through DynamicInvoke with (element, e). A snapshot
+            // of the list is enumerated, so adding or removing a handler for this element and event
+            // from inside a handler takes effect on the next raise.
+            foreach(Delegate handler in eventHandlerStorage.ToArray())
             {
                 handler.DynamicInvoke(new object[] { element, e });
             }
