@@ -382,16 +382,18 @@ namespace DevExpress.AgMenu {
 			return PopupAlign != Orientation.Horizontal ? Orientation.Vertical : Orientation.Horizontal;
 		}
 		static void OnRootMouseLeftButtonDown(object sender, MouseEventArgs e) {
-			// The handler unsubscribes on each click; a click inside any visible menu or its root
-			// menu leaves them all open.
-			RootVisualHelper.UnsubscribeOnClick();
-			RootVisualHelper.OnClick -= OnRootMouseLeftButtonDown;
+			// A click inside any visible menu or its root menu leaves them all open, and the
+			// handler stays attached.
 			var position = e.GetPosition(null);
 			foreach(var menu in visiblePopupMenus) {
 				var rect = menu.GetBoundsNew(null);
 				if(rect.Contains(position) || menu.RootMenu.GetBoundsNew(null).Contains(position))
 					return;
 			}
+			// Detached before closing, so the same click, bubbling to other hooked elements, does
+			// not close the chain again.
+			RootVisualHelper.UnsubscribeOnClick();
+			RootVisualHelper.OnClick -= OnRootMouseLeftButtonDown;
 			// Otherwise the whole chain, starting from the first menu's root, is closed.
 			var rootMenu = visiblePopupMenus[0].RootMenu;
 			if (rootMenu.IsPopupMenu)
