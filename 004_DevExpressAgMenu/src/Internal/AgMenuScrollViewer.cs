@@ -210,8 +210,8 @@ namespace DevExpress.AgMenu.Internal {
 					}
 
 					int i = index;
-					while(h > Children.GetChildHeight(i)) {
-						h -= Children.GetChildHeight(i);
+					while(h > Children.GetChildHeight(i - 1)) {
+						h -= Children.GetChildHeight(i - 1);
 						i--;
 					}
 					this.TopIndex = i;
