@@ -14,8 +14,8 @@ namespace DevExpress.ExpressApp.RibbonUI.Win {
 			navigationBarAction = new SingleChoiceAction(this, "NavigationBar", "Settings");
 			// The item data is the value written to NavigationBarVisible on execute, so item 0
 			// means visible and item 1 hidden; Setup and the change handler rely on this order.
-			navigationBarAction.Items.Add(new ChoiceActionItem("Hide Navigation Bar", true));
-			navigationBarAction.Items.Add(new ChoiceActionItem("Show Navigation Bar", false));
+			navigationBarAction.Items.Add(new ChoiceActionItem("Show Navigation Bar", true));
+			navigationBarAction.Items.Add(new ChoiceActionItem("Hide Navigation Bar", false));
 			navigationBarAction.ItemType = SingleChoiceActionItemType.ItemIsMode;
 			navigationBarAction.ImageName = "MenuBar_NavigationBar";
 			navigationBarAction.Execute += new SingleChoiceActionExecuteEventHandler(isNavBarVisibleAction_Execute);
