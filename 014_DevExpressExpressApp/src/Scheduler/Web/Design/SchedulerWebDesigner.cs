@@ -17,8 +17,9 @@ namespace DevExpress.ExpressApp.Scheduler.Web.Design {
             List<string> addedFiles = new List<string>();
             Project project = webDesignerHelper.GetCurrentProject();
             webDesignerHelper.GetAddedFiles(GetType().Assembly, project, "App_Themes.XafDefault", addedFiles, "DevExpress.ExpressApp.Scheduler.Web.Design.Resources.XafDefault");
-            // The list is reused for the forms step, so clearing it keeps the theme files out of
-            // the version patch and out of the "any forms added" check below.
+            webDesignerHelper.PatchDxControlVersionAndToken(addedFiles, project);
+            // The list is reused for the forms step, so clearing it after the theme files are patched
+            // keeps them out of the forms patch and out of the "any forms added" check below.
             addedFiles.Clear();
             CopyResourceToWebSite(project, addedFiles, component);
         }
