@@ -67,6 +67,14 @@ namespace Validation.Tests {
 			}
 		}
 		[Fact]
+		public void MessageSetBackToTheDefaultTemplateReadsTheDefault() {
+			DictionaryNode required = RuleNode("Project_Code_Required");
+			required.SetAttribute("MessageTemplateMustNotBeEmpty", "Custom");
+			new DevExpress.ExpressApp.Validation.Serialization.RuleNodeAdapter(required).SetPropertyValue("MessageTemplateMustNotBeEmpty", RuleRequiredField.DefaultMessageTemplateMustNotBeEmpty);
+			Assert.Null(required.FindAttribute("MessageTemplateMustNotBeEmpty"));
+			Assert.Equal(RuleRequiredField.DefaultMessageTemplateMustNotBeEmpty, required.GetAttributeValue("MessageTemplateMustNotBeEmpty"));
+		}
+		[Fact]
 		public void RuntimeRuleSetComesFromModelWithEvents() {
 			List<string> raised = new List<string>();
 			Module.CustomizeApplicationRuntimeRules += delegate(object sender, CustomizeApplicationRuntimeRulesEventArgs e) {

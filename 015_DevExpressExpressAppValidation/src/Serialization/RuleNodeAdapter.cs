@@ -54,12 +54,15 @@ namespace DevExpress.ExpressApp.Validation.Serialization {
                 if(value.GetType() == typeof(string)) {
 
                     // A string equal to the rule type's default message template is not written.
-                    // The attribute is then left as it already is, so the node keeps reading the
+                    // The attribute is then removed, so the node reads the
                     // default through the schema.
                     if(RuleDefaultMessageTemplatesHelper.IsDefaultMessageTemplateExists(ReflectionHelper.GetType(ruleNode.Name), propertyName)) {
                         string defaultValue = RuleDefaultMessageTemplatesHelper.FindDefaultMessageTemplate(ReflectionHelper.GetType(ruleNode.Name), propertyName);
                         if((string)value != defaultValue) {
                             ruleNode.SetAttribute(GetRealPropertyName(propertyName), value as string);
+                        }
+                        else {
+                            ruleNode.RemoveAttribute(GetRealPropertyName(propertyName));
                         }
                     }
                     else {
