@@ -345,9 +345,8 @@ namespace DevExpress.ExpressApp.Validation.Serialization {
 			return RuleType == ruleType;
 		}
 		public bool IsRuleSupported(DictionaryNode ruleNode) {
-			// Treats the node name as a type name for Type.GetType. If it cannot be resolved, null
-			// is compared and the result is false.
-			return IsRuleSupported(Type.GetType(((DictionaryElement)ruleNode).Name));
+			// Compares the node name with the name this serializer gives the nodes it writes.
+			return ((DictionaryElement)ruleNode).Name == NodeName;
 		}
 		#endregion
 		static readonly DefaultRuleSerializerOnDictionaryNode defaultSerializer = new DefaultRuleSerializerOnDictionaryNode();
