@@ -23,7 +23,9 @@ namespace DevExpress.ExpressApp.Validation {
 			foreach(DevExpress.ExpressApp.DC.IMemberInfo member in typeInfo.Members) {
 				if(member.IsAggregated && member.IsVisible) {
 					object value = member.GetValue(owner);
-					if(value != null) {
+					if(value is ICollection) {
+						result.AddRange((ICollection)value);
+					} else if(value != null) {
 						result.Add(value);
 					}
 				}

@@ -125,6 +125,28 @@ namespace Validation.Tests {
 			first.Address = new InvoiceAddress(nested);
 			new Invoice(nested);
 			Assert.Equal(new object[] { first, first.Address }, new SaveContextTargetObjectSelector().GetObjectsToValidate(nested, first).ToArray());
+			// the items of an aggregated collection are validated with their owner
+			Order order = new Order(nested);
+			OrderLine line = new OrderLine(nested);
+			order.Lines.Add(line);
+			new OrderLine(nested);
+			Assert.Equal(new object[] { order, line }, new SaveContextTargetObjectSelector().GetObjectsToValidate(nested, order).ToArray());
+		}
+		public class Order : XPObject {
+			public Order(Session session) : base(session) { }
+			[Association("Order-Lines"), Aggregated]
+			public XPCollection<OrderLine> Lines {
+				get { return GetCollection<OrderLine>("Lines"); }
+			}
+		}
+		public class OrderLine : XPObject {
+			private Order order;
+			public OrderLine(Session session) : base(session) { }
+			[Association("Order-Lines")]
+			public Order Order {
+				get { return order; }
+				set { SetPropertyValue("Order", ref order, value); }
+			}
 		}
 		public class InvoiceAddress : XPObject {
 			public InvoiceAddress(Session session) : base(session) { }
