@@ -62,7 +62,7 @@ namespace DevExpress.ExpressApp.ViewVariantsModule {
                 if (((ListView)Frame.View).CollectionSource is PropertyCollectionSource) {
                     PropertyCollectionSource oldPropertyCollectionSource = ((ListView)Frame.View).CollectionSource as PropertyCollectionSource;
                     PropertyCollectionSource newPropertyCollectionSource = Application.CreatePropertyCollectionSource(oldPropertyCollectionSource.ObjectSpace, oldPropertyCollectionSource.MasterObjectType,
-                                                                  oldPropertyCollectionSource.MasterObject, oldPropertyCollectionSource.MemberInfo, viewInfoNode.GetAttributeValue("ViewID"));
+                                                                  oldPropertyCollectionSource.MasterObject, oldPropertyCollectionSource.MemberInfo, viewInfoNode.GetAttributeValue("ID"));
                     newView = Application.CreateListView(viewInfoNode, newPropertyCollectionSource, Frame.View.IsRoot);
                 }
                 else {
