@@ -17,6 +17,9 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 				if(bytes != null) {
 					ASPxEditor.Value = GetPropertyDisplayValue();
 				}
+				else {
+					ASPxEditor.Value = null;
+				}
 			}
 		}
 		protected override string GetPropertyDisplayValue() {
