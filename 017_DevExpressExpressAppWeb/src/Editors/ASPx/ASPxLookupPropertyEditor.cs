@@ -229,7 +229,9 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 			// supplies the object and space that the popup detail view is built from.
 			newObject = e.CreatedObject;
 			newObjectSpace = e.ObjectSpace;
-			createdObjectSpaces.Add(newObjectSpace);
+			if (newObjectSpace != objectSpace) {
+				createdObjectSpaces.Add(newObjectSpace);
+			}
 		}
 		private void newObjectViewController_ObjectCreating(object sender, ObjectCreatingEventArgs e) {
 			// The default detail view is suppressed; this editor shows the new object in its own
@@ -320,10 +322,14 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 			return MemberInfo.GetValue(CurrentObject);
 		}
 		protected override void OnCurrentObjectChanged() {
-			// Setup has already built a list view. It is rebuilt for the new object only once a
-			// control exists.
+			// Setup has already built a list view. Without a control, the old one is dropped and
+			// rebuilt for the new object when the control is created.
 			if (Editor != null) {
 				RecreateListView();
+			}
+			else {
+				listView = null;
+				dataSource = null;
 			}
 			base.OnCurrentObjectChanged();
 			ASPxLookupDropDownEdit editor = (Editor as ASPxLookupDropDownEdit);
@@ -367,7 +373,7 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
 			}
 		}
 		protected override string GetInplaceViewModeEditorClientId() {
-			return InplaceViewModeEditor.UniqueID;
+			return InplaceViewModeEditor.ClientID;
 		}
 		protected override void Dispose(bool disposing) {
 			try {
