@@ -54,7 +54,7 @@ namespace DevExpress.ExpressApp.Web.Editors.ASPx {
             }
             // The parameter wrapper is used only for an empty or already parametrized value, and
             // only if parameters of this member type exist.
-            if(editValue == null || ValueWithParametersEdit.IsValueParametrized(editValue)) {
+            if(aspxPropertyEditor != null && (editValue == null || ValueWithParametersEdit.IsValueParametrized(editValue))) {
                 if(parameterListProvider.GetParameterNamesByDataType(aspxPropertyEditor.MemberInfo.MemberType).Count > 0) {
                     ValueWithParametersEdit valueWithParametersEdit = new ValueWithParametersEdit();
                     valueWithParametersEdit.ValueEdit = editor;
