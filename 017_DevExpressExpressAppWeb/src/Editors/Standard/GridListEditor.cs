@@ -252,7 +252,7 @@ namespace DevExpress.ExpressApp.Web.Editors.Standard {
                 }
                 dataLinkColumn.DataTextField = propertyName;
                 dataLinkColumn.DataTextFormatString = format;
-                dataLinkColumn.DataNavigateUrlField = linkAction.TextFormatString;
+                dataLinkColumn.DataNavigateUrlField = linkAction.UrlFieldName;
                 dataLinkColumn.DataNavigateUrlFormatString = linkAction.UrlFormatString;
                 dataLinkColumn.Text = navigateUrlField;
                 dataGridColumn = dataLinkColumn;
@@ -264,10 +264,12 @@ namespace DevExpress.ExpressApp.Web.Editors.Standard {
                 boundColumn.SortExpression = boundColumn.DataField;
                 dataGridColumn = boundColumn;
             }
-            // FindMember may return null for an unresolved path. Such a column is still added, and
-            // FormatItemValue then dereferences that null value.
+            // FindMember may return null for an unresolved path. Such a column is still added, but
+            // gets no member descriptor, so FormatItemValue is not called for it.
             IMemberInfo memberInfo = ((BaseViewInfoNodeWrapper)Model).BusinessObjectTypeInfo.FindMember(propertyName);
-            columnMemberDescriptors.Add(dataGridColumn, memberInfo);
+            if(memberInfo != null) {
+                columnMemberDescriptors.Add(dataGridColumn, memberInfo);
+            }
             return dataGridColumn;
         }
         private void CreateColumns() {

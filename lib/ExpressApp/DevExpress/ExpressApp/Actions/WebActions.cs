@@ -115,14 +115,14 @@ namespace DevExpress.ExpressApp.NodeWrappers {
 namespace DevExpress.ExpressApp.Actions {
 	/// <summary>
 	/// An action that is a link: its address is UrlFormatString filled with the value of the
-	/// TextFormatString member of the current object.
+	/// UrlFieldName member of the current object.
 	/// </summary>
 	public class ActionUrl : ActionBase {
 		public ActionUrl() { }
 		public ActionUrl(System.ComponentModel.IContainer container) : base(container) { }
 		public ActionUrl(Controller owner, string id, string category) : base(owner, id, category) { }
 		public string UrlFormatString { get; set; }
-		public string TextFormatString { get; set; }
+		public string UrlFieldName { get; set; }
 		public bool OpenInNewWindow { get; set; }
 	}
 }
