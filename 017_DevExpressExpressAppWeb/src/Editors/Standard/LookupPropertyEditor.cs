@@ -366,7 +366,7 @@ namespace DevExpress.ExpressApp.Web.Editors.Standard {
 			return new JSButtonTestControl();
 		}
 		protected override string GetInplaceViewModeEditorClientId() {
-			return ((LinkButton)InplaceViewModeEditor).UniqueID;
+			return ((LinkButton)InplaceViewModeEditor).ClientID;
 		}
 		protected override void Dispose(bool disposing) {
 			try {
