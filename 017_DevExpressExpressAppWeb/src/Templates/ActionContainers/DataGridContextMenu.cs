@@ -113,7 +113,7 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
                             hyperLinkColumn.DataTextField = keyPropertyName;
                             hyperLinkColumn.DataTextFormatString = actionInfo.Caption;
                             hyperLinkColumn.Target = actionUrl.OpenInNewWindow ? "_blank" : "";
-                            hyperLinkColumn.DataNavigateUrlField = actionUrl.TextFormatString;
+                            hyperLinkColumn.DataNavigateUrlField = actionUrl.UrlFieldName;
                             hyperLinkColumn.DataNavigateUrlFormatString = actionUrl.UrlFormatString;
                             hyperLinkColumn.DataTextFormatString = actionInfo.Caption;
                         } else if ((actionInfo is SimpleAction || actionInfo is PopupWindowShowAction) &&
