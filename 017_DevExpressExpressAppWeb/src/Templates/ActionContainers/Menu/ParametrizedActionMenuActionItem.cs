@@ -77,7 +77,13 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers.Menu
             result.Button.Text = Action.ShortCaption;
             result.Click += new EventHandler(button_Click);
             // Seeds the new editor with the action's current value, under the lock.
-            UpdateEditorValue();
+            executionLockCount++;
+            try {
+                result.Value = Action.Value;
+            }
+            finally {
+                executionLockCount--;
+            }
             return result;
         }
         public ParametrizedActionMenuActionItem(ParametrizedAction action)
