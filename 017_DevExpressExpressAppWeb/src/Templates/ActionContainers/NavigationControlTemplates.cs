@@ -226,6 +226,12 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
                     item.Dispose();
                 }
                 actionItems.Clear();
+                foreach(MenuItem menuItem in Items) {
+                    MenuChoiceActionItem choiceMenuItem = menuItem as MenuChoiceActionItem;
+                    if(choiceMenuItem != null) {
+                        choiceMenuItem.Dispose();
+                    }
+                }
                 foreach(ActionBase action in actions) {
                     action.HandleException -= new EventHandler<HandleExceptionEventArgs>(action_HandleException);
                 }
