@@ -166,10 +166,10 @@ namespace DevExpress.ExpressApp.Web.Templates.ActionContainers {
         }
         public override void Dispose() {
             try {
-                if(Impl != null) {
-                    UnsubscribeFromImplEvents();
-                    Impl.Dispose();
-                    Impl = null;
+                UnsubscribeFromImplEvents();
+                if(impl != null) {
+                    impl.Dispose();
+                    impl = null;
                 }
                 // Drops external subscribers so they cannot be raised after disposal.
                 actionItemCreated = null;
