@@ -70,6 +70,11 @@ var missing = new ASPxTextBox('Form$Other', 'Other'); missing.SetText('x'); cons
 			Assert.Equal("null|abc\nEditor MaxLength 5 < input value length 6|abc\nControl Form$Other not found", output.Replace("\r", ""));
 		}
 		[Fact]
+		public void ScriptOfADeclarationWithoutFunctionsIsAnEmptyClass() {
+			string script = new TestScriptsDeclarationBase().GetJScript("Empty");
+			Assert.StartsWith("/*\t\tEmpty\t\t*/\r\nfunction Empty(id, caption) {", script);
+		}
+		[Fact]
 		public void DiffsOfOldVersionsGetTheCurrentClassNames() {
 			Dictionary diffs = new Dictionary(new DictionaryNode("Application"));
 			DictionaryNode listView = diffs.RootNode.AddChildNode("Views").AddChildNode("ListView");

@@ -15,7 +15,7 @@ namespace DevExpress.ExpressApp.Web.TestScripts {
             string[] lines = paragraph.Split('\n');
             int firstIndex = 0;
             int count = lines.Length;
-            if (string.IsNullOrEmpty(lines[0].Trim())) {
+            if (lines.Length > 1 && string.IsNullOrEmpty(lines[0].Trim())) {
                 firstIndex = 1;
                 count--;
             }
