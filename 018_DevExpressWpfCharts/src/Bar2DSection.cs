@@ -68,11 +68,11 @@ namespace DevExpress.Wpf.Charts {
 		public static readonly DependencyProperty PaddingProperty =
 			DependencyProperty.Register("Padding", typeof(Thickness), typeof(CustomBar2DSection), new FrameworkPropertyMetadata(new Thickness(), new PropertyChangedCallback(ChartElementHelper.UpdateWithClearDiagramCache)));
 		/// <summary>
-		/// The dependency property is registered as "BarTopOffset" while the CLR property is
+		/// The dependency property is registered as "TopOffset", matching the CLR property
 		/// TopOffset. Bindings and styles must use the registered name.
 		/// </summary>
 		public static readonly DependencyProperty TopOffsetProperty =
-			DependencyProperty.Register("BarTopOffset", typeof(double), typeof(CustomBar2DSection), new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(ChartElementHelper.UpdateWithClearDiagramCache)));
+			DependencyProperty.Register("TopOffset", typeof(double), typeof(CustomBar2DSection), new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(ChartElementHelper.UpdateWithClearDiagramCache)));
 		public static readonly DependencyProperty BottomOffsetProperty =
 			DependencyProperty.Register("BottomOffset", typeof(double), typeof(CustomBar2DSection), new FrameworkPropertyMetadata(0.0, new PropertyChangedCallback(ChartElementHelper.UpdateWithClearDiagramCache)));
 		public static readonly DependencyProperty MirrorOffsetProperty =
