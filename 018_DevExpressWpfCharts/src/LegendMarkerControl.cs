@@ -16,10 +16,19 @@ namespace DevExpress.Wpf.Charts {
 		public static readonly DependencyProperty MarkerPenProperty;
 		static LegendMarkerControl() {
 			Type ownerType = typeof(LegendMarkerControl);
-			MarkerVisualProperty = DependencyProperty.Register("MarkerVisual", typeof(Visual), ownerType);
+			MarkerVisualProperty = DependencyProperty.Register("MarkerVisual", typeof(Visual), ownerType, new PropertyMetadata(null, MarkerVisualChanged));
 			MarkerGeometryProperty = DependencyProperty.Register("MarkerGeometry", typeof(Geometry), ownerType);
 			MarkerBrushProperty = DependencyProperty.Register("MarkerBrush", typeof(Brush), ownerType);
 			MarkerPenProperty = DependencyProperty.Register("MarkerPen", typeof(Pen), ownerType);
+		}
+		static void MarkerVisualChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
+			LegendMarkerControl control = (LegendMarkerControl)d;
+			Visual oldVisual = e.OldValue as Visual;
+			if (oldVisual != null)
+				control.RemoveVisualChild(oldVisual);
+			Visual newVisual = e.NewValue as Visual;
+			if (newVisual != null)
+				control.AddVisualChild(newVisual);
 		}
 		/// <summary>
 		/// The marker visual is the only child, so this count and GetVisualChild must agree.
