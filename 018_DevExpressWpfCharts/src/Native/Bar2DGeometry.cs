@@ -34,7 +34,7 @@ namespace DevExpress.Wpf.Charts.Native {
 		/// </summary>
 		public static Bar2DGeometry CreateInstance(List<Shape> shapes, double topOffset, double bottomOffset, bool negativeBar, bool invertedModel, SolidColorBrush targetBrush) {
 			List<Bar2DElementGeometry> elementGeometryList = new List<Bar2DElementGeometry>();
-			Rect bounds = new Rect();
+			Rect bounds = Rect.Empty;
 			foreach (Shape shape in shapes) { 
 				Bar2DElementGeometry elementGeometry = Bar2DElementGeometry.CreateInstance(shape, targetBrush);
 				if (elementGeometry == null)
