@@ -81,7 +81,7 @@ namespace DevExpress.Wpf.Charts.Native {
                     double offset = (double)(gradientBrush.GradientStops[i].Color.R - DefaultColor.R) / (double)range * distance + gradientBrush.GradientStops[i].Offset;
                     int transparancyRange = gradientBrush.GradientStops[i].Color.A - gradientBrush.GradientStops[i + 1].Color.A;
                     Color stopColor = DefaultColor;
-                    stopColor.A = (byte)((int)((gradientBrush.GradientStops[i].Offset - offset) / distance * transparancyRange) + gradientBrush.GradientStops[i + 1].Color.A);
+                    stopColor.A = (byte)((int)((gradientBrush.GradientStops[i].Offset - offset) / distance * transparancyRange) + gradientBrush.GradientStops[i].Color.A);
                     gradientBrush.GradientStops.Insert(i + 1, new GradientStop(stopColor, offset));
                 }
             }
