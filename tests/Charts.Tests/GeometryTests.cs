@@ -78,6 +78,8 @@ namespace Charts.Tests {
 			Assert.Equal(Intersection.Yes, ImageProcessingUtils.FindLineWithShapeIntersection(new Point(-3, 5), new Point(9, 5), rect, pixels, stride, out point));
 			Assert.Equal(new Point(4, 5), point);
 			Assert.Equal(Intersection.No, ImageProcessingUtils.FindLineWithShapeIntersection(new Point(-3, 5), new Point(4, 5), rect, pixels, stride, out point));
+			// leftward along the bottom edge to the left edge
+			Assert.Equal(Intersection.No, ImageProcessingUtils.FindLineWithShapeIntersection(new Point(4, 10), new Point(-3, 10), rect, pixels, stride, out point));
 		}
 	}
 }

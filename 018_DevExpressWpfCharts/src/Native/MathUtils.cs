@@ -501,7 +501,7 @@ namespace DevExpress.Wpf.Charts.Native {
 				Point curPoint = MathUtils.StrongRound(line.CurrentPoint);
 				if (rect.Contains(curPoint)) {
 					curPoint.Y -= rect.Top;
-					if (backDirection)
+					if (backDirection && curPoint.X > rect.Left)
 						curPoint.X -= 1;
 					curPoint.X -= rect.Left;
 					// Reads the alpha byte (offset 3) of a 4-byte pixel. Rows are counted from the
