@@ -32,7 +32,7 @@ namespace DevExpress.Wpf.Charts.Native {
 
             arc.StartPoint = center;
             arc.Segments.Add(new LineSegment(P1, false));
-            arc.Segments.Add(new ArcSegment(P2, new Size(radius, radius), endAngle, (360 - beginAngle - endAngle) > 180, SweepDirection.Counterclockwise, false));
+            arc.Segments.Add(new ArcSegment(P2, new Size(radius, radius), endAngle, (beginAngle - endAngle) > 180, SweepDirection.Clockwise, false));
             return new CombinedGeometry(GeometryCombineMode.Intersect, rectGeometry, new PathGeometry(new PathFigure[] { arc }));
         }
 
