@@ -126,6 +126,15 @@ namespace DevExpress.Wpf.Docking
 					}
 				}
 			}
+			else if (e != null && e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset && ItemsInternal != null)
+			{
+				// A reset carries no old items, so the removed ones are taken from ItemsInternal.
+				BaseLayoutItem[] removed = ItemsInternal.OfType<BaseLayoutItem>().Where(x => !Items.Contains(x)).ToArray<BaseLayoutItem>();
+				foreach (BaseLayoutItem item in removed)
+				{
+					OnItemRemoved(item);
+				}
+			}
 			// Every current item is announced again on each change. OnItemAdded must therefore
 			// tolerate repeats, which the Parent equality check and the Contains test in
 			// AddItemInItemsInternal provide.
@@ -226,8 +235,8 @@ namespace DevExpress.Wpf.Docking
 					ItemsInternal.Remove(leftSplitter);
 					DevExpress.Wpf.Docking.VisualElements.Splitter.SetLeftSplitter(item, null);
 					DevExpress.Wpf.Docking.VisualElements.Splitter.SetRightSplitter(item, null);
-					// Once the left splitter is gone, index - 1 holds the previous item.
-					BaseLayoutItem item2 = (BaseLayoutItem)ItemsInternal[index - 1];
+					// Once the left splitter is gone, index - 2 holds the previous item.
+					BaseLayoutItem item2 = (BaseLayoutItem)ItemsInternal[index - 2];
 					DevExpress.Wpf.Docking.VisualElements.Splitter.SetRightSplitter(item2, rightSplitter);
 				}
 			}
