@@ -56,11 +56,11 @@ namespace DevExpress.Wpf.Docking.Platform {
 		}
 		protected override void OnMouseDown(MouseButtonEventArgs e) {
 			base.OnMouseDown(e);
-			View.ProcessMouseDown(FromMouseEventArgs(e));
+			if(e.ChangedButton == MouseButton.Left) View.ProcessMouseDown(FromMouseEventArgs(e));
 		}
 		protected override void OnMouseUp(MouseButtonEventArgs e) {
 			base.OnMouseUp(e);
-			View.ProcessMouseUp(FromMouseEventArgs(e));
+			if(e.ChangedButton == MouseButton.Left) View.ProcessMouseUp(FromMouseEventArgs(e));
 		}
 		protected override void OnMouseMove(System.Windows.Input.MouseEventArgs e) {
 			base.OnMouseMove(e);
