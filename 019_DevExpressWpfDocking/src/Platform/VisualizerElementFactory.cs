@@ -10,7 +10,7 @@ namespace DevExpress.Wpf.Docking.Platform {
 		public static UIElement Make(DockPaneContainer container, DockVisualizerElement type) {
 			// The template is looked up in the container's resources by theme key, so each theme
 			// can supply its own marker.
-			DataTemplate template = container.FindResource(new DockVisualizerThemeKeyExtension() { ResourceKey = type }) as DataTemplate;
+			DataTemplate template = container.TryFindResource(new DockVisualizerThemeKeyExtension() { ResourceKey = type }) as DataTemplate;
 			if(template != null) return new VisualizerElement(template);
 			// Without a template an Empty shape is returned, with a frozen empty geometry so
 			// nothing is drawn.
