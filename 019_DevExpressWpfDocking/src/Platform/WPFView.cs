@@ -357,9 +357,9 @@ namespace DevExpress.Wpf.Docking.Platform {
 			else {
 				visualizer.ItemRect = dropHint == null ? Rect.Empty : dropHint.ItemRect;
 				bool isDockElement = visualizer.IsDockElementAtPoint(clientPoint);
-				if(isDockElement) {
-					// This path assumes hit and dockHint are not null whenever the cursor is over
-					// a dock element, because both are dereferenced here.
+				if(isDockElement && hit != null && dockHint != null) {
+					// This path runs only when hit and dockHint are not null, because both are
+					// dereferenced here.
 					BaseLayoutItem targetItem = ((IViewElement)hit).GetItem();
 					BaseLayoutItem dockItem = ((IViewElement)floatingItem).GetItem();
 					DockType type = dockHint.DockType;
