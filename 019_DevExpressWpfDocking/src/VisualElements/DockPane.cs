@@ -43,7 +43,7 @@ namespace DevExpress.Wpf.Docking.VisualElements {
 			base.OnApplyTemplate();
 			// The caption border is looked up in the content template's namescope, so this runs
 			// after the base call has applied that template.
-			Border captionBackground = ContentTemplate.FindName("PART_CaptionBackground", this) as Border;
+			Border captionBackground = ContentTemplate != null ? ContentTemplate.FindName("PART_CaptionBackground", this) as Border : null;
 			if(captionBackground != null) {
 				// The item comes from the attached LayoutItemProperty; without one, the template's
 				// own caption brush is kept.
