@@ -160,11 +160,13 @@ namespace DevExpress.Wpf.Docking.VisualElements {
 		}
 		protected abstract void UpdateFloatingBounds(Rect bounds);
 		/// <summary>
-		/// Every content change rebuilds the whole hierarchy with new host objects.
+		/// The hierarchy and its host objects are built on the first content change and reused after.
 		/// </summary>
 		protected void UpdateContent(object content) {
 			Container = (DockPaneContainer)GetValue(DockPaneContainer.DockPaneContainerProperty);
-			CreateHierarchy(Container);
+			if(Presenter == null)
+				CreateHierarchy(Container);
+			Presenter.ContentTemplate = ContentTemplate;
 			Presenter.Content = content;
 			// A loaded container raises no further Loaded event, so opened state and bounds are
 			// applied now; otherwise OnLoaded applies them.
@@ -176,6 +178,8 @@ namespace DevExpress.Wpf.Docking.VisualElements {
 		}
 		protected abstract void OnUpdateContentCore(object content, DockPaneContainer container);
 		protected void UpdateContentTemplate(DataTemplate template) {
+			if(Presenter == null)
+				return;
 			Presenter.ContentTemplate = template;
 		}
 		protected abstract void UpdateOpenedState(bool isOpened);
