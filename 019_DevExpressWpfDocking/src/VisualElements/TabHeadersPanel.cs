@@ -46,10 +46,10 @@ namespace DevExpress.Wpf.Docking.VisualElements {
 			double accHeight = 0.0;
 			foreach(TabbedPaneItem panel in InternalChildren) {
 				double minSize = GetCaptionMinSize(panel);
-				// Each header gets its caption's share of the width, but never less than the
+				// Each header gets its caption's share of the length, but never less than the
 				// minimum. For example, captions of 4 and 12 characters in 320 units get 80 and
 				// 240.
-				double captionSize = Math.Max(minSize, GetCaptionLength(panel) / captionsLength * availableSize.Width);
+				double captionSize = Math.Max(minSize, GetCaptionLength(panel) / captionsLength * (isHorizontal ? availableSize.Width : availableSize.Height));
 				bool res = false;
 				// If the proportional size does not fit, the minimum size is tried. If that fails
 				// too, res stays false and the header is hidden.
