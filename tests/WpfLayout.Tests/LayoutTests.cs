@@ -29,6 +29,10 @@ namespace WpfLayout.Tests {
 			// the rest is shared by the room each may take: 100 and 400
 			Assert.Equal(new Rect(200, 0, 40, 100), R(b));
 			Assert.Equal(new Rect(240, 0, 160, 100), R(c));
+			// a fixed share's own minimum is held back once
+			Panel d = P("d", min: 50, percent: 0.5), e = P("e");
+			new Group(LayoutType.Row).Add(d, e).Resize(new Size(300, 100));
+			Assert.Equal(new Rect(150, 0, 150, 100), R(e));
 		}
 		[Fact]
 		public void ColumnGroupStacksChildren() {
@@ -38,6 +42,10 @@ namespace WpfLayout.Tests {
 			Assert.IsType<ColumnGroupInfo<Pane>>(column.ViewInfo);
 			Assert.Equal(new Rect(0, 0, 100, 150), R(a));
 			Assert.Equal(new Rect(0, 150, 100, 150), R(b));
+			// a fixed share's own minimum is held back once
+			Panel c = P("c", min: 50, percent: 0.5), d = P("d");
+			new Group(LayoutType.Column).Add(c, d).Resize(new Size(100, 300));
+			Assert.Equal(new Rect(0, 150, 100, 150), R(d));
 		}
 		[Fact]
 		public void NestedGroupsAndMinimumSize() {

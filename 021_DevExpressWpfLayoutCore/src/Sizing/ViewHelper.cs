@@ -81,9 +81,9 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
 					fluidElementsHeights[i] = newHeights[i] - MathHelper.CalcRealMinConstraint(element.MinSize.Height);
 					totalFluidDesiredHeight += fluidElementsHeights[i];
 				} else {
-					// Fixed items add to the reserved height, on top of the minimum heights
-					// already held back.
-					minColumnHeight += newHeights[i];
+					// Fixed items add their height above their own minimum to the reserved height,
+					// on top of the minimum heights already held back.
+					minColumnHeight += newHeights[i] - MathHelper.CalcRealMinConstraint(element.MinSize.Height);
 					element.Resize(new Size(resultSize.Width, newHeights[i]));
 				}
 			}
@@ -161,7 +161,7 @@ namespace DevExpress.Wpf.Layout.Core.Sizing {
 					fluidElementsWidth[i] = newWidth[i] - MathHelper.CalcRealMinConstraint(element.MinSize.Width);
 					totalFluidDesiredWidth += fluidElementsWidth[i];
 				} else {
-					minRowWidth += newWidth[i];
+					minRowWidth += newWidth[i] - MathHelper.CalcRealMinConstraint(element.MinSize.Width);
 					element.Resize(new Size(newWidth[i], resultSize.Height));
 				}
 			}
