@@ -110,6 +110,7 @@ namespace Modules.Tests {
 			Assert.Equal(Color.FromArgb(255, 255, 0, 0), FormattingRule.ParseColor("#FF0000"));
 			Assert.Equal(Color.FromArgb(0x80, 0, 0, 0xFF), FormattingRule.ParseColor("0x800000FF"));
 			Assert.Equal(Color.FromArgb(255, 0, 0, 0x0F), FormattingRule.ParseColor("#00000F"));
+			Assert.Equal(Color.FromArgb(0, 255, 0, 0), FormattingRule.ParseColor("#00FF0000"));
 			Assert.Equal(Color.Teal, FormattingRule.ParseColor("Teal"));
 			Assert.Throws<FormatException>(() => FormattingRule.ParseColor("#12345G"));
 			Assert.False(FormattingRule.ParseColor("NoSuchColour").IsKnownColor);

@@ -34,9 +34,9 @@ namespace DevExpress.ExpressApp.ConditionalFormatting {
         /// </summary>
         public static Color ParseColor(string colorString) {
             if (colorString.StartsWith("#") || colorString.StartsWith("0x")) {
-                // TrimStart removes any leading run of '#', '0' and 'x', including leading zero
-                // digits; the padding step restores the lost width.
-                string argb = colorString.TrimStart(new char[] { '#', '0', 'x' });
+                // Only the "#" or "0x" prefix is removed, so leading zero digits, such as a zero
+                // alpha byte, are kept.
+                string argb = colorString.StartsWith("#") ? colorString.Substring(1) : colorString.Substring(2);
                 if (argb.Length <= 6) {
                     argb = "ff000000".Substring(0, 8 - argb.Length) + argb;
                 }
