@@ -18,7 +18,9 @@ namespace CSProjUpdate {
             // output is reused across calls, so it is reset and then seeded with the box's current
             // text to keep earlier notes.
             output.Length = 0;
-            output.Append(notes.Text);
+            if(notes != null) {
+                output.Append(notes.Text);
+            }
             counter = 0;
         
             FileProcessor fileProcessor = CreateProcessor(args);
