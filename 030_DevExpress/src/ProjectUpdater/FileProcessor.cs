@@ -296,7 +296,9 @@ namespace DevExpress.ProjectUpdater {
 				sw.Write(text);
 				sw.Close();
 				return true;
-			} catch {}
+			} catch(Exception ex) {
+				DoSendNotification(string.Format("error writing file:{0}{1}", Environment.NewLine, ex.Message), true);
+			}
 			return false;
 		}
 		private string GetRelativeFileName(string fileName) {
@@ -322,7 +324,9 @@ namespace DevExpress.ProjectUpdater {
 			#endregion
 			bool isOK = ProcessFileText(ref text, fileName);
 			if(isOK) {
-				WriteFile(fileName, text);
+				if(!WriteFile(fileName, text)) {
+					return;
+				}
 			}
 			DoSendNotification(isOK);
 		}
