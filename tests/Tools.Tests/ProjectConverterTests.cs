@@ -28,6 +28,7 @@ namespace Tools.Tests {
 				"<Reference Include=\"DevExpress.XtraRichTextEdit.v8.2" + Token + "\" />\r\n" +
 				"<Reference Include=\"DevExpress.ExpressApp.v8.2" + XafToken + "\"><Private>True</Private></Reference>\r\n" +
 				"<Reference Include=\"DevExpress.Persistent.Validation.v8.2" + XafToken + "\"><Private>True</Private></Reference>\r\n" +
+				"<Reference Include=\"DevExpress.Persistent.Validation.Win.v8.2" + XafToken + "\" />\r\n" +
 				"</ItemGroup><ItemGroup><EmbeddedResource Include=\"Form1.resx\" /><EmbeddedResource Include=\"licenses.licx\" />" +
 				"<Page Include=\"Window1.xaml\" /><EmbeddedResource Include=\"Model.DesignedDiffs.xml\" /></ItemGroup></Project>");
 			Write("App/Form1.resx", "<root><data name=\"a\" type=\"DevExpress.XtraEditors.NavigatorButtons, DevExpress.XtraEditors.v8.2" + Token + "\"><value /></data></root>");

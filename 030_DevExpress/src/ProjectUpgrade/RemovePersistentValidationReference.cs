@@ -14,7 +14,7 @@ namespace DevExpress.ProjectUpgrade {
         }
 
         protected override string[] GetRegExStrings() { return new string[1] {
-@"<Reference\s+Include=""(?<AssemblyName>[^""]*)"">[\s\S]*?</Reference>"
+@"<Reference\s+Include=""(?<AssemblyName>[^""]*)""\s*(?:/>|>[\s\S]*?</Reference>)"
         }; }
         public override string[] ProcessedExtensions { get { return new string[] { "vbproj", "csproj" }; } }
 
