@@ -23,6 +23,7 @@ namespace Tools.Tests {
 					key.DeleteValue(name);
 			Directory.CreateDirectory(Path.Combine(dir, "App"));
 			Directory.CreateDirectory(Path.Combine(dir, "Web"));
+			Directory.CreateDirectory(Path.Combine(dir, "Web/Admin"));
 			Write("App/App.csproj", "<Project><PropertyGroup><WarningLevel>0</WarningLevel></PropertyGroup><ItemGroup>\r\n" +
 				"<Reference Include=\"DevExpress.Utils.v8.2" + Token + "\" />\r\n" +
 				"<Reference Include=\"DevExpress.XtraRichTextEdit.v8.2" + Token + "\" />\r\n" +
@@ -38,6 +39,7 @@ namespace Tools.Tests {
 			Write("Web/web.config", "<configuration><appSettings><add key=\"Modules\" value=\"DevExpress.ExpressApp.Web.v8.2\" /></appSettings><assemblies>" +
 				"<add assembly=\"DevExpress.XtraPivotGrid.v8.2" + Token + "\" /><add assembly=\"DevExpress.ExpressApp.Web.v8.2" + XafToken + "\" />" +
 				"</assemblies><httpHandlers>\r\n</httpHandlers></configuration>");
+			Write("Web/Admin/web.config", "<configuration><appSettings><add key=\"Modules\" value=\"Northwind.Win;Northwind.Module\"></add></appSettings></configuration>");
 			Write("Web/Default.aspx", "<%@ Register Assembly=\"DevExpress.Web.ASPxPivotGrid.v8.2" + Token + "\" Namespace=\"DevExpress.Web.ASPxPivotGrid\" TagPrefix=\"dxwpg\" %>\r\n" +
 				"<dxwpg:PivotGridField Name=\"fieldA\" FieldName=\"A\" />");
 		}

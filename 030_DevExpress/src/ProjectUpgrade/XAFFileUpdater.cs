@@ -11,7 +11,7 @@ namespace DevExpress.ProjectUpgrade
         protected override string[] GetRegExStrings()
         {
             return new string[] {
-                "<add\\s*key=\"Modules\"\\s*value=\"(?<AssemblyName>[^\"]+)+\"\\s*/>"
+                "<add\\s*key=\"Modules\"\\s*value=\"(?<AssemblyName>[^\"]+)\"\\s*/>"
             };
         }
         public override string[] ProcessedExtensions
