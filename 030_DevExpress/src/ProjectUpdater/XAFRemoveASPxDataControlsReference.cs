@@ -11,7 +11,7 @@ namespace DevExpress.ProjectUpdater
     {
         protected override string[] GetRegExStrings() {
             return new String[2] {
-@"<Reference\s+Include=""(?<AssemblyName>[^""]*)"">[\s\S]*?</Reference>",@"<add[^>]+assembly=""(?<AssemblyName>[^""]+)""[^>]*>"
+@"<Reference\s+Include=""(?<AssemblyName>[^""]*)""\s*(?:/>|>[\s\S]*?</Reference>)",@"<add[^>]+assembly=""(?<AssemblyName>[^""]+)""[^>]*>"
             };
         }
 
