@@ -53,7 +53,8 @@ namespace DevExpress.ProjectUpdater {
                     result = Regex.Replace(result, @",\s*Version\s*=\s*[\w\.]+", ", Version=" + fallbackVersion, RegexOptions.IgnoreCase);
                     result = Regex.Replace(result, @",\s*PublicKeyToken\s*=\s*[\w]+", ", PublicKeyToken=" + fallbackToken, RegexOptions.IgnoreCase);
                 }
-                result = Regex.Replace(result, previousName, newAssembly, RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+                if (previousName != assemblyShortPiece)
+                    result = Regex.Replace(result, previousName, newAssembly, RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
             }
             return result;
         }
