@@ -266,11 +266,12 @@ namespace VersionChecker {
         }
 
         /// <summary>
-        /// Lets each duplicate group be reported once, by the first entry of that name.
+        /// Lets each duplicate group be reported once, by its first entry; entries already in a group are skipped.
         /// </summary>
         private bool CheckDupInfo(AssemblyInfo info, ArrayList dups) {
             foreach (DuplicateInfo dupInfo in dups)
-                if (dupInfo.Name == info.Name) return true;
+                foreach (AssemblyInfo member in dupInfo.Dups)
+                    if (object.ReferenceEquals(member, info)) return true;
             return false;
         }
         /// <summary>
@@ -362,7 +363,7 @@ namespace VersionChecker {
         internal static string GetPublicKey(byte[] key) {
             string keyInfo = "";
             foreach(byte ch in key)
-                keyInfo	+= string.Format("{0:x}", ch);
+                keyInfo	+= string.Format("{0:x2}", ch);
             return keyInfo;
         }
         /// <summary>
