@@ -64,7 +64,7 @@ namespace DevExpress.Wpf.Layout.Core.Dragging {
 			if(isDisposingCore || sender == null || ea == null || !clientsCore.Contains(sender)) return;
 			switch(eventType) {
 				case MouseEventType.MouseDown:
-					stateCore.ProcessMouseDown(sender, ea.Point);
+					if(ea.Buttons == MouseButtons.Left) stateCore.ProcessMouseDown(sender, ea.Point);
 					break;
 				case MouseEventType.MouseMove:
 					stateCore.ProcessMouseMove(sender, ea.Point);
