@@ -21,8 +21,9 @@ namespace DevExpress.ExpressApp.HtmlPropertyEditor.Web.Design {
             List<string> addedFiles = new List<string>();
             Project project = webDesignerHelper.GetCurrentProject();
             webDesignerHelper.GetAddedFiles(this.GetType().Assembly, project, "App_Themes.XafDefault", addedFiles, "DevExpress.ExpressApp.HtmlPropertyEditor.Web.Design.Skin");
-            // The same list is reused for the editor forms, so it is emptied first; otherwise skin
-            // files would count toward the conversion check below.
+            webDesignerHelper.PatchDxControlVersionAndToken(addedFiles, project);
+            // The same list is reused for the editor forms, so it is emptied once the skin files are
+            // patched; otherwise skin files would count toward the conversion check below.
             addedFiles.Clear();
             CopyResourceToWebSite(project, addedFiles, component);
         }
