@@ -330,7 +330,7 @@ namespace DevExpress.ProjectUpgrade {
 			}
 			if(result) {
 				if(errorBytePos == EncodingSpecified) {
-					WriteFile(fileName, text, encoding);
+					if(!WriteFile(fileName, text, encoding)) return;
 				} else {
 					string errorMessage = string.Format("error converting file (byte {1}):{0}File encoding not specified and it contains non ASCII characters. See www.devexpress.com/kb=K18172 for details.", Environment.NewLine, errorBytePos);
 					wereErrors = true;
