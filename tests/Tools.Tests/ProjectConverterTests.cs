@@ -30,6 +30,7 @@ namespace Tools.Tests {
 				"<Reference Include=\"DevExpress.ExpressApp.v8.2" + XafToken + "\"><Private>True</Private></Reference>\r\n" +
 				"<Reference Include=\"DevExpress.Persistent.Validation.v8.2" + XafToken + "\"><Private>True</Private></Reference>\r\n" +
 				"<Reference Include=\"DevExpress.Persistent.Validation.Win.v8.2" + XafToken + "\" />\r\n" +
+				"<Reference Include=\"DevExpress.Web.ASPxDataControls.v8.2" + Token + "\" />\r\n" +
 				"</ItemGroup><ItemGroup><EmbeddedResource Include=\"Form1.resx\" /><EmbeddedResource Include=\"licenses.licx\" />" +
 				"<Page Include=\"Window1.xaml\" /><EmbeddedResource Include=\"Model.DesignedDiffs.xml\" /></ItemGroup></Project>");
 			Write("App/Form1.resx", "<root><data name=\"a\" type=\"DevExpress.XtraEditors.NavigatorButtons, DevExpress.XtraEditors.v8.2" + Token + "\"><value /></data></root>");
@@ -69,6 +70,7 @@ namespace Tools.Tests {
 			Assert.DoesNotContain("RichTextEdit", project);
 			Assert.Contains("\"DevExpress.ExpressApp.v9.1, Version=9.1.4.77, Culture=neutral, PublicKeyToken=0123456789abcdef\"", project);
 			Assert.DoesNotContain("Validation", project);
+			Assert.DoesNotContain("ASPxDataControls", project);
 			Assert.Contains("<WarningLevel>4</WarningLevel>", project);
 			Assert.Contains("<EmbeddedResource Include=\"Model.DesignedDiffs.xafml\" ><Subtype>Designer</Subtype></EmbeddedResource>", project);
 			Assert.True(File.Exists(Path.Combine(dir, "App/Model.DesignedDiffs.xafml")));

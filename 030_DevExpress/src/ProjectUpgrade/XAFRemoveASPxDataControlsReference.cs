@@ -7,12 +7,10 @@ namespace DevExpress.ProjectUpgrade {
     /// </summary>
     public class XAFRemoveASPxDataControlsReference: RegExFileUpdater {
         protected override string[] GetRegExStrings() {
-            // Only references with a body match here; a self-closing Reference element is not
-            // removed.
             string asmBodyRegEx =
-                @"<Reference\s+Include=""(?<AssemblyName>[^""]*)"">" +
+                @"<Reference\s+Include=""(?<AssemblyName>[^""]*)""\s*(?:/>|>" +
                 @"[\s\S]*?" +
-                @"</Reference>";
+                @"</Reference>)";
             string configRegEx = @"<add[^>]+assembly=""(?<AssemblyName>[^""]+)""[^>]*>";
             return new string[] { asmBodyRegEx, configRegEx };
         }
