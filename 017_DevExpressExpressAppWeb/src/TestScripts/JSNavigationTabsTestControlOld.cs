@@ -68,12 +68,12 @@ namespace DevExpress.ExpressApp.Web.TestScripts {
 				var itemCount = aspxControl.GetTabCount() ? aspxControl.GetTabCount() : aspxControl.tabCount;
 				for(var i = 0; i < itemCount; i++) {
 					var item = document.getElementById(this.id + '_T' + i);
-					if(item.style.display != 'none' && (item.click == 'undefined' || item.disabled || item.innerHTML.indexOf('TabRightPartSelected') != -1)) {
+					if(item && item.style.display != 'none' && (item.click == 'undefined' || item.disabled || item.innerHTML.indexOf('TabRightPartSelected') != -1)) {
 						activeItem = item;
 						break;
 					}						
 					item = document.getElementById(this.id + '_AT' + i);
-					if(item.style.display != 'none' && (item.click == 'undefined' || item.disabled || item.innerHTML.indexOf('TabRightPartSelected') != -1)) {
+					if(item && item.style.display != 'none' && (item.click == 'undefined' || item.disabled || item.innerHTML.indexOf('TabRightPartSelected') != -1)) {
 						activeItem = item;
 						break;
 					}						
@@ -94,12 +94,12 @@ namespace DevExpress.ExpressApp.Web.TestScripts {
 				var itemCount = aspxControl.GetTabCount() ? aspxControl.GetTabCount() : aspxControl.tabCount;
 				for(var i = 0; i < itemCount; i++) {
 					var item = document.getElementById(this.id + '_T' + i);
-					if(item.innerText.indexOf(value) != -1) {
+					if(item && item.innerText.indexOf(value) != -1) {
 						itemIndex = i;
 						break;
 					}						
 					item = document.getElementById(this.id + '_AT' + i);
-					if(item.innerText.indexOf(value) != -1) {
+					if(item && item.innerText.indexOf(value) != -1) {
 						itemIndex = i;
 						break;
 					}						
