@@ -330,10 +330,10 @@ namespace DevExpress.AgDataGrid
 
         protected internal override bool GetIsApplyFilter()
         {
-            // The filter is applied when "(Show All)" is checked or mixed; only an unchecked
+            // The filter is applied when "(Show All)" is unchecked or mixed; only a checked
             // "(Show All)" means no filter.
             bool? value = IsCheckedItem(0);
-            return (value.HasValue && value.Value == true) || !value.HasValue;
+            return (value.HasValue && value.Value == false) || !value.HasValue;
         }
         protected bool? IsCheckedItem(int i)
         {

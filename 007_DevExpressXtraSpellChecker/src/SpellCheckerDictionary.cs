@@ -58,13 +58,12 @@ namespace DevExpress.XtraSpellChecker {
 			this.fLoaded = true;
 		}
 		/// <summary>
-		/// The stream argument is never read; the alphabet comes from AlphabetPath, and null is
-		/// returned when that file cannot be opened.
+		/// Reads the alphabet from the stream; null is returned when there is no stream.
 		/// </summary>
 		public char[] LoadAlphabetFromStream(Stream stream) {
 			char[] result = null;
-			if(CanOpenFile(AlphabetPath)) {
-				using(StreamReader reader = new StreamReader(AlphabetPath, Encoding)) {
+			if(stream != null) {
+				using(StreamReader reader = new StreamReader(stream, Encoding)) {
 					result = reader.ReadToEnd().ToCharArray();
 				}
 			}

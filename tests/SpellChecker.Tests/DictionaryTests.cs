@@ -55,6 +55,7 @@ flag *S:
 			Assert.True(fromStream.FindWord("APPLE"));
 			Assert.True(fromStream.HasWord("new york"));
 			Assert.False(fromStream.HasWord("new jersey"));
+			Assert.Equal("abc", new string(fromStream.LoadAlphabetFromStream(Text("abc"))));
 
 			Store("job1.dic", "Paris\nrome\n");
 			SpellCheckerDictionary fromFile = new SpellCheckerDictionary("job1.dic", English);
